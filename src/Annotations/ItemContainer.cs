@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace Annotations
+{
+    /// <summary>
+    /// Holds the items to generate; the list starts empty, so reading Items before any assignment
+    /// never yields null unless null is assigned.
+    /// </summary>
+    internal class ItemContainer
+    {
+        public List<cf> Items
+        {
+            get
+            {
+                return this.items;
+            }
+            set
+            {
+                this.items = value;
+            }
+        }
+
+        private List<cf> items = new List<cf>();
+    }
+}

@@ -1,0 +1,58 @@
+using Abstractions;
+using App.OpenApi.Models;
+using System.Collections.Generic;
+
+namespace ApiClientGeneration;
+
+/// <summary>
+/// Reports whether a schema can reach its own reference id again through compositions, array items,
+/// "not" or object properties.
+/// </summary>
+internal class CycleDetector : ICycleDetector {
+    public bool HasCycle(SchemaDefinition? schema) {
+        return HasCycleCore(schema, new HashSet<string>());
+    }
+
+    private bool HasCycleCore(SchemaDefinition? schema, HashSet<string> exploring) {
+        if (schema is null) {
+            return false;
+        }
+        // Enums and schemas without a reference id cannot refer back to anything named, so they
+        // end the walk.
+        if (schema.Kind == SchemaKind.Enum ||
+            schema.Kind == SchemaKind.FlagEnum) {
+            return false;
+        }
+        if (string.IsNullOrEmpty(schema.ReferenceId)) {
+            return false;
+        }
+
+        // The set is never cleared on the way back up, so a schema reached twice through sibling
+        // branches also counts as a cycle, not only a true back-reference.
+        if (!exploring.Add(schema.ReferenceId)) {
+            return true;
+        }
+
+        if (schema.Composition?.Schemas != null) {
+            foreach (var item in schema.Composition.Schemas) {
+                if (HasCycleCore(item, exploring)) {
+                    return true;
+                }
+            }
+        }
+        if (schema.ArrayInfo?.Items != null && HasCycleCore(schema.ArrayInfo.Items, exploring)) {
+            return true;
+        }
+        if (schema.NotInfo?.Schema != null && HasCycleCore(schema.NotInfo.Schema, exploring)) {
+            return true;
+        }
+        if (schema.ObjectInfo?.Properties != null) {
+            foreach (var prop in schema.ObjectInfo.Properties) {
+                if (prop.Value.Schema != null && HasCycleCore(prop.Value.Schema, exploring)) {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+}

@@ -1,0 +1,489 @@
+using System;
+using Abstractions;
+using App.Codegen;
+using App.Files;
+using App.OpenApi.Filters;
+using App.OpenApi.Models;
+using Builders;
+
+namespace ApiClientGeneration;
+
+/// <summary>
+/// Implementation of property type resolution for TypeScript code generation
+/// </summary>
+internal class PropertyTypeWriter : ArrayParameterWriter {
+    private readonly ContextStore _typeResolver;
+    private readonly TypeMapper _typeMapper;
+    private readonly NameResolver _nameResolver;
+    private readonly ITypeDefinitionWriter _typeGenerator;
+    private readonly INullablePropertyHelper _propertyHelper;
+    private readonly Definition _code;
+
+    public PropertyTypeWriter(
+        ContextStore typeResolver,
+        TypeMapper typeMapper,
+        NameResolver nameResolver,
+        ITypeDefinitionWriter typeGenerator,
+        INullablePropertyHelper propertyHelper,
+        Definition code) {
+        _typeResolver = typeResolver;
+        _typeMapper = typeMapper;
+        _nameResolver = nameResolver;
+        _typeGenerator = typeGenerator;
+        _propertyHelper = propertyHelper;
+        _code = code;
+    }
+
+    /// <summary>
+    /// Branch order matters: a reference found in ResolvedSchemas wins over the anyOf, oneOf and
+    /// map lookups, so a reference present in both tables is always written as the resolved schema.
+    /// Every branch returns after declaring one property.
+    /// </summary>
+    public void WriteProperty(
+        ISchemaWriter parentClass,
+        string propertyName,
+        string tsPropertyName,
+        PropertyDefinition propertyInfo,
+        bool isRequired) {
+
+        // Stays null unless comments are enabled and the description is non-empty, so properties
+        // without a description get no summary.
+        Action<CommentBuilder>? schemaExtraAction = null;
+
+        if (_typeResolver.IncludeComments && !string.IsNullOrEmpty(propertyInfo.Description)) {
+            schemaExtraAction = (comment) => {
+                comment.Summary(propertyInfo.Description);
+            };
+        }
+
+        SchemaDefinition? schema = propertyInfo.Schema;
+
+        // Check if the property has a schema
+        if (schema != null) {
+            // First check if this is a reference to a resolved schema
+            if (!string.IsNullOrEmpty(schema.Reference) &&
+                _typeResolver.ResolvedSchemas.TryGetValue(schema.Reference, out var referencedSchema)) {
+
+                _propertyHelper.WithType(parentClass, propertyName, referencedSchema, propertyInfo.IsNullable, isRequired, schemaExtraAction);
+                return;
+            }
+
+            // Handle AnyOf types - resolve the first type name
+            if (schema.Kind == SchemaKind.AnyOf &&
+                !string.IsNullOrEmpty(schema.Reference) &&
+                _typeResolver.ResolvedAnyOf.TryGetValue(schema.Reference, out var anyOfResult)) {
+
+                // Only the first entry of the resolved union is used; the other members do not
+                // reach the declared type.
+                object? anyOfType = _nameResolver.ResolveType(anyOfResult.Item1);
+                if (anyOfType is Type anyOfSystemType) {
+                    _propertyHelper.WithType(parentClass, propertyName, anyOfSystemType, propertyInfo.IsNullable, isRequired, null);
+                    return;
+                }
+                // A name that resolves to a string rather than a system type is declared as an
+                // array of that name, without the nullable flag or description.
+                if (anyOfType is string anyOfTypeName) {
+                    ((IArrayResolver<Definition>)_code).CreateArray(anyOfTypeName, out ArrayReference anyOfArray);
+                    parentClass.Property(anyOfArray, propertyName, null, isRequired, null, null);
+                    return;
+                }
+                // Neither a Type nor a string came back, so the property falls back to object and
+                // stays nullable if the schema said so.
+                _propertyHelper.WithType(parentClass, propertyName, typeof(object), propertyInfo.IsNullable, isRequired, null);
+                return;
+            }
+
+            // Handle OneOf types - resolve the first type name
+            if (schema.Kind == SchemaKind.OneOf &&
+                !string.IsNullOrEmpty(schema.Reference) &&
+                _typeResolver.ResolvedOneOf.TryGetValue(schema.Reference, out var oneOfResult)) {
+
+                // Same rule as the anyOf branch: only the first resolved member is used.
+                object? oneOfType = _nameResolver.ResolveType(oneOfResult.Item1);
+                if (oneOfType is Type oneOfSystemType) {
+                    _propertyHelper.WithType(parentClass, propertyName, oneOfSystemType, propertyInfo.IsNullable, isRequired, null);
+                    return;
+                }
+                if (oneOfType is string oneOfTypeName) {
+                    ((IArrayResolver<Definition>)_code).CreateArray(oneOfTypeName, out ArrayReference oneOfArray);
+                    parentClass.Property(oneOfArray, propertyName, null, isRequired, null, null);
+                    return;
+                }
+                _propertyHelper.WithType(parentClass, propertyName, typeof(object), propertyInfo.IsNullable, isRequired, null);
+                return;
+            }
+
+            // Handle map types with a resolved map reference
+            if (schema.Kind == SchemaKind.Map &&
+                !string.IsNullOrEmpty(schema.Reference) &&
+                _typeResolver.ResolvedMaps.TryGetValue(schema.Reference, out var mapResult)) {
+
+                ((IArrayResolver<Definition>)_code).CreateArray(mapResult.Item1, out ArrayReference mapArray);
+                // A resolved map reference is declared as an array of the map type, not as the map
+                // itself.
+                parentClass.Property(mapArray, propertyName, null, isRequired, null, null);
+                return;
+            }
+
+            // Handle map types with additional properties
+            if (schema.Kind == SchemaKind.Map && schema.AdditionalProperties != null) {
+                // Object-kind value schemas that carry Items are treated as arrays here, the same
+                // test used for array properties below.
+                SchemaDefinition? valueSchema = schema.AdditionalProperties.Schema;
+
+                if (valueSchema != null &&
+                    (valueSchema.Kind == SchemaKind.Array || (valueSchema.Kind == SchemaKind.Object && valueSchema.Items != null))) {
+
+                    SchemaDefinition? itemSchema = valueSchema.Items?.Schema;
+
+                    // Values are arrays of a resolved schema
+                    if (itemSchema != null &&
+                        !string.IsNullOrEmpty(itemSchema.Reference) &&
+                        _typeResolver.ResolvedSchemas.TryGetValue(itemSchema.Reference, out var itemReferencedSchema)) {
+
+                        ((IArrayResolver<Definition>)_code).CreateArray(itemReferencedSchema, out ArrayReference itemArray);
+                        ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), itemArray, out CodeTypeReference itemMap);
+                        ((IArrayResolver<Definition>)_code).CreateArray(itemMap, out ArrayReference itemMapArray);
+                        // Example: values that are arrays of a resolved schema S give an array of
+                        // maps from string to S[], i.e. (Record<string, S[]>)[].
+                        parentClass.Property(itemMapArray, propertyName, null, isRequired, null, null);
+                        return;
+                    }
+
+                    // Values are arrays of maps whose values are primitive arrays
+                    if (itemSchema != null && itemSchema.Kind == SchemaKind.Map && itemSchema.AdditionalProperties != null) {
+                        SchemaDefinition? nestedSchema = itemSchema.AdditionalProperties.Schema;
+
+                        if (nestedSchema != null &&
+                            (nestedSchema.Kind == SchemaKind.Array || (nestedSchema.Kind == SchemaKind.Object && nestedSchema.Items != null))) {
+
+                            SchemaDefinition? nestedItemSchema = nestedSchema.Items?.Schema;
+
+                            if (nestedItemSchema != null && nestedItemSchema.Kind == SchemaKind.Primitive) {
+                                // An unmapped primitive still yields a declaration, typed as
+                                // object.
+                                Type nestedItemType = _typeMapper.MapType(nestedItemSchema) ?? typeof(object);
+
+                                ((IArrayResolver<Definition>)_code).CreateArray(nestedItemType, out ArrayReference nestedArray);
+                                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), nestedArray, out CodeTypeReference nestedMap);
+                                ((IArrayResolver<Definition>)_code).CreateArray(nestedMap, out ArrayReference nestedMapArray);
+                                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), nestedMapArray, out CodeTypeReference outerMap);
+                                ((IArrayResolver<Definition>)_code).CreateArray(outerMap, out ArrayReference outerMapArray);
+                                // Five wrappers, innermost first: item[], map of string to item[],
+                                // that map's array, a string-keyed map of it, then the outer
+                                // array.
+                                parentClass.Property(outerMapArray, propertyName, null, isRequired, null, null);
+                                return;
+                            }
+                        }
+                    }
+                }
+
+                // Any value shape not matched above falls through here; the true flag wraps the
+                // map in an array.
+                WriteMapProperty(parentClass, propertyName, schema.AdditionalProperties, isRequired, true, false);
+                return;
+            }
+
+            // Handle array types
+            if (schema.Kind == SchemaKind.Array || (schema.Kind == SchemaKind.Object && schema.Items != null)) {
+                WriteArrayProperty(parentClass, propertyName, schema, propertyInfo.IsNullable, isRequired);
+                return;
+            }
+
+            // Handle primitive types
+            if (schema.Kind == SchemaKind.Primitive) {
+                Type? primitiveType = _typeMapper.MapType(schema);
+
+                if (primitiveType != null) {
+                    // A primitive the mapper cannot type falls out of every branch and the method
+                    // ends with no property declared.
+                    _propertyHelper.WithType(parentClass, propertyName, primitiveType, propertyInfo.IsNullable, isRequired, schemaExtraAction);
+                    return;
+                }
+            }
+        }
+        else {
+            // Handle array properties with an item type name
+            if (!string.IsNullOrEmpty(propertyInfo.ItemTypeName)) {
+                object? itemType = _nameResolver.ResolveType(propertyInfo.ItemTypeName);
+                if (itemType is Type itemSystemType) {
+                    _propertyHelper.WithType(parentClass, propertyName, itemSystemType, propertyInfo.IsNullable, isRequired, schemaExtraAction);
+                    return;
+                }
+                if (itemType is string itemTypeName) {
+                    ((IArrayResolver<Definition>)_code).CreateArray(itemTypeName, out ArrayReference itemArray);
+                    parentClass.Property(itemArray, propertyName, null, isRequired, schemaExtraAction, null);
+                    return;
+                }
+                _propertyHelper.WithType(parentClass, propertyName, typeof(object), propertyInfo.IsNullable, isRequired, schemaExtraAction);
+                return;
+            }
+
+            // Array property without an item type is an invalid openapi document
+            throw new InvalidOperationException($"Array property '{tsPropertyName}' has no item type information. This indicates incomplete type extraction from the OpenAPI schema.");
+        }
+    }
+
+    /// <summary>
+    /// Declares an array property; when no item type resolves, the property becomes object, not
+    /// object[].
+    /// </summary>
+    private void WriteArrayProperty(
+        ISchemaWriter parentClass,
+        string propertyName,
+        SchemaDefinition schema,
+        bool isNullable,
+        bool isRequired) {
+
+        ArrayReference? itemArray = ResolveArrayReference(schema);
+
+        if (itemArray != null) {
+            ((IArrayResolver<Definition>)_code).CreateArray(itemArray, out ArrayReference arrayType);
+            parentClass.Property(arrayType, propertyName, null, isRequired, null, null);
+            return;
+        }
+
+        // If a type can't be resolved, use object type
+        _propertyHelper.WithType(parentClass, propertyName, typeof(object), isNullable, isRequired, null);
+    }
+
+    /// <summary>
+    /// Returns null only when the schema or its Items is missing; otherwise it always returns an
+    /// array, using object[] as the last fallback.
+    /// </summary>
+    private ArrayReference? ResolveArrayReference(
+        SchemaDefinition? schema) {
+
+        if (schema == null || schema.Items == null) {
+            return null;
+        }
+
+        SchemaDefinition? itemSchema = schema.Items.Schema;
+
+        // 1. Nested array types
+        if (itemSchema != null) {
+            // Recurses once per nesting level, adding one array wrapper on the way back; an array
+            // of arrays of string yields string[][].
+            if (itemSchema.Kind == SchemaKind.Array || (itemSchema.Kind == SchemaKind.Object && itemSchema.Items != null)) {
+                ArrayReference? nestedArray = ResolveArrayReference(itemSchema);
+                if (nestedArray != null) {
+                    ((IArrayResolver<Definition>)_code).CreateArray(nestedArray, out ArrayReference nestedResult);
+                    return nestedResult;
+                }
+            }
+        }
+
+        // A nested array whose inner resolution returns null falls through to the checks below for
+        // this same item schema.
+        if (itemSchema != null) {
+            // 2. Primitive item types
+            if (itemSchema.Kind == SchemaKind.Primitive) {
+                Type? itemType = _typeMapper.MapType(itemSchema);
+                if (itemType != null) {
+                    ((IArrayResolver<Definition>)_code).CreateArray(itemType, out ArrayReference primitiveResult);
+                    return primitiveResult;
+                }
+            }
+            else {
+                // 3. References to resolved schemas
+                if (!string.IsNullOrEmpty(itemSchema.Reference) &&
+                    _typeResolver.ResolvedSchemas.TryGetValue(itemSchema.Reference, out var referencedSchema)) {
+
+                    ((IArrayResolver<Definition>)_code).CreateArray(referencedSchema, out ArrayReference referencedResult);
+                    return referencedResult;
+                }
+
+                // 4. References to resolved map types
+                if (itemSchema.Kind == SchemaKind.Map &&
+                    !string.IsNullOrEmpty(itemSchema.Reference) &&
+                    _typeResolver.ResolvedMaps.TryGetValue(itemSchema.Reference, out var mapResult)) {
+
+                    ((IArrayResolver<Definition>)_code).CreateArray(mapResult.Item1, out ArrayReference mapResultArray);
+                    return mapResultArray;
+                }
+
+                // 5. Map types with additional properties
+                if (itemSchema.Kind == SchemaKind.Map && itemSchema.AdditionalProperties != null) {
+                    SchemaDefinition? valueSchema = itemSchema.AdditionalProperties.Schema;
+
+                    if (valueSchema != null && valueSchema.Kind == SchemaKind.Primitive) {
+                        // Example: a map of integers becomes an array of maps from string to the
+                        // mapped integer type.
+                        Type valueType = _typeMapper.MapType(valueSchema) ?? typeof(object);
+                        ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), valueType, out CodeTypeReference primitiveMap);
+                        ((IArrayResolver<Definition>)_code).CreateArray(primitiveMap, out ArrayReference primitiveMapArray);
+                        return primitiveMapArray;
+                    }
+
+                    if (valueSchema != null &&
+                        !string.IsNullOrEmpty(valueSchema.Reference) &&
+                        _typeResolver.ResolvedSchemas.TryGetValue(valueSchema.Reference, out var valueReferencedSchema)) {
+
+                        ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), valueReferencedSchema, out CodeTypeReference referencedMap);
+                        ((IArrayResolver<Definition>)_code).CreateArray(referencedMap, out ArrayReference referencedMapArray);
+                        return referencedMapArray;
+                    }
+
+                    ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), typeof(object), out CodeTypeReference objectMap);
+                    ((IArrayResolver<Definition>)_code).CreateArray(objectMap, out ArrayReference objectMapArray);
+                    return objectMapArray;
+                }
+            }
+        }
+
+        // 6. Item type names
+        if (!string.IsNullOrEmpty(schema.Items.TypeName)) {
+            object? resolvedType = _nameResolver.ResolveType(schema.Items.TypeName);
+
+            if (resolvedType is Type type) {
+                ((IArrayResolver<Definition>)_code).CreateArray(type, out ArrayReference typeResult);
+                return typeResult;
+            }
+
+            if (resolvedType is string typeName) {
+                ((IArrayResolver<Definition>)_code).CreateArray(typeName, out ArrayReference nameResult);
+                return nameResult;
+            }
+        }
+
+        ((IArrayResolver<Definition>)_code).CreateArray(typeof(object), out ArrayReference objectResult);
+        return objectResult;
+    }
+
+    /// <summary>
+    /// Declares a string-keyed map; isMap wraps it twice in arrays, withAccessorComment once, and
+    /// otherwise it stays a bare map.
+    /// </summary>
+    private void WriteMapProperty(
+        ISchemaWriter parentClass,
+        string propertyName,
+        SchemaContext schema,
+        bool isRequired,
+        bool withAccessorComment = true,
+        bool isMap = false) {
+
+        object? resolvedType = ResolveMapValueType(schema);
+
+        // ResolveMapValueType never returns null in the shown cases, so the else branch below is
+        // reached only if that changes.
+        if (resolvedType != null) {
+
+            CodeTypeReference mapValueType;
+
+            if (resolvedType is Type type) {
+                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), type, out mapValueType);
+            }
+            else if (resolvedType is ITypeReference typeReference) {
+                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), typeReference, out mapValueType);
+            }
+            else if (resolvedType is string typeName) {
+                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), typeName, out mapValueType);
+            }
+            else {
+                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), typeof(object), out mapValueType);
+            }
+
+            if (isMap) {
+                ((IArrayResolver<Definition>)_code).CreateArray(mapValueType, out ArrayReference innerArray);
+                ((IArrayResolver<Definition>)_code).CreateArray(innerArray, out ArrayReference outerArray);
+
+                parentClass.Property(
+                    outerArray,
+                    propertyName,
+                    null,
+                    isRequired,
+                    null,
+                    null
+                );
+            }
+            else if (withAccessorComment) {
+                ((IArrayResolver<Definition>)_code).CreateArray(mapValueType, out ArrayReference arrayType);
+
+                parentClass.Property(
+                    arrayType,
+                    propertyName,
+                    null,
+                    isRequired,
+                    null,
+                    null
+                );
+            }
+            else {
+                parentClass.Property(
+                    mapValueType,
+                    propertyName,
+                    null,
+                    isRequired,
+                    null,
+                    null
+                );
+            }
+        }
+        // If a type can't be resolved, use a map of object type
+        else {
+
+            _propertyHelper.WithMapType(
+                parentClass,
+                propertyName,
+                typeof(string),
+                typeof(object),
+                false,
+                isRequired,
+                null);
+        }
+    }
+
+    /// <summary>
+    /// Returns a Type, a resolved schema, the first union entry or an array reference; the caller
+    /// switches on which one came back.
+    /// </summary>
+    private object? ResolveMapValueType(
+        SchemaContext schemaContext) {
+
+        if (schemaContext.Schema == null) {
+            // A missing value schema means values of any type.
+            return typeof(object);
+        }
+
+        SchemaDefinition schema = schemaContext.Schema;
+
+        // 1. Check primitive types
+        if (schema.Kind == SchemaKind.Primitive) {
+            return _typeMapper.MapType(schema) ?? typeof(object);
+        }
+
+        // 2. Check if schema references another schema
+        if (!string.IsNullOrEmpty(schema.Reference) &&
+            _typeResolver.ResolvedSchemas.TryGetValue(schema.Reference, out var referencedSchema)) {
+
+            // Checked before the union lookups, so the same precedence as WriteProperty applies.
+            return referencedSchema;
+        }
+
+        // 3. Check anyOf/oneOf references
+        if (schema.Kind == SchemaKind.AnyOf &&
+            !string.IsNullOrEmpty(schema.Reference) &&
+            _typeResolver.ResolvedAnyOf.TryGetValue(schema.Reference, out var anyOfType)) {
+
+            return anyOfType.Item1;
+        }
+
+        if (schema.Kind == SchemaKind.OneOf &&
+            !string.IsNullOrEmpty(schema.Reference) &&
+            _typeResolver.ResolvedOneOf.TryGetValue(schema.Reference, out var oneOfType)) {
+
+            return oneOfType.Item1;
+        }
+
+        // 4. Check array types
+        if (schema.Kind == SchemaKind.Array && schema.Items != null) {
+            // Unlike array properties, only the Array kind is accepted here; object-kind schemas
+            // with Items fall back to object.
+            return ResolveArrayReference(schema);
+        }
+
+        return typeof(object); // Fallback type
+    }
+
+}

@@ -1,0 +1,265 @@
+using System;
+using System.Linq;
+using Abstractions;
+using App.Codegen;
+using App.Files;
+using App.OpenApi.Filters;
+using App.OpenApi.Models;
+using Builders;
+
+namespace ApiClientGeneration;
+
+/// <summary>
+/// Writes dictionary properties, resolving the value type from the property's schema
+/// </summary>
+internal class UnionEmitter : ObjectParameterWriter
+{
+    private readonly ContextStore _contextStore;
+    private readonly TypeMapper _typeMapper;
+    private readonly NameResolver _nameResolver;
+    private readonly IReferenceResolver2 _referenceResolver;
+    private readonly INullablePropertyHelper _nullablePropertyHelper;
+    private readonly Definition _definition;
+
+    public UnionEmitter(
+        ContextStore contextStore,
+        TypeMapper typeMapper,
+        NameResolver nameResolver,
+        IReferenceResolver2 referenceResolver,
+        INullablePropertyHelper nullablePropertyHelper,
+        Definition definition)
+    {
+        _contextStore = contextStore;
+        _typeMapper = typeMapper;
+        _nameResolver = nameResolver;
+        _referenceResolver = referenceResolver;
+        _nullablePropertyHelper = nullablePropertyHelper;
+        _definition = definition;
+    }
+
+    /// <summary>
+    /// Branch order matters. A value schema whose display name is in typeByName is written as that
+    /// type before any kind-specific branch runs, so a registered array or map schema never reaches
+    /// those branches. Keys are always string.
+    /// </summary>
+    public void AppendProperty(ISchemaWriter writer, string propertyName, string originalName, PropertyDefinition property, bool optional)
+    {
+        // Both casts throw InvalidCastException if the definition does not implement the array and
+        // dictionary resolver interfaces.
+        var arrayResolver = (IArrayResolver<Definition>)_definition;
+        var dictionaryResolver = (IDictionaryResolver<Definition>)_definition;
+        var valueSchema = property.GetTertiary();
+
+        // With no value schema, the notes text is mapped as the value type. If there is no notes
+        // text either, this throws.
+        if (valueSchema == null)
+        {
+            if (!string.IsNullOrEmpty(property.GetNotes()))
+            {
+                Type valueType = _typeMapper.MapType(property.GetNotes(), null);
+                // Notes text that maps to no type gives an object value type.
+                dictionaryResolver.ResolveDictionary(typeof(string), valueType ?? typeof(object), out CodeTypeReference notesDictionaryType);
+                writer.AddProperty(notesDictionaryType, propertyName, null, optional, null, null);
+                return;
+            }
+
+            throw new InvalidOperationException("Dictionary property '" + originalName + "' has no value type information. This indicates incomplete type extraction from the OpenAPI schema.");
+        }
+
+        if (!string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.typeByName.ContainsKey(valueSchema.DisplayName))
+        {
+            ITypeReference knownType = _contextStore.typeByName[valueSchema.DisplayName];
+            _nullablePropertyHelper.AddDictionaryProperty(writer, propertyName, typeof(string), knownType, property.GetIsVisible(), optional, null);
+            return;
+        }
+
+        // Unions and composites are looked up in separate tables. Item1 holds the name passed on
+        // for resolution.
+        if (valueSchema.GetPaging() == SchemaKind.Union && !string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
+        {
+            WriteResolvedValueType(writer, propertyName, property, optional, _contextStore.unionMembersA[valueSchema.DisplayName].Item1);
+            return;
+        }
+
+        if (valueSchema.GetPaging() == SchemaKind.Composite && !string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.unionMembersB.ContainsKey(valueSchema.DisplayName))
+        {
+            WriteResolvedValueType(writer, propertyName, property, optional, _contextStore.unionMembersB[valueSchema.DisplayName].Item1);
+            return;
+        }
+
+        if (valueSchema.GetPaging() == SchemaKind.Array)
+        {
+            // Item type is chosen in this order: a registered display name, then a primitive
+            // mapping, then the name resolver on the name from GetArrayItemTypeName. Anything
+            // unresolved becomes object, and missing item information gives an array of object.
+            ArrayConstraints arrayConstraints = valueSchema.GetResultItem();
+            ArrayReference arrayType;
+            if (arrayConstraints?.GetOptions() != null)
+            {
+                SchemaDefinition items = arrayConstraints.GetOptions();
+                if (!string.IsNullOrEmpty(items.DisplayName) && _contextStore.typeByName.ContainsKey(items.DisplayName))
+                {
+                    arrayResolver.ResolveArray(_contextStore.typeByName[items.DisplayName], out arrayType);
+                }
+                else if (items.GetPaging() == SchemaKind.Primitive)
+                {
+                    arrayResolver.ResolveArray(_typeMapper.MapType(items) ?? typeof(object), out arrayType);
+                }
+                else
+                {
+                    object resolvedItem = _nameResolver.Resolve(GetArrayItemTypeName(valueSchema));
+                    if (resolvedItem is Type itemType)
+                        arrayResolver.ResolveArray(itemType, out arrayType);
+                    else if (resolvedItem is string itemTypeName)
+                        arrayResolver.ResolveArray(itemTypeName, out arrayType);
+                    else
+                        arrayResolver.ResolveArray(typeof(object), out arrayType);
+                }
+            }
+            else
+            {
+                arrayResolver.ResolveArray(typeof(object), out arrayType);
+            }
+
+            // The property becomes a string-keyed map whose values are arrays.
+            dictionaryResolver.ResolveDictionary(typeof(string), arrayType, out CodeTypeReference arrayDictionaryType);
+            writer.AddProperty(arrayDictionaryType, propertyName, null, optional, null, null);
+            return;
+        }
+
+        // With inner value information the result is a nested map, string to (string to inner).
+        // The inner value is a mapped primitive, a registered type, or object. Without it the
+        // result is string to object.
+        if (valueSchema.GetPaging() == SchemaKind.Map)
+        {
+            if (valueSchema.GetSorting() != null)
+            {
+                SchemaDefinition innerSchema = valueSchema.GetSorting().GetValueSchema();
+                CodeTypeReference innerType;
+                if (innerSchema != null && innerSchema.GetPaging() == SchemaKind.Primitive)
+                {
+                    dictionaryResolver.ResolveDictionary(typeof(string), _typeMapper.MapType(innerSchema) ?? typeof(object), out innerType);
+                }
+                else if (innerSchema != null && !string.IsNullOrEmpty(innerSchema.DisplayName) && _contextStore.typeByName.ContainsKey(innerSchema.DisplayName))
+                {
+                    dictionaryResolver.ResolveDictionary(typeof(string), _contextStore.typeByName[innerSchema.DisplayName], out innerType);
+                }
+                else
+                {
+                    dictionaryResolver.ResolveDictionary(typeof(string), typeof(object), out innerType);
+                }
+
+                dictionaryResolver.ResolveDictionary(typeof(string), innerType, out CodeTypeReference nestedDictionaryType);
+                writer.AddProperty(nestedDictionaryType, propertyName, null, optional, null, null);
+                return;
+            }
+
+            dictionaryResolver.ResolveDictionary(typeof(string), typeof(object), out CodeTypeReference objectDictionaryType);
+            writer.AddProperty(objectDictionaryType, propertyName, null, optional, null, null);
+            return;
+        }
+
+        if (valueSchema.GetPaging() == SchemaKind.Primitive)
+        {
+            // When the mapper returns null, no property is written for this name.
+            Type primitiveType = _typeMapper.MapType(valueSchema);
+            if (primitiveType != null)
+            {
+                _nullablePropertyHelper.AddDictionaryProperty(writer, propertyName, typeof(string), primitiveType, property.GetIsVisible(), optional, null);
+            }
+            return;
+        }
+
+        // A union is looked up three ways in turn: by its resolved schema name among the stored
+        // Item1 values, then by display name, and finally the resolved schema name is used
+        // directly.
+        if (valueSchema.GetPaging() == SchemaKind.Union)
+        {
+            _referenceResolver.ResolveTypeName(valueSchema.SourceName);
+            if (!_contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
+            {
+                string schemaName = _referenceResolver.ResolveSchemaName(valueSchema.SourceName);
+                // On a dictionary with no match, FirstOrDefault returns a default pair whose Key
+                // is null, so the key check below decides.
+                var match = _contextStore.unionMembersA.FirstOrDefault(kvp => kvp.Value.Item1 == schemaName);
+                if (!string.IsNullOrEmpty(match.Key))
+                {
+                    WriteResolvedValueType(writer, propertyName, property, optional, match.Value.Item1);
+                    return;
+                }
+            }
+
+            if (_contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
+            {
+                WriteResolvedValueType(writer, propertyName, property, optional, _contextStore.unionMembersA[valueSchema.DisplayName].Item1);
+                return;
+            }
+
+            WriteResolvedValueType(writer, propertyName, property, optional, _referenceResolver.ResolveSchemaName(valueSchema.SourceName));
+            return;
+        }
+
+        // An Any value type is written as string to object.
+        if (valueSchema.GetPaging() == SchemaKind.Any)
+        {
+            dictionaryResolver.ResolveDictionary(typeof(string), typeof(object), out CodeTypeReference anyDictionaryType);
+            writer.AddProperty(anyDictionaryType, propertyName, null, optional, null, null);
+            return;
+        }
+
+        // Every other kind goes through the resolved type name of the source name.
+        WriteResolvedValueType(writer, propertyName, property, optional, _referenceResolver.ResolveTypeName(valueSchema.SourceName));
+    }
+
+    /// <summary>
+    /// The resolver may return a Type, which goes through the nullable helper, or a name string,
+    /// which becomes a plain dictionary by name. Any other result falls back to object.
+    /// </summary>
+    private void WriteResolvedValueType(ISchemaWriter writer, string propertyName, PropertyDefinition property, bool optional, string typeName)
+    {
+        object resolved = _nameResolver.Resolve(typeName);
+        if (resolved is Type valueType)
+        {
+            _nullablePropertyHelper.AddDictionaryProperty(writer, propertyName, typeof(string), valueType, property.GetIsVisible(), optional, null);
+            return;
+        }
+
+        if (resolved is string valueTypeName)
+        {
+            ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), valueTypeName, out CodeTypeReference dictionaryType);
+            writer.AddProperty(dictionaryType, propertyName, null, optional, null, null);
+            return;
+        }
+
+        _nullablePropertyHelper.AddDictionaryProperty(writer, propertyName, typeof(string), typeof(object), property.GetIsVisible(), optional, null);
+    }
+
+    /// <summary>
+    /// Priority: a primitive item gives its source name, a registered item its resolved type name,
+    /// and a known union item its stored name. Otherwise the code text is used, and with none of
+    /// these the result is "object".
+    /// </summary>
+    private string? GetArrayItemTypeName(SchemaDefinition schema)
+    {
+        if (schema?.GetResultItem() == null)
+            return "object";
+
+        if (schema.GetResultItem().GetOptions() != null)
+        {
+            SchemaDefinition items = schema.GetResultItem().GetOptions();
+            if (items.GetPaging() == SchemaKind.Primitive)
+                return items.SourceName;
+
+            if (!string.IsNullOrEmpty(items.DisplayName) && _contextStore.typeByName.ContainsKey(items.DisplayName))
+                return _referenceResolver.ResolveTypeName(items.SourceName);
+
+            if (items.GetPaging() == SchemaKind.Union && !string.IsNullOrEmpty(items.DisplayName) && _contextStore.unionMembersA.ContainsKey(items.DisplayName))
+                return _contextStore.unionMembersA[items.DisplayName].Item1;
+        }
+
+        if (!string.IsNullOrEmpty(schema.GetResultItem().GetCode()))
+            return schema.GetResultItem().GetCode();
+
+        return "object";
+    }
+}

@@ -1,0 +1,25 @@
+using SimpleServiceProvider;
+using App.Codegen;
+
+namespace App.Bootstrap
+{
+    static class ServiceRegistration
+    {
+        /// <summary>
+        /// Registers the services of the React client generator.
+        /// </summary>
+        public static void RegisterServices(ServiceProvider services)
+        {
+            // Shared schema services are registered first, before the React-specific generators.
+            SchemaServicesRegistration.RegisterSchemaServices(
+                services);
+            services.Add<IApiClientGenerator, ApiClientGenerator>();
+            services.Add<IModelsGenerator, ModelsGenerator>();
+            services.Add<IHooksGenerator, HooksGenerator>();
+            services.Add<IOperationsWriter, OperationsWriter>();
+            services.Add<IHttpUtilsGenerator, HttpUtilsGenerator>();
+            services.Add<IApiConfigGenerator, ApiConfigGenerator>();
+            services.Add<ITemplateReferenceService, TemplateReferenceService>();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+#nullable enable
+
+namespace App.Codegen;
+
+using App.Bootstrap;
+using Abstractions;
+
+
+/// <summary>
+/// The two checks are separate members. Nothing here makes one the negation of the other.
+/// </summary>
+interface TemplateBase : ITemplateAware
+{
+    bool IsIncluded(OperationModel operation);
+    bool IsExcluded(OperationModel operation);
+}

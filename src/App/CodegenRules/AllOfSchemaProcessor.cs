@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using App.Bootstrap;
+using App.Codegen;
+using App.OpenApi.Models;
+using Microsoft.OpenApi.Models;
+
+namespace App.CodegenRules
+{
+    /// <summary>
+    /// Flattens an allOf schema into one object type: referenced parts become base types and inline
+    /// parts contribute properties and required names.
+    /// </summary>
+    internal class AllOfSchemaProcessor : SchemaTypeMapperBase
+    {
+        public override int MaxDepth => 90;
+
+        public AllOfSchemaProcessor(GenerationOptions options, ISchemaClassifier type, SchemaHelper item) : base(options, type, item) {}
+
+        public override bool ShouldEmitSchema(string identifier, Microsoft.OpenApi.Models.OpenApiSchema schema) => schema.AllOf?.Count > 0;
+
+        public override void GenerateSchema(string identifier, Microsoft.OpenApi.Models.OpenApiSchema schema)
+        {
+            var schemaRef = BuildSchemaRef(identifier, schema);
+            var expandableFields = GetExpandableFields(schema);
+            var properties = ResolvePropertyType(schema, schemaRef, expandableFields);
+            var baseTypes = new List<string>();
+            // Seeded from the outer schema so its own required names survive; the set drops
+            // duplicates repeated across parts.
+            var currentRequired = new HashSet<string>(schema.Required ?? Enumerable.Empty<string>());
+            if (schema.AllOf != null)
+            {
+                foreach (var part in schema.AllOf)
+                {
+                    // A referenced part adds no properties here; its members come through the base
+                    // type list instead.
+                    if (part.Reference != null)
+                    {
+                        var baseType = part.Reference.ReferenceV3 ?? SchemaUtility.FormatReference(part.Reference.Type, part.Reference.Id);
+                        baseTypes.Add(baseType);
+                    }
+                    else if (part.Properties != null)
+                    {
+                        foreach (var kvp in ResolvePropertyType(part, schemaRef, expandableFields))
+                        {
+                            // The first definition of a property name wins; a later part can only
+                            // raise it to required, never lower it or replace its type.
+                            if (!properties.ContainsKey(kvp.Key))
+                            {
+                                properties[kvp.Key] = kvp.Value;
+                                continue;
+                            }
+
+                            if (kvp.Value.IsRequired())
+                            {
+                                properties[kvp.Key].SetRequired(true);
+                            }
+                        }
+
+                        // Required names from inline parts are merged even when no property of
+                        // that name was seen in any part.
+                        if (part.Required != null)
+                        {
+                            foreach (var required in part.Required)
+                            {
+                                currentRequired.Add(required);
+                            }
+                        }
+                    }
+                }
+            }
+
+            var objectSchema = new ObjectSchema
+            {
+                Properties = properties,
+                Required = currentRequired.ToList()
+            };
+            objectSchema.IncludeMetadata(IsDictionaryAllowed(schema));
+            objectSchema.IncludeMetadata(GetAdditionalPropertiesType(schema));
+            objectSchema.IncludeMetadata(schema.MinProperties);
+            objectSchema.IncludeMaxProperties(schema.MaxProperties);
+            objectSchema.IncludeMetadata(ToAnyValue(schema.Default));
+            objectSchema.IncludeMetadata(schema.Nullable);
+            objectSchema.IncludeMetadata(BuildDiscriminator(schema));
+            // Base types are in allOf order, so reordering allOf changes their order in the
+            // generated type.
+            objectSchema.BaseTypes = baseTypes;
+            var entry = objectSchema;
+            var definition = new SchemaDefinition { SchemaRef = schemaRef, Name = identifier };
+            definition.Apply(SchemaKind.Object);
+            definition.Apply(entry);
+            // Registered under the schema's own identifier with the object kind, whatever kind the
+            // referenced parts have.
+            TypeRegistry.Register(identifier, definition, schema);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using App.Extensions;
+using System;
+
+namespace App.Files
+{
+
+    /// <inheritdoc />
+    internal class FileChangeNotifier : IFileChangeNotifier
+    {
+        /// <inheritdoc />
+        public event EventHandler Changed;
+
+        /// <inheritdoc />
+        public void Watch(string path)
+        {
+            System.IO.FileInfo file = new System.IO.FileInfo(path);
+            string directory = file.Directory?.FullName;
+            string name = file.Name;
+            // A path whose FileInfo has no directory is ignored, and nothing is watched.
+            if (directory != null)
+            {
+                Watcher.Path = directory;
+                Watcher.Filter = name;
+                // Created is handled as well as Changed, so a file that appears after Watch also
+                // raises Changed.
+                Watcher.Created += OnFileChanged;
+                Watcher.Changed += OnFileChanged;
+                Watcher.EnableRaisingEvents = true;
+            }
+        }
+
+        private void OnFileChanged(object sender, System.IO.FileSystemEventArgs e)
+        {
+            // Handlers get no path or change kind, only EventArgs.Empty.
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// One watcher is shared by all instances. Each Watch call repoints it and adds the
+        /// handlers again, so OnFileChanged runs once per subscription.
+        /// </summary>
+        private static readonly System.IO.FileSystemWatcher Watcher = new System.IO.FileSystemWatcher();
+    }
+
+}

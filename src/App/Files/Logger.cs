@@ -1,0 +1,35 @@
+using Annotations;
+using App.Extensions;
+
+namespace App.Files
+{
+    internal class Logger : ILogger
+    {
+        private readonly ContextRegistration _generationOptions;
+
+        public Logger(ContextRegistration generationOptions)
+        {
+            _generationOptions = generationOptions;
+        }
+
+        /// <summary>
+        /// Debug-flagged messages are dropped unless debug is on. Nothing is written when LogAction
+        /// is null.
+        /// </summary>
+        public void LogInfo(string message, bool isDebug = false)
+        {
+            if (!isDebug || _generationOptions.IsDebug())
+            {
+                _generationOptions.LogAction?.Invoke("[EvteNia] " + message);
+            }
+        }
+
+        public void LogWarning(string message, bool isDebug = false)
+        {
+            if (!isDebug || _generationOptions.IsDebug())
+            {
+                _generationOptions.LogAction?.Invoke("[EvteNia] ⚠ " + message);
+            }
+        }
+    }
+}

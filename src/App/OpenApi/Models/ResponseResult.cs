@@ -1,0 +1,35 @@
+namespace App.OpenApi.Models;
+
+internal class ResponseResult
+{
+    private ResponseEntry _schema = new ResponseEntry();
+    private bool _isFlagged;
+
+    public ResponseEntry GetSchema()
+    {
+        return this._schema;
+    }
+
+    public void SetSchema(ResponseEntry schema)
+    {
+        this._schema = schema;
+    }
+
+    /// <summary>
+    /// Returns the entry's nullable flag unchanged. Throws if SetSchema was given null.
+    /// </summary>
+    public bool IsSchemaRequired()
+    {
+        return this.GetSchema().GetIsNullable();
+    }
+
+    public bool GetIsFlagged()
+    {
+        return this._isFlagged;
+    }
+
+    public void SetIsFlagged(bool isFlagged)
+    {
+        this._isFlagged = isFlagged;
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using Annotations;
+using App.Extensions;
+using App.Files;
+
+namespace App.PropertyTracking
+{
+    /// <summary>
+    /// Fluent builder that mutates the given TypeRule in place. Each Add appends, and duplicates
+    /// are kept.
+    /// </summary>
+    internal class ConstructorRuleBuilder : IConstructorRuleBuilder
+    {
+        private readonly TypeRule rule;
+
+        public ConstructorRuleBuilder(TypeRule rule) => this.rule = rule;
+
+        public IConstructorRuleBuilder AddNamePattern(string name)
+        {
+            rule.GetNames().Add(new NamedEntry(name));
+            return this;
+        }
+
+        /// <summary>
+        /// The pattern is registered twice: as a matcher and as the source of a regex replacement.
+        /// </summary>
+        public IConstructorRuleBuilder AddNamePatternWithMapping(string name, string replacement)
+        {
+            rule.GetNames().Add(new NamedEntry(name));
+            rule.GetNameMappings().Add(new RegexReplacement(name, replacement));
+            return this;
+        }
+
+        public IConstructorRuleBuilder AddTypePredicate(Func<Type, bool> predicate)
+        {
+            rule.GetPredicates().Add(predicate);
+            return this;
+        }
+
+        public IConstructorRuleBuilder AddNameMapping(string name, string replacement)
+        {
+            rule.GetNameMappings().Add(new RegexReplacement(name, replacement));
+            return this;
+        }
+
+        public IConstructorRuleBuilder AddExcludedNamePattern(string name)
+        {
+            rule.GetExcludedNames().Add(new NamedEntry(name));
+            return this;
+        }
+
+        public IConstructorRuleBuilder AddExcludedNamePatternWithMapping(string name, string replacement)
+        {
+            rule.GetExcludedNames().Add(new NamedEntry(name));
+            rule.GetExcludedNameMappings().Add(new RegexReplacement(name, replacement));
+            return this;
+        }
+
+        public IConstructorRuleBuilder AddExcludedNameMapping(string name, string replacement)
+        {
+            rule.GetExcludedNameMappings().Add(new RegexReplacement(name, replacement));
+            return this;
+        }
+
+        /// <summary>
+        /// Setting EnableWhen moves the rule into the first pass of FilterTypes. There its patterns
+        /// only narrow the types its predicate claims. Returns void, so it must end a chain.
+        /// </summary>
+        public void SetTypePredicate(Func<Type, bool> predicate)
+        {
+            rule.SetEnableWhen(predicate);
+        }
+    }
+}

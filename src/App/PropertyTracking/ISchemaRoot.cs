@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using App.Extensions;
+using Builders;
+
+namespace App.PropertyTracking;
+
+/// <summary>
+/// Holds the given lists by reference. readonly blocks reassignment, not adding or removing items.
+/// </summary>
+internal abstract class ISchemaRoot(List<ItemResolution> properties, List<CodeItem> relations, String ownerName)
+    : IDefinitionBase
+{
+    public readonly List<ItemResolution> properties = properties;
+    public readonly List<CodeItem> relations = relations;
+    protected readonly String ownerName = ownerName;
+}
