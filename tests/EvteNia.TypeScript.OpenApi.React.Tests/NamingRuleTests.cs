@@ -1,0 +1,25 @@
+using App.Bootstrap;
+using Annotations;
+using Xunit;
+
+namespace EvteNia.TypeScript.OpenApi.React.Tests
+{
+    public class NamingRuleTests
+    {
+        [Theory]
+        [InlineData("XMLParser", "xml-parser")]
+        [InlineData("userId", "user-id")]
+        [InlineData("pet store_API", "pet-store-api")]
+        [InlineData("name_", "name-")]
+        public void KebabCaseSplitsWordsAndAcronyms(string input, string expected)
+        {
+            Assert.Equal(expected, KebabCaseHelper.ToKebabCase(input));
+        }
+
+        [Fact]
+        public void ComparisonsAreSpelledOutLongestFirst()
+        {
+            Assert.Equal("aLessThanOrEqualbGreaterThanc", Sanitizer.SpellOutComparisons("a<=b>c"));
+        }
+    }
+}
