@@ -172,7 +172,7 @@ namespace Abstractions
             AngularOptions angularOptions = Options as AngularOptions;
             // This applies only when the resolved options are AngularOptions, and it must come
             // after Diagnostics is resolved from Services.
-            if (angularOptions != null) Diagnostics.feb(angularOptions.eea());
+            if (angularOptions != null) Diagnostics.IsRequired = angularOptions.UseAuthentication();
             ProcessSpecification(specification);
             // OnExtracted and OnLoaded run after all emitters and the generation runner have
             // finished, in that order.
@@ -190,24 +190,24 @@ namespace Abstractions
             }
 
             // Both branches require openApiOptions to be non-null, so a null options object always
-            // takes the direct-load path below. When either gho or ghp is set, the source is first
+            // takes the direct-load path below. When either filter is set, the source is first
             // resolved to raw text and loaded with a settings bag instead of the source string.
-            if (openApiOptions != null && openApiOptions.gho != null || openApiOptions != null && openApiOptions.ghp != null)
+            if (openApiOptions != null && openApiOptions.OperationFilter != null || openApiOptions != null && openApiOptions.HeaderFilter != null)
             {
                 string content = ReadSource(openApiSource);
                 ItemBag bag = new ItemBag();
                 // The bag receives three items in a fixed order: the flag from the options, then
-                // gho, then ghp.
-                bag.dyh(openApiOptions.__nabfbd10daf8965c8860b3582());
-                bag.dyh(openApiOptions.gho);
-                bag.dyh(openApiOptions.ghp);
+                // the operation filter, then the header filter.
+                bag.SetEnabled(openApiOptions.IsEnabled);
+                bag.SetOperationFilter(openApiOptions.OperationFilter);
+                bag.SetHeaderFilter(openApiOptions.HeaderFilter);
                 ItemBag settings = bag;
                 return OpenApiLoader.Load(content, settings);
             }
 
             // With no options the flag defaults to false, and the raw source string goes to
             // OpenApiLoader.Load unchanged.
-            bool flag = openApiOptions != null ? openApiOptions.__nabfbd10daf8965c8860b3582() : false;
+            bool flag = openApiOptions != null ? openApiOptions.IsEnabled : false;
             return OpenApiLoader.Load(openApiSource, flag);
         }
 
@@ -227,11 +227,11 @@ namespace Abstractions
                 // come from the loader's own Services. Services has not been created yet when
                 // ExtractDocument runs.
                 SimpleServiceProvider.ServiceProvider provider = new SimpleServiceProvider.ServiceProvider();
-                ServiceRegistration.RegisterServices(provider, null);
+                App.OpenApi.Models.ServiceRegistration.RegisterServices(provider, null);
                 IHttpDocumentReader reader = provider.Get<IHttpDocumentReader>();
                 // Blocks on the asynchronous read, so this call holds the calling thread until the
                 // download finishes or fails.
-                return reader.__nabfbd10daf8965c8860b3582(uri.ToString()).GetAwaiter().GetResult();
+                return reader.ReadAsync(uri.ToString()).GetAwaiter().GetResult();
             }
 
             // A .json, .yaml or .yml ending, or a rooted path, is treated as a definite file
@@ -301,38 +301,38 @@ namespace Abstractions
         private void ProcessSpecification(ApiSpecification specification)
         {
             List<SchemaDefinition> schemas = specification.GetSegments();
-            IOperationRegistry registry = Services.Get<IOperationRegistry>();
+            App.Files.IOperationRegistry registry = Services.Get<App.Files.IOperationRegistry>();
             // Emitters always receive AngularOptions. When the options are of another type, a
             // default instance is used instead.
             AngularOptions angularOptions = (Options as AngularOptions) ?? new AngularOptions();
             // Order matters: models and enums are emitted before types are collected. The
             // collected TypesStream is recorded in Diagnostics and then handed to the definition
             // writer.
-            Services.Get<IModelEmitter>().__nabfbd10daf8965c8860b3582(Context, schemas);
-            Services.Get<IEnumEmitter>().__nabfbd10daf8965c8860b3582(Context, schemas, angularOptions);
-            ITypeCollector typeCollector = Services.Get<ITypeCollector>();
-            TypesStream = typeCollector.__nabfbd10daf8965c8860b3582(Context, schemas);
-            Diagnostics.fed(TypesStream);
-            OperationsStream = registry.fyq(Context, schemas, angularOptions);
+            Services.Get<IModelEmitter>().GenerateSchemas(Context, schemas);
+            Services.Get<IEnumEmitter>().EmitEnums(Context, schemas, angularOptions);
+            IComponentExtractor typeCollector = Services.Get<IComponentExtractor>();
+            TypesStream = typeCollector.ExtractRootType(Context, schemas);
+            Diagnostics.PrimaryType = TypesStream;
+            OperationsStream = registry.BuildDefinition(Context, schemas, angularOptions);
             ITypeDefinitionWriter definitionWriter = Services.Get<ITypeDefinitionWriter>();
-            ModelsStream = definitionWriter.__nabfbd10daf8965c8860b3582(Context, schemas, angularOptions, TypesStream);
+            ModelsStream = definitionWriter.EmitDefinition(Context, schemas, angularOptions, TypesStream);
             // The two streams are cross-subscribed only when both exist. Each forwards emitted
             // items into the other.
             if (OperationsStream != null && ModelsStream != null)
             {
-                ((ISubscribable<ExtractedItem>)ModelsStream.__nabfbd10daf8965c8860b3582()).__nabfbd10daf8965c8860b3582(new Action<IEmitArgs>(ForwardToOperations));
-                ((ISubscribable<ExtractedItem>)OperationsStream.__nabfbd10daf8965c8860b3582()).__nabfbd10daf8965c8860b3582(new Action<IEmitArgs>(ForwardToModels));
+                ((ISubscribable<ExtractedItem>)ModelsStream.GetHandler()).Configure(new Action<IEmitArgs>(ForwardToOperations));
+                ((ISubscribable<ExtractedItem>)OperationsStream.GetHandler()).Configure(new Action<IEmitArgs>(ForwardToModels));
             }
 
             // The type writer runs only when the registry produced an operations stream.
             if (OperationsStream != null)
             {
-                Services.Get<ITypeWriter>().__nabfbd10daf8965c8860b3582(registry.ghn);
+                Services.Get<ITypeWriter>().WriteDictionaryTypes(registry.ResolvedTypes);
             }
 
             // The generation runner always runs last, even when neither stream exists.
-            Services.Get<IGenerationRunner>().__nabfbd10daf8965c8860b3582();
-            Services.Get<IOpenApiReader>();
+            Services.Get<IGenerationRunner>().Run();
+            Services.Get<SymbolResolver>();
         }
 
         protected OpenApiLoaderBase()
@@ -341,12 +341,12 @@ namespace Abstractions
 
         private void ForwardToOperations(IEmitArgs args)
         {
-            ((IFilterSink<IEmitArgs>)args).__nabfbd10daf8965c8860b3582(OperationsStream);
+            ((IFilterSink<IEmitArgs>)args).Add(OperationsStream);
         }
 
         private void ForwardToModels(IEmitArgs args)
         {
-            ((IFilterSink<IEmitArgs>)args).__nabfbd10daf8965c8860b3582(ModelsStream);
+            ((IFilterSink<IEmitArgs>)args).Add(ModelsStream);
         }
     }
 
@@ -355,35 +355,35 @@ namespace Abstractions
         public static void RegisterCoreServices(SimpleServiceProvider.ServiceProvider provider)
         {
             provider.Add<ContextStore>();
-            provider.Add<IClientGenerator, ClientGenerator>();
+            provider.Add<OperationConverter>();
             provider.Add<IReferenceResolver2, ReferenceResolver>();
             provider.Add<INullablePropertyHelper, TypeReferenceWriter>();
-            provider.Add<IOpenApiReader, SchemaTypeMapper>();
-            provider.Add<IOpenApiSettings, ReferenceTypeBuilder>();
+            provider.Add<SymbolResolver, SchemaTypeMapper>();
+            provider.Add<IReferenceTypeBuilder, ReferenceTypeBuilder>();
             provider.Add<ISchemaMapper, UnionTypeResolver>();
             provider.Add<OperationGrouper>();
-            provider.Add<IOperationRegistry>();
+            provider.Add<App.Files.IOperationRegistry>();
             provider.Add<IPathParser, PathParser>();
             provider.Add<ICaseConverter, CaseConverter>();
             provider.Add<IResponseParser, ResponseParser>();
             provider.Add<IRequestBodyParser, RequestBodyParser>();
             provider.Add<IComponentParser, ComponentParser>();
-            provider.Add<TypeNameResolver>();
+            provider.Add<OpenApiReact.TypeNameResolver>();
             provider.Add<IEnumEmitter, SchemaEnumEmitter>();
             provider.Add<IClientWriter, ClientWriter>();
             provider.Add<IFileWriter, FileWriter>();
             provider.Add<IModelEmitter, ModelEmitter>();
-            provider.Add<ITypeCollector, TypeCollector>();
+            provider.Add<IComponentExtractor, TypeCollector>();
             provider.Add<ITypeWriter, DictionaryTypesWriter>();
-            provider.Add<IAuthEmitter, CycleDetector>();
+            provider.Add<ICycleDetector, CycleDetector>();
             provider.Add<ITypeReferenceResolver, ServerEmitter>();
-            provider.Add<IExtractedTypeMapper, ItemResolver>();
+            provider.Add<IExtractedTypeMapper, ApiClientGeneration.ItemResolver>();
             provider.Add<ITypeEmitter, ResponseEmitter>();
-            provider.Add<IDocumentLoader, UnionNameResolver>();
+            provider.Add<IUnionNameResolver, UnionNameResolver>();
             provider.Add<ITypeDefinitionWriter, TypeDefinitionWriter>();
             provider.Add<IIdentifierEscaper, IdentifierQuoter>();
             provider.Add<TypeMapper, StringFormatter>();
-            provider.Add<NameResolver, NameNormalizer>();
+            provider.Add<ApiClientGeneration.NameResolver, NameNormalizer>();
             provider.Add<IKnownReferenceCheck, KnownReferenceMatcher>();
             provider.Add<IDocumentationWriter, DocumentationWriter>();
             // A logger registered earlier is kept. FeatureFlags is registered as ILogger only when
@@ -403,7 +403,7 @@ namespace Abstractions
             provider.Add<ArrayParameterWriter, PropertyTypeWriter>();
             provider.Add<ObjectParameterWriter, UnionEmitter>();
             provider.Add<PrimitiveParameterWriter, ProjectWriter>();
-            provider.Add<IOperationProcessor, OperationParameterWriter>();
+            provider.Add<ApiClientGeneration.IOperationProcessor, OperationParameterWriter>();
             provider.Add<IGenerationRunner, GenerationRunner>();
             provider.Add<IPostProcessor, EmptyStateHook>();
         }

@@ -42,7 +42,7 @@ internal class ContextStore
         return node;
     }
 
-    public ArrayReference GetArrayType(Definition definition, ITypeReference elementType)
+    public ArrayReference GetArrayType(Definition definition, Builders.ITypeReference elementType)
     {
         // The key is the element type's hash code, e.g. 42 gives "array_42". A hit returns the
         // stored reference and does not build through the definition again.
@@ -53,13 +53,13 @@ internal class ContextStore
             return cached;
         }
 
-        ((IArrayResolver<Definition>)definition).List(elementType, out var arrayType);
+        ((IArrayResolver<Definition>)definition).CreateArray(elementType, out var arrayType);
         arrayCache[key] = arrayType;
 
         return arrayType;
     }
 
-    public CodeTypeReference GetDictionaryType(Definition definition, ITypeReference keyType, ITypeReference valueType)
+    public CodeTypeReference GetDictionaryType(Definition definition, Builders.ITypeReference keyType, Builders.ITypeReference valueType)
     {
         // The key joins both hash codes, e.g. key 1 and value 2 give "dict_1_2".
         var key = $"dict_{keyType.GetHashCode()}_{valueType.GetHashCode()}";
@@ -69,7 +69,7 @@ internal class ContextStore
             return cached;
         }
 
-        ((IDictionaryResolver<Definition>)definition).Map(keyType, valueType, out var dictionaryType);
+        ((IDictionaryResolver<Definition>)definition).ResolveDictionary(keyType, valueType, out var dictionaryType);
         dictionaryCache[key] = dictionaryType;
 
         return dictionaryType;
@@ -77,7 +77,7 @@ internal class ContextStore
 
     public readonly Dictionary<SchemaDefinition, IScriptWriter> nodeCache = new();
 
-    public readonly Dictionary<string, ITypeReference> typeByName = new();
+    public readonly Dictionary<string, Builders.ITypeReference> typeByName = new();
 
     public readonly Dictionary<string, Endpoint> schemaTypes = new();
 

@@ -23,7 +23,7 @@ namespace Abstractions
 			visitedTypes ??= new System.Collections.Generic.HashSet<string>();
 
 			// Get a unique identifier for this type
-			string typeId = type.Pointer ?? type.Name ?? System.Guid.NewGuid().ToString();
+			string typeId = type.DisplayName ?? type.Name ?? System.Guid.NewGuid().ToString();
 
 			// Already visited this type - avoid infinite recursion
 			if (visitedTypes.Contains(typeId))
@@ -33,9 +33,9 @@ namespace Abstractions
 			visitedTypes.Add(typeId);
 
 			// If this is an array type with items
-			if (type.Kind == SchemaKind.Array && type.Items != null)
+			if (type.Kind == SchemaKind.Array && type.GetResultItem() != null)
 			{
-				var itemType = type.Items.ResolveInlineSchema();
+				var itemType = type.GetResultItem().GetOptions();
 				if (itemType != null)
 				{
 					// An array whose items are themselves arrays gets a "[]." prefix per nested
@@ -61,9 +61,9 @@ namespace Abstractions
 			// If this is an object with properties
 			if (type.Kind == SchemaKind.Object)
 			{
-				if (type.ObjectSchema?.Properties != null)
+				if (type.GetReport()?.Properties != null)
 				{
-					foreach (System.Collections.Generic.KeyValuePair<string, PropertyDefinition> property in type.ObjectSchema.Properties)
+					foreach (System.Collections.Generic.KeyValuePair<string, PropertyDefinition> property in type.GetReport().Properties)
 					{
 						string propName = property.Key;
 						PropertyDefinition propType = property.Value;
@@ -78,17 +78,17 @@ namespace Abstractions
 								dependencies.Add(propName);
 							}
 							// Handle array property types
-							else if (propType.IsArray && propType.ItemSchema != null)
+							else if (propType.IsArray && propType.GetSecondary() != null)
 							{
 								// Handle possible multi-dimensional arrays by walking down the item types
-								SchemaDefinition itemType = propType.ItemSchema;
+								SchemaDefinition itemType = propType.GetSecondary();
 								string arrayNotation = propName + "[]";
 
 								// Check for nested arrays - handle [][] and deeper nesting
-								while ((itemType.Kind == SchemaKind.Array || itemType.Items != null) && itemType.Items?.ResolveInlineSchema() != null)
+								while ((itemType.Kind == SchemaKind.Array || itemType.GetResultItem() != null) && itemType.GetResultItem()?.GetOptions() != null)
 								{
 									arrayNotation += "[]";
-									itemType = itemType.Items.ResolveInlineSchema();
+									itemType = itemType.GetResultItem().GetOptions();
 								}
 
 								// Get date paths from the base item type
@@ -105,9 +105,9 @@ namespace Abstractions
 								}
 							}
 							// Handle complex object types
-							else if (propType.Schema != null && propType.Schema.Kind == SchemaKind.Object)
+							else if (propType.GetPrimary() != null && propType.GetPrimary().Kind == SchemaKind.Object)
 							{
-								var propDeps = CollectDatePaths(propType.Schema, visitedTypes);
+								var propDeps = CollectDatePaths(propType.GetPrimary(), visitedTypes);
 								foreach (var dep in propDeps)
 								{
 									dependencies.Add($"{propName}.{dep}");
@@ -137,7 +137,7 @@ namespace Abstractions
 			if (title == "date" || title == "datetime")
 				return true;
 				
-			return type.Schema != null && IsDateSchema(type.Schema);
+			return type.GetPrimary() != null && IsDateSchema(type.GetPrimary());
 		}
 
 		/// <summary>
@@ -148,7 +148,7 @@ namespace Abstractions
 			if (type.Kind != SchemaKind.Primitive || type.Primitive == null)
 				return false;
 			
-			var format = type.Primitive.Format?.ToLowerInvariant();
+			var format = type.Primitive.GetFormat()?.ToLowerInvariant();
 			return format == "date" || format == "date-time" || format == "datetime";
 		}
 	}

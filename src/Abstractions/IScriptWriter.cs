@@ -11,7 +11,7 @@ namespace Abstractions
     internal class IScriptWriter
     {
         private SchemaDefinition record;
-        private ITypeReference resolver;
+        private Builders.ITypeReference resolver;
         private Endpoint transport;
         private TypeDescriptor formatter;
         private IValueHolder provider;
@@ -25,12 +25,12 @@ namespace Abstractions
             set { record = value; }
         }
 
-        public ITypeReference GetResolver()
+        public Builders.ITypeReference GetResolver()
         {
             return resolver;
         }
 
-        public void SetResolver(ITypeReference value)
+        public void SetResolver(Builders.ITypeReference value)
         {
             resolver = value;
         }
@@ -117,31 +117,31 @@ namespace Abstractions
         /// </summary>
         public bool IsCompleted()
         {
-            return GetStatus() == SchemaKind.Completed;
+            return GetStatus() == SchemaKind.Primitive;
         }
         public bool IsQueued()
         {
-            return GetStatus() == SchemaKind.Queued;
+            return GetStatus() == SchemaKind.ConstrainedPrimitive;
         }
         public bool IsRunning()
         {
-            return GetStatus() == SchemaKind.Running;
+            return GetStatus() == SchemaKind.Enumeration;
         }
         public bool IsFailed()
         {
-            return GetStatus() == SchemaKind.Failed;
+            return GetStatus() == SchemaKind.Array;
         }
         public bool IsCanceled()
         {
-            return GetStatus() == SchemaKind.Canceled;
+            return GetStatus() == SchemaKind.Object;
         }
         public bool IsPaused()
         {
-            return GetStatus() == SchemaKind.Paused;
+            return GetStatus() == SchemaKind.Union;
         }
         public bool IsPending()
         {
-            return GetStatus() == SchemaKind.Pending;
+            return GetStatus() == SchemaKind.Intersection;
         }
 
     }

@@ -22,6 +22,8 @@ namespace Abstractions {
         
         public bool IsArray { get; set; }
         
+        public bool IsIntersection { get; set; }
+        
         public ITypeReference Parent { get; set; }
         
         public ITypeReference Child { get; set; }

@@ -16,7 +16,7 @@ internal class OperationConverter
     private readonly ContextStore contextStore;
     private readonly SymbolResolver symbolResolver;
     private readonly Definition definition;
-    private readonly IOpenApiSettings settings;
+    private readonly IReferenceTypeBuilder settings;
     private readonly IPathParser pathParser;
     private readonly ICaseConverter caseConverter;
     private readonly IResponseParser responseParser;
@@ -29,7 +29,7 @@ internal class OperationConverter
         ContextStore contextStore,
         SymbolResolver symbolResolver,
         Definition definition,
-        IOpenApiSettings settings,
+        IReferenceTypeBuilder settings,
         IPathParser pathParser,
         ICaseConverter caseConverter,
         IResponseParser responseParser,
@@ -91,7 +91,7 @@ internal class OperationConverter
         operationModel.Path = operation.GetGroupName() ?? string.Empty;
         // An empty or null converted tag falls back to "Default". Line 95 repeats this expression
         // and must stay the same.
-        operationModel.SetUserAgent(caseConverter.ToKebabCaseLower(operation.ServiceTag) ?? "Default");
+        operationModel.SetUserAgent(caseConverter.ToPascalName(operation.ServiceTag) ?? "Default");
         operationModel.SetHeaders(ConvertParameters(operation.GetParameterList(), typeImports));
         operationModel.Body = ConvertRequestBody(operation, typeImports);
         // Must run before SetOptions. The union and alias sets it fills are copied by ToList
@@ -99,7 +99,7 @@ internal class OperationConverter
         operationModel.SetCredentials(ConvertReturnType(operation.GetRequestBody(), typeImports, unionTypeImports, aliasTypeImports));
         operationModel.SetOptions(new Dictionary<string, object>
         {
-            ["ServiceName"] = caseConverter.ToKebabCaseLower(operation.ServiceTag) ?? "Default",
+            ["ServiceName"] = caseConverter.ToPascalName(operation.ServiceTag) ?? "Default",
             ["MethodName"] = operation.OperationId ?? GetMethodName(operation),
             ["UnionTypeImports"] = unionTypeImports.ToList(),
             ["AliasTypeImports"] = aliasTypeImports.ToList()
@@ -135,7 +135,7 @@ internal class OperationConverter
         return parameters
             .Select(parameter =>
             {
-                var writer = symbolResolver.Resolve(parameter.GetSchemaInfo());
+                var writer = symbolResolver.ResolveReference(parameter.GetSchemaInfo());
                 if (writer?.GetFormatter() != null)
                 {
                     typeImports.Add(writer.GetFormatter());
@@ -162,22 +162,22 @@ internal class OperationConverter
                         // its import, then bare name.
                         if (schemaRef != null)
                         {
-                            root.Set("$type", w => w.Write("$type", schemaRef));
+                            root.Configure("$type", w => w.AddPlaceholder("$type", schemaRef));
                             return;
                         }
                         if (systemType != null)
                         {
-                            root.Set("$type", w => w.Write("$type", systemType));
+                            root.Configure("$type", w => w.AddPlaceholder("$type", systemType));
                             return;
                         }
                         if (!string.IsNullOrEmpty(typeName))
                         {
                             if (customValue is TypeDescriptor importType)
                             {
-                                root.Set("$type", w => w.Write("$type", typeName, new[] { importType }));
+                                root.Configure("$type", w => w.AddPlaceholder("$type", typeName, new[] { importType }));
                                 return;
                             }
-                            root.Set(typeName, w => { });
+                            root.Configure(typeName, w => { });
                         }
                     }, out var fallbackType);
 
@@ -239,7 +239,7 @@ internal class OperationConverter
                         {
                             var arrayType = contextStore.GetArrayType(definition, itemWriter.GetResolver());
                             ((ITypeRegistry<Definition>)definition).Build(
-                                root => root.Set("$arrayType", w => w.Write("$arrayType", (ITypeReference)arrayType)),
+                                root => root.Configure("$arrayType", w => w.AddPlaceholder("$arrayType", (Builders.ITypeReference)arrayType)),
                                 out var arrayResult);
                             return arrayResult;
                         }
@@ -247,11 +247,11 @@ internal class OperationConverter
 
                     // A null name falls through to the writer-based resolution below. Exceptions
                     // in this block are discarded and take the same path.
-                    var typeName = pathParser.ResolveTypeName(definition, schemaType, out var typeWriter);
+                    var typeName = pathParser.ResolveDataTypeName(definition, schemaType, out var typeWriter);
                     if (typeName != null)
                     {
                         ((ITypeRegistry<Definition>)definition).Build(
-                            root => root.Set(typeName, typeWriter ?? (w => { })),
+                            root => root.Configure(typeName, typeWriter ?? (w => { })),
                             out var namedResult);
                         return namedResult;
                     }
@@ -269,33 +269,33 @@ internal class OperationConverter
             var formatter = writer.GetFormatter();
             if (formatter != null && !string.IsNullOrEmpty(writer.GetKey()))
             {
-                root.Set("$type", w => w.Write("$type", writer.GetKey(), new[] { formatter }));
+                root.Configure("$type", w => w.AddPlaceholder("$type", writer.GetKey(), new[] { formatter }));
                 return;
             }
             if (writer.GetResolver() != null)
             {
-                root.Set("$type", w => w.Write("$type", writer.GetResolver()));
+                root.Configure("$type", w => w.AddPlaceholder("$type", writer.GetResolver()));
                 return;
             }
             if (writer.GetPayloadType() != null)
             {
-                root.Set("$type", w => w.Write("$type", writer.GetPayloadType()));
+                root.Configure("$type", w => w.AddPlaceholder("$type", writer.GetPayloadType()));
                 return;
             }
             if (!string.IsNullOrEmpty(writer.GetKey()))
             {
-                var mappedName = typeMapper.MapTypeName(writer.GetKey()) ?? writer.GetKey();
+                var mappedName = typeMapper.GetTypeAlias(writer.GetKey()) ?? writer.GetKey();
                 // Known mapped names are written bare; unknown ones are written as a named type
                 // with no imports.
-                if (typeMapper.IsKnownType(mappedName))
+                if (typeMapper.IsBuiltInTypeName(mappedName))
                 {
-                    root.Set(mappedName, w => { });
+                    root.Configure(mappedName, w => { });
                     return;
                 }
-                root.Set("$type", w => w.Write("$type", mappedName, Array.Empty<TypeDescriptor>()));
+                root.Configure("$type", w => w.AddPlaceholder("$type", mappedName, Array.Empty<TypeDescriptor>()));
                 return;
             }
-            root.Set("$type", w => w.Write("$type", typeof(object)));
+            root.Configure("$type", w => w.AddPlaceholder("$type", typeof(object)));
         }, out var result);
         return result;
     }
@@ -334,7 +334,7 @@ internal class OperationConverter
         {
             // The item schema is taken from the result item first, then from ItemType. With
             // neither, isObjectArray stays false.
-            var itemSchema = schemaInfo?.GetSchemaType()?.GetResultItem()?.GetItemSchema() ?? schemaInfo?.ItemType;
+            var itemSchema = schemaInfo?.GetSchemaType()?.GetResultItem()?.GetOptions() ?? schemaInfo?.ItemType;
             if (itemSchema != null)
             {
                 isObjectArray = itemSchema.GetPaging() == SchemaKind.Object;
@@ -349,7 +349,7 @@ internal class OperationConverter
         // stays null.
         if (schemaInfo != null && !isFile && !isPrimitive)
         {
-            var writer = symbolResolver.Resolve(schemaInfo);
+            var writer = symbolResolver.ResolveReference(schemaInfo);
             if (writer != null)
             {
                 if (writer.GetFormatter() != null)
@@ -400,17 +400,17 @@ internal class OperationConverter
                         {
                             var arrayType = contextStore.GetArrayType(definition, itemWriter.GetResolver());
                             ((ITypeRegistry<Definition>)definition).Build(
-                                root => root.Set("$arrayType", w => w.Write("$arrayType", (ITypeReference)arrayType)),
+                                root => root.Configure("$arrayType", w => w.AddPlaceholder("$arrayType", (Builders.ITypeReference)arrayType)),
                                 out var arrayResult);
                             return arrayResult;
                         }
                     }
 
-                    var typeName = pathParser.ResolveTypeName(definition, schemaType, out var typeWriter);
+                    var typeName = pathParser.ResolveDataTypeName(definition, schemaType, out var typeWriter);
                     if (typeName != null)
                     {
                         ((ITypeRegistry<Definition>)definition).Build(
-                            root => root.Set(typeName, typeWriter ?? (w => { })),
+                            root => root.Configure(typeName, typeWriter ?? (w => { })),
                             out var namedResult);
                         return namedResult;
                     }
@@ -426,31 +426,31 @@ internal class OperationConverter
             var formatter = writer.GetFormatter();
             if (formatter != null && !string.IsNullOrEmpty(writer.GetKey()))
             {
-                root.Set("$type", w => w.Write("$type", writer.GetKey(), new[] { formatter }));
+                root.Configure("$type", w => w.AddPlaceholder("$type", writer.GetKey(), new[] { formatter }));
                 return;
             }
             if (writer.GetResolver() != null)
             {
-                root.Set("$type", w => w.Write("$type", writer.GetResolver()));
+                root.Configure("$type", w => w.AddPlaceholder("$type", writer.GetResolver()));
                 return;
             }
             if (writer.GetPayloadType() != null)
             {
-                root.Set("$type", w => w.Write("$type", writer.GetPayloadType()));
+                root.Configure("$type", w => w.AddPlaceholder("$type", writer.GetPayloadType()));
                 return;
             }
             if (!string.IsNullOrEmpty(writer.GetKey()))
             {
-                var mappedName = typeMapper.MapTypeName(writer.GetKey()) ?? writer.GetKey();
-                if (typeMapper.IsKnownType(mappedName))
+                var mappedName = typeMapper.GetTypeAlias(writer.GetKey()) ?? writer.GetKey();
+                if (typeMapper.IsBuiltInTypeName(mappedName))
                 {
-                    root.Set(mappedName, w => { });
+                    root.Configure(mappedName, w => { });
                     return;
                 }
-                root.Set("$type", w => w.Write("$type", mappedName, Array.Empty<TypeDescriptor>()));
+                root.Configure("$type", w => w.AddPlaceholder("$type", mappedName, Array.Empty<TypeDescriptor>()));
                 return;
             }
-            root.Set("$type", w => w.Write("$type", typeof(object)));
+            root.Configure("$type", w => w.AddPlaceholder("$type", typeof(object)));
         }, out var result);
         return result;
     }
@@ -488,7 +488,7 @@ internal class OperationConverter
                         {
                             var arrayType = contextStore.GetArrayType(definition, itemWriter.GetResolver());
                             ((ITypeRegistry<Definition>)definition).Build(
-                                root => root.Set("$arrayType", w => w.Write("$arrayType", (ITypeReference)arrayType)),
+                                root => root.Configure("$arrayType", w => w.AddPlaceholder("$arrayType", (Builders.ITypeReference)arrayType)),
                                 out var arrayResult);
 
                             var arrayModel = new ResponseModel();
@@ -507,11 +507,11 @@ internal class OperationConverter
                         }
                     }
 
-                    var typeName = pathParser.ResolveTypeName(definition, schemaType, out var typeWriter);
+                    var typeName = pathParser.ResolveDataTypeName(definition, schemaType, out var typeWriter);
                     if (typeName != null)
                     {
                         ((ITypeRegistry<Definition>)definition).Build(
-                            root => root.Set(typeName, typeWriter ?? (w => { })),
+                            root => root.Configure(typeName, typeWriter ?? (w => { })),
                             out var namedResult);
 
                         string itemTypeName = null;
@@ -519,8 +519,8 @@ internal class OperationConverter
                         {
                             itemTypeName = openApiReturnType.GetSchema().Example
                                 ?? openApiReturnType.GetSchema().ItemType?.SourceName
-                                ?? schemaType.GetResultItem()?.GetItemSchema()?.SourceName
-                                ?? schemaType.GetResultItem()?.GetItemTypeName();
+                                ?? schemaType.GetResultItem()?.GetOptions()?.SourceName
+                                ?? schemaType.GetResultItem()?.GetCode();
                         }
 
                         // itemTypeName is only set in the GetIsDeprecated case. So a
@@ -554,21 +554,21 @@ internal class OperationConverter
 
                     // Reached only when ResolveTypeName gives null. requestBodyParser gets the
                     // first chance, and settings.CreateType is the last resort.
-                    var parsedModel = requestBodyParser.Parse(schemaType, openApiReturnType);
+                    var parsedModel = requestBodyParser.Map(schemaType, openApiReturnType);
                     if (parsedModel != null)
                     {
                         return parsedModel;
                     }
 
-                    var createdType = settings.CreateType(definition, schemaType);
+                    var createdType = settings.BuildTypeReference(definition, schemaType);
 
                     string createdItemTypeName = null;
                     if (openApiReturnType.GetSchema()?.GetIsDeprecated() ?? false)
                     {
                         createdItemTypeName = openApiReturnType.GetSchema().Example
                             ?? openApiReturnType.GetSchema().ItemType?.SourceName
-                            ?? schemaType.GetResultItem()?.GetItemSchema()?.SourceName
-                            ?? schemaType.GetResultItem()?.GetItemTypeName();
+                            ?? schemaType.GetResultItem()?.GetOptions()?.SourceName
+                            ?? schemaType.GetResultItem()?.GetCode();
                     }
 
                     // Same naming rule as the named-type branch above; keep the two in sync.
@@ -611,7 +611,7 @@ internal class OperationConverter
         if (openApiReturnType == null || (openApiReturnType.GetSchema()?.GetIsNullable() ?? false))
         {
             ((ITypeRegistry<Definition>)definition).Build(
-                root => root.Set("$voidType", w => w.Write("$voidType", typeof(void))),
+                root => root.Configure("$voidType", w => w.AddPlaceholder("$voidType", typeof(void))),
                 out var voidResult);
             var voidModel = new ResponseModel();
             voidModel.SetTemplateType(voidResult);
@@ -632,15 +632,15 @@ internal class OperationConverter
             typeImports.Add(unionType.Item2);
             unionTypeImports.Add(unionType.Item1);
             ((ITypeRegistry<Definition>)definition).Build(
-                root => root.Set("$type", w => w.Write("$type", unionType.Item1, new[] { unionType.Item2 })),
+                root => root.Configure("$type", w => w.AddPlaceholder("$type", unionType.Item1, new[] { unionType.Item2 })),
                 out var unionResult);
 
             var unionCases = new List<UnionCase>();
             // Cases come from the page info members. With no members the model gets an empty case
             // list, not null.
-            if (schema.GetSchemaType().GetPageInfo()?.GetMembers() != null)
+            if (schema.GetSchemaType().GetPageInfo()?.GetEntries() != null)
             {
-                foreach (var member in schema.GetSchemaType().GetPageInfo().GetMembers())
+                foreach (var member in schema.GetSchemaType().GetPageInfo().GetEntries())
                 {
                     var unionCase = new UnionCase();
                     unionCase.SetName(member.GetValue());
@@ -662,19 +662,19 @@ internal class OperationConverter
 
         // componentParser is tried before responseParser, and the first non-null model wins. The
         // order decides which parser owns overlapping schemas.
-        var componentModel = componentParser.Parse(openApiReturnType, typeImports, unionTypeImports, aliasTypeImports);
+        var componentModel = componentParser.BuildUnion(openApiReturnType, typeImports, unionTypeImports, aliasTypeImports);
         if (componentModel != null)
         {
             return componentModel;
         }
 
-        var responseModel = responseParser.Parse(openApiReturnType);
+        var responseModel = responseParser.Convert(openApiReturnType);
         if (responseModel != null)
         {
             return responseModel;
         }
 
-        var writer = symbolResolver.Resolve(schema);
+        var writer = symbolResolver.ResolveReference(schema);
         if (writer?.GetFormatter() != null)
         {
             typeImports.Add(writer.GetFormatter());
@@ -699,20 +699,20 @@ internal class OperationConverter
             {
                 if (schemaRef != null)
                 {
-                    root.Set("$type", w => w.Write("$type", schemaRef));
+                    root.Configure("$type", w => w.AddPlaceholder("$type", schemaRef));
                     return;
                 }
                 if (systemType != null)
                 {
-                    root.Set("$type", w => w.Write("$type", systemType));
+                    root.Configure("$type", w => w.AddPlaceholder("$type", systemType));
                     return;
                 }
                 if (customValue is TypeDescriptor importType)
                 {
-                    root.Set("$type", w => w.Write("$type", typeName, new[] { importType }));
+                    root.Configure("$type", w => w.AddPlaceholder("$type", typeName, new[] { importType }));
                     return;
                 }
-                root.Set(typeName, w => { });
+                root.Configure(typeName, w => { });
             }, out var typeInfoResult);
 
             var typeInfoModel = new ResponseModel();
@@ -732,22 +732,22 @@ internal class OperationConverter
             var formatter = writer.GetFormatter();
             if (formatter != null && !string.IsNullOrEmpty(writer.GetKey()))
             {
-                root.Set("$type", w => w.Write("$type", writer.GetKey(), new[] { formatter }));
+                root.Configure("$type", w => w.AddPlaceholder("$type", writer.GetKey(), new[] { formatter }));
                 return;
             }
             if (writer.GetResolver() != null)
             {
-                root.Set("$type", w => w.Write("$type", writer.GetResolver()));
+                root.Configure("$type", w => w.AddPlaceholder("$type", writer.GetResolver()));
                 return;
             }
             if (writer.GetPayloadType() != null)
             {
-                root.Set("$type", w => w.Write("$type", writer.GetPayloadType()));
+                root.Configure("$type", w => w.AddPlaceholder("$type", writer.GetPayloadType()));
                 return;
             }
             if (!string.IsNullOrEmpty(writer.GetKey()))
             {
-                var targetName = typeMapper.MapTypeName(writer.GetKey()) ?? writer.GetKey();
+                var targetName = typeMapper.GetTypeAlias(writer.GetKey()) ?? writer.GetKey();
                 // FirstOrDefault on a dictionary yields a default pair when nothing matches, so a
                 // null Item2 is what marks "no match" here and in the next line.
                 var schemaMatch = contextStore.unionMembersA.FirstOrDefault(kvp => kvp.Value.Item1 == targetName);
@@ -763,18 +763,18 @@ internal class OperationConverter
                     typeImports.Add(aliasMatch.Value.Item2);
                 }
 
-                var isKnownType = typeMapper.IsKnownType(targetName);
+                var isKnownType = typeMapper.IsBuiltInTypeName(targetName);
                 if (isUnionMember || isKnownType)
                 {
-                    root.Set(targetName, w => { });
+                    root.Configure(targetName, w => { });
                     return;
                 }
                 // A key that is neither a union member nor a known type falls back to object here.
                 // The parameter and body paths write the mapped name instead.
-                root.Set("$type", w => w.Write("$type", typeof(object)));
+                root.Configure("$type", w => w.AddPlaceholder("$type", typeof(object)));
                 return;
             }
-            root.Set("$type", w => w.Write("$type", typeof(object)));
+            root.Configure("$type", w => w.AddPlaceholder("$type", typeof(object)));
         }, out var returnResult);
 
         // A writer whose payload type is object gives a null name, which becomes "void" below.
@@ -799,7 +799,7 @@ internal class OperationConverter
     /// <summary>
     /// Resolves the type name, type reference, system type and import descriptor of a schema entry.
     /// </summary>
-    private (string TypeName, ITypeReference SchemaRef, Type SystemType, object CustomValue) ResolveTypeInfo(ResponseEntry schema)
+    private (string TypeName, Builders.ITypeReference SchemaRef, Type SystemType, object CustomValue) ResolveTypeInfo(ResponseEntry schema)
     {
         if (schema?.GetSchemaType() == null)
         {
@@ -893,8 +893,8 @@ internal class OperationConverter
         return schema.SourceName?.ToLowerInvariant() switch
         {
             "string" => typeof(string),
-            "number" => schema.GetFilter().GetFormat() == "float" ? typeof(float) : typeof(double),
-            "integer" => schema.GetFilter().GetFormat() == "int64" ? typeof(long) : typeof(int),
+            "number" => schema.GetFilter().GetName() == "float" ? typeof(float) : typeof(double),
+            "integer" => schema.GetFilter().GetName() == "int64" ? typeof(long) : typeof(int),
             "boolean" => typeof(bool),
             "object" => typeof(object),
             _ => null
@@ -943,7 +943,7 @@ internal class OperationConverter
         }
         if (writer.Record?.GetPaging() == SchemaKind.Alias)
         {
-            if (writer.Record?.GetGrouping()?.GetElementSchema()?.GetPaging() == SchemaKind.Enum)
+            if (writer.Record?.GetGrouping()?.GetMetadata()?.GetPaging() == SchemaKind.Enum)
             {
                 return false;
             }
@@ -991,9 +991,9 @@ internal class OperationConverter
                 // Check if segment is a parameter (surrounded by curly braces)
                 string formattedSegment = segment.StartsWith("{") && segment.EndsWith("}")
                     // Format parameter names as "ByPascalCaseParameterName"
-                    ? "By" + caseConverter.ToUpperCamel(segment.Trim(new[] { '{', '}' }))
+                    ? "By" + caseConverter.CapitalizeWord(segment.Trim(new[] { '{', '}' }))
                     // Format regular segments as PascalCase
-                    : caseConverter.ToUpperCamel(segment);
+                    : caseConverter.CapitalizeWord(segment);
 
                 resultBuilder.Append(formattedSegment);
             }
@@ -1037,7 +1037,7 @@ internal class OperationConverter
         var schemaType = response.GetSchema().GetSchemaType();
         if (schemaType.GetPaging() == SchemaKind.Primitive)
         {
-            if (schemaType.GetFilter()?.GetFormat() == "binary")
+            if (schemaType.GetFilter()?.GetName() == "binary")
             {
                 return true;
             }
@@ -1056,7 +1056,7 @@ internal class OperationConverter
         }
 
         // The type name is compared case-insensitively against the four primitive names.
-        var typeName = schema.GetSchema().GetTypeName()?.ToLowerInvariant();
+        var typeName = schema.GetSchema().GetName()?.ToLowerInvariant();
         return typeName == "string" || typeName == "integer" || typeName == "number" || typeName == "boolean";
     }
 

@@ -24,16 +24,16 @@ namespace Abstractions {
         SchemaDefinition s = schema.Value;
         // Only object schemas with object info can be grouped; anything else is skipped before its
         // base type names are read.
-        if (s.Kind != SchemaKind.Object || s.ObjectInfo == null) continue;
+        if (s.Kind != SchemaKind.Object || s.GetReport() == null) continue;
         // Schemas whose reference points under a path are inline operation schemas and never join
         // a group.
-        if (s.Reference != null && s.Reference.Contains("/paths/")) continue;
-        if (s.Facet == FacetKind.Polymorphic) continue;
+        if (s.DisplayName != null && s.DisplayName.Contains("/paths/")) continue;
+        if (s.GetPermission() == FacetKind.Polymorphic) continue;
         // Exactly one base type is required; a null list gives a null count, which also fails this
         // test.
-        if (s.ObjectInfo.BaseTypeNames?.Count != 1) continue;
+        if (s.GetReport().ColumnOrder?.Count != 1) continue;
 
-        string baseTypeName = s.ObjectInfo.BaseTypeNames[0];
+        string baseTypeName = s.GetReport().ColumnOrder[0];
         if (!discriminatorGroups.ContainsKey(baseTypeName)) {
           discriminatorGroups[baseTypeName] = new List<SchemaDefinition>();
         }
@@ -58,17 +58,17 @@ namespace Abstractions {
 
     private OperationGroup CreateGroup(SchemaDefinition baseType, List<SchemaDefinition> implementingTypes) {
       // A schema that itself has a base type is not treated as the root of a group.
-      if (baseType.ObjectInfo?.BaseType != null) return null; // This is not a base type
+      if (baseType.GetReport()?.ColumnOrder?.FirstOrDefault() != null) return null; // This is not a base type
 
-      HashSet<string> baseProperties = baseType.ObjectInfo?.Properties != null
-          ? new HashSet<string>(baseType.ObjectInfo.Properties.Keys) : new HashSet<string>();
+      HashSet<string> baseProperties = baseType.GetReport()?.ColumnFormats != null
+          ? new HashSet<string>(baseType.GetReport().ColumnFormats.Keys) : new HashSet<string>();
 
       HashSet<string> discriminatorCandidates = new HashSet<string>();
 
       // A required name the base does not declare as a property is taken as a discriminator
       // candidate, since only derived types supply it.
-      if (baseType.ObjectInfo?.Required != null) {
-        foreach (string b in baseType.ObjectInfo.Required) {
+      if (baseType.GetReport()?.HiddenColumns != null) {
+        foreach (string b in baseType.GetReport().HiddenColumns) {
           if (!baseProperties.Contains(b)) {
             discriminatorCandidates.Add(b);
           }
@@ -78,11 +78,11 @@ namespace Abstractions {
       Dictionary<SchemaDefinition, HashSet<string>> implProperties = new Dictionary<SchemaDefinition, HashSet<string>>();
 
       foreach (SchemaDefinition impl in implementingTypes) {
-        if (impl.ObjectInfo?.Properties == null) continue;
+        if (impl.GetReport()?.ColumnFormats == null) continue;
 
         HashSet<string> implOwnProps = new HashSet<string>();
 
-        foreach (string prop in impl.ObjectInfo.Properties.Keys) {
+        foreach (string prop in impl.GetReport().ColumnFormats.Keys) {
           // A derived type's own properties are those the base lacks, plus any discriminator
           // candidate even when the base declares it.
           if (!baseProperties.Contains(prop) || discriminatorCandidates.Contains(prop)) {
@@ -124,19 +124,19 @@ namespace Abstractions {
       List<GroupEntry> entries = new List<GroupEntry>();
 
       foreach (SchemaDefinition impl in implementingTypes) {
-        if (impl.ObjectInfo?.Properties == null) continue;
+        if (impl.GetReport()?.ColumnFormats == null) continue;
 
         // A derived type without the discriminator property is left out of the entries and does
         // not fail the group.
-        if (impl.ObjectInfo.Properties.TryGetValue(discriminatorProperty, out PropertyDefinition discriminator)) {
-          if (!discriminator.IsDiscriminator) {
+        if (impl.GetReport().ColumnFormats.TryGetValue(discriminatorProperty, out PropertyDefinition discriminator)) {
+          if (discriminator.Discriminator == null) {
             allDiscriminatorsValid = false;
             break;
           }
 
           // An enum schema reference is preferred over the type name as the key that tells the
           // derived types apart.
-          string referenceKey = discriminator.EnumSchema?.Reference ?? discriminator.TypeName;
+          string referenceKey = discriminator.GetPrimary()?.DisplayName ?? discriminator.TypeName;
           if (string.IsNullOrEmpty(referenceKey)) {
             allDiscriminatorsValid = false;
             break;

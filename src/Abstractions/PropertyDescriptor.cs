@@ -68,7 +68,7 @@ namespace Abstractions
         {
             // naming must be non-null, because Escape runs before any field is set. TypeName holds
             // the escaped form, while Name keeps the raw key.
-            var typeName = naming.Escape(name);
+            var typeName = naming.EscapeIdentifier(name);
             var descriptor = new PropertyDescriptor();
             descriptor.Owner = owner;
             descriptor.Name = name;

@@ -36,9 +36,9 @@ namespace Abstractions
 		public static bool IsResponseSchemaNode(SchemaDefinition entry)
 		{
 			// Check that pointer contains /responses/ and /content/ and /schema
-			if (!entry.Pointer.Contains("/responses/") ||
-				!entry.Pointer.Contains("/content/") ||
-				!entry.Pointer.Contains("/schema"))
+			if (!entry.DisplayName.Contains("/responses/") ||
+				!entry.DisplayName.Contains("/content/") ||
+				!entry.DisplayName.Contains("/schema"))
 			{
 				// All three pointer fragments must be present before the name is checked at all.
 				return false;

@@ -34,7 +34,7 @@ namespace Annotations
         {
             var defaultOptionsInfo = new HostContext();
             defaultOptionsInfo.AddSources(new List<ISchemaRoot>() { openApiUrl.ToSchemaRoot() });
-            defaultOptionsInfo.DestinationDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix());
+            defaultOptionsInfo.OutputDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix());
 
             defaultOptionsInfo.AddMetaData(DefaultValue.ModulePerPath);
             defaultOptionsInfo.AddMetaData(RuntimeKind.OpenApiWithTypes);
@@ -52,8 +52,8 @@ namespace Annotations
             configureLanguageServices?.Invoke(serviceProvider);
             // The context is registered only after the caller's options have run, so the service
             // sees every change the caller made.
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new ExecuteJob(defaultOptionsInfo, serviceProvider);
         }
         /// <summary>
@@ -75,8 +75,8 @@ namespace Annotations
 
             var serviceProvider = new ServiceProvider();
             configureLanguageServices?.Invoke(serviceProvider);
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new ResultJob(defaultOptionsInfo, serviceProvider);
         }
 
@@ -91,7 +91,7 @@ namespace Annotations
             var urltemp = openApiUrls.Select(c => c.ToSchemaRoot());
             var defaultOptionsInfo = new HostContext();
             defaultOptionsInfo.AddSources(urltemp.ToList());
-            defaultOptionsInfo.DestinationDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix());
+            defaultOptionsInfo.OutputDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix());
 
             defaultOptionsInfo.AddMetaData(DefaultValue.ModulePerPath);
             defaultOptionsInfo.AddMetaData(RuntimeKind.OpenApiWithTypes);
@@ -101,8 +101,8 @@ namespace Annotations
 
             var serviceProvider = new ServiceProvider();
             configureLanguageServices?.Invoke(serviceProvider);
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new ExecuteJob(defaultOptionsInfo, serviceProvider);
         }
         public static BuildSession ToTypeScriptWebOpenApiReact(
@@ -121,8 +121,8 @@ namespace Annotations
 
             var serviceProvider = new ServiceProvider();
             configureLanguageServices?.Invoke(serviceProvider);
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new ResultJob(defaultOptionsInfo, serviceProvider);
         }
 
@@ -138,7 +138,7 @@ namespace Annotations
         {
             var defaultOptionsInfo = new HostContext();
             defaultOptionsInfo.AddSources(new List<Assembly>() { assembly });
-            defaultOptionsInfo.DestinationDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix());
+            defaultOptionsInfo.OutputDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix());
 
             defaultOptionsInfo.AddMetaData(DefaultValue.ModulePerPath);
             defaultOptionsInfo.AddMetaData(RuntimeKind.AttributesWithTypes);
@@ -148,8 +148,8 @@ namespace Annotations
 
             var serviceProvider = new ServiceProvider();
             configureLanguageServices?.Invoke(serviceProvider);
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new ExecuteJob(defaultOptionsInfo, serviceProvider);
         }
         public static BuildSession ToTypeScriptWebOpenApiReact(
@@ -167,8 +167,8 @@ namespace Annotations
 
             var serviceProvider = new ServiceProvider();
             configureLanguageServices?.Invoke(serviceProvider);
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new ResultJob(defaultOptionsInfo, serviceProvider);
         }
 
@@ -183,7 +183,7 @@ namespace Annotations
             // single-type and URL overloads have no such guard, so a null there fails in ToList or
             // Select.
             defaultOptionsInfo.AddSources(assemblies?.ToList() ?? new List<Assembly>());
-            defaultOptionsInfo.DestinationDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix());
+            defaultOptionsInfo.OutputDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix());
 
             defaultOptionsInfo.AddMetaData(DefaultValue.ModulePerPath);
             defaultOptionsInfo.AddMetaData(RuntimeKind.AttributesWithTypes);
@@ -193,8 +193,8 @@ namespace Annotations
 
             var serviceProvider = new ServiceProvider();
             configureLanguageServices?.Invoke(serviceProvider);
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new ExecuteJob(defaultOptionsInfo, serviceProvider);
         }
         public static BuildSession ToTypeScriptWebOpenApiReact(
@@ -212,8 +212,8 @@ namespace Annotations
 
             var serviceProvider = new ServiceProvider();
             configureLanguageServices?.Invoke(serviceProvider);
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new ResultJob(defaultOptionsInfo, serviceProvider);
         }
 
@@ -228,7 +228,7 @@ namespace Annotations
             Action<IOptions>? optionsAction = null,
             Action<ServiceProvider>? configureLanguageServices = null)
         {
-            var defaultOptionsInfo = new HostContext() { SourceDirectory = sourceDirectory, DestinationDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix()) };
+            var defaultOptionsInfo = new HostContext() { SourceDirectory = sourceDirectory, OutputDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix()) };
 
             defaultOptionsInfo.AddMetaData(DefaultValue.ModulePerPath);
             defaultOptionsInfo.AddMetaData(RuntimeKind.FromSource);
@@ -238,8 +238,8 @@ namespace Annotations
 
             var serviceProvider = new ServiceProvider();
             configureLanguageServices?.Invoke(serviceProvider);
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new DelayedJob(defaultOptionsInfo, serviceProvider);
         }
 
@@ -261,8 +261,8 @@ namespace Annotations
 
             var serviceProvider = new ServiceProvider();
             configureLanguageServices?.Invoke(serviceProvider);
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new CommandHost(defaultOptionsInfo, serviceProvider);
         }
 
@@ -278,7 +278,7 @@ namespace Annotations
         {
             // The types are copied into a list now, so changes to the caller's sequence after this
             // call are not seen. A null sequence throws here.
-            var defaultOptionsInfo = new HostContext() { Types = types.ToList(), DestinationDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix()) };
+            var defaultOptionsInfo = new HostContext() { IncludedTypes = types.ToList(), OutputDirectory = new DirectoryInfo(destinationDirectory.DestinationDirectoryFix()) };
 
             defaultOptionsInfo.AddMetaData(DefaultValue.ModulePerPath);
             defaultOptionsInfo.AddMetaData(RuntimeKind.TypesWithOpenApi);
@@ -288,8 +288,8 @@ namespace Annotations
 
             var serviceProvider = new ServiceProvider();
             configureLanguageServices?.Invoke(serviceProvider);
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new ExecuteJob(defaultOptionsInfo, serviceProvider);
         }
         public static BuildSession ToTypeScriptWebOpenApiReact(
@@ -297,7 +297,7 @@ namespace Annotations
             Action<IOptions>? optionsAction = null,
             Action<ServiceProvider>? configureLanguageServices = null)
         {
-            var defaultOptionsInfo = new HostContext() { Types = types.ToList() };
+            var defaultOptionsInfo = new HostContext() { IncludedTypes = types.ToList() };
 
             defaultOptionsInfo.AddMetaData(RuntimeKind.TypesWithOpenApi);
             var options = new FluentOptions(defaultOptionsInfo);
@@ -306,8 +306,8 @@ namespace Annotations
 
             var serviceProvider = new ServiceProvider();
             configureLanguageServices?.Invoke(serviceProvider);
-            serviceProvider.Add<OptionsService>(defaultOptionsInfo);
-            HostStartup.AddCommonForExtensions(serviceProvider);
+            serviceProvider.Add<ContextRegistration>(defaultOptionsInfo);
+            ServiceBootstrapper.RegisterServices(serviceProvider);
             return new ResultJob(defaultOptionsInfo, serviceProvider);
         }
 

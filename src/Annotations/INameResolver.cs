@@ -1,16 +1,14 @@
+using System;
 using System.Collections.Generic;
 
 namespace Annotations;
 
 /// <summary>
-/// Resolves an input name to its bindings and gives a normalized form; GetIdentifier names the
-/// resolver.
+/// Resolves the names that a set of types, or a single input name, bind to.
 /// </summary>
 internal interface INameResolver
 {
-    string GetIdentifier();
+    List<string> ResolveNames(IEnumerable<Type> types);
 
-    List<NameBinding> ResolveNames(string name);
-
-    string NormalizeName(string name);
+    List<string> ResolveNames(string name);
 }

@@ -8,7 +8,7 @@ namespace Annotations
     /// </summary>
     internal class ItemContainer
     {
-        public List<cf> Items
+        public List<SuperArgument> Items
         {
             get
             {
@@ -20,6 +20,6 @@ namespace Annotations
             }
         }
 
-        private List<cf> items = new List<cf>();
+        private List<SuperArgument> items = new List<SuperArgument>();
     }
 }

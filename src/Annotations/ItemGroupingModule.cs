@@ -29,19 +29,19 @@ namespace Annotations
             return store;
         }
 
-        protected override ApiSettings CreateOptions2()
+        protected override ApiSettings CreateOptions()
         {
             return new ApiSettings();
         }
 
-        protected override Definition CreateContext2()
+        protected override Definition CreateContext()
         {
             // Kept so GetStore and Generate use the same document the wrapper exposes.
             store = DocumentFactory.CreateDocument();
             return new DefinitionWrapper<TypeDefinition>(store);
         }
 
-        protected override void RegisterServices(ServiceProvider AppStartup, ApiSettings @params)
+        protected override void ConfigureServices(ServiceProvider AppStartup, ApiSettings @params)
         {
             ServiceCollectionExtensions.RegisterDefaultServices(AppStartup);
             App.Files.ServiceRegistration.RegisterTypeScriptServices(AppStartup);
@@ -54,10 +54,10 @@ namespace Annotations
             AppStartup.Add<IFileGenerator, SchemaTypeRegistrar>();
         }
 
-        protected override void BindDependencies(ApiSpecification ctx)
+        protected override void OnExtracted(ApiSpecification ctx)
         {
             source = Services.Get<ITemplateReferenceService>();
-            Services.Get<IOperationRegistry>();
+            Services.Get<App.Files.IOperationRegistry>();
             result = new TemplateReferenceAdapter(source);
             Services.Add<ITemplateAware>(result);
             LoadOperations(ctx.GetLinks());
@@ -69,7 +69,7 @@ namespace Annotations
             items = manager.ConvertOperations(collection).ToList();
         }
 
-        protected override void ApplyGroups(ApiSpecification ctx)
+        protected override void OnLoaded(ApiSpecification ctx)
         {
             // With no operations, no client generator is resolved and nothing is written.
             if (items == null || items.Any() == false)
@@ -80,7 +80,7 @@ namespace Annotations
             // dictionary key below is unique and maps to one client.
             var reactGroups = items.GroupBy(x => x.GetUserAgent() ?? "Default");
 
-            // result is only set in BindDependencies, so generation is skipped if that step has
+            // result is only set in OnExtracted, so generation is skipped if that step has
             // not run.
             if (result != null)
             {

@@ -19,7 +19,7 @@ namespace Annotations
             }
             catch
             {
-                serviceProvider.Add<ITypeNamer, App.Files.TypeNameResolver>();
+                serviceProvider.Add<ITypeNamer, App.OpenApi.Filters.TypeNameFormatter>();
             }
             // Same fallback for ILogger. This unqualified ILogger is not App.Extensions.ILogger,
             // which is added unconditionally below; the file has no using for App.Extensions.
@@ -34,9 +34,9 @@ namespace Annotations
             // The factory asks the provider for IKnownTypeRules and IProjectContext each time it
             // runs, so both must be resolvable then. IProjectContext is added further down this
             // method. NameProviderBase gets OpenApiReact.TypeNameResolver, a different class from
-            // App.Files.TypeNameResolver above.
+            // the ITypeNamer default above.
             serviceProvider.Add<App.Files.NameProviderBase>((SimpleServiceProvider.ServiceProvider sp) => new OpenApiReact.TypeNameResolver(sp.Get<IKnownTypeRules>(), sp.Get<App.Extensions.IProjectContext>()));
-            serviceProvider.Add<App.Extensions.ICommandHandler, App.PropertyTracking.CommandHandler>();
+            serviceProvider.Add<App.Extensions.ICommandHandler, App.PropertyTracking.FileGenerationHandler>();
             serviceProvider.Add<IInterfaceSource, App.Files.TypeResolver>();
             serviceProvider.Add<ITypeDeclarationWriter, App.Files.TypeDeclarationWriter>();
             serviceProvider.Add<App.Extensions.ITypeFormatter, App.PropertyTracking.TypeDocumentFormatter>();

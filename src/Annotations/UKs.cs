@@ -20,59 +20,59 @@ namespace Annotations
     /// Its type is InputSource, whose members start at 1, so a value left at default is 0 and
     /// matches no named level.
     /// </summary>
-    InputSource Verbosity { get; set; }
+    InputSource GetInputSource();
 
-    bool Enabled { get; set; }
+    bool Verbose { get; set; }
 
-    bool Strict { get; set; }
+    bool CleanDestination { get; set; }
 
-    List<Assembly> Assemblies { get; set; }
+    List<Assembly> GetAssemblies();
 
-    string? ProjectName { get; set; }
+    string? SourceDirectory { get; set; }
 
     DirectoryInfo? OutputDirectory { get; set; }
 
-    List<NamedEntry> NamedEntries { get; set; }
+    List<NamedEntry> MatchNamespaces { get; }
 
-    List<RegexReplacement> Replacements { get; set; }
+    List<RegexReplacement> GetReplacements();
 
-    List<NamedEntry> ExcludedEntries { get; set; }
+    List<NamedEntry> MatchTypeNames { get; }
 
-    List<RegexReplacement> TypeReplacements { get; set; }
+    List<RegexReplacement> NamespaceReplacements { get; }
 
-    List<RegexReplacement> FileReplacements { get; set; }
+    List<RegexReplacement> GetNameReplacements();
 
-    List<Func<Type, bool>> TypeFilters { get; set; }
+    List<Func<Type, bool>> MatchTypePredicates { get; }
 
     Func<Type, bool>? ShouldIncludeType { get; set; }
 
     Action<string>? MessageHandler { get; set; }
 
-    DefaultValue Scope { get; set; }
+    DefaultValue GenerationDefault { get; set; }
 
-    List<Type>? ExcludedTypes { get; set; }
+    List<Type> ExcludedTypes { get; }
 
-    bool CleanOutput { get; set; }
+    bool UnifiedDependencies { get; set; }
 
-    List<ISchemaRoot> Schemas { get; set; }
+    List<ISchemaRoot> GetSchemaRoots();
 
     /// <summary>
     /// This list has no setter, so callers can only change it in place, unlike the other lists
     /// here.
     /// </summary>
-    List<string> Imports { get; }
+    List<string> ExcludedTypeNames { get; }
 
     Action<CompletionArgs>? ProgressHandler { get; set; }
 
-    GenerationSettings ChangeKind { get; set; }
+    GenerationSettings InterfaceGeneration { get; set; }
 
-    List<TypeRule> TypeRules { get; set; }
+    List<TypeRule> NamingRules { get; }
 
-    List<TypeConvention> TypeConventions { get; set; }
+    List<TypeConvention> DynamicTemplates { get; }
 
-    List<Type> IncludedTypes { get; set; }
+    List<Type>? IncludedTypes { get; set; }
 
-    List<string> Headers { get; set; }
+    List<string> CleanDirectories { get; }
 
     Func<Type, bool>? ShouldRenameType { get; set; }
 
@@ -80,13 +80,13 @@ namespace Annotations
 
     Func<Type, bool>? ShouldExcludeType { get; set; }
 
-    GenerationOption Option { get; set; }
+    GenerationOption GenerationMode { get; set; }
 
-    List<Func<INamingContext, string>> TypeNameFormatters { get; set; }
+    List<Func<INamingContext, string>> TypeNameTransformers { get; }
 
-    List<Func<INamingContext, string>> PropertyNameFormatters { get; set; }
+    List<Func<INamingContext, string>> PathTransformers { get; }
 
-    List<Func<INamingContext, string>> FileNameFormatters { get; set; }
+    List<Func<INamingContext, string>> FileNameTransformers { get; }
   }
 
   /// <summary>
@@ -94,7 +94,19 @@ namespace Annotations
   /// </summary>
   internal enum InputSource
   {
-    Quiet = 1, Minimal = 2, Normal = 3, Detailed = 4
+    Quiet = 1, Minimal = 2, Normal = 3, Detailed = 4,
+    File = 5, Assemblies = 6, SchemaRoots = 7, TypeList = 8, ExportedAssemblies = 9
+  }
+
+  /// <summary>
+  /// The kind of input a host was built from; each kind names the InputSource that reads it.
+  /// </summary>
+  internal enum RuntimeKind
+  {
+    OpenApiWithTypes = InputSource.SchemaRoots,
+    AttributesWithTypes = InputSource.Assemblies,
+    FromSource = InputSource.File,
+    TypesWithOpenApi = InputSource.TypeList
   }
 
   internal interface IExtensionProvider
@@ -110,23 +122,25 @@ namespace Annotations
 
   internal interface ILogger
   {
-    bool ShowErrors { get; }
+    bool EmitHeader();
 
-    bool ShowWarnings { get; }
+    bool BlankLineAfterHeader();
 
-    bool ShowInfo { get; }
+    bool BlankLineAfterImports();
 
-    bool ShowDebug { get; }
+    bool SkipConstructor();
 
-    bool ShowTrace { get; }
+    bool EmitConstructors();
 
-    bool ShowTimings { get; }
+    bool DeclarationFirst();
 
-    bool ShowFiles { get; }
+    bool BlankLineAfterDeclaration();
 
-    bool ShowTypes { get; }
+    bool AllowDuplicateProperties();
 
-    bool ShowSummary { get; }
+    bool UseFullTypeNames();
+
+    bool UseTypeNameInitializers();
   }
 
   internal interface TextSink
@@ -189,57 +203,57 @@ namespace Annotations
   }
 
   /// <summary>
-  /// These Format overloads differ only by parameter type, so the compiler picks one from the
-  /// argument's static type.
+  /// Renders the parts of a TypeScript declaration: the type and heritage clause, members, enum
+  /// bodies, braces and the imports a file needs.
   /// </summary>
   internal interface IDeclarationFormatter
   {
-    string Format(ScanOptions options);
+    string RenderTypeDeclaration(ScanOptions options);
 
-    string Format(RuleOptions options);
+    string RenderHeritageClause(RuleOptions options);
 
-    string Format(PropertyDefinition property);
+    string RenderPropertyDeclaration(PropertyDefinition property);
 
-    IEnumerable<string> Format(IEnumerable<string> lines);
+    IEnumerable<string> NormalizeLines(IEnumerable<string> lines);
 
-    string Format(string text);
+    string RenderOptionalName(string text);
 
-    string Format(TypeParameterList parameters);
+    string RenderTypeParameters(TypeParameterList parameters);
 
-    string Format(ModuleGroup group);
+    string RenderGenericType(ModuleGroup group);
 
-    string Format(ConstantMember constant);
+    string RenderConstantMember(ConstantMember constant);
 
-    string Format(EnumDefinition definition);
+    string RenderEnumBody(EnumDefinition definition);
 
-    string Format(bool flag);
+    string RenderOverrideKeyword(bool flag);
 
-    string GetHeader();
+    string RenderOpenBrace();
 
-    string GetFooter();
+    string RenderCloseBrace();
 
-    InitializerKind GetInitializerKind(string name);
+    InitializerKind ClassifyInitializer(string name);
 
-    string GetSeparator();
+    string RenderEmpty();
 
-    string[] GetImports(ScanOptions options);
+    string[] GetBaseTypeNames(ScanOptions options);
 
-    bool IsSupported(Type type);
+    bool ShouldEmitType(Type type);
 
-    string[] GetDefaultImports();
+    string[] GetImports();
 
-    string[] GetExports();
+    string[] GetDecorators();
 
-    string FormatProperty(string name, Type type, List<Type> types);
+    string MapTypeName(string name, Type type, List<Type> types);
 
-    void Reset();
+    void Finish();
   }
 
   /// <summary>
-  /// Original is 0, so a default value keeps names as they are.
+  /// None is 0, so a default value writes no initializer.
   /// </summary>
   internal enum InitializerKind
   {
-    Original = 0, Pascal = 1, Camel = 2, Snake = 3, Kebab = 4
+    None = 0, EmptyObject = 1, EmptyArray = 2, EmptyDictionary = 3, CustomValue = 4
   }
 }

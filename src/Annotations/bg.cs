@@ -777,13 +777,14 @@ namespace App.Files
 		}
 
 		/// <summary>
-		/// Normal load whenever either registration member is set; only otherwise is an
+		/// Normal load whenever a constructor selector or a type predicate is set, since those run
+		/// against the loaded types; only otherwise is an
 		/// inspection-only load tried first. Exceptions other than PlatformNotSupportedException
 		/// are not caught, so a malformed image still fails from the reflection-only attempt.
 		/// </summary>
 		public Assembly LoadWithFallback(byte[] raw)
 		{
-			if (this.registration.gdo != null || this.registration.gdp != null)
+			if (this.registration.ConstructorSelector != null || this.registration.ShouldIncludeType != null)
 			{
 				return this.loader.LoadAssembly(raw);
 			}

@@ -6,25 +6,25 @@ using System;
 using System.Collections.Generic;
 
 class PropertyDefinition {
-	public string Name { get; set; }
+	public string PropertyName { get; set; }
 	
 	public string TypeName { get; set; }
 	
 	public bool IsOptional { get; set; }
 	
-	public bool IsReadonly { get; set; }
+	public bool IsOverride { get; set; }
 	
-	public bool IsStatic { get; set; }
+	public bool IsInterface { get; set; }
 	
-	public bool IsPrivate { get; set; }
+	public bool HasInitializer { get; set; }
 	
 	public InitializerKind InitializerKind { get; set; }
 	
-	public object Initializer { get; set; }
+	public object? InitializerValue { get; set; }
 	
-	public bool IsAbstract { get; set; }
+	public bool IsNullableKnownType { get; set; }
 	
-	public bool IsProtected { get; set; }
+	public bool IsRelationship { get; set; }
 	
 	/// <summary>
 	/// A bool's default is false, so a property counts as not nullable until this is set.
@@ -33,17 +33,17 @@ class PropertyDefinition {
 	
 	public string? Comment { get; set; }
 	
-	public Func<Type, string> TypeFormatter { get; set; }
+	public Func<Type, string> TypeNameFormatter { get; set; }
 	
-	public Type Type { get; set; }
+	public Type? PropertyType { get; set; }
 	
-	public Type? ElementType { get; set; }
+	public Type? OwnerType { get; set; }
 	
 	public GroupDefinition? Group { get; set; }
 	
 	public List<string>? Decorators { get; set; }
 	
-	public List<ItemInfo>? Items { get; set; }
+	public List<ItemInfo>? TemplateItems { get; set; }
 }
 
 class TypeParameterList {
@@ -100,6 +100,10 @@ class ParameterDescriptor {
 	/// a null check.
 	/// </summary>
 	public string[] Modifiers { get; set; } = Array.Empty<string>();
+
+	public string Modifier { get; set; } = string.Empty;
+
+	public bool IsNullable { get; set; }
 }
 
 class DocLine {
@@ -131,19 +135,19 @@ class RenderRequest {
 }
 
 class EnumDefinition {
-	public System.Type Type { get; set; }
+	public System.Type EnumType { get; set; }
 	
 	public List<EnumEntry> Entries { get; set; }
 	
-	public int Indent { get; set; }
+	public int Indentation { get; set; }
 	
-	public bool IsConst { get; set; }
+	public bool IsStringEnum { get; set; }
 	
 	/// <summary>
-	/// Defaults to an empty string rather than null, unlike the nullable comment on
-	/// PropertyDefinition, so it can be read without a null check unless null is assigned later.
+	/// Defaults to an empty string rather than null, so it can be read without a null check
+	/// unless null is assigned later.
 	/// </summary>
-	public string Comment { get; set; } = string.Empty;
+	public string TypeName { get; set; } = string.Empty;
 }
 
 class EnumEntry {
@@ -151,5 +155,5 @@ class EnumEntry {
 	
 	public object Value { get; set; }
 	
-	public bool HasValue { get; set; }
+	public bool IsLast { get; set; }
 }

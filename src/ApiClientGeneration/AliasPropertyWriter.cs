@@ -24,9 +24,9 @@ namespace ApiClientGeneration
         /// </summary>
         public bool IsAliasProperty(PropertyDefinition schema)
         {
-            return schema.GetReferencedSchema() != null &&
-                   schema.GetReferencedSchema().SelectSchemaType() == SchemaKind.Alias &&
-                   !string.IsNullOrEmpty(schema.GetReferencedSchema().ReferenceId);
+            return schema.GetPrimary() != null &&
+                   schema.GetPrimary().GetPaging() == SchemaKind.Alias &&
+                   !string.IsNullOrEmpty(schema.GetPrimary().ReferenceId);
         }
 
         public void WriteAliasProperty(ISchemaWriter builder, string propertyName, PropertyDefinition schema,
@@ -36,12 +36,12 @@ namespace ApiClientGeneration
         {
             // This guards callers that skip IsAliasProperty, so a missing reference fails loudly
             // instead of writing an untyped property.
-            if (schema.GetReferencedSchema() == null || string.IsNullOrEmpty(schema.GetReferencedSchema().ReferenceId))
+            if (schema.GetPrimary() == null || string.IsNullOrEmpty(schema.GetPrimary().ReferenceId))
             {
                 throw new InvalidOperationException($"Alias property '{propertyName}' has no resolved type information.");
             }
 
-            var refSchema = schema.GetReferencedSchema();
+            var refSchema = schema.GetPrimary();
             if (aliasTypes.ContainsKey(refSchema.ReferenceId))
             {
                 var aliasRef = aliasTypes[refSchema.ReferenceId];
@@ -51,28 +51,28 @@ namespace ApiClientGeneration
                 {
                     // Property type is the alias type (possibly nullable)
                     var aliasReference = aliasTypeReferences[aliasRef.Item1];
-                    if (schema.IsNullable())
+                    if (schema.IsNullable)
                     {
                         // "$aliasType" is a placeholder name that the b.Type callback binds to the
                         // actual alias type.
-                        nullablePropertyHelper.AddNullableProperty(builder, propertyName, "$aliasType", true,
-                            b => b.Type("$aliasType", aliasReference));
+                        nullablePropertyHelper.AddInstance(builder, propertyName, "$aliasType", true,
+                            b => b.AddPlaceholder("$aliasType", aliasReference));
                     }
                     else
                     {
-                        builder.AddProperty(propertyName, "$aliasType", b => b.Type("$aliasType", aliasReference));
+                        builder.AddMember(propertyName, "$aliasType", b => b.AddPlaceholder("$aliasType", aliasReference));
                     }
                 }
                 else
                 {
-                    if (schema.IsNullable())
+                    if (schema.IsNullable)
                     {
-                        nullablePropertyHelper.AddNullableProperty(builder, propertyName, "$aliasType", true,
-                            b => b.Type("$aliasType", aliasRef.Item1));
+                        nullablePropertyHelper.AddInstance(builder, propertyName, "$aliasType", true,
+                            b => b.AddPlaceholder("$aliasType", aliasRef.Item1));
                     }
                     else
                     {
-                        builder.AddProperty(propertyName, "$aliasType", b => b.Type("$aliasType", aliasRef.Item1));
+                        builder.AddMember(propertyName, "$aliasType", b => b.AddPlaceholder("$aliasType", aliasRef.Item1));
                     }
                 }
 
@@ -87,13 +87,13 @@ namespace ApiClientGeneration
 
                 // The fallback writes the type as raw text, so nullability is spelled as a union
                 // with null. Only the schema name or "unknown" is used, with no import.
-                if (schema.IsNullable())
+                if (schema.IsNullable)
                 {
-                    builder.AddProperty(fallbackType + " | null", propertyName);
+                    builder.AddMember(fallbackType + " | null", propertyName);
                 }
                 else
                 {
-                    builder.AddProperty(fallbackType, propertyName);
+                    builder.AddMember(fallbackType, propertyName);
                 }
             }
         }

@@ -7,30 +7,30 @@ namespace ApiClientGeneration
     /// Emits the base type of a schema group and registers its holder so that group entries can
     /// extend it later.
     /// </summary>
-    internal class ClientWriter : Abstractions.ISchemaEmitter
+    internal class ClientWriter : Abstractions.IClientWriter
     {
         public void EmitSchema(App.Codegen.Definition definition, App.OpenApi.Models.SchemaDefinition schema, Abstractions.OperationGrouper.OperationGroup group, App.Bootstrap.AngularOptions options)
         {
             var typeName = referenceResolver.GetTypeName(schema.SourceName);
-            definition.DefineType(typeName, body =>
+            definition.Configure(typeName, (Builders.StringFileOptions body) =>
             {
                 // A valid group with a discriminator binds "T" to that property. Otherwise "T" is
                 // set with no property.
                 if (group.IsValid && !string.IsNullOrEmpty(group.DiscriminatorName))
                 {
-                    body.WithRules(rules =>
+                    ((Builders.IBodyWriter<Builders.StringFileOptions>)body).Configure((Builders.IRuleChain rules) =>
                     {
                         rules.ConfigureProperty("T", property => { property.ForProperty(group.DiscriminatorName, null); });
                     });
                 }
                 else
                 {
-                    body.WithRules(rules => { rules.ForProperty("T", null); });
+                    ((Builders.IBodyWriter<Builders.StringFileOptions>)body).Configure((Builders.IRuleChain rules) => { rules.ForProperty("T", null); });
                 }
 
                 if (schema.GetReport()?.Properties != null)
                 {
-                    body.WithSchema(writer =>
+                    body.Configure((Builders.ISchemaWriter writer) =>
                     {
                         foreach (var property in schema.GetReport().Properties)
                         {
@@ -54,18 +54,18 @@ namespace ApiClientGeneration
                                 propertyName = "'" + property.Key + "'";
                             }
 
-                            writer.AddProperty(propertyType, propertyName, property.Value.GetIsVisible(), false, null, null);
+                            writer.AddMember(propertyType, propertyName, property.Value.GetIsVisible(), false, null, null);
                         }
 
                         // For an invalid group the discriminator is still emitted as an object
                         // property. This happens only when the schema has properties.
                         if (!group.IsValid && !string.IsNullOrEmpty(group.DiscriminatorName))
                         {
-                            writer.AddProperty(typeof(object), group.DiscriminatorName, null, false, null, null);
+                            writer.AddMember(typeof(object), group.DiscriminatorName, null, false, null, null);
                         }
                     });
                 }
-            }, out App.CodegenRules.IValueHolder holder);
+            }, out Builders.IValueHolder holder);
             // Registered as a response schema so EmitComponents can find it as a base, and also as
             // a type reference.
             context.responseSchemas[schema.DisplayName] = holder;

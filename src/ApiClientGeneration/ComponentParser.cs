@@ -5,6 +5,7 @@ using Abstractions;
 using App.Codegen;
 using App.OpenApi.Models;
 using Builders;
+using ITypeReference = Builders.ITypeReference;
 
 namespace ApiClientGeneration;
 
@@ -12,19 +13,19 @@ namespace ApiClientGeneration;
 /// Builds a union response model with one case per member. It also adds to the exclude and name
 /// sets the caller passes in.
 /// </summary>
-internal class ComponentParser(ContextStore ctx, CollectionTypeConverter containerConverter, Definition definition, ICaseConverter caseConverter) : ISchemaResolver
+internal class ComponentParser(ContextStore ctx, IReferenceTypeBuilder containerConverter, Definition definition, ICaseConverter caseConverter) : IComponentParser
 {
     public ResponseModel? BuildUnion(ResponseResult? schema, HashSet<TypeDescriptor> exclude, HashSet<string> resolvedNames, HashSet<string> namesToSkip)
     {
         // Returns null unless the schema is a Union with a member list.
-        if (schema?.GetSchema()?.Schema?.GetPaging() != SchemaKind.Union || schema.GetSchema().Schema.GetPageInfo()?.GetMembers() == null)
+        if (schema?.GetSchema()?.Schema?.GetPaging() != SchemaKind.Union || schema.GetSchema().Schema.GetPageInfo()?.GetEntries() == null)
         {
             return null;
         }
 
         var cases = new List<UnionCase>();
 
-        foreach (var member in schema.GetSchema().Schema.GetPageInfo().GetMembers())
+        foreach (var member in schema.GetSchema().Schema.GetPageInfo().GetEntries())
         {
             if (member.GetMetadata() != null)
             {
@@ -35,7 +36,7 @@ internal class ComponentParser(ContextStore ctx, CollectionTypeConverter contain
                 {
                     try
                     {
-                        var containerType = containerConverter.Convert(definition, member.GetMetadata());
+                        var containerType = containerConverter.BuildTypeReference(definition, member.GetMetadata());
                         var containerCase = new UnionCase();
                         containerCase.SetTemplateType(containerType);
                         cases.Add(containerCase);
@@ -89,7 +90,7 @@ internal class ComponentParser(ContextStore ctx, CollectionTypeConverter contain
                     }
                 }
 
-                name = caseConverter.Convert(name);
+                name = caseConverter.ToTypeName(name);
             }
 
             var unionCase = new UnionCase();
@@ -111,9 +112,9 @@ internal class ComponentParser(ContextStore ctx, CollectionTypeConverter contain
         var typeName = names.Any() ? string.Join(" | ", names) : "unknown";
 
         var result = new ResponseModel { Parameters = cases, TypeName = typeName };
-        result.SetIsOptional(schema.GetSchema().IsOptional);
+        result.SetIsOptional(schema.GetSchema().GetIsReadOnly());
         result.SetIsVisible(true);
-        result.SetNamespaceName(schema.GetSchema().Description ?? string.Empty);
+        result.SetNamespaceName(schema.GetSchema().GetComment() ?? string.Empty);
 
         return result;
     }

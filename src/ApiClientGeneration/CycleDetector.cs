@@ -33,22 +33,22 @@ internal class CycleDetector : ICycleDetector {
             return true;
         }
 
-        if (schema.Composition?.Schemas != null) {
-            foreach (var item in schema.Composition.Schemas) {
+        if (schema.GetPageInfo()?.GetMetadataList() != null) {
+            foreach (var item in schema.GetPageInfo().GetMetadataList()) {
                 if (HasCycleCore(item, exploring)) {
                     return true;
                 }
             }
         }
-        if (schema.ArrayInfo?.Items != null && HasCycleCore(schema.ArrayInfo.Items, exploring)) {
+        if (schema.GetResultItem()?.GetOptions() != null && HasCycleCore(schema.GetResultItem().GetOptions(), exploring)) {
             return true;
         }
-        if (schema.NotInfo?.Schema != null && HasCycleCore(schema.NotInfo.Schema, exploring)) {
+        if (schema.GetGrouping()?.GetMetadata() != null && HasCycleCore(schema.GetGrouping().GetMetadata(), exploring)) {
             return true;
         }
-        if (schema.ObjectInfo?.Properties != null) {
-            foreach (var prop in schema.ObjectInfo.Properties) {
-                if (prop.Value.Schema != null && HasCycleCore(prop.Value.Schema, exploring)) {
+        if (schema.GetReport()?.ColumnFormats != null) {
+            foreach (var prop in schema.GetReport().ColumnFormats) {
+                if (prop.Value.GetPrimary() != null && HasCycleCore(prop.Value.GetPrimary(), exploring)) {
                     return true;
                 }
             }

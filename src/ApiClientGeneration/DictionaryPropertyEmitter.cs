@@ -42,7 +42,7 @@ namespace ApiClientGeneration
 
         public bool IsNullableProperty(PropertyDefinition propertyProperty)
         {
-            return propertyProperty.IsNullable();
+            return propertyProperty.IsNullable;
         }
 
         public void EmitDictionaryProperty(
@@ -58,7 +58,7 @@ namespace ApiClientGeneration
             HashSet<string> processedDictionaryTypes)
         {
             // Use TypeDiscoveryProcessor output - Dictionary properties should always have dictionary type information
-            if (propertyProperty.GetDictionaryValueSchema() != null)
+            if (propertyProperty.GetTertiary() != null)
             {
                 AddDictionaryProperty(builder, propertyName, propertyProperty, typeReferences,
                     unionTypes, aliasTypes, referenceResolver, processedUnionTypes, processedAliasTypes, processedDictionaryTypes);
@@ -66,7 +66,7 @@ namespace ApiClientGeneration
             }
 
             // If we have stored x-dynamic-type-* properties, use them instead of inferring
-            if (!string.IsNullOrEmpty(propertyProperty.GetXDynamicTypeName()))
+            if (!string.IsNullOrEmpty(propertyProperty.GetNotes()))
             {
                 AddDynamicTypeProperty(builder, propertyName, propertyProperty);
                 return;
@@ -89,13 +89,13 @@ namespace ApiClientGeneration
             HashSet<string> processedAliasTypes,
             HashSet<string> processedDictionaryTypes)
         {
-            var resultTypeInfo = propertyProperty.GetDictionaryValueSchema();
+            var resultTypeInfo = propertyProperty.GetTertiary();
 
             // Open objects become a dictionary of object values
-            if (resultTypeInfo.GetKind() == SchemaKind.Object)
+            if (resultTypeInfo.GetPaging() == SchemaKind.Object)
             {
-                ((IDictionaryResolver<Definition>)_definition).CreateDictionaryType(typeof(string), typeof(object), out CodeTypeReference objectReference);
-                builder.AddProperty(objectReference, propertyName, null, false, null, null);
+                ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), typeof(object), out CodeTypeReference objectReference);
+                builder.AddMember(objectReference, propertyName, null, false, null, null);
                 return;
             }
 
@@ -105,12 +105,12 @@ namespace ApiClientGeneration
                 var knownReference = typeReferences[resultTypeInfo.TypeName];
                 // This overload takes key and value types separately instead of a prebuilt
                 // dictionary reference.
-                builder.AddProperty(typeof(string), knownReference, propertyName, null, false, null, null);
+                builder.AddMember(typeof(string), knownReference, propertyName, null, false, null, null);
                 return;
             }
 
             // Handle union types using TypeDiscoveryProcessor data
-            if (resultTypeInfo.GetKind() == SchemaKind.Enum
+            if (resultTypeInfo.GetPaging() == SchemaKind.Enum
                 && !string.IsNullOrEmpty(resultTypeInfo.TypeName)
                 && unionTypes.ContainsKey(resultTypeInfo.TypeName))
             {
@@ -121,14 +121,14 @@ namespace ApiClientGeneration
                 {
                     // Use the existing reference (same as union property approach)
                     var existingReference = _unionTypeReferences[unionTypeInfo.Item1];
-                    ((IDictionaryResolver<Definition>)_definition).CreateDictionaryType(typeof(string), existingReference, out CodeTypeReference unionReference);
-                    builder.AddProperty(unionReference, propertyName, null, false, null, null);
+                    ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), existingReference, out CodeTypeReference unionReference);
+                    builder.AddMember(unionReference, propertyName, null, false, null, null);
                 }
                 else
                 {
                     // Use global reference for the union type
-                    ((IDictionaryResolver<Definition>)_definition).CreateDictionaryType(typeof(string), unionTypeInfo.Item1, out CodeTypeReference unionReference);
-                    builder.AddProperty(unionReference, propertyName, null, false, null, null);
+                    ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), unionTypeInfo.Item1, out CodeTypeReference unionReference);
+                    builder.AddMember(unionReference, propertyName, null, false, null, null);
                 }
                 // The discovered TypeName is recorded, not the union name in Item1, so callers
                 // tracking processed unions see schema names.
@@ -137,7 +137,7 @@ namespace ApiClientGeneration
             }
 
             // Handle alias types for object references
-            if (resultTypeInfo.GetKind() == SchemaKind.Reference
+            if (resultTypeInfo.GetPaging() == SchemaKind.Reference
                 && !string.IsNullOrEmpty(resultTypeInfo.TypeName)
                 && aliasTypes.ContainsKey(resultTypeInfo.TypeName))
             {
@@ -148,14 +148,14 @@ namespace ApiClientGeneration
                 {
                     // Use the existing reference (same as property approach)
                     var existingReference = _aliasTypeReferences[aliasTypeInfo.Item1];
-                    ((IDictionaryResolver<Definition>)_definition).CreateDictionaryType(typeof(string), existingReference, out CodeTypeReference aliasReference);
-                    builder.AddProperty(aliasReference, propertyName, null, false, null, null);
+                    ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), existingReference, out CodeTypeReference aliasReference);
+                    builder.AddMember(aliasReference, propertyName, null, false, null, null);
                 }
                 else
                 {
                     // Use global reference for the alias type
-                    ((IDictionaryResolver<Definition>)_definition).CreateDictionaryType(typeof(string), aliasTypeInfo.Item1, out CodeTypeReference aliasReference);
-                    builder.AddProperty(aliasReference, propertyName, null, false, null, null);
+                    ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), aliasTypeInfo.Item1, out CodeTypeReference aliasReference);
+                    builder.AddMember(aliasReference, propertyName, null, false, null, null);
                 }
                 // As with unions, the schema TypeName is recorded rather than the alias name in
                 // Item1.
@@ -164,14 +164,14 @@ namespace ApiClientGeneration
             }
 
             // Handle primitive value types
-            if (resultTypeInfo.GetKind() == SchemaKind.Primitive)
+            if (resultTypeInfo.GetPaging() == SchemaKind.Primitive)
             {
                 var primitiveType = _getPrimitiveType(resultTypeInfo);
                 // When the primitive lookup returns null, nothing is added and the method returns
                 // without a property and without an error.
                 if (primitiveType != null)
                 {
-                    builder.AddProperty(typeof(string), primitiveType, propertyName, null, false, null, null);
+                    builder.AddMember(typeof(string), primitiveType, propertyName, null, false, null, null);
                     return;
                 }
             }
@@ -181,9 +181,9 @@ namespace ApiClientGeneration
                 // Any kind other than object, enum, reference or primitive lands here, as do enums
                 // and references with no registered union or alias. The value type name is built
                 // from Title rather than TypeName, so "order_status" becomes "OrderStatus".
-                var mappedTypeName = ToPascalCase(resultTypeInfo.Title);
-                ((IDictionaryResolver<Definition>)_definition).CreateDictionaryType(typeof(string), mappedTypeName, out CodeTypeReference namedReference);
-                builder.AddProperty(namedReference, propertyName, null, false, null, null);
+                var mappedTypeName = ToPascalCase(resultTypeInfo.GetLabel());
+                ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), mappedTypeName, out CodeTypeReference namedReference);
+                builder.AddMember(namedReference, propertyName, null, false, null, null);
             }
         }
 
@@ -221,19 +221,19 @@ namespace ApiClientGeneration
         // Handle basic x-dynamic-type-* properties
         private void AddDynamicTypeProperty(ISchemaWriter builder, string propertyName, PropertyDefinition propertyProperty)
         {
-            var mappedTypeName = _mapPrimitiveTypeName(propertyProperty.GetXDynamicTypeName());
+            var mappedTypeName = _mapPrimitiveTypeName(propertyProperty.GetNotes());
             // A mapped name of "dictionary" produces a nested map, string to (string to object),
             // rather than a dictionary keyed to a type named "dictionary".
             if (mappedTypeName == "dictionary")
             {
-                ((IDictionaryResolver<Definition>)_definition).CreateDictionaryType(typeof(string), typeof(object), out CodeTypeReference innerReference);
-                ((IDictionaryResolver<Definition>)_definition).CreateDictionaryType(typeof(string), innerReference, out CodeTypeReference outerReference);
-                builder.AddProperty(outerReference, propertyName, null, false, null, null);
+                ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), typeof(object), out CodeTypeReference innerReference);
+                ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), innerReference, out CodeTypeReference outerReference);
+                builder.AddMember(outerReference, propertyName, null, false, null, null);
                 return;
             }
 
-            ((IDictionaryResolver<Definition>)_definition).CreateDictionaryType(typeof(string), mappedTypeName, out CodeTypeReference typeReference);
-            builder.AddProperty(typeReference, propertyName, null, false, null, null);
+            ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), mappedTypeName, out CodeTypeReference typeReference);
+            builder.AddMember(typeReference, propertyName, null, false, null, null);
         }
     }
 }

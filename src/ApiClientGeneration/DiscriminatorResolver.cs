@@ -13,7 +13,7 @@ namespace ApiClientGeneration
     /// plain reference, or a combined type of string, the model and, where one exists, its
     /// "Deleted" variant.
     /// </summary>
-    internal class DiscriminatorResolver : SpecialTypeWriter
+    internal class DiscriminatorResolver : IDiscriminatorResolver
     {
         private readonly ContextStore componentProcessor;
         private readonly NameResolver nameResolver;
@@ -41,7 +41,7 @@ namespace ApiClientGeneration
                 componentProcessor.unionMembersA.ContainsKey(s.GetPrimary().DisplayName))
             {
                 var union = componentProcessor.unionMembersA[s.GetPrimary().DisplayName];
-                please.Object(name, "$unionType", custom =>
+                please.AddMember(name, "$unionType", custom =>
                 {
                     customObjectInitialization(custom, "$unionType", union.Item1);
                 }, null, false, null, null);
@@ -54,44 +54,44 @@ namespace ApiClientGeneration
                 componentProcessor.typeByName.ContainsKey(s.GetPrimary().DisplayName))
             {
                 var componentModel = componentProcessor.typeByName[s.GetPrimary().DisplayName];
-                var definitionName = typeTranslatePathResolver.Resolve(s.GetPrimary().SourceName);
+                var definitionName = typeTranslatePathResolver.GetTypeName(s.GetPrimary().SourceName);
                 var definitionDeletedName = getNameWithDeletedPrefix(definitionName);
                 if (hasRuntimeType(definitionDeletedName))
                 {
                     // The combined type's name is derived from the list of its member names.
-                    var deletedTypeName = variableNamingConvention.Identifier(new List<string> { "$stringType", "$type", "$deleted" });
-                    please.Object(name, deletedTypeName, custom =>
+                    var deletedTypeName = variableNamingConvention.BuildInlineUnion(new List<string> { "$stringType", "$type", "$deleted" });
+                    please.AddMember(name, deletedTypeName, custom =>
                     {
-                        custom.Variable("$stringType", typeof(string));
-                        custom.Variable("$type", componentModel);
-                        custom.Variable("$deleted", definitionDeletedName, Array.Empty<TypeDescriptor>());
+                        custom.AddPlaceholder("$stringType", typeof(string));
+                        custom.AddPlaceholder("$type", componentModel);
+                        custom.AddPlaceholder("$deleted", definitionDeletedName, Array.Empty<TypeDescriptor>());
                     }, null, false, null, null);
                     return;
                 }
 
-                var typeName = variableNamingConvention.Identifier(new List<string> { "$stringType", "$type" });
-                please.Object(name, typeName, custom =>
+                var typeName = variableNamingConvention.BuildInlineUnion(new List<string> { "$stringType", "$type" });
+                please.AddMember(name, typeName, custom =>
                 {
-                    custom.Variable("$stringType", typeof(string));
-                    custom.Variable("$type", componentModel);
+                    custom.AddPlaceholder("$stringType", typeof(string));
+                    custom.AddPlaceholder("$type", componentModel);
                 }, null, false, null, null);
 
                 return;
             }
 
-            var definition = typeTranslatePathResolver.Resolve(s.GetPrimary().SourceName);
+            var definition = typeTranslatePathResolver.GetTypeName(s.GetPrimary().SourceName);
             // A name that is already a union member's type is referenced directly, with no members
             // of its own.
             if (componentProcessor.unionMembersA.Any(u => u.Value.Item1 == definition))
             {
-                please.Object(name, definition, custom =>
+                please.AddMember(name, definition, custom =>
                 {
                 }, null, false, null, null);
                 return;
             }
 
             var expandedType = propertyDefinition(s.GetPrimary());
-            please.Object(name, "$expandedType", custom =>
+            please.AddMember(name, "$expandedType", custom =>
             {
                 customObjectInitialization(custom, "$expandedType", expandedType);
             }, null, false, null, null);
@@ -99,36 +99,36 @@ namespace ApiClientGeneration
 
         public void WriteExpandedProperty(ISchemaWriter please, string name, PropertyDefinition s, bool isRequired)
         {
-            var definitionComponent = typeTranslatePathResolver.ResolveName(s.GetTitle());
+            var definitionComponent = typeTranslatePathResolver.GetTypeName(s.GetTitle());
             // Same rule as in WriteProperty. A union member is referenced as is, before any
             // combined type is built.
             if (componentProcessor.unionMembersA.Any(u => u.Value.Item1 == definitionComponent))
             {
-                please.Object(name, definitionComponent, custom =>
+                please.AddMember(name, definitionComponent, custom =>
                 {
                 }, null, isRequired, null, null);
                 return;
             }
 
-            var definition = typeTranslatePathResolver.Resolve(s.GetTitle());
+            var definition = typeTranslatePathResolver.GetTypeName(s.GetTitle());
             var exDeleted = getNameWithDeletedPrefix(definition);
 
             if (hasRuntimeType(exDeleted))
             {
-                var deletedTypeName = variableNamingConvention.Identifier(new List<string> { "$string", "$expanded", "$deleted" });
-                please.Object(name, deletedTypeName, custom =>
+                var deletedTypeName = variableNamingConvention.BuildInlineUnion(new List<string> { "$string", "$expanded", "$deleted" });
+                please.AddMember(name, deletedTypeName, custom =>
                 {
-                    custom.Variable("$string", typeof(string));
+                    custom.AddPlaceholder("$string", typeof(string));
                     customObjectInitialization(custom, "$expanded", definition);
                     customObjectInitialization(custom, "$deleted", exDeleted);
                 }, null, isRequired, null, null);
                 return;
             }
 
-            var typeName = variableNamingConvention.Identifier(new List<string> { "$string", "$expanded" });
-            please.Object(name, typeName, custom =>
+            var typeName = variableNamingConvention.BuildInlineUnion(new List<string> { "$string", "$expanded" });
+            please.AddMember(name, typeName, custom =>
             {
-                custom.Variable("$string", typeof(string));
+                custom.AddPlaceholder("$string", typeof(string));
                 customObjectInitialization(custom, "$expanded", definition);
             }, null, isRequired, null, null);
         }
@@ -158,7 +158,7 @@ namespace ApiClientGeneration
 
         private string propertyDefinition(SchemaDefinition s)
         {
-            var proposedTypeName1 = typeTranslatePathResolver.Resolve(s.SourceName);
+            var proposedTypeName1 = typeTranslatePathResolver.GetTypeName(s.SourceName);
             var hasComponent = nameResolver.IsKnownType(proposedTypeName1);
 
             // Known types are returned unchanged and never widened with string.
@@ -167,7 +167,7 @@ namespace ApiClientGeneration
                 return proposedTypeName1;
             }
 
-            var stringType = typeTranslatePathResolver.Resolve(s.SourceName);
+            var stringType = typeTranslatePathResolver.GetTypeName(s.SourceName);
             var deletedComponentKey = getNameWithDeletedPrefix(stringType);
             var deletedComponent = hasRuntimeType(deletedComponentKey);
             if (deletedComponent)
@@ -184,22 +184,22 @@ namespace ApiClientGeneration
         {
             // The resolver may yield a runtime Type or a type name. Anything else falls back to
             // object.
-            var resolved = nameResolver.Resolve(value);
+            var resolved = nameResolver.ResolveType(value);
             var resolvedType = resolved as Type;
             if (resolvedType != null)
             {
-                custom.Variable(name, resolvedType);
+                custom.AddPlaceholder(name, resolvedType);
                 return;
             }
 
             var resolvedName = resolved as string;
             if (resolvedName != null)
             {
-                custom.Variable(name, resolvedName, Array.Empty<TypeDescriptor>());
+                custom.AddPlaceholder(name, resolvedName, Array.Empty<TypeDescriptor>());
                 return;
             }
 
-            custom.Variable(name, typeof(object));
+            custom.AddPlaceholder(name, typeof(object));
         }
     }
 }

@@ -7,7 +7,7 @@ namespace ApiClientGeneration;
 /// <summary>
 /// Detects properties that are defined differently by several allOf references
 /// </summary>
-internal class DocumentationWriter : IAllOfResolver
+internal class DocumentationWriter : IDocumentationWriter
 {
     private readonly ContextStore _contextStore;
     private readonly IKnownReferenceCheck _knownReferenceCheck;

@@ -10,7 +10,7 @@ namespace ApiClientGeneration {
     /// Writes nothing; it only signals completion, and does nothing when no callback is set.
     /// </summary>
     public void Execute(CallbackContext context, ISchemaWriter writer) {
-      context.Completed?.Invoke();
+      context.InitializeCallback?.Invoke();
     }
   }
 }

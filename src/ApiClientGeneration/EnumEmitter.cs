@@ -15,13 +15,13 @@ namespace ApiClientGeneration;
 internal class EnumEmitter : ParameterCollector
 {
     private readonly ContextStore _contextStore;
-    private readonly IAllOfResolver _allOfResolver;
+    private readonly IDocumentationWriter _allOfResolver;
     private readonly IKnownReferenceCheck _knownReferenceCheck;
     private readonly ILogger _logger;
 
     public EnumEmitter(
         ContextStore contextStore,
-        IAllOfResolver allOfResolver,
+        IDocumentationWriter allOfResolver,
         IKnownReferenceCheck knownReferenceCheck,
         ILogger logger)
     {
@@ -46,7 +46,7 @@ internal class EnumEmitter : ParameterCollector
             List<string> allOf = schema.GetReport().AllOf;
             _allOfResolver.HasConflictingProperties(allOf);
 
-            if (allOf.Count > 1 && !_logger.IsEnabled())
+            if (allOf.Count > 1 && !_logger.AllowDuplicateProperties())
             {
                 // Only the last reference is kept as a base when none of them carries complex properties
                 if (!allOf.Any(referenceName =>
@@ -80,7 +80,7 @@ internal class EnumEmitter : ParameterCollector
             {
                 // References not in typeByName, or whose type is neither a response schema nor an
                 // IImplementation, are skipped.
-                if (_contextStore.typeByName.TryGetValue(referenceName, out ITypeReference type))
+                if (_contextStore.typeByName.TryGetValue(referenceName, out Builders.ITypeReference type))
                 {
                     if (_contextStore.responseSchemas.ContainsValue(type as IValueHolder))
                     {

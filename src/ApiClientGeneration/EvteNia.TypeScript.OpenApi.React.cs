@@ -50,129 +50,129 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
         // without a description get no summary.
         Action<CommentBuilder>? schemaExtraAction = null;
 
-        if (_typeResolver.IncludeComments && !string.IsNullOrEmpty(propertyInfo.Description)) {
+        if (_typeResolver.IsRequired && !string.IsNullOrEmpty(propertyInfo.Description)) {
             schemaExtraAction = (comment) => {
-                comment.Summary(propertyInfo.Description);
+                comment.AddPlaceholder(propertyInfo.Description);
             };
         }
 
-        SchemaDefinition? schema = propertyInfo.Schema;
+        SchemaDefinition? schema = propertyInfo.GetPrimary();
 
         // Check if the property has a schema
         if (schema != null) {
             // First check if this is a reference to a resolved schema
-            if (!string.IsNullOrEmpty(schema.Reference) &&
-                _typeResolver.ResolvedSchemas.TryGetValue(schema.Reference, out var referencedSchema)) {
+            if (!string.IsNullOrEmpty(schema.DisplayName) &&
+                _typeResolver.typeByName.TryGetValue(schema.DisplayName, out var referencedSchema)) {
 
-                _propertyHelper.WithType(parentClass, propertyName, referencedSchema, propertyInfo.IsNullable, isRequired, schemaExtraAction);
+                _propertyHelper.AddInstance(parentClass, propertyName, referencedSchema, propertyInfo.IsNullable, isRequired, schemaExtraAction);
                 return;
             }
 
             // Handle AnyOf types - resolve the first type name
             if (schema.Kind == SchemaKind.AnyOf &&
-                !string.IsNullOrEmpty(schema.Reference) &&
-                _typeResolver.ResolvedAnyOf.TryGetValue(schema.Reference, out var anyOfResult)) {
+                !string.IsNullOrEmpty(schema.DisplayName) &&
+                _typeResolver.unionMembersA.TryGetValue(schema.DisplayName, out var anyOfResult)) {
 
                 // Only the first entry of the resolved union is used; the other members do not
                 // reach the declared type.
                 object? anyOfType = _nameResolver.ResolveType(anyOfResult.Item1);
                 if (anyOfType is Type anyOfSystemType) {
-                    _propertyHelper.WithType(parentClass, propertyName, anyOfSystemType, propertyInfo.IsNullable, isRequired, null);
+                    _propertyHelper.AddInstance(parentClass, propertyName, anyOfSystemType, propertyInfo.IsNullable, isRequired, null);
                     return;
                 }
                 // A name that resolves to a string rather than a system type is declared as an
                 // array of that name, without the nullable flag or description.
                 if (anyOfType is string anyOfTypeName) {
                     ((IArrayResolver<Definition>)_code).CreateArray(anyOfTypeName, out ArrayReference anyOfArray);
-                    parentClass.Property(anyOfArray, propertyName, null, isRequired, null, null);
+                    parentClass.AddMember(anyOfArray, propertyName, null, isRequired, null, null);
                     return;
                 }
                 // Neither a Type nor a string came back, so the property falls back to object and
                 // stays nullable if the schema said so.
-                _propertyHelper.WithType(parentClass, propertyName, typeof(object), propertyInfo.IsNullable, isRequired, null);
+                _propertyHelper.AddInstance(parentClass, propertyName, typeof(object), propertyInfo.IsNullable, isRequired, null);
                 return;
             }
 
             // Handle OneOf types - resolve the first type name
             if (schema.Kind == SchemaKind.OneOf &&
-                !string.IsNullOrEmpty(schema.Reference) &&
-                _typeResolver.ResolvedOneOf.TryGetValue(schema.Reference, out var oneOfResult)) {
+                !string.IsNullOrEmpty(schema.DisplayName) &&
+                _typeResolver.unionMembersA.TryGetValue(schema.DisplayName, out var oneOfResult)) {
 
                 // Same rule as the anyOf branch: only the first resolved member is used.
                 object? oneOfType = _nameResolver.ResolveType(oneOfResult.Item1);
                 if (oneOfType is Type oneOfSystemType) {
-                    _propertyHelper.WithType(parentClass, propertyName, oneOfSystemType, propertyInfo.IsNullable, isRequired, null);
+                    _propertyHelper.AddInstance(parentClass, propertyName, oneOfSystemType, propertyInfo.IsNullable, isRequired, null);
                     return;
                 }
                 if (oneOfType is string oneOfTypeName) {
                     ((IArrayResolver<Definition>)_code).CreateArray(oneOfTypeName, out ArrayReference oneOfArray);
-                    parentClass.Property(oneOfArray, propertyName, null, isRequired, null, null);
+                    parentClass.AddMember(oneOfArray, propertyName, null, isRequired, null, null);
                     return;
                 }
-                _propertyHelper.WithType(parentClass, propertyName, typeof(object), propertyInfo.IsNullable, isRequired, null);
+                _propertyHelper.AddInstance(parentClass, propertyName, typeof(object), propertyInfo.IsNullable, isRequired, null);
                 return;
             }
 
             // Handle map types with a resolved map reference
             if (schema.Kind == SchemaKind.Map &&
-                !string.IsNullOrEmpty(schema.Reference) &&
-                _typeResolver.ResolvedMaps.TryGetValue(schema.Reference, out var mapResult)) {
+                !string.IsNullOrEmpty(schema.DisplayName) &&
+                _typeResolver.unionMembersC.TryGetValue(schema.DisplayName, out var mapResult)) {
 
                 ((IArrayResolver<Definition>)_code).CreateArray(mapResult.Item1, out ArrayReference mapArray);
                 // A resolved map reference is declared as an array of the map type, not as the map
                 // itself.
-                parentClass.Property(mapArray, propertyName, null, isRequired, null, null);
+                parentClass.AddMember(mapArray, propertyName, null, isRequired, null, null);
                 return;
             }
 
             // Handle map types with additional properties
-            if (schema.Kind == SchemaKind.Map && schema.AdditionalProperties != null) {
+            if (schema.Kind == SchemaKind.Map && schema.GetSorting() != null) {
                 // Object-kind value schemas that carry Items are treated as arrays here, the same
                 // test used for array properties below.
-                SchemaDefinition? valueSchema = schema.AdditionalProperties.Schema;
+                SchemaDefinition? valueSchema = schema.GetSorting().GetSchema();
 
                 if (valueSchema != null &&
-                    (valueSchema.Kind == SchemaKind.Array || (valueSchema.Kind == SchemaKind.Object && valueSchema.Items != null))) {
+                    (valueSchema.Kind == SchemaKind.Array || (valueSchema.Kind == SchemaKind.Object && valueSchema.GetResultItem() != null))) {
 
-                    SchemaDefinition? itemSchema = valueSchema.Items?.Schema;
+                    SchemaDefinition? itemSchema = valueSchema.GetResultItem()?.GetOptions();
 
                     // Values are arrays of a resolved schema
                     if (itemSchema != null &&
-                        !string.IsNullOrEmpty(itemSchema.Reference) &&
-                        _typeResolver.ResolvedSchemas.TryGetValue(itemSchema.Reference, out var itemReferencedSchema)) {
+                        !string.IsNullOrEmpty(itemSchema.DisplayName) &&
+                        _typeResolver.typeByName.TryGetValue(itemSchema.DisplayName, out var itemReferencedSchema)) {
 
                         ((IArrayResolver<Definition>)_code).CreateArray(itemReferencedSchema, out ArrayReference itemArray);
-                        ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), itemArray, out CodeTypeReference itemMap);
+                        ((IDictionaryResolver<Definition>)_code).ResolveDictionary(typeof(string), itemArray, out CodeTypeReference itemMap);
                         ((IArrayResolver<Definition>)_code).CreateArray(itemMap, out ArrayReference itemMapArray);
                         // Example: values that are arrays of a resolved schema S give an array of
                         // maps from string to S[], i.e. (Record<string, S[]>)[].
-                        parentClass.Property(itemMapArray, propertyName, null, isRequired, null, null);
+                        parentClass.AddMember(itemMapArray, propertyName, null, isRequired, null, null);
                         return;
                     }
 
                     // Values are arrays of maps whose values are primitive arrays
-                    if (itemSchema != null && itemSchema.Kind == SchemaKind.Map && itemSchema.AdditionalProperties != null) {
-                        SchemaDefinition? nestedSchema = itemSchema.AdditionalProperties.Schema;
+                    if (itemSchema != null && itemSchema.Kind == SchemaKind.Map && itemSchema.GetSorting() != null) {
+                        SchemaDefinition? nestedSchema = itemSchema.GetSorting().GetSchema();
 
                         if (nestedSchema != null &&
-                            (nestedSchema.Kind == SchemaKind.Array || (nestedSchema.Kind == SchemaKind.Object && nestedSchema.Items != null))) {
+                            (nestedSchema.Kind == SchemaKind.Array || (nestedSchema.Kind == SchemaKind.Object && nestedSchema.GetResultItem() != null))) {
 
-                            SchemaDefinition? nestedItemSchema = nestedSchema.Items?.Schema;
+                            SchemaDefinition? nestedItemSchema = nestedSchema.GetResultItem()?.GetOptions();
 
                             if (nestedItemSchema != null && nestedItemSchema.Kind == SchemaKind.Primitive) {
                                 // An unmapped primitive still yields a declaration, typed as
                                 // object.
-                                Type nestedItemType = _typeMapper.MapType(nestedItemSchema) ?? typeof(object);
+                                Type nestedItemType = _typeMapper.ConvertSchemaType(nestedItemSchema) ?? typeof(object);
 
                                 ((IArrayResolver<Definition>)_code).CreateArray(nestedItemType, out ArrayReference nestedArray);
-                                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), nestedArray, out CodeTypeReference nestedMap);
+                                ((IDictionaryResolver<Definition>)_code).ResolveDictionary(typeof(string), nestedArray, out CodeTypeReference nestedMap);
                                 ((IArrayResolver<Definition>)_code).CreateArray(nestedMap, out ArrayReference nestedMapArray);
-                                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), nestedMapArray, out CodeTypeReference outerMap);
+                                ((IDictionaryResolver<Definition>)_code).ResolveDictionary(typeof(string), nestedMapArray, out CodeTypeReference outerMap);
                                 ((IArrayResolver<Definition>)_code).CreateArray(outerMap, out ArrayReference outerMapArray);
                                 // Five wrappers, innermost first: item[], map of string to item[],
                                 // that map's array, a string-keyed map of it, then the outer
                                 // array.
-                                parentClass.Property(outerMapArray, propertyName, null, isRequired, null, null);
+                                parentClass.AddMember(outerMapArray, propertyName, null, isRequired, null, null);
                                 return;
                             }
                         }
@@ -181,24 +181,24 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
 
                 // Any value shape not matched above falls through here; the true flag wraps the
                 // map in an array.
-                WriteMapProperty(parentClass, propertyName, schema.AdditionalProperties, isRequired, true, false);
+                WriteMapProperty(parentClass, propertyName, schema.GetSorting(), isRequired, true, false);
                 return;
             }
 
             // Handle array types
-            if (schema.Kind == SchemaKind.Array || (schema.Kind == SchemaKind.Object && schema.Items != null)) {
+            if (schema.Kind == SchemaKind.Array || (schema.Kind == SchemaKind.Object && schema.GetResultItem() != null)) {
                 WriteArrayProperty(parentClass, propertyName, schema, propertyInfo.IsNullable, isRequired);
                 return;
             }
 
             // Handle primitive types
             if (schema.Kind == SchemaKind.Primitive) {
-                Type? primitiveType = _typeMapper.MapType(schema);
+                Type? primitiveType = _typeMapper.ConvertSchemaType(schema);
 
                 if (primitiveType != null) {
                     // A primitive the mapper cannot type falls out of every branch and the method
                     // ends with no property declared.
-                    _propertyHelper.WithType(parentClass, propertyName, primitiveType, propertyInfo.IsNullable, isRequired, schemaExtraAction);
+                    _propertyHelper.AddInstance(parentClass, propertyName, primitiveType, propertyInfo.IsNullable, isRequired, schemaExtraAction);
                     return;
                 }
             }
@@ -208,15 +208,15 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
             if (!string.IsNullOrEmpty(propertyInfo.ItemTypeName)) {
                 object? itemType = _nameResolver.ResolveType(propertyInfo.ItemTypeName);
                 if (itemType is Type itemSystemType) {
-                    _propertyHelper.WithType(parentClass, propertyName, itemSystemType, propertyInfo.IsNullable, isRequired, schemaExtraAction);
+                    _propertyHelper.AddInstance(parentClass, propertyName, itemSystemType, propertyInfo.IsNullable, isRequired, schemaExtraAction);
                     return;
                 }
                 if (itemType is string itemTypeName) {
                     ((IArrayResolver<Definition>)_code).CreateArray(itemTypeName, out ArrayReference itemArray);
-                    parentClass.Property(itemArray, propertyName, null, isRequired, schemaExtraAction, null);
+                    parentClass.AddMember(itemArray, propertyName, null, isRequired, schemaExtraAction, null);
                     return;
                 }
-                _propertyHelper.WithType(parentClass, propertyName, typeof(object), propertyInfo.IsNullable, isRequired, schemaExtraAction);
+                _propertyHelper.AddInstance(parentClass, propertyName, typeof(object), propertyInfo.IsNullable, isRequired, schemaExtraAction);
                 return;
             }
 
@@ -240,12 +240,12 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
 
         if (itemArray != null) {
             ((IArrayResolver<Definition>)_code).CreateArray(itemArray, out ArrayReference arrayType);
-            parentClass.Property(arrayType, propertyName, null, isRequired, null, null);
+            parentClass.AddMember(arrayType, propertyName, null, isRequired, null, null);
             return;
         }
 
         // If a type can't be resolved, use object type
-        _propertyHelper.WithType(parentClass, propertyName, typeof(object), isNullable, isRequired, null);
+        _propertyHelper.AddInstance(parentClass, propertyName, typeof(object), isNullable, isRequired, null);
     }
 
     /// <summary>
@@ -255,17 +255,17 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
     private ArrayReference? ResolveArrayReference(
         SchemaDefinition? schema) {
 
-        if (schema == null || schema.Items == null) {
+        if (schema == null || schema.GetResultItem() == null) {
             return null;
         }
 
-        SchemaDefinition? itemSchema = schema.Items.Schema;
+        SchemaDefinition? itemSchema = schema.GetResultItem().GetOptions();
 
         // 1. Nested array types
         if (itemSchema != null) {
             // Recurses once per nesting level, adding one array wrapper on the way back; an array
             // of arrays of string yields string[][].
-            if (itemSchema.Kind == SchemaKind.Array || (itemSchema.Kind == SchemaKind.Object && itemSchema.Items != null)) {
+            if (itemSchema.Kind == SchemaKind.Array || (itemSchema.Kind == SchemaKind.Object && itemSchema.GetResultItem() != null)) {
                 ArrayReference? nestedArray = ResolveArrayReference(itemSchema);
                 if (nestedArray != null) {
                     ((IArrayResolver<Definition>)_code).CreateArray(nestedArray, out ArrayReference nestedResult);
@@ -279,7 +279,7 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
         if (itemSchema != null) {
             // 2. Primitive item types
             if (itemSchema.Kind == SchemaKind.Primitive) {
-                Type? itemType = _typeMapper.MapType(itemSchema);
+                Type? itemType = _typeMapper.ConvertSchemaType(itemSchema);
                 if (itemType != null) {
                     ((IArrayResolver<Definition>)_code).CreateArray(itemType, out ArrayReference primitiveResult);
                     return primitiveResult;
@@ -287,8 +287,8 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
             }
             else {
                 // 3. References to resolved schemas
-                if (!string.IsNullOrEmpty(itemSchema.Reference) &&
-                    _typeResolver.ResolvedSchemas.TryGetValue(itemSchema.Reference, out var referencedSchema)) {
+                if (!string.IsNullOrEmpty(itemSchema.DisplayName) &&
+                    _typeResolver.typeByName.TryGetValue(itemSchema.DisplayName, out var referencedSchema)) {
 
                     ((IArrayResolver<Definition>)_code).CreateArray(referencedSchema, out ArrayReference referencedResult);
                     return referencedResult;
@@ -296,36 +296,36 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
 
                 // 4. References to resolved map types
                 if (itemSchema.Kind == SchemaKind.Map &&
-                    !string.IsNullOrEmpty(itemSchema.Reference) &&
-                    _typeResolver.ResolvedMaps.TryGetValue(itemSchema.Reference, out var mapResult)) {
+                    !string.IsNullOrEmpty(itemSchema.DisplayName) &&
+                    _typeResolver.unionMembersC.TryGetValue(itemSchema.DisplayName, out var mapResult)) {
 
                     ((IArrayResolver<Definition>)_code).CreateArray(mapResult.Item1, out ArrayReference mapResultArray);
                     return mapResultArray;
                 }
 
                 // 5. Map types with additional properties
-                if (itemSchema.Kind == SchemaKind.Map && itemSchema.AdditionalProperties != null) {
-                    SchemaDefinition? valueSchema = itemSchema.AdditionalProperties.Schema;
+                if (itemSchema.Kind == SchemaKind.Map && itemSchema.GetSorting() != null) {
+                    SchemaDefinition? valueSchema = itemSchema.GetSorting().GetSchema();
 
                     if (valueSchema != null && valueSchema.Kind == SchemaKind.Primitive) {
                         // Example: a map of integers becomes an array of maps from string to the
                         // mapped integer type.
-                        Type valueType = _typeMapper.MapType(valueSchema) ?? typeof(object);
-                        ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), valueType, out CodeTypeReference primitiveMap);
+                        Type valueType = _typeMapper.ConvertSchemaType(valueSchema) ?? typeof(object);
+                        ((IDictionaryResolver<Definition>)_code).ResolveDictionary(typeof(string), valueType, out CodeTypeReference primitiveMap);
                         ((IArrayResolver<Definition>)_code).CreateArray(primitiveMap, out ArrayReference primitiveMapArray);
                         return primitiveMapArray;
                     }
 
                     if (valueSchema != null &&
-                        !string.IsNullOrEmpty(valueSchema.Reference) &&
-                        _typeResolver.ResolvedSchemas.TryGetValue(valueSchema.Reference, out var valueReferencedSchema)) {
+                        !string.IsNullOrEmpty(valueSchema.DisplayName) &&
+                        _typeResolver.typeByName.TryGetValue(valueSchema.DisplayName, out var valueReferencedSchema)) {
 
-                        ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), valueReferencedSchema, out CodeTypeReference referencedMap);
+                        ((IDictionaryResolver<Definition>)_code).ResolveDictionary(typeof(string), valueReferencedSchema, out CodeTypeReference referencedMap);
                         ((IArrayResolver<Definition>)_code).CreateArray(referencedMap, out ArrayReference referencedMapArray);
                         return referencedMapArray;
                     }
 
-                    ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), typeof(object), out CodeTypeReference objectMap);
+                    ((IDictionaryResolver<Definition>)_code).ResolveDictionary(typeof(string), typeof(object), out CodeTypeReference objectMap);
                     ((IArrayResolver<Definition>)_code).CreateArray(objectMap, out ArrayReference objectMapArray);
                     return objectMapArray;
                 }
@@ -333,8 +333,8 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
         }
 
         // 6. Item type names
-        if (!string.IsNullOrEmpty(schema.Items.TypeName)) {
-            object? resolvedType = _nameResolver.ResolveType(schema.Items.TypeName);
+        if (!string.IsNullOrEmpty(schema.GetResultItem().GetCode())) {
+            object? resolvedType = _nameResolver.ResolveType(schema.GetResultItem().GetCode());
 
             if (resolvedType is Type type) {
                 ((IArrayResolver<Definition>)_code).CreateArray(type, out ArrayReference typeResult);
@@ -372,23 +372,23 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
             CodeTypeReference mapValueType;
 
             if (resolvedType is Type type) {
-                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), type, out mapValueType);
+                ((IDictionaryResolver<Definition>)_code).ResolveDictionary(typeof(string), type, out mapValueType);
             }
-            else if (resolvedType is ITypeReference typeReference) {
-                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), typeReference, out mapValueType);
+            else if (resolvedType is Builders.ITypeReference typeReference) {
+                ((IDictionaryResolver<Definition>)_code).ResolveDictionary(typeof(string), typeReference, out mapValueType);
             }
             else if (resolvedType is string typeName) {
-                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), typeName, out mapValueType);
+                ((IDictionaryResolver<Definition>)_code).ResolveDictionary(typeof(string), typeName, out mapValueType);
             }
             else {
-                ((IDictionaryResolver<Definition>)_code).CreateDictionary(typeof(string), typeof(object), out mapValueType);
+                ((IDictionaryResolver<Definition>)_code).ResolveDictionary(typeof(string), typeof(object), out mapValueType);
             }
 
             if (isMap) {
                 ((IArrayResolver<Definition>)_code).CreateArray(mapValueType, out ArrayReference innerArray);
                 ((IArrayResolver<Definition>)_code).CreateArray(innerArray, out ArrayReference outerArray);
 
-                parentClass.Property(
+                parentClass.AddMember(
                     outerArray,
                     propertyName,
                     null,
@@ -400,7 +400,7 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
             else if (withAccessorComment) {
                 ((IArrayResolver<Definition>)_code).CreateArray(mapValueType, out ArrayReference arrayType);
 
-                parentClass.Property(
+                parentClass.AddMember(
                     arrayType,
                     propertyName,
                     null,
@@ -410,7 +410,7 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
                 );
             }
             else {
-                parentClass.Property(
+                parentClass.AddMember(
                     mapValueType,
                     propertyName,
                     null,
@@ -423,7 +423,7 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
         // If a type can't be resolved, use a map of object type
         else {
 
-            _propertyHelper.WithMapType(
+            _propertyHelper.AddDictionaryInstance(
                 parentClass,
                 propertyName,
                 typeof(string),
@@ -441,21 +441,21 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
     private object? ResolveMapValueType(
         SchemaContext schemaContext) {
 
-        if (schemaContext.Schema == null) {
+        if (schemaContext.GetSchema() == null) {
             // A missing value schema means values of any type.
             return typeof(object);
         }
 
-        SchemaDefinition schema = schemaContext.Schema;
+        SchemaDefinition schema = schemaContext.GetSchema();
 
         // 1. Check primitive types
         if (schema.Kind == SchemaKind.Primitive) {
-            return _typeMapper.MapType(schema) ?? typeof(object);
+            return _typeMapper.ConvertSchemaType(schema) ?? typeof(object);
         }
 
         // 2. Check if schema references another schema
-        if (!string.IsNullOrEmpty(schema.Reference) &&
-            _typeResolver.ResolvedSchemas.TryGetValue(schema.Reference, out var referencedSchema)) {
+        if (!string.IsNullOrEmpty(schema.DisplayName) &&
+            _typeResolver.typeByName.TryGetValue(schema.DisplayName, out var referencedSchema)) {
 
             // Checked before the union lookups, so the same precedence as WriteProperty applies.
             return referencedSchema;
@@ -463,21 +463,21 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
 
         // 3. Check anyOf/oneOf references
         if (schema.Kind == SchemaKind.AnyOf &&
-            !string.IsNullOrEmpty(schema.Reference) &&
-            _typeResolver.ResolvedAnyOf.TryGetValue(schema.Reference, out var anyOfType)) {
+            !string.IsNullOrEmpty(schema.DisplayName) &&
+            _typeResolver.unionMembersA.TryGetValue(schema.DisplayName, out var anyOfType)) {
 
             return anyOfType.Item1;
         }
 
         if (schema.Kind == SchemaKind.OneOf &&
-            !string.IsNullOrEmpty(schema.Reference) &&
-            _typeResolver.ResolvedOneOf.TryGetValue(schema.Reference, out var oneOfType)) {
+            !string.IsNullOrEmpty(schema.DisplayName) &&
+            _typeResolver.unionMembersA.TryGetValue(schema.DisplayName, out var oneOfType)) {
 
             return oneOfType.Item1;
         }
 
         // 4. Check array types
-        if (schema.Kind == SchemaKind.Array && schema.Items != null) {
+        if (schema.Kind == SchemaKind.Array && schema.GetResultItem() != null) {
             // Unlike array properties, only the Array kind is accepted here; object-kind schemas
             // with Items fall back to object.
             return ResolveArrayReference(schema);

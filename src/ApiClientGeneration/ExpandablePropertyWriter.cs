@@ -93,10 +93,10 @@ namespace ApiClientGeneration {
 				// exists; otherwise the name is bound as plain text.
 				if (typeReferences.ContainsKey(unionEntry.Item1)) {
 					var unionRef = typeReferences[unionEntry.Item1];
-					tsInterface.AddTemplatedProperty(propertyName, "$unionType", (IValueWriter writer) => writer.Bind("$unionType", unionRef), null, false, null, null);
+					tsInterface.AddMember(propertyName, "$unionType", (IValueWriter writer) => writer.AddPlaceholder("$unionType", unionRef), null, false, null, null);
 				}
 				else {
-					tsInterface.AddTemplatedProperty(propertyName, "$unionType", (IValueWriter writer) => writer.BindName("$unionType", unionEntry.Item1, Array.Empty<TypeDescriptor>()), null, false, null, null);
+					tsInterface.AddMember(propertyName, "$unionType", (IValueWriter writer) => writer.AddPlaceholder("$unionType", unionEntry.Item1, Array.Empty<TypeDescriptor>()), null, false, null, null);
 				}
 				// This records the schema DisplayName, whereas WriteDirectProperty records the
 				// sanitized title.
@@ -111,13 +111,13 @@ namespace ApiClientGeneration {
 				string pascalName = this.toPascalCase(primary.SourceName);
 				string deletedName = this.getDeletedTypeName(pascalName);
 				if (this.hasDeletedType(deletedName)) {
-					tsInterface.AddTemplatedProperty(propertyName, "string | $type | $deleted", (IValueWriter writer) => {
-								writer.Bind("$type", typeRef);
-								writer.BindName("$deleted", deletedName, Array.Empty<TypeDescriptor>());
+					tsInterface.AddMember(propertyName, "string | $type | $deleted", (IValueWriter writer) => {
+								writer.AddPlaceholder("$type", typeRef);
+								writer.AddPlaceholder("$deleted", deletedName, Array.Empty<TypeDescriptor>());
 							}, null, false, null, null);
 				}
 				else {
-					tsInterface.AddTemplatedProperty(propertyName, "string | $type", (IValueWriter writer) => writer.Bind("$type", typeRef), null, false, null, null);
+					tsInterface.AddMember(propertyName, "string | $type", (IValueWriter writer) => writer.AddPlaceholder("$type", typeRef), null, false, null, null);
 				}
 				return;
 			}
@@ -127,10 +127,10 @@ namespace ApiClientGeneration {
 			string sourceDeleted = this.getDeletedTypeName(sourceType);
 			// Check if a deleted variant of the type exists
 			if (this.hasDeletedType(sourceDeleted)) {
-				tsInterface.AddProperty("string | " + sourceType + " | " + sourceDeleted, propertyName, null, false, null, null);
+				tsInterface.AddMember("string | " + sourceType + " | " + sourceDeleted, propertyName, null, false, null, null);
 			}
 			else {
-				tsInterface.AddProperty("string | " + sourceType, propertyName, null, false, null, null);
+				tsInterface.AddMember("string | " + sourceType, propertyName, null, false, null, null);
 			}
 		}
 		
@@ -148,7 +148,7 @@ namespace ApiClientGeneration {
 			string sanitizedName = this.sanitizeTypeName(property.GetTitle());
 			if (typeReferences.ContainsKey(sanitizedName)) {
 				var aliasRef = typeReferences[sanitizedName];
-				tsInterface.AddTemplatedProperty(propertyName, "$unionType", (IValueWriter writer) => writer.Bind("$unionType", aliasRef), null, false, null, null);
+				tsInterface.AddMember(propertyName, "$unionType", (IValueWriter writer) => writer.AddPlaceholder("$unionType", aliasRef), null, false, null, null);
 				// Only the reference path marks a name as used.
 				usedTypeNames.Add(sanitizedName);
 			}
@@ -156,10 +156,10 @@ namespace ApiClientGeneration {
 				string pascalName = this.toPascalCase(property.GetTitle());
 				string deletedName = this.getDeletedTypeName(pascalName);
 				if (this.hasDeletedType(deletedName)) {
-					tsInterface.AddProperty("string | " + pascalName + " | " + deletedName, propertyName, null, false, null, null);
+					tsInterface.AddMember("string | " + pascalName + " | " + deletedName, propertyName, null, false, null, null);
 				}
 				else {
-					tsInterface.AddProperty("string | " + pascalName, propertyName, null, false, null, null);
+					tsInterface.AddMember("string | " + pascalName, propertyName, null, false, null, null);
 				}
 			}
 		}

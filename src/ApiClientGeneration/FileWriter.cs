@@ -7,7 +7,7 @@ namespace ApiClientGeneration
     /// Second pass, run after base schemas exist. Makes each group entry extend the holder of its
     /// group's base schema.
     /// </summary>
-    internal class FileWriter : Abstractions.IComponentProcessor
+    internal class FileWriter : Abstractions.IFileWriter
     {
         public void EmitComponents(App.Codegen.Definition definition)
         {
@@ -38,7 +38,7 @@ namespace ApiClientGeneration
                             continue;
                         }
 
-                        definition.Extend(holder, new[] { baseReference }, out App.CodegenRules.IVersioned derived);
+                        definition.MakeGeneric(holder, new[] { baseReference }, out Builders.IVersioned derived);
                         // Overwrites any earlier mapping for this name, so later lookups get the
                         // derived type.
                         context.typeByName[entry.Schema.DisplayName] = (Builders.ITypeReference) derived;
@@ -63,7 +63,7 @@ namespace ApiClientGeneration
         private void EmitPrimitiveSchema(App.Codegen.Definition definition, App.OpenApi.Models.SchemaDefinition schema, Abstractions.OperationGrouper.OperationGroup group, App.Bootstrap.AngularOptions options)
         {
             var typeName = referenceResolver.GetTypeName(schema.SourceName);
-            fileGenerator.Generate(definition, typeName, options, endpoint =>
+            fileGenerator.AddNamedType(definition, typeName, options, endpoint =>
             {
                 context.schemaTypes[schema.DisplayName] = endpoint;
             }, out App.OpenApi.Filters.IImplementation implementation);

@@ -9,7 +9,7 @@ namespace ApiClientGeneration
     /// Attaches the store's shared type descriptors to every endpoint that has a schema
     /// and passes the endpoint to the operation processor.
     /// </summary>
-    class GenerationRunner : IModelTemplateDelegate
+    class GenerationRunner : IGenerationRunner
     {
         ContextStore _resolver;
         IOperationProcessor _processor;
@@ -33,9 +33,9 @@ namespace ApiClientGeneration
                 {
                     // Descriptors are attached before Process so the processor sees them on the
                     // endpoint.
-                    AttachDescriptor(_resolver.PrimaryType());
-                    AttachDescriptor(_resolver.SecondaryType());
-                    AttachDescriptor(_resolver.SecondaryType());
+                    AttachDescriptor(_resolver.PrimaryType);
+                    AttachDescriptor(_resolver.SecondaryType);
+                    AttachDescriptor(_resolver.TertiaryType);
                     _processor.Process(source, schema);
                 }
 

@@ -12,7 +12,7 @@ internal class ItemResolver(
     IReferenceResolver2 _referenceResolver,
     ITypeReferenceResolver _typeReferenceResolver,
     ICycleDetector _cycleDetector,
-    ISchemaNameProvider _nameProvider
+    App.Codegen.IUnionNameResolver _nameProvider
 ) : IExtractedTypeMapper {
     private readonly HashSet<string> _cyclicIds = new HashSet<string>();
 
@@ -38,20 +38,19 @@ internal class ItemResolver(
             // The name provider is asked again after merging, so the emitted base name comes from
             // the merged schema rather than the grouping key.
             var schema = group.Count > 1 ? MergeDuplicates(group) : group.First();
-            var baseName = _nameProvider.GetName(schema);
+            var baseName = _nameProvider.GetUnionName(schema);
             var uniqueName = MakeUnique(baseName, usedNames);
             // The unique name is written back onto the schema itself, so later lookups by this
             // schema see the suffixed name.
-            schema.Name = uniqueName;
-            var extracted = new IExtractedType {
-                Schema = schema,
-                Name = uniqueName,
-                References = new List<ITypeReference>()
-            };
+            schema.SourceName = uniqueName;
+            var extracted = new IExtractedType();
+            extracted.WriteDefinition(schema);
+            extracted.WriteName(uniqueName);
+            extracted.WriteEntries(new List<ITypeReference>());
             // Cycle detection runs over every type before references are collected, so _cyclicIds
             // is complete by the time any reference is resolved.
-            extracted.IsRecursive = _cycleDetector.HasCycle(schema);
-            if (extracted.IsRecursive) {
+            extracted.WriteIsInline(_cycleDetector.HasCycle(schema));
+            if (extracted.ReadIsInline()) {
                 _cyclicIds.Add(schema.ReferenceId);
             }
             extractedTypes.Add(extracted);
@@ -67,27 +66,27 @@ internal class ItemResolver(
     }
 
     private void CollectReferences(IExtractedType extracted) {
-        var schema = extracted.Schema;
+        var schema = extracted.ReadDefinition();
         // Composition schemas take precedence; members are only used when there are no schemas.
-        if (schema.Composition?.Schemas?.Any() == true) {
-            foreach (var part in schema.Composition.Schemas) {
+        if (schema.GetPageInfo()?.GetMetadataList()?.Any() == true) {
+            foreach (var part in schema.GetPageInfo().GetMetadataList()) {
                 if (part != null) {
-                    var reference = _typeReferenceResolver.Resolve(part);
+                    var reference = _typeReferenceResolver.ToTypeInfo(part);
                     if (reference != null) {
                         // Parts whose reference id starts with "intersection:" are marked so the
                         // output combines them as an intersection.
                         if (!string.IsNullOrEmpty(part.ReferenceId) && part.ReferenceId.StartsWith("intersection:")) {
                             reference.IsIntersection = true;
                         }
-                        extracted.References.Add(reference);
+                        extracted.ReadEntries().Add(reference);
                     }
                 }
             }
         } else if (schema.Composition?.Members?.Any() == true) {
             foreach (var member in schema.Composition.Members) {
-                var reference = _typeReferenceResolver.Resolve(member);
+                var reference = _typeReferenceResolver.ToTypeInfo(member);
                 if (reference != null) {
-                    extracted.References.Add(reference);
+                    extracted.ReadEntries().Add(reference);
                 }
             }
         }
@@ -115,7 +114,7 @@ internal class ItemResolver(
     }
 
     private bool HasPendingDependency(SchemaDefinition schema, List<SchemaDefinition> remaining, HashSet<string> visited) {
-        IEnumerable<SchemaDefinition>? parts = schema.Composition?.Schemas;
+        IEnumerable<SchemaDefinition>? parts = schema.GetPageInfo()?.GetMetadataList();
         return (parts ?? Enumerable.Empty<SchemaDefinition>()).Any(child =>
             child?.Kind == SchemaKind.Object &&
             !visited.Contains(child.ReferenceId) &&
@@ -138,8 +137,8 @@ internal class ItemResolver(
                 if (duplicate.Composition.Members != null) {
                     members.AddRange(duplicate.Composition.Members);
                 }
-                if (duplicate.Composition.Schemas != null) {
-                    parts.AddRange(duplicate.Composition.Schemas);
+                if (duplicate.GetPageInfo().GetMetadataList() != null) {
+                    parts.AddRange(duplicate.GetPageInfo().GetMetadataList());
                 }
             }
         }
@@ -152,13 +151,13 @@ internal class ItemResolver(
                 .GroupBy(part => part?.ReferenceId ?? part?.Name ?? Guid.NewGuid().ToString())
                 .Select(group => group.First())
                 .ToList();
-            first.Composition.Replace(distinctParts);
+            first.GetPageInfo().SetEntries(distinctParts);
         } else if (members.Any()) {
             var distinctMembers = members
-                .GroupBy(member => member?.ReferenceId ?? member?.Name ?? Guid.NewGuid().ToString())
+                .GroupBy(member => member?.GetValue() ?? member?.GetName() ?? Guid.NewGuid().ToString())
                 .Select(group => group.First())
                 .ToList();
-            first.Composition.Replace(distinctMembers);
+            first.GetPageInfo().SetEntries(distinctMembers);
         }
         return first;
     }
@@ -180,15 +179,15 @@ internal class ItemResolver(
     }
 
     private void CollectFlags(HashSet<HelperTypeKind> target, IExtractedType extracted) {
-        if (extracted.References.Any(reference => reference.IsIntersection)) {
+        if (extracted.ReadEntries().Any(reference => reference.IsIntersection)) {
             target.Add(HelperTypeKind.Intersection);
         }
-        if (extracted.IsRecursive) {
+        if (extracted.ReadIsInline()) {
             target.Add(HelperTypeKind.Recursive);
         }
     }
 
     private NamedUnion<SchemaDefinition, string> ToNamedUnion(SchemaDefinition schema) {
-        return new NamedUnion<SchemaDefinition, string>(schema, _nameProvider.GetName(schema));
+        return new NamedUnion<SchemaDefinition, string>(schema, _nameProvider.GetUnionName(schema));
     }
 }

@@ -20,24 +20,24 @@ internal class KnownReferenceMatcher : IKnownReferenceCheck {
     public bool IsKnownReference(PropertyDefinition? p) {
         // A missing property, missing declared schema or empty name all count as unknown rather
         // than failing.
-        if (p?.DeclaredSchema == null) {
+        if (p?.GetPrimary() == null) {
             return false;
         }
 
-        var schemaRef = p.DeclaredSchema.Name;
+        var schemaRef = p.GetPrimary().Name;
 
         if (string.IsNullOrEmpty(schemaRef)) {
             return false;
         }
 
         // Check if it matches the schema name of a known group
-        if (_typeNameOptions.OperationGroups.Any(e => e.SchemaName == schemaRef)) {
+        if (_typeNameOptions.refList.Any(e => e.SchemaName == schemaRef)) {
             return true;
         }
 
         // Check if it's a reference to a resolved schema
-        if (!string.IsNullOrEmpty(p.DeclaredSchema.Reference) &&
-            _typeNameOptions.ResolvedReferences.ContainsKey(p.DeclaredSchema.Reference)) {
+        if (!string.IsNullOrEmpty(p.GetPrimary().DisplayName) &&
+            _typeNameOptions.typeByName.ContainsKey(p.GetPrimary().DisplayName)) {
             return true;
         }
 

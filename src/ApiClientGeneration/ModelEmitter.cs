@@ -50,7 +50,7 @@ namespace ApiClientGeneration
                 return;
             }
 
-            var group = grouper.CreateGroup(schema, context.refList);
+            var group = grouper.FindGroup(schema, context.refList);
             // The group's base schema is emitted through the schema emitter as the shared base
             // type.
             if (group != null && schema.SourceName == group.SchemaName)
@@ -76,7 +76,7 @@ namespace ApiClientGeneration
             App.OpenApi.Models.Endpoint endpoint = null;
             // endpoint is set only inside the callback. The node receives whatever it holds after
             // Generate returns, which is null if the callback never ran.
-            fileGenerator.Generate(definition, typeName, options, generated =>
+            fileGenerator.AddNamedType(definition, typeName, options, generated =>
             {
                 endpoint = generated;
                 context.schemaTypes[schema.DisplayName] = generated;
@@ -88,7 +88,7 @@ namespace ApiClientGeneration
             node.SetTransport(endpoint);
         }
 
-        public ModelEmitter(App.Files.IReferenceResolver2 resolver, Abstractions.ContextStore store, App.Bootstrap.AngularOptions options, OperationFilterSettings settings, Abstractions.OperationGrouper operationGrouper, Abstractions.IFileGenerator generator, Abstractions.IComponentProcessor processor, Abstractions.ISchemaEmitter emitter)
+        public ModelEmitter(App.Files.IReferenceResolver2 resolver, Abstractions.ContextStore store, App.Bootstrap.AngularOptions options, OperationFilterSettings settings, Abstractions.OperationGrouper operationGrouper, Abstractions.IFileGenerator generator, Abstractions.IFileWriter processor, Abstractions.IClientWriter emitter)
         {
             referenceResolver = resolver;
             context = store;
@@ -106,7 +106,7 @@ namespace ApiClientGeneration
         private OperationFilterSettings filterSettings;
         private Abstractions.OperationGrouper grouper;
         private Abstractions.IFileGenerator fileGenerator;
-        private Abstractions.IComponentProcessor componentProcessor;
-        private Abstractions.ISchemaEmitter schemaEmitter;
+        private Abstractions.IFileWriter componentProcessor;
+        private Abstractions.IClientWriter schemaEmitter;
     }
 }

@@ -51,7 +51,7 @@ namespace ApiClientGeneration
 
             // A string result means the name itself is used as the type reference. A Type result
             // means a mapped CLR type.
-            if (frameworkTypeProvider.IsSupportedType(typeName))
+            if (frameworkTypeProvider.IsBuiltInTypeName(typeName))
                 return typeName;
 
             if (IsKnownType(typeName))

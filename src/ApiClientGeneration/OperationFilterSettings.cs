@@ -1,5 +1,6 @@
 using System;
 using App.Files;
+using App.OpenApi.Models;
 using EvteNia.OpenApi.Models;
 
 namespace ApiClientGeneration

@@ -51,15 +51,15 @@ internal class OperationParameterWriter : IOperationProcessor
     /// <inheritdoc />
     public void Process(Endpoint endpoint, SchemaDefinition operation)
     {
-        OperationGroup group = grouper.GroupOperations(operation, contextStore.Operations);
+        OperationGrouper.OperationGroup group = grouper.FindGroup(operation, contextStore.refList);
         bool primitiveResponse = false;
         var collectedNames = new List<string>();
 
         // A group is only consulted when one of its entries names this operation; otherwise the
         // response counts as non-primitive.
-        if (group != null && group.Entries.Any(e => e.SchemaName == operation.Key))
+        if (group != null && group.Entries.Any(e => e.SchemaName == operation.SourceName))
         {
-            GroupEntry match = group.Entries.First(e => e.SchemaName == operation.Key);
+            OperationGrouper.GroupEntry match = group.Entries.First(e => e.SchemaName == operation.SourceName);
             // A primitive response needs a non-empty reference key that names a JSON primitive
             // type.
             if (!string.IsNullOrEmpty(match.ReferenceKey) && SchemaTypeHelpers.IsJsonPrimitiveName(match.ReferenceKey))
@@ -70,7 +70,7 @@ internal class OperationParameterWriter : IOperationProcessor
 
         // The collector fills collectedNames as a side effect; the filter later reads both that
         // list and the workspace names.
-        Workspace workspace = parameterCollector.Collect(endpoint, operation, primitiveResponse, collectedNames);
+        Workspace workspace = parameterCollector.CollectReferences(endpoint, operation, primitiveResponse, collectedNames);
         List<IImplementation> implementations = workspace.GetEntries();
         List<string> names = workspace.GetNames();
         var inheritedNames = new HashSet<string>();
@@ -80,21 +80,21 @@ internal class OperationParameterWriter : IOperationProcessor
         {
             // Parent property names are gathered from every schema in Extends; a parent is looked
             // up by name first, then by scanning all schemas.
-            if (operation.AsObject()?.Extends != null)
+            if (operation.GetReport()?.Extends != null)
             {
-                foreach (string targetName in operation.AsObject().Extends)
+                foreach (string targetName in operation.GetReport().Extends)
                 {
                     SchemaDefinition parent = null;
-                    if (!contextStore.SchemasByName.TryGetValue(targetName, out parent))
+                    if (!contextStore.schemaByName.TryGetValue(targetName, out parent))
                     {
-                        parent = contextStore.Schemas.FirstOrDefault(schema => schema.Name == targetName);
+                        parent = contextStore.allSchemas.FirstOrDefault(schema => schema.Name == targetName);
                     }
 
                     // Parents that cannot be found or have no properties add nothing, so their
                     // fields stay in place.
-                    if (parent?.AsObject()?.Properties != null)
+                    if (parent?.GetReport()?.Properties != null)
                     {
-                        foreach (string key in parent.AsObject().Properties.Keys)
+                        foreach (string key in parent.GetReport().Properties.Keys)
                         {
                             inheritedNames.Add(key);
                         }
@@ -105,7 +105,7 @@ internal class OperationParameterWriter : IOperationProcessor
 
         // An operation that is not an object, or has no properties, becomes an empty set, which
         // ends in the early return below.
-        Dictionary<string, PropertyDefinition> allProperties = operation.AsObject()?.Properties;
+        Dictionary<string, PropertyDefinition> allProperties = operation.GetReport()?.Properties;
         if (allProperties == null)
         {
             allProperties = new Dictionary<string, PropertyDefinition>();
@@ -124,9 +124,9 @@ internal class OperationParameterWriter : IOperationProcessor
 
         // Required names start from the schema's required list; the filter may replace both the
         // parameters and this set.
-        var requiredNames = new HashSet<string>(operation.AsObject()?.Required ?? new List<string>());
-        FilterResult result = parameterFilter.Filter(operation, parameters, requiredNames, primitiveResponse, collectedNames, names);
-        parameters = result.Parameters;
+        var requiredNames = new HashSet<string>(operation.GetReport()?.Required ?? new List<string>());
+        FilterResult result = parameterFilter.MergeSchemas(operation, parameters, requiredNames, primitiveResponse, collectedNames, names);
+        parameters = result.Properties;
         requiredNames = result.RequiredNames;
 
         // Without any parameters neither response filters nor a body are configured for the
@@ -138,25 +138,25 @@ internal class OperationParameterWriter : IOperationProcessor
 
         // Filters are added in primary, secondary, default order, and any that are null are
         // skipped.
-        endpoint.ConfigureResponses(filters =>
+        endpoint.Configure((IResponseFilter filters) =>
         {
-            if (contextStore.GetPrimaryFilter() != null)
+            if (contextStore.PrimaryType != null)
             {
-                filters.Add(contextStore.GetPrimaryFilter());
+                filters.Add(contextStore.PrimaryType);
             }
 
-            if (contextStore.GetSecondaryFilter() != null)
+            if (contextStore.SecondaryType != null)
             {
-                filters.Add(contextStore.GetSecondaryFilter());
+                filters.Add(contextStore.SecondaryType);
             }
 
-            if (contextStore.GetDefaultFilter() != null)
+            if (contextStore.TertiaryType != null)
             {
-                filters.Add(contextStore.GetDefaultFilter());
+                filters.Add(contextStore.TertiaryType);
             }
         });
 
-        endpoint.ConfigureBody(writer =>
+        endpoint.Configure((ISchemaWriter writer) =>
         {
             // The mapping is built inside the body callback, from the filtered parameter keys, so
             // only names that will be written are counted.
@@ -178,7 +178,7 @@ internal class OperationParameterWriter : IOperationProcessor
 
         foreach (var componentName in componentNames)
         {
-            var camelCaseName = identifierEscaper.Escape(componentName);
+            var camelCaseName = identifierEscaper.EscapeIdentifier(componentName);
 
             // Later clashes get a counter suffix in encounter order: if three keys escape to "id",
             // they map to "id", "id_2" and "id_3".
@@ -216,23 +216,23 @@ internal class OperationParameterWriter : IOperationProcessor
         var mappedComponentName = componentNameMapping[componentName];
 
         // Determine if optional suffix is needed
-        bool optionalSuffix = !(skipFieldRecursiveSet.Contains(componentName) || property.IsRequired());
+        bool optionalSuffix = !(skipFieldRecursiveSet.Contains(componentName) || property.IsRequired);
         // Writers receive both the mapped name and the original key.
         var cname = mappedComponentName;
 
         // Write corresponding definitions based on different property types
-        if (property.IsArray())
+        if (property.IsArray)
         {
-            arrayWriter.Write(writer, cname, componentName, property, optionalSuffix);
+            arrayWriter.WriteProperty(writer, cname, componentName, property, optionalSuffix);
             return;
         }
 
-        if (property.IsObject())
+        if (property.IsDictionary)
         {
-            objectWriter.Write(writer, cname, componentName, property, optionalSuffix);
+            objectWriter.AppendProperty(writer, cname, componentName, property, optionalSuffix);
             return;
         }
 
-        primitiveWriter.Write(writer, cname, componentName, property, optionalSuffix);
+        primitiveWriter.WriteProperty(writer, cname, componentName, property, optionalSuffix);
     }
 }

@@ -4,6 +4,7 @@ using App.Codegen;
 using App.OpenApi.Filters;
 using App.OpenApi.Models;
 using Builders;
+using ITypeReference = Builders.ITypeReference;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +14,7 @@ namespace ApiClientGeneration
     /// <summary>
     /// Delegate factories - resolve schema definitions to type names and template configurations.
     /// </summary>
-    class PathParser : ISimpleDataTypeFactory
+    class PathParser : IPathParser
     {
         readonly ContextStore _resolver;
         readonly TypeMapper _modelResolver;
@@ -66,7 +67,7 @@ namespace ApiClientGeneration
             {
                 // A null result here means the primitive has no mapped type. Control then falls
                 // through to the named-schema lookup below.
-                var primitiveType = _modelResolver.OpenApiTypeToType(type);
+                var primitiveType = _modelResolver.ConvertSchemaType(type);
                 if (primitiveType != null)
                 {
                     // The config writes nothing because the returned text is the literal
@@ -84,7 +85,7 @@ namespace ApiClientGeneration
                 // typeByName does not affect an already returned config.
                 var schemaType = _resolver.typeByName[type.DisplayName];
                 templateConfig = tc => {
-                    tc.Add("$type", schemaType);
+                    tc.AddPlaceholder("$type", schemaType);
                 };
                 // This placeholder must match the key written by the config above, or the template
                 // is left with an unfilled "$type".
@@ -133,7 +134,7 @@ namespace ApiClientGeneration
                 {
                     var arrayType = _resolver.GetArrayType(builder, innerType);
                     templateConfig = tc => {
-                        tc.Add("$arrayType", arrayType);
+                        tc.AddPlaceholder("$arrayType", arrayType);
                     };
                     return "$arrayType";
                 }
@@ -154,7 +155,7 @@ namespace ApiClientGeneration
                 {
                     var arrayType = _resolver.GetArrayType(builder, innerType);
                     templateConfig = tc => {
-                        tc.Add("$arrayType", arrayType);
+                        tc.AddPlaceholder("$arrayType", arrayType);
                     };
                     return "$arrayType";
                 }
@@ -164,12 +165,12 @@ namespace ApiClientGeneration
             // Handle primitive item types
             if (item.GetPaging() == SchemaKind.Primitive)
             {
-                var primitiveType = _modelResolver.OpenApiTypeToType(item);
+                var primitiveType = _modelResolver.ConvertSchemaType(item);
                 if (primitiveType != null)
                 {
-                    ((IArrayResolver<Definition>)builder).ResolveArray(primitiveType, out var primitiveArray);
+                    ((IArrayResolver<Definition>)builder).CreateArray(primitiveType, out var primitiveArray);
                     templateConfig = tc => {
-                        tc.Add("$arrayType", primitiveArray);
+                        tc.AddPlaceholder("$arrayType", primitiveArray);
                     };
                     return "$arrayType";
                 }
@@ -181,7 +182,7 @@ namespace ApiClientGeneration
                 var itemType = _resolver.typeByName[item.DisplayName];
                 var namedArray = _resolver.GetArrayType(builder, itemType);
                 templateConfig = tc => {
-                    tc.Add("$arrayType", namedArray);
+                    tc.AddPlaceholder("$arrayType", namedArray);
                 };
                 return "$arrayType";
             }
@@ -207,7 +208,7 @@ namespace ApiClientGeneration
             {
                 ((IDictionaryResolver<Definition>)builder).ResolveDictionary(typeof(string), typeof(object), out var anyType);
                 templateConfig = tc => {
-                    tc.Add("$dictType", anyType);
+                    tc.AddPlaceholder("$dictType", anyType);
                 };
                 return "$dictType";
             }
@@ -229,7 +230,7 @@ namespace ApiClientGeneration
                 {
                     ((IDictionaryResolver<Definition>)builder).ResolveDictionary(typeof(string), innerType, out var arrayValueType);
                     templateConfig = tc => {
-                        tc.Add("$dictType", arrayValueType);
+                        tc.AddPlaceholder("$dictType", arrayValueType);
                     };
                     return "$dictType";
                 }
@@ -250,7 +251,7 @@ namespace ApiClientGeneration
                 {
                     ((IDictionaryResolver<Definition>)builder).ResolveDictionary(typeof(string), innerType, out var nestedValueType);
                     templateConfig = tc => {
-                        tc.Add("$dictType", nestedValueType);
+                        tc.AddPlaceholder("$dictType", nestedValueType);
                     };
                     return "$dictType";
                 }
@@ -259,12 +260,12 @@ namespace ApiClientGeneration
             // Handle primitive values (e.g., Dictionary<string, string>)
             if (typeRef.GetPaging() == SchemaKind.Primitive)
             {
-                var componentType = _modelResolver.OpenApiTypeToType(typeRef);
+                var componentType = _modelResolver.ConvertSchemaType(typeRef);
                 if (componentType != null)
                 {
                     ((IDictionaryResolver<Definition>)builder).ResolveDictionary(typeof(string), componentType, out var primitiveValueType);
                     templateConfig = tc => {
-                        tc.Add("$dictType", primitiveValueType);
+                        tc.AddPlaceholder("$dictType", primitiveValueType);
                     };
                     return "$dictType";
                 }
@@ -276,7 +277,7 @@ namespace ApiClientGeneration
                 var dictType = _resolver.typeByName[typeRef.DisplayName];
                 ((IDictionaryResolver<Definition>)builder).ResolveDictionary(typeof(string), dictType, out var namedValueType);
                 templateConfig = tc => {
-                    tc.Add("$dictType", namedValueType);
+                    tc.AddPlaceholder("$dictType", namedValueType);
                 };
                 return "$dictType";
             }
@@ -286,7 +287,7 @@ namespace ApiClientGeneration
             {
                 ((IDictionaryResolver<Definition>)builder).ResolveDictionary(typeof(string), typeof(object), out var objectValueType);
                 templateConfig = tc => {
-                    tc.Add("$dictType", objectValueType);
+                    tc.AddPlaceholder("$dictType", objectValueType);
                 };
                 return "$dictType";
             }
@@ -311,7 +312,7 @@ namespace ApiClientGeneration
                         var dictResolved = _resolver.typeByName[key];
                         ((IDictionaryResolver<Definition>)builder).ResolveDictionary(typeof(string), dictResolved, out var referencedValueType);
                         templateConfig = tc => {
-                            tc.Add("$dictType", referencedValueType);
+                            tc.AddPlaceholder("$dictType", referencedValueType);
                         };
                         return "$dictType";
                     }
@@ -321,7 +322,7 @@ namespace ApiClientGeneration
             // Default to object - Dictionary<string, object>
             ((IDictionaryResolver<Definition>)builder).ResolveDictionary(typeof(string), typeof(object), out var fallbackType);
             templateConfig = tc => {
-                tc.Add("$dictType", fallbackType);
+                tc.AddPlaceholder("$dictType", fallbackType);
             };
             return "$dictType";
         }
@@ -362,7 +363,7 @@ namespace ApiClientGeneration
                     // Primitive with a mapped type
                     if (propType.GetPaging() == SchemaKind.Primitive)
                     {
-                        var primitiveType = _modelResolver.OpenApiTypeToType(propType);
+                        var primitiveType = _modelResolver.ConvertSchemaType(propType);
                         if (primitiveType != null)
                         {
                             string propTypeVar = $"$prop{propIndex++}";
@@ -459,11 +460,11 @@ namespace ApiClientGeneration
                     {
                         if (entry.Value is Type t)
                         {
-                            tc.Add(entry.Key, t);
+                            tc.AddPlaceholder(entry.Key, t);
                         }
                         else if (entry.Value is ITypeReference reference)
                         {
-                            tc.Add(entry.Key, reference);
+                            tc.AddPlaceholder(entry.Key, reference);
                         }
                     }
                 };
@@ -491,7 +492,7 @@ namespace ApiClientGeneration
 
             public Dictionary<string, object> Entries => _entries;
 
-            public IValueWriter Add(string name, Type type)
+            public IValueWriter AddPlaceholder(string name, Type type)
             {
                 Entries[name] = type;
                 return this;
@@ -500,31 +501,31 @@ namespace ApiClientGeneration
             /// <summary>
             /// Callbacks are accepted but never invoked. Only the value is recorded.
             /// </summary>
-            public IValueWriter Add(string name, Type type, Action<string> callback)
+            public IValueWriter AddPlaceholder(string name, Type type, Action<string> callback)
             {
                 Entries[name] = type;
                 return this;
             }
 
-            public IValueWriter Add(string name, ITypeReference reference)
+            public IValueWriter AddPlaceholder(string name, ITypeReference reference)
             {
                 Entries[name] = reference;
                 return this;
             }
 
-            public IValueWriter Add(string name, ITypeReference reference, Action<string> callback)
+            public IValueWriter AddPlaceholder(string name, ITypeReference reference, Action<string> callback)
             {
                 Entries[name] = reference;
                 return this;
             }
 
-            public IValueWriter Add(string name, ExtensionResult extension)
+            public IValueWriter AddPlaceholder(string name, ExtensionResult extension)
             {
                 Entries[name] = extension;
                 return this;
             }
 
-            public IValueWriter Add(string name, ExtensionResult extension, Action<string> callback)
+            public IValueWriter AddPlaceholder(string name, ExtensionResult extension, Action<string> callback)
             {
                 Entries[name] = extension;
                 return this;
@@ -533,13 +534,13 @@ namespace ApiClientGeneration
             /// <summary>
             /// The customFiles descriptors are ignored. Only the string is stored.
             /// </summary>
-            public IValueWriter Add(string name, string value, params TypeDescriptor[] customFiles)
+            public IValueWriter AddPlaceholder(string name, string value, params TypeDescriptor[] customFiles)
             {
                 Entries[name] = value;
                 return this;
             }
 
-            public IValueWriter Add(string name, Func<string> factory)
+            public IValueWriter AddPlaceholder(string name, Func<string> factory)
             {
                 Entries[name] = factory;
                 return this;

@@ -48,7 +48,7 @@ namespace ApiClientGeneration
             if (hasPrimitiveType)
             {
                 // GetIsVisible() serves as the nullability flag on every path.
-                nullablePropertyHelper.AddNullableProperty(writer, propertyName, primitiveType, property.GetIsVisible(), false, default(Action<CommentBuilder>));
+                nullablePropertyHelper.AddInstance(writer, propertyName, primitiveType, property.GetIsVisible(), false, default(Action<CommentBuilder>));
                 return;
             }
 
@@ -62,13 +62,13 @@ namespace ApiClientGeneration
                 {
                     // Nullability is written into the type text itself, e.g. "Foo | null", so the
                     // flag argument stays false.
-                    writer.AddProperty(schema.SourceName + " | null", propertyName, default(bool?), false, default(Action<CommentBuilder>), default(Action<IPropertyMetadata>));
+                    writer.AddMember(schema.SourceName + " | null", propertyName, default(bool?), false, default(Action<CommentBuilder>), default(Action<IPropertyMetadata>));
                     return;
                 }
 
                 // With no name to extend, nullability goes through the flag on an object type
                 // instead.
-                writer.AddProperty(typeof(object), propertyName, default(bool?), property.GetIsVisible(), default(Action<CommentBuilder>), default(Action<IPropertyMetadata>));
+                writer.AddMember(typeof(object), propertyName, default(bool?), property.GetIsVisible(), default(Action<CommentBuilder>), default(Action<IPropertyMetadata>));
                 return;
             }
 
@@ -76,11 +76,11 @@ namespace ApiClientGeneration
 
             if (hasName)
             {
-                writer.AddProperty(schema.SourceName, propertyName, default(bool?), false, default(Action<CommentBuilder>), default(Action<IPropertyMetadata>));
+                writer.AddMember(schema.SourceName, propertyName, default(bool?), false, default(Action<CommentBuilder>), default(Action<IPropertyMetadata>));
                 return;
             }
 
-            writer.AddProperty(typeof(object), propertyName, default(bool?), false, default(Action<CommentBuilder>), default(Action<IPropertyMetadata>));
+            writer.AddMember(typeof(object), propertyName, default(bool?), false, default(Action<CommentBuilder>), default(Action<IPropertyMetadata>));
         }
     }
 }

@@ -19,7 +19,7 @@ namespace ApiClientGeneration
         private readonly NameResolver nameResolver;
         private readonly IReferenceResolver2 referenceResolver2;
         private readonly Definition apiDefinition;
-        private readonly SpecialTypeWriter specialTypeWriter;
+        private readonly IDiscriminatorResolver specialTypeWriter;
         private readonly IReferenceResolver referenceResolver;
         private readonly INullablePropertyHelper nullablePropertyHelper;
         private readonly IPostProcessor postProcessor;
@@ -30,7 +30,7 @@ namespace ApiClientGeneration
             NameResolver nameResolver,
             IReferenceResolver2 referenceResolver2,
             Definition apiDefinition,
-            SpecialTypeWriter specialTypeWriter,
+            IDiscriminatorResolver specialTypeWriter,
             IReferenceResolver referenceResolver,
             INullablePropertyHelper nullablePropertyHelper,
             IPostProcessor postProcessor)
@@ -67,8 +67,8 @@ namespace ApiClientGeneration
                 // leaves the default null here, whereas the body then retries with the unlabelled
                 // mapping.
                 defaultValue = !string.IsNullOrEmpty(definition.GetLabel())
-                    ? typeMapper.MapType(primary.SourceName, definition.GetLabel())
-                    : typeMapper.MapType(primary);
+                    ? typeMapper.ConvertTypeName(primary.SourceName, definition.GetLabel())
+                    : typeMapper.ConvertSchemaType(primary);
             }
 
             var context = new CallbackContext();
@@ -86,7 +86,7 @@ namespace ApiClientGeneration
             // post processor invokes it.
             context.InitializeCallback = () => WritePropertyBody(target, sourceName, propertyName, definition, isNullable);
 
-            postProcessor.Process(context, target);
+            postProcessor.Execute(context, target);
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace ApiClientGeneration
         /// </summary>
         private Action<CommentBuilder> CreateDescriptionWriter(PropertyDefinition definition)
         {
-            if (!contextStore.IsRequired())
+            if (!contextStore.IsRequired)
             {
                 return null;
             }
@@ -103,7 +103,7 @@ namespace ApiClientGeneration
             {
                 return null;
             }
-            return builder => builder.Append(definition.GetCode());
+            return builder => builder.AddPlaceholder(definition.GetCode());
         }
 
         /// <summary>
@@ -120,22 +120,22 @@ namespace ApiClientGeneration
             {
                 if (definition.GetIsDefault())
                 {
-                    specialTypeWriter.Write(target, sourceName, definition, isNullable);
+                    specialTypeWriter.WriteProperty(target, sourceName, definition, isNullable);
                     return;
                 }
 
                 if (!string.IsNullOrEmpty(primary.DisplayName) && contextStore.typeByName.ContainsKey(primary.DisplayName))
                 {
-                    ITypeReference typeReference = contextStore.typeByName[primary.DisplayName];
+                    Builders.ITypeReference typeReference = contextStore.typeByName[primary.DisplayName];
                     // The resolved reference is preferred. A null from the resolver falls back to
                     // the registered reference itself.
-                    ITypeReference resolvedReference = referenceResolver.Resolve(definition, typeReference);
+                    Builders.ITypeReference resolvedReference = referenceResolver.ResolveReference(definition, typeReference);
                     if (resolvedReference != null)
                     {
-                        nullablePropertyHelper.WriteProperty(target, sourceName, resolvedReference, definition.GetIsVisible(), isNullable, descriptionWriter);
+                        nullablePropertyHelper.AddInstance(target, sourceName, resolvedReference, definition.GetIsVisible(), isNullable, descriptionWriter);
                         return;
                     }
-                    nullablePropertyHelper.WriteProperty(target, sourceName, typeReference, definition.GetIsVisible(), isNullable, descriptionWriter);
+                    nullablePropertyHelper.AddInstance(target, sourceName, typeReference, definition.GetIsVisible(), isNullable, descriptionWriter);
                     return;
                 }
 
@@ -147,7 +147,7 @@ namespace ApiClientGeneration
                     if (!string.IsNullOrEmpty(primary.DisplayName) && contextStore.unionMembersA.ContainsKey(primary.DisplayName))
                     {
                         var unionEntry = contextStore.unionMembersA[primary.DisplayName];
-                        nullablePropertyHelper.WriteProperty(target, sourceName, "$unionType", definition.GetIsVisible(),
+                        nullablePropertyHelper.AddInstance(target, sourceName, "$unionType", definition.GetIsVisible(),
                             writer => WriteResolvedName(writer, "$unionType", unionEntry.Item1), isNullable, descriptionWriter);
                         return;
                     }
@@ -157,7 +157,7 @@ namespace ApiClientGeneration
                     if (kind == SchemaKind.Alias && !string.IsNullOrEmpty(primary.DisplayName) && contextStore.unionMembersB.ContainsKey(primary.DisplayName))
                     {
                         var aliasEntry = contextStore.unionMembersB[primary.DisplayName];
-                        nullablePropertyHelper.WriteProperty(target, sourceName, "$aliasType", definition.GetIsVisible(),
+                        nullablePropertyHelper.AddInstance(target, sourceName, "$aliasType", definition.GetIsVisible(),
                             writer => WriteResolvedName(writer, "$aliasType", aliasEntry.Item1), isNullable, descriptionWriter);
                         return;
                     }
@@ -165,8 +165,8 @@ namespace ApiClientGeneration
                     if (kind == SchemaKind.Dictionary && !string.IsNullOrEmpty(primary.DisplayName) && contextStore.unionMembersC.ContainsKey(primary.DisplayName))
                     {
                         var dictionaryEntry = contextStore.unionMembersC[primary.DisplayName];
-                        nullablePropertyHelper.WriteProperty(target, sourceName, "$dictType", definition.GetIsVisible(),
-                            writer => writer.Write("$dictType", dictionaryEntry.Item1, Array.Empty<TypeDescriptor>()), isNullable, descriptionWriter);
+                        nullablePropertyHelper.AddInstance(target, sourceName, "$dictType", definition.GetIsVisible(),
+                            writer => writer.AddPlaceholder("$dictType", dictionaryEntry.Item1, Array.Empty<TypeDescriptor>()), isNullable, descriptionWriter);
                         return;
                     }
 
@@ -177,16 +177,16 @@ namespace ApiClientGeneration
                         Type resolvedType = null;
                         if (!string.IsNullOrEmpty(definition.GetLabel()))
                         {
-                            resolvedType = typeMapper.MapType(primary.SourceName, definition.GetLabel());
+                            resolvedType = typeMapper.ConvertTypeName(primary.SourceName, definition.GetLabel());
                         }
                         if (resolvedType == null)
                         {
-                            resolvedType = typeMapper.MapType(primary);
+                            resolvedType = typeMapper.ConvertSchemaType(primary);
                         }
                         if (resolvedType != null)
                         {
-                            nullablePropertyHelper.WriteProperty(target, sourceName, "$type", definition.GetIsVisible(),
-                                writer => writer.Write("$type", resolvedType), isNullable, descriptionWriter);
+                            nullablePropertyHelper.AddInstance(target, sourceName, "$type", definition.GetIsVisible(),
+                                writer => writer.AddPlaceholder("$type", resolvedType), isNullable, descriptionWriter);
                             return;
                         }
                     }
@@ -201,11 +201,11 @@ namespace ApiClientGeneration
             {
                 if (!string.IsNullOrEmpty(definition.GetLabel()))
                 {
-                    Type namedType = typeMapper.MapType(definition.GetTitle(), definition.GetLabel());
+                    Type namedType = typeMapper.ConvertTypeName(definition.GetTitle(), definition.GetLabel());
                     if (namedType != null)
                     {
-                        nullablePropertyHelper.WriteProperty(target, sourceName, "$type", definition.GetIsVisible(),
-                            writer => writer.Write("$type", namedType), isNullable, descriptionWriter);
+                        nullablePropertyHelper.AddInstance(target, sourceName, "$type", definition.GetIsVisible(),
+                            writer => writer.AddPlaceholder("$type", namedType), isNullable, descriptionWriter);
                         return;
                     }
                 }
@@ -214,23 +214,23 @@ namespace ApiClientGeneration
                 // type win over the inline special writer.
                 if (definition.GetIsDefault())
                 {
-                    specialTypeWriter.WriteInline(target, sourceName, definition, isNullable);
+                    specialTypeWriter.WriteExpandedProperty(target, sourceName, definition, isNullable);
                     return;
                 }
 
                 // When the label is empty, this is the first mapping attempt. Otherwise it repeats
                 // the call made above.
-                Type inferredType = typeMapper.MapType(definition.GetTitle(), definition.GetLabel());
+                Type inferredType = typeMapper.ConvertTypeName(definition.GetTitle(), definition.GetLabel());
                 if (inferredType != null)
                 {
-                    nullablePropertyHelper.WriteProperty(target, sourceName, "$type", definition.GetIsVisible(),
-                        writer => writer.Write("$type", inferredType), isNullable, descriptionWriter);
+                    nullablePropertyHelper.AddInstance(target, sourceName, "$type", definition.GetIsVisible(),
+                        writer => writer.AddPlaceholder("$type", inferredType), isNullable, descriptionWriter);
                     return;
                 }
 
                 // The last resort is the name resolver, which may give a Type, a string or
                 // neither.
-                nullablePropertyHelper.WriteProperty(target, sourceName, "$type", definition.GetIsVisible(),
+                nullablePropertyHelper.AddInstance(target, sourceName, "$type", definition.GetIsVisible(),
                     writer => WriteResolvedName(writer, "$type", definition.GetTitle()), isNullable, descriptionWriter);
                 return;
             }
@@ -244,18 +244,18 @@ namespace ApiClientGeneration
         /// </summary>
         private void WriteResolvedName(IValueWriter writer, string key, string name)
         {
-            object resolved = nameResolver.Resolve(name);
+            object resolved = nameResolver.ResolveType(name);
             if (resolved is Type resolvedType)
             {
-                writer.Write(key, resolvedType);
+                writer.AddPlaceholder(key, resolvedType);
                 return;
             }
             if (resolved is string resolvedName)
             {
-                writer.Write(key, resolvedName, Array.Empty<TypeDescriptor>());
+                writer.AddPlaceholder(key, resolvedName, Array.Empty<TypeDescriptor>());
                 return;
             }
-            writer.Write(key, typeof(object));
+            writer.AddPlaceholder(key, typeof(object));
         }
     }
 }

@@ -2,6 +2,7 @@ using Abstractions;
 using App.Codegen;
 using App.OpenApi.Models;
 using Builders;
+using ITypeReference = Builders.ITypeReference;
 
 namespace ApiClientGeneration;
 
@@ -9,7 +10,7 @@ namespace ApiClientGeneration;
 /// Maps dictionary-shaped schemas, and arrays of them, to container types registered on objectType.
 /// Returns null for any other shape.
 /// </summary>
-internal class RequestBodyParser(ContextStore ctx, Definition objectType, SymbolResolver modelTools) : IArrayTypePropertyProvider
+internal class RequestBodyParser(ContextStore ctx, Definition objectType, SymbolResolver modelTools) : IRequestBodyParser
 {
     public ResponseModel? Map(SchemaDefinition schema, ResponseResult response)
     {
@@ -17,7 +18,7 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
         // the dictionary check below too and returns null.
         if (schema.GetPaging() == SchemaKind.Array)
         {
-            if (schema.GetResultItem()?.GetItemSchema()?.GetPaging() == SchemaKind.Dictionary && schema.GetResultItem().GetItemSchema().GetSorting() != null)
+            if (schema.GetResultItem()?.GetOptions()?.GetPaging() == SchemaKind.Dictionary && schema.GetResultItem().GetOptions().GetSorting() != null)
             {
                 return MapArrayOfDictionaries(schema, response);
             }
@@ -33,7 +34,7 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
 
     private ResponseModel? MapArrayOfDictionaries(SchemaDefinition schema, ResponseResult response)
     {
-        var valueSchema = schema.GetResultItem().GetItemSchema().GetSorting().GetValueSchema();
+        var valueSchema = schema.GetResultItem().GetOptions().GetSorting().GetSchema();
 
         if (valueSchema != null)
         {
@@ -43,7 +44,7 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
             {
                 // An Array with no result-item info gives a null itemSchema, so both branches
                 // below are skipped.
-                var itemSchema = valueSchema.GetResultItem()?.GetItemSchema();
+                var itemSchema = valueSchema.GetResultItem()?.GetOptions();
 
                 // With a known item type, the result is an array of string-keyed dictionaries
                 // whose values are arrays of that item, registered under "$array".
@@ -52,16 +53,16 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
                     // Built from the inside out. Each call uses the out value of the one before,
                     // so the order can't change.
                     var itemType = ctx.typeByName[itemSchema.DisplayName];
-                    ((IArrayResolver<Definition>)objectType).List(itemType, out var itemArray);
-                    ((IDictionaryResolver<Definition>)objectType).Map(typeof(string), (ITypeReference)itemArray, out var dictType);
-                    ((IArrayResolver<Definition>)objectType).List((ITypeReference)dictType, out var arrayType);
-                    ((ITypeRegistry<Definition>)objectType).Register(options => options.Add("$array", writer => writer.Write("$array", (ITypeReference)arrayType)), out var extension);
+                    ((IArrayResolver<Definition>)objectType).CreateArray(itemType, out var itemArray);
+                    ((IDictionaryResolver<Definition>)objectType).ResolveDictionary(typeof(string), (ITypeReference)itemArray, out var dictType);
+                    ((IArrayResolver<Definition>)objectType).CreateArray((ITypeReference)dictType, out var arrayType);
+                    ((ITypeRegistry<Definition>)objectType).Build(options => options.Configure("$array", writer => writer.AddPlaceholder("$array", (ITypeReference)arrayType)), out var extension);
 
                     var result = new ResponseModel();
                     result.SetTemplateType(extension);
-                    result.SetIsOptional(response.GetSchema().IsOptional);
+                    result.SetIsOptional(response.GetSchema().GetIsReadOnly());
                     result.SetIsVisible(true);
-                    result.SetNamespaceName(response.GetSchema().Description ?? string.Empty);
+                    result.SetNamespaceName(response.GetSchema().GetComment() ?? string.Empty);
 
                     return result;
                 }
@@ -84,33 +85,33 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
     /// </summary>
     private ResponseModel? MapArrayOfNestedDictionaries(SchemaDefinition schema, ResponseResult response)
     {
-        var valueSchema = schema.GetSorting().GetValueSchema();
+        var valueSchema = schema.GetSorting().GetSchema();
 
         if (valueSchema != null)
         {
             if (valueSchema.GetPaging() == SchemaKind.Array || valueSchema.GetPaging() == SchemaKind.Object && valueSchema.GetResultItem() != null)
             {
-                var itemSchema = valueSchema.GetResultItem()?.GetItemSchema();
+                var itemSchema = valueSchema.GetResultItem()?.GetOptions();
 
                 if (itemSchema != null && itemSchema.GetPaging() == SchemaKind.Primitive)
                 {
-                    var systemType = modelTools.ResolveSystemType(itemSchema);
+                    var systemType = modelTools.GetPrimitiveType(itemSchema);
 
                     // A primitive with no system type gives null, not a partial type.
                     if (systemType != null)
                     {
-                        ((IArrayResolver<Definition>)objectType).List(systemType, out var itemArray);
-                        ((IDictionaryResolver<Definition>)objectType).Map(typeof(string), (ITypeReference)itemArray, out var innerDictType);
-                        ((IArrayResolver<Definition>)objectType).List((ITypeReference)innerDictType, out var innerArray);
-                        ((IDictionaryResolver<Definition>)objectType).Map(typeof(string), (ITypeReference)innerArray, out var outerDictType);
-                        ((IArrayResolver<Definition>)objectType).List((ITypeReference)outerDictType, out var arrayType);
-                        ((ITypeRegistry<Definition>)objectType).Register(options => options.Add("$array", writer => writer.Write("$array", (ITypeReference)arrayType)), out var extension);
+                        ((IArrayResolver<Definition>)objectType).CreateArray(systemType, out var itemArray);
+                        ((IDictionaryResolver<Definition>)objectType).ResolveDictionary(typeof(string), (ITypeReference)itemArray, out var innerDictType);
+                        ((IArrayResolver<Definition>)objectType).CreateArray((ITypeReference)innerDictType, out var innerArray);
+                        ((IDictionaryResolver<Definition>)objectType).ResolveDictionary(typeof(string), (ITypeReference)innerArray, out var outerDictType);
+                        ((IArrayResolver<Definition>)objectType).CreateArray((ITypeReference)outerDictType, out var arrayType);
+                        ((ITypeRegistry<Definition>)objectType).Build(options => options.Configure("$array", writer => writer.AddPlaceholder("$array", (ITypeReference)arrayType)), out var extension);
 
                         var result = new ResponseModel();
                         result.SetTemplateType(extension);
-                        result.SetIsOptional(response.GetSchema().IsOptional);
+                        result.SetIsOptional(response.GetSchema().GetIsReadOnly());
                         result.SetIsVisible(true);
-                        result.SetNamespaceName(response.GetSchema().Description ?? string.Empty);
+                        result.SetNamespaceName(response.GetSchema().GetComment() ?? string.Empty);
 
                         return result;
                     }
@@ -127,13 +128,13 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
     /// </summary>
     private ResponseModel? MapDictionary(SchemaDefinition schema, ResponseResult response)
     {
-        var valueSchema = schema.GetSorting().GetValueSchema();
+        var valueSchema = schema.GetSorting().GetSchema();
 
         if (valueSchema != null)
         {
             if (valueSchema.GetPaging() == SchemaKind.Array || valueSchema.GetPaging() == SchemaKind.Object && valueSchema.GetResultItem() != null)
             {
-                var itemSchema = valueSchema.GetResultItem()?.GetItemSchema();
+                var itemSchema = valueSchema.GetResultItem()?.GetOptions();
 
                 // Once the value is an array or object, a failed item lookup returns null at once,
                 // and none of the later fallbacks are tried.
@@ -143,15 +144,15 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
                 }
 
                 var itemType = ctx.typeByName[itemSchema.DisplayName];
-                ((IArrayResolver<Definition>)objectType).List(itemType, out var itemArray);
-                ((IDictionaryResolver<Definition>)objectType).Map(typeof(string), (ITypeReference)itemArray, out var dictType);
-                ((ITypeRegistry<Definition>)objectType).Register(options => options.Add("$dict", writer => writer.Write("$dict", (ITypeReference)dictType)), out var extension);
+                ((IArrayResolver<Definition>)objectType).CreateArray(itemType, out var itemArray);
+                ((IDictionaryResolver<Definition>)objectType).ResolveDictionary(typeof(string), (ITypeReference)itemArray, out var dictType);
+                ((ITypeRegistry<Definition>)objectType).Build(options => options.Configure("$dict", writer => writer.AddPlaceholder("$dict", (ITypeReference)dictType)), out var extension);
 
                 var result = new ResponseModel();
                 result.SetTemplateType(extension);
-                result.SetIsOptional(response.GetSchema().IsOptional);
+                result.SetIsOptional(response.GetSchema().GetIsReadOnly());
                 result.SetIsVisible(true);
-                result.SetNamespaceName(response.GetSchema().Description ?? string.Empty);
+                result.SetNamespaceName(response.GetSchema().GetComment() ?? string.Empty);
 
                 return result;
             }
@@ -160,14 +161,14 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
         if (valueSchema != null && !string.IsNullOrEmpty(valueSchema.DisplayName) && ctx.typeByName.ContainsKey(valueSchema.DisplayName))
         {
             var valueType = ctx.typeByName[valueSchema.DisplayName];
-            ((IDictionaryResolver<Definition>)objectType).Map(typeof(string), valueType, out var dictType);
-            ((ITypeRegistry<Definition>)objectType).Register(options => options.Add("$dict", writer => writer.Write("$dict", (ITypeReference)dictType)), out var extension);
+            ((IDictionaryResolver<Definition>)objectType).ResolveDictionary(typeof(string), valueType, out var dictType);
+            ((ITypeRegistry<Definition>)objectType).Build(options => options.Configure("$dict", writer => writer.AddPlaceholder("$dict", (ITypeReference)dictType)), out var extension);
 
             var result = new ResponseModel();
             result.SetTemplateType(extension);
-            result.SetIsOptional(response.GetSchema().IsOptional);
+            result.SetIsOptional(response.GetSchema().GetIsReadOnly());
             result.SetIsVisible(true);
-            result.SetNamespaceName(response.GetSchema().Description ?? string.Empty);
+            result.SetNamespaceName(response.GetSchema().GetComment() ?? string.Empty);
 
             return result;
         }
@@ -183,14 +184,14 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
                 if (ctx.typeByName.ContainsKey(key))
                 {
                     var valueType = ctx.typeByName[key];
-                    ((IDictionaryResolver<Definition>)objectType).Map(typeof(string), valueType, out var dictType);
-                    ((ITypeRegistry<Definition>)objectType).Register(options => options.Add("$dict", writer => writer.Write("$dict", (ITypeReference)dictType)), out var extension);
+                    ((IDictionaryResolver<Definition>)objectType).ResolveDictionary(typeof(string), valueType, out var dictType);
+                    ((ITypeRegistry<Definition>)objectType).Build(options => options.Configure("$dict", writer => writer.AddPlaceholder("$dict", (ITypeReference)dictType)), out var extension);
 
                     var result = new ResponseModel();
                     result.SetTemplateType(extension);
-                    result.SetIsOptional(response.GetSchema().IsOptional);
+                    result.SetIsOptional(response.GetSchema().GetIsReadOnly());
                     result.SetIsVisible(true);
-                    result.SetNamespaceName(response.GetSchema().Description ?? string.Empty);
+                    result.SetNamespaceName(response.GetSchema().GetComment() ?? string.Empty);
 
                     return result;
                 }
@@ -198,18 +199,18 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
         }
         else if (valueSchema != null && valueSchema.GetPaging() == SchemaKind.Primitive)
         {
-            var systemType = modelTools.ResolveSystemType(valueSchema);
+            var systemType = modelTools.GetPrimitiveType(valueSchema);
 
             if (systemType != null)
             {
-                ((IDictionaryResolver<Definition>)objectType).Map(typeof(string), systemType, out var dictType);
-                ((ITypeRegistry<Definition>)objectType).Register(options => options.Add("$dict", writer => writer.Write("$dict", (ITypeReference)dictType)), out var extension);
+                ((IDictionaryResolver<Definition>)objectType).ResolveDictionary(typeof(string), systemType, out var dictType);
+                ((ITypeRegistry<Definition>)objectType).Build(options => options.Configure("$dict", writer => writer.AddPlaceholder("$dict", (ITypeReference)dictType)), out var extension);
 
                 var result = new ResponseModel();
                 result.SetTemplateType(extension);
-                result.SetIsOptional(response.GetSchema().IsOptional);
+                result.SetIsOptional(response.GetSchema().GetIsReadOnly());
                 result.SetIsVisible(true);
-                result.SetNamespaceName(response.GetSchema().Description ?? string.Empty);
+                result.SetNamespaceName(response.GetSchema().GetComment() ?? string.Empty);
 
                 return result;
             }

@@ -20,7 +20,7 @@ namespace ApiClientGeneration
         public void BindOutput(App.Codegen.Definition target)
         {
             definition = target;
-            schemaMapper.Bind(target);
+            schemaMapper.SetDefinition(target);
         }
 
         /// <summary>
@@ -52,33 +52,33 @@ namespace ApiClientGeneration
             names.AddRange(uniqueNames);
             if (names.Any())
             {
-                var typeText = optionsProvider.ComposeType(extracted.ReadName(), names);
+                var typeText = optionsProvider.WriteUnionDeclaration(extracted.ReadName(), names);
                 // Placeholders such as $ref0 need bound values. A type built only from literals is
                 // written as plain text.
                 if (references.Any())
                 {
-                    args.Write(typeText, writer =>
+                    args.Add(typeText, writer =>
                     {
                         foreach (var kvp in references)
                         {
                             if (kvp.Value is Builders.ITypeReference)
                             {
-                                writer.Add(kvp.Key, (Builders.ITypeReference) kvp.Value);
+                                writer.AddPlaceholder(kvp.Key, (Builders.ITypeReference) kvp.Value);
                             }
                             else if (kvp.Value is Builders.ExtensionResult)
                             {
-                                writer.Add(kvp.Key, (Builders.ExtensionResult) kvp.Value);
+                                writer.AddPlaceholder(kvp.Key, (Builders.ExtensionResult) kvp.Value);
                             }
                             else if (kvp.Value is Type)
                             {
-                                writer.Add(kvp.Key, (Type) kvp.Value);
+                                writer.AddPlaceholder(kvp.Key, (Type) kvp.Value);
                             }
                         }
                     });
                 }
                 else
                 {
-                    args.Write(typeText);
+                    args.Add(typeText);
                 }
 
                 return true;
@@ -98,13 +98,13 @@ namespace ApiClientGeneration
                 return;
             }
 
-            item.Subscribe(args =>
+            item.Configure((Builders.IEmitArgs args) =>
             {
                 foreach (var kind in plan.GetFlags())
                 {
-                    foreach (var line in optionsProvider.GetHelperLines(kind))
+                    foreach (var line in optionsProvider.GetHelperTypeDeclarations(kind))
                     {
-                        args.Write(line);
+                        args.Add(line);
                     }
                 }
             });
@@ -132,7 +132,7 @@ namespace ApiClientGeneration
                     references[modeKey] = reference.Mode;
                     return modeKey;
                 }
-                case Abstractions.TypeReferenceKind.Type:
+                case Abstractions.TypeReferenceKind.ClrType:
                 {
                     var typeKey = string.Format("$ref{0}", references.Count);
                     references[typeKey] = reference.TargetType;
@@ -148,20 +148,20 @@ namespace ApiClientGeneration
                         var elementKey = ResolveReference(reference.Parent, references);
                         if (references.TryGetValue(elementKey, out var element))
                         {
-                            App.OpenApi.Filters.ArrayReference arrayReference;
+                            Builders.ArrayReference arrayReference;
                             if (element is Builders.ITypeReference elementReference)
                             {
-                                definition.ResolveArray(elementReference, out arrayReference);
+                                definition.CreateArray(elementReference, out arrayReference);
                             }
                             else if (element is Type elementType)
                             {
-                                definition.ResolveArray(elementType, out arrayReference);
+                                definition.CreateArray(elementType, out arrayReference);
                             }
                             else
                             {
                                 // Any other element value, such as an extension result, gives an
                                 // array of object.
-                                definition.ResolveArray(typeof(object), out arrayReference);
+                                definition.CreateArray(typeof(object), out arrayReference);
                             }
 
                             var arrayKey = string.Format("$array{0}", references.Count);
@@ -174,7 +174,7 @@ namespace ApiClientGeneration
                     // as-is and is never a key in the dictionary.
                     if (definition != null)
                     {
-                        definition.ResolveArray(typeof(object), out App.OpenApi.Filters.ArrayReference fallbackArray);
+                        definition.CreateArray(typeof(object), out Builders.ArrayReference fallbackArray);
                         var unknownArrayKey = string.Format("$unknown{0}", references.Count);
                         references[unknownArrayKey] = fallbackArray;
                         return unknownArrayKey;
@@ -192,7 +192,7 @@ namespace ApiClientGeneration
                         var valueKey = ResolveReference(reference.Child, references);
                         if (references.TryGetValue(valueKey, out var value))
                         {
-                            App.OpenApi.Filters.CodeTypeReference dictionaryReference;
+                            Builders.CodeTypeReference dictionaryReference;
                             if (value is Builders.ITypeReference valueReference)
                             {
                                 // Dictionary keys are always string. Only the value type follows
@@ -216,7 +216,7 @@ namespace ApiClientGeneration
 
                     if (definition != null)
                     {
-                        definition.ResolveDictionary(typeof(string), typeof(object), out App.OpenApi.Filters.CodeTypeReference fallbackDictionary);
+                        definition.ResolveDictionary(typeof(string), typeof(object), out Builders.CodeTypeReference fallbackDictionary);
                         var unknownDictionaryKey = string.Format("$unknown{0}", references.Count);
                         references[unknownDictionaryKey] = fallbackDictionary;
                         return unknownDictionaryKey;
@@ -247,36 +247,36 @@ namespace ApiClientGeneration
         private bool WriteCircular(Builders.IEmitArgs args, Abstractions.IExtractedType extracted)
         {
             var circularReferences = new Dictionary<string, object>();
-            args.Write(optionsProvider.FormatComment("Circular reference detected in " + extracted.ReadName()));
+            args.Add(optionsProvider.FormatComment("Circular reference detected in " + extracted.ReadName()));
             var names = new List<string>();
-            schemaMapper.MapSchema(extracted.ReadDefinition(), names, circularReferences);
+            schemaMapper.AppendUnionMembers(extracted.ReadDefinition(), names, circularReferences);
             if (names.Any())
             {
-                var typeText = optionsProvider.ComposeType(extracted.ReadName(), names);
+                var typeText = optionsProvider.WriteUnionDeclaration(extracted.ReadName(), names);
                 if (circularReferences.Any())
                 {
-                    args.Write(typeText, writer =>
+                    args.Add(typeText, writer =>
                     {
                         foreach (var kvp in circularReferences)
                         {
                             if (kvp.Value is Builders.ITypeReference)
                             {
-                                writer.Add(kvp.Key, (Builders.ITypeReference) kvp.Value);
+                                writer.AddPlaceholder(kvp.Key, (Builders.ITypeReference) kvp.Value);
                             }
                             else if (kvp.Value is Builders.ExtensionResult)
                             {
-                                writer.Add(kvp.Key, (Builders.ExtensionResult) kvp.Value);
+                                writer.AddPlaceholder(kvp.Key, (Builders.ExtensionResult) kvp.Value);
                             }
                             else if (kvp.Value is Type)
                             {
-                                writer.Add(kvp.Key, (Type) kvp.Value);
+                                writer.AddPlaceholder(kvp.Key, (Type) kvp.Value);
                             }
                         }
                     });
                 }
                 else
                 {
-                    args.Write(typeText);
+                    args.Add(typeText);
                 }
 
                 return true;

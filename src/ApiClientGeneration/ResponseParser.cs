@@ -3,6 +3,7 @@ using Abstractions;
 using App.Codegen;
 using App.OpenApi.Models;
 using Builders;
+using ITypeReference = Builders.ITypeReference;
 
 namespace ApiClientGeneration;
 
@@ -11,7 +12,7 @@ namespace ApiClientGeneration;
 /// response schema plus the item type of its "value" property. Any step that can't be resolved
 /// returns null.
 /// </summary>
-internal class ResponseParser(ContextStore ctx, SymbolResolver modelTools, Definition type) : ICollectionResponsePropertyProvider
+internal class ResponseParser(ContextStore ctx, SymbolResolver modelTools, Definition type) : IResponseParser
 {
     public ResponseModel? Convert(ResponseResult? schema)
     {
@@ -23,7 +24,7 @@ internal class ResponseParser(ContextStore ctx, SymbolResolver modelTools, Defin
         }
 
         var property = schema.GetSchema().Schema;
-        var enrichment = ctx.refResolver.CreateGroup(property, ctx.refList);
+        var enrichment = ctx.refResolver.FindGroup(property, ctx.refList);
 
         // Only a group whose discriminator is "value" describes the paged item list.
         if (enrichment == null || enrichment.DiscriminatorName != "value")
@@ -76,19 +77,19 @@ internal class ResponseParser(ContextStore ctx, SymbolResolver modelTools, Defin
             return null;
         }
 
-        var typeInfo = modelTools.TypeInfo(actualItemSchema);
+        var typeInfo = modelTools.ResolveType(actualItemSchema);
 
         if (typeInfo?.GetResolver() == null)
         {
             return null;
         }
 
-        ((IObjectTypeBuilder<Definition>)type).Props(referenceType, new[] { typeInfo.GetResolver() }, out var objectType);
+        ((IObjectTypeBuilder<Definition>)type).MakeGeneric(referenceType, new[] { typeInfo.GetResolver() }, out var objectType);
 
         var result = new ResponseModel();
-        result.SetIsOptional(schema.GetSchema().IsOptional);
+        result.SetIsOptional(schema.GetSchema().GetIsReadOnly());
         result.SetIsVisible(true);
-        result.SetNamespaceName(schema.GetSchema().Description ?? string.Empty);
+        result.SetNamespaceName(schema.GetSchema().GetComment() ?? string.Empty);
         // TypeName stays null because the interface type carries the result.
         result.TypeName = null;
         result.SetInterfaceType((ITypeReference)objectType);

@@ -42,27 +42,27 @@ namespace ApiClientGeneration {
 
       string enumName = _referenceResolver.GetTypeName(schema.Name);
       // String and date-time enums are written with string values instead of numeric ones.
-      bool treatAsNullable = schema.EnumValueType == SchemaValueType.String ||
-                             schema.EnumValueType == SchemaValueType.DateTime;
+      bool treatAsNullable = schema.GetRange() == SchemaValueType.String ||
+                             schema.GetRange() == SchemaValueType.DateTime;
 
       void WriteEnumValues(ValueWriter writer, StringEnumOptions options) {
-        if (schema.EnumValues == null) return;
+        if (schema.Tags == null) return;
 
         // Integer enums get positional names, Value0, Value1 and so on, because their values are
         // not usable identifiers.
-        if (schema.EnumValueType == SchemaValueType.Integer) {
-          for (int itemNo = 0; itemNo < schema.EnumValues.Count; itemNo++) {
-            string value = schema.EnumValues[itemNo];
+        if (schema.GetRange() == SchemaValueType.Integer) {
+          for (int itemNo = 0; itemNo < schema.Tags.Count; itemNo++) {
+            string value = schema.Tags[itemNo];
             string valueName = GetSafeEnumKey(string.Format("Value{0}", itemNo));
 
             // A value that is neither an int nor a double falls back to its position, so "abc" at
             // index 2 becomes 2.
             if (int.TryParse(value, out int intValue))
-              writer.AddValue(valueName, intValue);
+              writer.Order(valueName, intValue);
             else if (double.TryParse(value, out double doubleValue))
-              writer.AddValue(valueName, (int)doubleValue);
+              writer.Order(valueName, (int)doubleValue);
             else
-              writer.AddValue(valueName, itemNo);
+              writer.Order(valueName, itemNo);
           }
 
           return;
@@ -70,8 +70,8 @@ namespace ApiClientGeneration {
 
         HashSet<string> valueNames = new HashSet<string>();
 
-        for (int itemNo = 0; itemNo < schema.EnumValues.Count; itemNo++) {
-          string value = schema.EnumValues[itemNo];
+        for (int itemNo = 0; itemNo < schema.Tags.Count; itemNo++) {
+          string value = schema.Tags[itemNo];
           string discName = GetSafeEnumKey(value);
 
           string originDiscName = discName;
@@ -85,26 +85,26 @@ namespace ApiClientGeneration {
           }
 
           valueNames.Add(discName);
-          writer.AddValue(discName, itemNo);
+          writer.Order(discName, itemNo);
           // The original text is kept as the string value, so sanitising the name does not change
           // what is sent.
-          options.SetStringValue(discName, value);
+          options.Name(discName, value);
         }
       }
 
       void WriteEnumBody(StringEnumOptions options) {
         if (treatAsNullable)
-          options.UseStringValues();
+          options.Reset();
 
-        ((BuilderHost<StringEnumOptions>)options).WithMembers(writer => WriteEnumValues(writer, options));
+        ((BuilderHost<StringEnumOptions>)options).Configure((ValueWriter writer) => WriteEnumValues(writer, options));
       }
 
       void WriteEnumDefinition(Definition target) {
         ((GenericHost<Definition>)target).AddEnum(enumName, WriteEnumBody, out EnumDefinitionResult result);
         // Both the reference table and the schema state point at the new enum so later property
         // writers can reuse it.
-        _contextStore.TypeReferences[schema.Reference] = result;
-        _contextStore.GetState(schema).SetReference(result);
+        _contextStore.typeByName[schema.DisplayName] = result;
+        _contextStore.GetOrAddNode(schema).SetResolver(result);
       }
 
       WriteEnumDefinition(definition);

@@ -4,6 +4,7 @@ using App.Codegen;
 using App.CodegenRules;
 using App.OpenApi.Models;
 using Builders;
+using ITypeReference = Builders.ITypeReference;
 
 namespace ApiClientGeneration;
 
@@ -25,31 +26,31 @@ internal class SchemaReferenceResolver : IReferenceResolver
     {
         // Only a generic instance with a base name and at least one type argument can be resolved;
         // otherwise null lets the caller fall back.
-        if (!property.IsGenericInstance() || property.GetGenericBaseName() == null || property.TypeArguments == null || property.TypeArguments.Count == 0)
+        if (!property.GetIsHidden() || property.GetComment() == null || property.GenericArguments == null || property.GenericArguments.Count == 0)
         {
             return null;
         }
 
         // Type references are keyed by the full component schema reference path.
-        string baseKey = "#/components/schemas/" + property.GetGenericBaseName();
+        string baseKey = "#/components/schemas/" + property.GetComment();
         // The base reference must also be an IValueHolder, as MakeGeneric takes the holder.
-        if (!contextStore.TypeReferences.TryGetValue(baseKey, out ITypeReference baseReference) || !(baseReference is IValueHolder holder))
+        if (!contextStore.typeByName.TryGetValue(baseKey, out ITypeReference baseReference) || !(baseReference is IValueHolder holder))
         {
             return null;
         }
 
         var arguments = new List<ITypeReference>();
-        foreach (string argumentName in property.TypeArguments)
+        foreach (string argumentName in property.GenericArguments)
         {
             string argumentKey = "#/components/schemas/" + argumentName;
-            if (contextStore.TypeReferences.TryGetValue(argumentKey, out ITypeReference argument))
+            if (contextStore.typeByName.TryGetValue(argumentKey, out ITypeReference argument))
             {
                 arguments.Add(argument);
             }
         }
 
         // A single unresolved argument returns null, so a partly bound generic is never built.
-        if (arguments.Count != property.TypeArguments.Count)
+        if (arguments.Count != property.GenericArguments.Count)
         {
             return null;
         }

@@ -8,9 +8,9 @@ namespace ApiClientGeneration {
         
         private readonly App.Files.IReferenceResolver2 referenceResolver;
         
-        private readonly Abstractions.NameFormatter nameFormatter;
+        private readonly NameResolver nameFormatter;
         
-        public ServerEmitter(Abstractions.SymbolResolver symbolResolver, Abstractions.ContextStore contextStore, App.Files.IReferenceResolver2 referenceResolver, Abstractions.NameFormatter nameFormatter) {
+        public ServerEmitter(Abstractions.SymbolResolver symbolResolver, Abstractions.ContextStore contextStore, App.Files.IReferenceResolver2 referenceResolver, NameResolver nameFormatter) {
             this.symbolResolver = symbolResolver;
             this.contextStore = contextStore;
             this.referenceResolver = referenceResolver;
@@ -80,11 +80,11 @@ namespace ApiClientGeneration {
                 return result;
             }
             if ((schema.GetPaging() == App.OpenApi.Models.SchemaKind.Array && schema.GetResultItem() != null)) {
-                if ((schema.GetResultItem().GetItemSchema() != null)) {
+                if ((schema.GetResultItem().GetOptions() != null)) {
                     // Arrays carry their element type in Parent. A missing item schema gives an
                     // object element.
                     result.IsNullable = true;
-                    result.Parent = this.ToTypeInfo(schema.GetResultItem().GetItemSchema(), visited);
+                    result.Parent = this.ToTypeInfo(schema.GetResultItem().GetOptions(), visited);
                     result.Kind = Abstractions.TypeReferenceKind.Array;
                     return result;
                 }
@@ -105,11 +105,11 @@ namespace ApiClientGeneration {
                     result.Kind = Abstractions.TypeReferenceKind.Literal;
                     return result;
                 }
-                if ((schema.GetSorting().GetValueSchema() != null)) {
+                if ((schema.GetSorting().GetSchema() != null)) {
                     // Maps carry their value type in Child. A missing value schema gives an object
                     // value.
                     result.IsOptional = true;
-                    result.Child = this.ToTypeInfo(schema.GetSorting().GetValueSchema(), visited);
+                    result.Child = this.ToTypeInfo(schema.GetSorting().GetSchema(), visited);
                     result.Kind = Abstractions.TypeReferenceKind.Dictionary;
                     return result;
                 }
@@ -121,7 +121,7 @@ namespace ApiClientGeneration {
                 result.Kind = Abstractions.TypeReferenceKind.Dictionary;
                 return result;
             }
-            symbol = this.symbolResolver.Resolve(schema);
+            symbol = this.symbolResolver.ResolveType(schema);
             // A symbol with no resolver, options, payload type or key is treated the same as no
             // symbol at all.
             if (((symbol == null) 

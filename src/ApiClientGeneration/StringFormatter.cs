@@ -49,7 +49,7 @@ namespace ApiClientGeneration
                 case "string":
                     // Formats are matched here with their case unchanged, so "Date-Time" maps to
                     // string. Any other format, including null, also maps to string.
-                    return (schema.GetFilter().GetFormat()) switch
+                    return (schema.GetFilter().GetName()) switch
                     {
                         "date"      => typeof(DateTime),
                         "date-time" => typeof(DateTime),
@@ -59,7 +59,7 @@ namespace ApiClientGeneration
                     };
                 case "number":
                     // Only "float" narrows the result; an unknown or missing format gives double.
-                    return (schema.GetFilter().GetFormat()) switch
+                    return (schema.GetFilter().GetName()) switch
                     {
                         "float"  => typeof(float),
                         "double" => typeof(double),
@@ -68,7 +68,7 @@ namespace ApiClientGeneration
                 case "integer":
                     // Only "int64" widens the result to long; any other format, including a
                     // missing one, gives int.
-                    return (schema.GetFilter().GetFormat()) switch
+                    return (schema.GetFilter().GetName()) switch
                     {
                         "int32"  => typeof(int),
                         "int64"  => typeof(long),

@@ -52,10 +52,10 @@ namespace ApiClientGeneration
             {
                 // Generate must invoke the callback so that extractedItem is set. Otherwise
                 // CollectType receives null and Subscribe fails on it.
-                fileGenerator.Generate(definition, optionsProvider.GetEmitOptions(), null, null, item => extractedItem = item, out rootType);
+                fileGenerator.AddFile(definition, optionsProvider.GetAliasTypesFeatureName(), null, null, item => extractedItem = item, out rootType);
                 foreach (SchemaDefinition aliasType in aliasTypes)
                 {
-                    CollectType(extractedItem, aliasType, rootType, optionsProvider.IsTopLevel());
+                    CollectType(extractedItem, aliasType, rootType, optionsProvider.SupportsHelperTypes);
                 }
             }
             return rootType;
@@ -70,7 +70,7 @@ namespace ApiClientGeneration
                 return;
             }
 
-            string typeName = referenceResolver.NormalizeName(schema.SourceName);
+            string typeName = referenceResolver.GetTypeName(schema.SourceName);
 
             // An alias whose normalized name another alias already uses is registered under that
             // name without a subscription, so its base type is not emitted again.
@@ -88,11 +88,11 @@ namespace ApiClientGeneration
             // "#/components/schemas/Pet" becomes "Pet".
             List<string> knownNames = contextStore.typeByName.Keys
                 .Select(key => key.Contains("/") ? key.Substring(key.LastIndexOf('/') + 1) : key)
-                .Select(referenceResolver.NormalizeName)
+                .Select(referenceResolver.GetTypeName)
                 .ToList();
             // Reserved names are registered but never subscribed, so no base type is emitted for
             // them.
-            if (optionsProvider.IsReserved(typeName, knownNames))
+            if (optionsProvider.IsMultiLineDeclaration(typeName, knownNames))
             {
                 contextStore.unionMembersB[schema.DisplayName] = (typeName, rootType);
                 IScriptWriter reservedNode = contextStore.GetOrAddNode(schema);
@@ -102,26 +102,26 @@ namespace ApiClientGeneration
                 return;
             }
 
-            ((ISubscribable<ExtractedItem>)item).Subscribe(args =>
+            ((ISubscribable<ExtractedItem>)item).Configure(args =>
             {
                 // An alias without a referenced base schema emits nothing and is not added to the
                 // seen sets.
                 var baseSchema = schema.GetSchema();
-                if (baseSchema == null || string.IsNullOrEmpty(baseSchema.GetReference()))
+                if (baseSchema == null || string.IsNullOrEmpty(baseSchema.GetName()))
                 {
                     return;
                 }
 
-                string reference = baseSchema.GetReference();
+                string reference = baseSchema.GetName();
                 if (reference.StartsWith("#/"))
                 {
                     // Internal references are looked up by the full reference string, not by the
                     // stripped name used for knownNames.
                     if (contextStore.typeByName.ContainsKey(reference))
                     {
-                        ITypeReference referencedType = contextStore.typeByName[reference];
-                        string refName = optionsProvider.FormatName(typeName, "$ref");
-                        ((IFilterSink<IEmitArgs>)args).Add(refName, writer => writer.Write("$ref", referencedType));
+                        Builders.ITypeReference referencedType = contextStore.typeByName[reference];
+                        string refName = optionsProvider.WriteAliasDeclaration(typeName, "$ref");
+                        ((IFilterSink<IEmitArgs>)args).Add(refName, writer => writer.AddPlaceholder("$ref", referencedType));
                         contextStore.seenTypeNames.Add(typeName);
                         return;
                     }
@@ -140,11 +140,11 @@ namespace ApiClientGeneration
 
                 // A reference that does not start with "#/" is treated as a primitive type name
                 // together with its format.
-                Type baseType = typeMapper.MapType(baseSchema.GetReference(), baseSchema.GetFormat());
+                Type baseType = typeMapper.ConvertTypeName(baseSchema.GetName(), baseSchema.GetFormat());
                 if (baseType != null)
                 {
                     // A skipped base emits nothing and is not added to seenTypeNames or seenIds.
-                    if (optionsProvider.ShouldSkipBaseType(typeName, baseType, baseSchema.GetReference(), baseSchema.GetFormat()))
+                    if (optionsProvider.MatchesTypeMapping(typeName, baseType, baseSchema.GetName(), baseSchema.GetFormat()))
                     {
                         if (isTopLevel)
                         {
@@ -153,27 +153,27 @@ namespace ApiClientGeneration
                         return;
                     }
 
-                    string baseTypeName = optionsProvider.FormatName(typeName, "$baseType");
-                    if (baseSchema.IsNullable())
+                    string baseTypeName = optionsProvider.WriteAliasDeclaration(typeName, "$baseType");
+                    if (baseSchema.GetIsRequired())
                     {
                         ((IFilterSink<IEmitArgs>)args).Add(baseTypeName, writer =>
                         {
                             // Value types are wrapped in Nullable, so int becomes int?. Reference
                             // types stay unchanged.
                             Type nullableType = baseType.IsValueType ? typeof(Nullable<>).MakeGenericType(baseType) : baseType;
-                            writer.Write("$baseType", nullableType);
+                            writer.AddPlaceholder("$baseType", nullableType);
                         });
                     }
                     else
                     {
-                        ((IFilterSink<IEmitArgs>)args).Add(baseTypeName, writer => writer.Write("$baseType", baseType));
+                        ((IFilterSink<IEmitArgs>)args).Add(baseTypeName, writer => writer.AddPlaceholder("$baseType", baseType));
                     }
                 }
                 else
                 {
                     // A base that maps to no type falls back to object.
-                    string objectBaseName = optionsProvider.FormatName(typeName, "$baseType");
-                    ((IFilterSink<IEmitArgs>)args).Add(objectBaseName, writer => writer.Write("$baseType", typeof(object)));
+                    string objectBaseName = optionsProvider.WriteAliasDeclaration(typeName, "$baseType");
+                    ((IFilterSink<IEmitArgs>)args).Add(objectBaseName, writer => writer.AddPlaceholder("$baseType", typeof(object)));
                 }
 
                 // Only the base-type path adds to seenIds. The $ref path adds to seenTypeNames

@@ -51,13 +51,13 @@ namespace ApiClientGeneration
             // against this definition. Resolving before any EmitDefinition call leaves it null.
             currentDefinition = definition;
 
-            typeEmitter.Prepare(definition);
+            typeEmitter.BindOutput(definition);
 
             // Types are appended, not replaced, so calling this again with the same list adds
             // duplicates to the store.
-            contextStore.ExtractedTypes.AddRange(extractedTypes);
+            contextStore.allSchemas.AddRange(extractedTypes);
 
-            var orderedTypes = typeMapper.Plan(extractedTypes);
+            var orderedTypes = typeMapper.Resolve(extractedTypes);
 
             // This check runs before Generate, so an empty plan never calls the file generator.
             if (!orderedTypes.GetGroups()
@@ -67,11 +67,11 @@ namespace ApiClientGeneration
             }
 
             var typeScriptFile = (TypeDescriptor?)null;
-            fileGenerator.Generate(definition, emitOptionsProvider.GetOptions(), null, angularOptions, item =>
+            fileGenerator.AddFile(definition, emitOptionsProvider.GetUnionTypesFeatureName(), null, angularOptions, item =>
             {
                 if (aliasTypesFile != null)
                 {
-                    ((ISubscribable<ExtractedItem>)item).Subscribe(args => ((IFilterSink<IEmitArgs>)args).Include(aliasTypesFile));
+                    ((ISubscribable<ExtractedItem>)item).Configure(args => ((IFilterSink<IEmitArgs>)args).Add(aliasTypesFile));
                 }
                 // Copies the plan's flags without Dictionary. The flag set is then cleared and
                 // refilled from that copy, so the plan no longer carries the Dictionary flag when
@@ -95,16 +95,16 @@ namespace ApiClientGeneration
                         .Add(type);
                 }
 
-                typeEmitter.EmitHelpers(item, orderedTypes);
+                typeEmitter.WriteSchema(item, orderedTypes);
 
-                ((ISubscribable<ExtractedItem>)item).Subscribe(args =>
+                ((ISubscribable<ExtractedItem>)item).Configure(args =>
                 {
                     // Only groups for which Emit returns true get a name recorded. Skipped groups
                     // are left out of EmittedTypeNames but are still mapped to the file below.
                     foreach (var type in orderedTypes.GetGroups())
-                        if (typeEmitter.Emit(args, type))
+                        if (typeEmitter.WriteReferenced(args, type))
                         {
-                            contextStore.EmittedTypeNames.Add(type.GetTypeName());
+                            contextStore.seenNames.Add(type.ReadName());
                         }
                 });
             }, out typeScriptFile);
@@ -117,23 +117,23 @@ namespace ApiClientGeneration
                 {
                     // Groups whose schema has no reference id get no TypesByReference entry. They
                     // are reachable only through the script writer.
-                    if (!string.IsNullOrEmpty(type.GetSchema().ReferenceId))
+                    if (!string.IsNullOrEmpty(type.ReadDefinition().DisplayName))
                     {
-                        contextStore.TypesByReference[type.GetSchema()
-                            .ReferenceId] = (type.GetTypeName(), typeScriptFile);
+                        contextStore.unionMembersA[type.ReadDefinition()
+                            .DisplayName] = (type.ReadName(), typeScriptFile);
                     }
 
-                    var mediaTypeEntry = contextStore.GetScriptWriter(type.GetSchema());
+                    var mediaTypeEntry = contextStore.GetOrAddNode(type.ReadDefinition());
                     // The null reference is assigned first, then the name, then the file. This
                     // keeps the three overloads in that fixed order.
-                    mediaTypeEntry.Assign((Builders.ITypeReference?)null);
-                    mediaTypeEntry.Assign(type.GetTypeName());
-                    mediaTypeEntry.Assign(typeScriptFile);
+                    mediaTypeEntry.SetResolver((Builders.ITypeReference?)null);
+                    mediaTypeEntry.SetKey(type.ReadName());
+                    mediaTypeEntry.SetFormatter(typeScriptFile);
                 }
             }
 
             // Runs even when typeScriptFile is null.
-            contextStore.RegisterFile(typeScriptFile);
+            contextStore.TertiaryType = typeScriptFile;
             return typeScriptFile;
         }
         
@@ -143,11 +143,11 @@ namespace ApiClientGeneration
         /// entries can make a later key overwrite an existing one. When there is no schema and no
         /// primitive, the fallback maps to object.
         /// </summary>
-        public string ResolvePropertyReference(SchemaContext jsonResponseBody, Dictionary<string, object> knownTypeMap)
+        public string ResolvePropertyReference(App.OpenApi.Models.SchemaContext jsonResponseBody, Dictionary<string, object> knownTypeMap)
         {
             if (jsonResponseBody?.GetSchema() != null)
             {
-                var schema = referenceResolver.Resolve(jsonResponseBody.GetSchema());
+                var schema = referenceResolver.ToTypeInfo(jsonResponseBody.GetSchema());
 
                 if (schema != null)
                 {
@@ -157,10 +157,10 @@ namespace ApiClientGeneration
 
             // Reached when the schema is absent or cannot be resolved. A resolved schema takes
             // precedence over the primitive type.
-            if (jsonResponseBody != null && !string.IsNullOrEmpty(jsonResponseBody.GetPrimitiveType()))
+            if (jsonResponseBody != null && !string.IsNullOrEmpty(jsonResponseBody.GetName()))
             {
                 var referenceKey = string.Format("$ref{0}", knownTypeMap.Count);
-                var systemType = SchemaTypeHelpers.ToClrType(jsonResponseBody.GetPrimitiveType());
+                var systemType = SchemaTypeHelpers.ToClrType(jsonResponseBody.GetName());
                 knownTypeMap[referenceKey] = systemType;
                 return referenceKey;
             }
@@ -178,9 +178,9 @@ namespace ApiClientGeneration
         /// </summary>
         public string ResolveFieldReference(ArrayConstraints parameter, Dictionary<string, object> knownTypeMap)
         {
-            if (parameter?.GetItems() != null)
+            if (parameter?.GetOptions() != null)
             {
-                var schema = referenceResolver.Resolve(parameter.GetItems());
+                var schema = referenceResolver.ToTypeInfo(parameter.GetOptions());
 
                 if (schema != null)
                 {
@@ -202,26 +202,26 @@ namespace ApiClientGeneration
         /// </summary>
         private string ResolveReference(Abstractions.ITypeReference schema, Dictionary<string, object> knownTypeMap)
         {
-            switch (schema.GetKind())
+            switch (schema.Kind)
             {
-                case TypeReferenceKind.Primitive:
+                case TypeReferenceKind.ClrType:
                 {
                     var referenceKey = string.Format("$ref{0}", knownTypeMap.Count);
-                    knownTypeMap[referenceKey] = schema.GetClrType();
+                    knownTypeMap[referenceKey] = schema.TargetType;
                     return referenceKey;
                 }
 
-                case TypeReferenceKind.Named:
+                case TypeReferenceKind.Reference:
                 {
                     var referenceKey = string.Format("$ref{0}", knownTypeMap.Count);
-                    knownTypeMap[referenceKey] = schema.GetNamedType();
+                    knownTypeMap[referenceKey] = schema.Source;
                     return referenceKey;
                 }
 
                 case TypeReferenceKind.Array:
-                    if (schema.GetElementType() != null)
+                    if (schema.Parent != null)
                     {
-                        var nameKey = ResolveReference(schema.GetElementType(), knownTypeMap);
+                        var nameKey = ResolveReference(schema.Parent, knownTypeMap);
                         // The entry's runtime type decides the overload. Reference keys come back
                         // as given, so the lookup throws KeyNotFoundException if that key is not
                         // already in the map.
@@ -229,23 +229,23 @@ namespace ApiClientGeneration
                         ArrayReference arrayType;
                         if (name is Builders.ITypeReference typeReference)
                         {
-                            arrayType = contextStore.GetArrayReference(currentDefinition, typeReference);
+                            arrayType = contextStore.GetArrayType(currentDefinition, typeReference);
                         }
                         else if (name is Type clrType)
                         {
-                            ((IArrayResolver<Definition>)currentDefinition).ResolveArray(clrType, out arrayType);
+                            ((IArrayResolver<Definition>)currentDefinition).CreateArray(clrType, out arrayType);
                         }
                         else if (name is ValueTuple<string, TypeDescriptor> namedType)
                         {
-                            ((IArrayResolver<Definition>)currentDefinition).ResolveArray(namedType.Item1, out arrayType);
+                            ((IArrayResolver<Definition>)currentDefinition).CreateArray(namedType.Item1, out arrayType);
                         }
                         else if (name is string typeName)
                         {
-                            ((IArrayResolver<Definition>)currentDefinition).ResolveArray(typeName, out arrayType);
+                            ((IArrayResolver<Definition>)currentDefinition).CreateArray(typeName, out arrayType);
                         }
                         else
                         {
-                            ((IArrayResolver<Definition>)currentDefinition).ResolveArray(typeof(object), out arrayType);
+                            ((IArrayResolver<Definition>)currentDefinition).CreateArray(typeof(object), out arrayType);
                         }
 
                         var referenceKey = string.Format("$ref{0}", knownTypeMap.Count);
@@ -254,7 +254,7 @@ namespace ApiClientGeneration
                     }
 
                     {
-                        ((IArrayResolver<Definition>)currentDefinition).ResolveArray(typeof(object), out var arrayType);
+                        ((IArrayResolver<Definition>)currentDefinition).CreateArray(typeof(object), out var arrayType);
                         // An array without an element type is keyed "$unknown" rather than "$ref",
                         // which is a different prefix from every other entry.
                         var unknownReferenceKey = string.Format("$unknown{0}", knownTypeMap.Count);
@@ -263,9 +263,9 @@ namespace ApiClientGeneration
                     }
 
                 case TypeReferenceKind.Dictionary:
-                    if (schema.GetValueType() != null)
+                    if (schema.Child != null)
                     {
-                        var nameKey = ResolveReference(schema.GetValueType(), knownTypeMap);
+                        var nameKey = ResolveReference(schema.Child, knownTypeMap);
                         var name = knownTypeMap[nameKey];
                         CodeTypeReference dictionaryType;
                         if (name is Builders.ITypeReference typeReference)
@@ -301,10 +301,10 @@ namespace ApiClientGeneration
                     return referenceKey;
                 }
 
-                case TypeReferenceKind.Reference:
+                case TypeReferenceKind.Literal:
                     // Adds nothing to the map. The returned key is expected to already be present
                     // there for container lookups.
-                    return schema.GetReferenceKey();
+                    return schema.Text;
 
                 default:
                 {

@@ -3,6 +3,7 @@ using Abstractions;
 using App.Codegen;
 using App.Files;
 using Builders;
+using ITypeReference = Builders.ITypeReference;
 
 namespace ApiClientGeneration
 {
@@ -32,7 +33,7 @@ namespace ApiClientGeneration
             
             // Spaced " | " or " & " marks the text as a union or intersection, so "A|B" written
             // without spaces does not count.
-            return _renderer.__nabfbd10daf8965c8860b3582(type, isArray, isUnionType);
+            return _renderer.AppendNullable(type, isArray, isUnionType);
         }
 
         /// <summary>
@@ -44,7 +45,7 @@ namespace ApiClientGeneration
             // For string types, the autoImport flag is passed on as the isArray argument of
             // RenderText.
             var processedType = RenderText(type, autoImport);
-            writer.__nabfbd10daf8965c8860b3582(processedType, name, (bool?)null, isOptional,
+            writer.AddMember(processedType, name, (bool?)null, isOptional,
                 configureComment, (Action<IPropertyMetadata>)null);
         }
         
@@ -56,16 +57,16 @@ namespace ApiClientGeneration
         {
             if (!autoImport)
             {
-                writer.__nabfbd10daf8965c8860b3582(schema, name, (bool?)null, isOptional,
+                writer.AddMember(schema, name, (bool?)null, isOptional,
                     configureComment, (Action<IPropertyMetadata>)null);
             }
             else
             {
-                var importExpression = _renderer.__n2c40b6fe0743c77103277e46();
+                var importExpression = _renderer.GetNullTypeName();
                 // The placeholder "$type" in the template must match the one given to the value
                 // writer, or the schema is not filled into the text.
-                writer.__nabfbd10daf8965c8860b3582(name, "$type | " + importExpression,
-                    (IValueWriter valueWriter) => valueWriter.__nabfbd10daf8965c8860b3582("$type", schema),
+                writer.AddMember(name, "$type | " + importExpression,
+                    (IValueWriter valueWriter) => valueWriter.AddPlaceholder("$type", schema),
                     (bool?)null, isOptional, configureComment, (Action<IPropertyMetadata>)null);
             }
         }
@@ -78,14 +79,14 @@ namespace ApiClientGeneration
         {
             if (!autoImport)
             {
-                writer.__nabfbd10daf8965c8860b3582(type, name, (bool?)null, isOptional,
+                writer.AddMember(type, name, (bool?)null, isOptional,
                     configureComment, (Action<IPropertyMetadata>)null);
             }
             else
             {
-                var importExpression = _renderer.__n2c40b6fe0743c77103277e46();
-                writer.__nabfbd10daf8965c8860b3582(name, "$type | " + importExpression,
-                    (IValueWriter valueWriter) => valueWriter.__nabfbd10daf8965c8860b3582("$type", type),
+                var importExpression = _renderer.GetNullTypeName();
+                writer.AddMember(name, "$type | " + importExpression,
+                    (IValueWriter valueWriter) => valueWriter.AddPlaceholder("$type", type),
                     (bool?)null, isOptional, configureComment, (Action<IPropertyMetadata>)null);
             }
         }
@@ -99,7 +100,7 @@ namespace ApiClientGeneration
             // The autoImport flag is again passed as isArray, and configureMethod is then expected
             // to fill any placeholders left in the type text.
             var processedType = RenderText(type, autoImport);
-            writer.__nabfbd10daf8965c8860b3582(name, processedType, configureMethod, (bool?)null, isOptional,
+            writer.AddMember(name, processedType, configureMethod, (bool?)null, isOptional,
                 configureComment, (Action<IPropertyMetadata>)null);
         }
         
@@ -109,20 +110,20 @@ namespace ApiClientGeneration
         public void AddArrayInstance(ISchemaWriter writer, string name, ITypeReference schema, bool autoImport, 
             bool isOptional = false, Action<CommentBuilder> configureComment = null)
         {
-            ((IArrayResolver<Definition>)_definition).__nabfbd10daf8965c8860b3582(schema, out var arrayType);
+            ((IArrayResolver<Definition>)_definition).CreateArray(schema, out var arrayType);
             // The array type is built before the branch, so it is created whether or not an import
             // is added.
             if (!autoImport)
             {
-                writer.__nabfbd10daf8965c8860b3582((ITypeReference)arrayType, name, (bool?)null, isOptional,
+                writer.AddMember((ITypeReference)arrayType, name, (bool?)null, isOptional,
                     configureComment, (Action<IPropertyMetadata>)null);
             }
             else
             {
-                var importExpression = _renderer.__n2c40b6fe0743c77103277e46();
+                var importExpression = _renderer.GetNullTypeName();
                 // "$arrayType" must match between the template and the value writer.
-                writer.__nabfbd10daf8965c8860b3582(name, "$arrayType | " + importExpression,
-                    (IValueWriter valueWriter) => valueWriter.__nabfbd10daf8965c8860b3582("$arrayType", (ITypeReference)arrayType),
+                writer.AddMember(name, "$arrayType | " + importExpression,
+                    (IValueWriter valueWriter) => valueWriter.AddPlaceholder("$arrayType", (ITypeReference)arrayType),
                     (bool?)null, isOptional, configureComment, (Action<IPropertyMetadata>)null);
             }
         }
@@ -133,17 +134,17 @@ namespace ApiClientGeneration
         public void AddArrayInstance(ISchemaWriter writer, string name, Type type, bool autoImport, 
             bool isOptional = false, Action<CommentBuilder> configureComment = null)
         {
-            ((IArrayResolver<Definition>)_definition).__nabfbd10daf8965c8860b3582(type, out var arrayType);
+            ((IArrayResolver<Definition>)_definition).CreateArray(type, out var arrayType);
             if (!autoImport)
             {
-                writer.__nabfbd10daf8965c8860b3582((ITypeReference)arrayType, name, (bool?)null, isOptional,
+                writer.AddMember((ITypeReference)arrayType, name, (bool?)null, isOptional,
                     configureComment, (Action<IPropertyMetadata>)null);
             }
             else
             {
-                var importExpression = _renderer.__n2c40b6fe0743c77103277e46();
-                writer.__nabfbd10daf8965c8860b3582(name, "$arrayType | " + importExpression,
-                    (IValueWriter valueWriter) => valueWriter.__nabfbd10daf8965c8860b3582("$arrayType", (ITypeReference)arrayType),
+                var importExpression = _renderer.GetNullTypeName();
+                writer.AddMember(name, "$arrayType | " + importExpression,
+                    (IValueWriter valueWriter) => valueWriter.AddPlaceholder("$arrayType", (ITypeReference)arrayType),
                     (bool?)null, isOptional, configureComment, (Action<IPropertyMetadata>)null);
             }
         }
@@ -154,20 +155,20 @@ namespace ApiClientGeneration
         public void AddDictionaryInstance(ISchemaWriter writer, string name, Type keyType, ITypeReference valueType, bool autoImport, 
             bool isOptional = false, Action<CommentBuilder> configureComment = null)
         {
-            ((IDictionaryResolver<Definition>)_definition).__nabfbd10daf8965c8860b3582(keyType, valueType, out var dictionaryType);
+            ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(keyType, valueType, out var dictionaryType);
             // The dictionary type is built from the key and value types before the branch, in the
             // same way as the array methods.
             if (!autoImport)
             {
-                writer.__nabfbd10daf8965c8860b3582((ITypeReference)dictionaryType, name, (bool?)null, isOptional,
+                writer.AddMember((ITypeReference)dictionaryType, name, (bool?)null, isOptional,
                     configureComment, (Action<IPropertyMetadata>)null);
             }
             else
             {
-                var importExpression = _renderer.__n2c40b6fe0743c77103277e46();
+                var importExpression = _renderer.GetNullTypeName();
                 // "$dictionaryType" must match between the template and the value writer.
-                writer.__nabfbd10daf8965c8860b3582(name, "$dictionaryType | " + importExpression,
-                    (IValueWriter valueWriter) => valueWriter.__nabfbd10daf8965c8860b3582("$dictionaryType", (ITypeReference)dictionaryType),
+                writer.AddMember(name, "$dictionaryType | " + importExpression,
+                    (IValueWriter valueWriter) => valueWriter.AddPlaceholder("$dictionaryType", (ITypeReference)dictionaryType),
                     (bool?)null, isOptional, configureComment, (Action<IPropertyMetadata>)null);
             }
         }
@@ -178,17 +179,17 @@ namespace ApiClientGeneration
         public void AddDictionaryInstance(ISchemaWriter writer, string name, Type keyType, Type valueType, bool autoImport, 
             bool isOptional = false, Action<CommentBuilder> configureComment = null)
         {
-            ((IDictionaryResolver<Definition>)_definition).__nabfbd10daf8965c8860b3582(keyType, valueType, out var dictionaryType);
+            ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(keyType, valueType, out var dictionaryType);
             if (!autoImport)
             {
-                writer.__nabfbd10daf8965c8860b3582((ITypeReference)dictionaryType, name, (bool?)null, isOptional,
+                writer.AddMember((ITypeReference)dictionaryType, name, (bool?)null, isOptional,
                     configureComment, (Action<IPropertyMetadata>)null);
             }
             else
             {
-                var importExpression = _renderer.__n2c40b6fe0743c77103277e46();
-                writer.__nabfbd10daf8965c8860b3582(name, "$dictionaryType | " + importExpression,
-                    (IValueWriter valueWriter) => valueWriter.__nabfbd10daf8965c8860b3582("$dictionaryType", (ITypeReference)dictionaryType),
+                var importExpression = _renderer.GetNullTypeName();
+                writer.AddMember(name, "$dictionaryType | " + importExpression,
+                    (IValueWriter valueWriter) => valueWriter.AddPlaceholder("$dictionaryType", (ITypeReference)dictionaryType),
                     (bool?)null, isOptional, configureComment, (Action<IPropertyMetadata>)null);
             }
         }

@@ -56,10 +56,10 @@ internal class UnionEmitter : ObjectParameterWriter
         {
             if (!string.IsNullOrEmpty(property.GetNotes()))
             {
-                Type valueType = _typeMapper.MapType(property.GetNotes(), null);
+                Type valueType = _typeMapper.ConvertTypeName(property.GetNotes(), null);
                 // Notes text that maps to no type gives an object value type.
                 dictionaryResolver.ResolveDictionary(typeof(string), valueType ?? typeof(object), out CodeTypeReference notesDictionaryType);
-                writer.AddProperty(notesDictionaryType, propertyName, null, optional, null, null);
+                writer.AddMember(notesDictionaryType, propertyName, null, optional, null, null);
                 return;
             }
 
@@ -68,8 +68,8 @@ internal class UnionEmitter : ObjectParameterWriter
 
         if (!string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.typeByName.ContainsKey(valueSchema.DisplayName))
         {
-            ITypeReference knownType = _contextStore.typeByName[valueSchema.DisplayName];
-            _nullablePropertyHelper.AddDictionaryProperty(writer, propertyName, typeof(string), knownType, property.GetIsVisible(), optional, null);
+            Builders.ITypeReference knownType = _contextStore.typeByName[valueSchema.DisplayName];
+            _nullablePropertyHelper.AddDictionaryInstance(writer, propertyName, typeof(string), knownType, property.GetIsVisible(), optional, null);
             return;
         }
 
@@ -99,31 +99,31 @@ internal class UnionEmitter : ObjectParameterWriter
                 SchemaDefinition items = arrayConstraints.GetOptions();
                 if (!string.IsNullOrEmpty(items.DisplayName) && _contextStore.typeByName.ContainsKey(items.DisplayName))
                 {
-                    arrayResolver.ResolveArray(_contextStore.typeByName[items.DisplayName], out arrayType);
+                    arrayResolver.CreateArray(_contextStore.typeByName[items.DisplayName], out arrayType);
                 }
                 else if (items.GetPaging() == SchemaKind.Primitive)
                 {
-                    arrayResolver.ResolveArray(_typeMapper.MapType(items) ?? typeof(object), out arrayType);
+                    arrayResolver.CreateArray(_typeMapper.ConvertSchemaType(items) ?? typeof(object), out arrayType);
                 }
                 else
                 {
-                    object resolvedItem = _nameResolver.Resolve(GetArrayItemTypeName(valueSchema));
+                    object resolvedItem = _nameResolver.ResolveType(GetArrayItemTypeName(valueSchema));
                     if (resolvedItem is Type itemType)
-                        arrayResolver.ResolveArray(itemType, out arrayType);
+                        arrayResolver.CreateArray(itemType, out arrayType);
                     else if (resolvedItem is string itemTypeName)
-                        arrayResolver.ResolveArray(itemTypeName, out arrayType);
+                        arrayResolver.CreateArray(itemTypeName, out arrayType);
                     else
-                        arrayResolver.ResolveArray(typeof(object), out arrayType);
+                        arrayResolver.CreateArray(typeof(object), out arrayType);
                 }
             }
             else
             {
-                arrayResolver.ResolveArray(typeof(object), out arrayType);
+                arrayResolver.CreateArray(typeof(object), out arrayType);
             }
 
             // The property becomes a string-keyed map whose values are arrays.
             dictionaryResolver.ResolveDictionary(typeof(string), arrayType, out CodeTypeReference arrayDictionaryType);
-            writer.AddProperty(arrayDictionaryType, propertyName, null, optional, null, null);
+            writer.AddMember(arrayDictionaryType, propertyName, null, optional, null, null);
             return;
         }
 
@@ -134,11 +134,11 @@ internal class UnionEmitter : ObjectParameterWriter
         {
             if (valueSchema.GetSorting() != null)
             {
-                SchemaDefinition innerSchema = valueSchema.GetSorting().GetValueSchema();
+                SchemaDefinition innerSchema = valueSchema.GetSorting().GetSchema();
                 CodeTypeReference innerType;
                 if (innerSchema != null && innerSchema.GetPaging() == SchemaKind.Primitive)
                 {
-                    dictionaryResolver.ResolveDictionary(typeof(string), _typeMapper.MapType(innerSchema) ?? typeof(object), out innerType);
+                    dictionaryResolver.ResolveDictionary(typeof(string), _typeMapper.ConvertSchemaType(innerSchema) ?? typeof(object), out innerType);
                 }
                 else if (innerSchema != null && !string.IsNullOrEmpty(innerSchema.DisplayName) && _contextStore.typeByName.ContainsKey(innerSchema.DisplayName))
                 {
@@ -150,22 +150,22 @@ internal class UnionEmitter : ObjectParameterWriter
                 }
 
                 dictionaryResolver.ResolveDictionary(typeof(string), innerType, out CodeTypeReference nestedDictionaryType);
-                writer.AddProperty(nestedDictionaryType, propertyName, null, optional, null, null);
+                writer.AddMember(nestedDictionaryType, propertyName, null, optional, null, null);
                 return;
             }
 
             dictionaryResolver.ResolveDictionary(typeof(string), typeof(object), out CodeTypeReference objectDictionaryType);
-            writer.AddProperty(objectDictionaryType, propertyName, null, optional, null, null);
+            writer.AddMember(objectDictionaryType, propertyName, null, optional, null, null);
             return;
         }
 
         if (valueSchema.GetPaging() == SchemaKind.Primitive)
         {
             // When the mapper returns null, no property is written for this name.
-            Type primitiveType = _typeMapper.MapType(valueSchema);
+            Type primitiveType = _typeMapper.ConvertSchemaType(valueSchema);
             if (primitiveType != null)
             {
-                _nullablePropertyHelper.AddDictionaryProperty(writer, propertyName, typeof(string), primitiveType, property.GetIsVisible(), optional, null);
+                _nullablePropertyHelper.AddDictionaryInstance(writer, propertyName, typeof(string), primitiveType, property.GetIsVisible(), optional, null);
             }
             return;
         }
@@ -175,10 +175,10 @@ internal class UnionEmitter : ObjectParameterWriter
         // directly.
         if (valueSchema.GetPaging() == SchemaKind.Union)
         {
-            _referenceResolver.ResolveTypeName(valueSchema.SourceName);
+            _referenceResolver.GetTypeName(valueSchema.SourceName);
             if (!_contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
             {
-                string schemaName = _referenceResolver.ResolveSchemaName(valueSchema.SourceName);
+                string schemaName = _referenceResolver.GetTypeName(valueSchema.SourceName);
                 // On a dictionary with no match, FirstOrDefault returns a default pair whose Key
                 // is null, so the key check below decides.
                 var match = _contextStore.unionMembersA.FirstOrDefault(kvp => kvp.Value.Item1 == schemaName);
@@ -195,7 +195,7 @@ internal class UnionEmitter : ObjectParameterWriter
                 return;
             }
 
-            WriteResolvedValueType(writer, propertyName, property, optional, _referenceResolver.ResolveSchemaName(valueSchema.SourceName));
+            WriteResolvedValueType(writer, propertyName, property, optional, _referenceResolver.GetTypeName(valueSchema.SourceName));
             return;
         }
 
@@ -203,12 +203,12 @@ internal class UnionEmitter : ObjectParameterWriter
         if (valueSchema.GetPaging() == SchemaKind.Any)
         {
             dictionaryResolver.ResolveDictionary(typeof(string), typeof(object), out CodeTypeReference anyDictionaryType);
-            writer.AddProperty(anyDictionaryType, propertyName, null, optional, null, null);
+            writer.AddMember(anyDictionaryType, propertyName, null, optional, null, null);
             return;
         }
 
         // Every other kind goes through the resolved type name of the source name.
-        WriteResolvedValueType(writer, propertyName, property, optional, _referenceResolver.ResolveTypeName(valueSchema.SourceName));
+        WriteResolvedValueType(writer, propertyName, property, optional, _referenceResolver.GetTypeName(valueSchema.SourceName));
     }
 
     /// <summary>
@@ -217,21 +217,21 @@ internal class UnionEmitter : ObjectParameterWriter
     /// </summary>
     private void WriteResolvedValueType(ISchemaWriter writer, string propertyName, PropertyDefinition property, bool optional, string typeName)
     {
-        object resolved = _nameResolver.Resolve(typeName);
+        object resolved = _nameResolver.ResolveType(typeName);
         if (resolved is Type valueType)
         {
-            _nullablePropertyHelper.AddDictionaryProperty(writer, propertyName, typeof(string), valueType, property.GetIsVisible(), optional, null);
+            _nullablePropertyHelper.AddDictionaryInstance(writer, propertyName, typeof(string), valueType, property.GetIsVisible(), optional, null);
             return;
         }
 
         if (resolved is string valueTypeName)
         {
             ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), valueTypeName, out CodeTypeReference dictionaryType);
-            writer.AddProperty(dictionaryType, propertyName, null, optional, null, null);
+            writer.AddMember(dictionaryType, propertyName, null, optional, null, null);
             return;
         }
 
-        _nullablePropertyHelper.AddDictionaryProperty(writer, propertyName, typeof(string), typeof(object), property.GetIsVisible(), optional, null);
+        _nullablePropertyHelper.AddDictionaryInstance(writer, propertyName, typeof(string), typeof(object), property.GetIsVisible(), optional, null);
     }
 
     /// <summary>
@@ -251,7 +251,7 @@ internal class UnionEmitter : ObjectParameterWriter
                 return items.SourceName;
 
             if (!string.IsNullOrEmpty(items.DisplayName) && _contextStore.typeByName.ContainsKey(items.DisplayName))
-                return _referenceResolver.ResolveTypeName(items.SourceName);
+                return _referenceResolver.GetTypeName(items.SourceName);
 
             if (items.GetPaging() == SchemaKind.Union && !string.IsNullOrEmpty(items.DisplayName) && _contextStore.unionMembersA.ContainsKey(items.DisplayName))
                 return _contextStore.unionMembersA[items.DisplayName].Item1;

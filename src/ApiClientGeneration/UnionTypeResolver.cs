@@ -38,22 +38,22 @@ namespace ApiClientGeneration
         }
 
         /// <summary>
-        /// Members come from dfk() when it is non-empty and from dfj() otherwise; the two lists are
-        /// never mixed. Null members of dfk() are skipped.
+        /// Members come from GetMetadataList() when it is non-empty and from GetEntries() otherwise; the two lists are
+        /// never mixed. Null members of GetMetadataList() are skipped.
         /// </summary>
         public void AppendUnionMembers(SchemaDefinition schema, List<string> types, Dictionary<string, object> objects)
         {
-            if (schema.cyb()?.dfk() != null && schema.cyb().dfk().Any())
+            if (schema.GetPageInfo()?.GetMetadataList() != null && schema.GetPageInfo().GetMetadataList().Any())
             {
-                foreach (var mem in schema.cyb().dfk())
+                foreach (var mem in schema.GetPageInfo().GetMetadataList())
                 {
                     if (mem != null)
                     {
-                        if (mem.cxs() == SchemaKind.Primitive)
+                        if (mem.GetPaging() == SchemaKind.Primitive)
                         {
                             // "number" maps to int as well as "integer", so both give the same
                             // member type. Unknown or missing names fall back to object.
-                            var t = mem.gfn?.ToLowerInvariant() switch
+                            var t = mem.SourceName?.ToLowerInvariant() switch
                             {
                                 "string" => typeof(string),
                                 "number" => typeof(int),
@@ -69,25 +69,25 @@ namespace ApiClientGeneration
                             types.Add(dis);
                             objects[dis] = t;
                         }
-                        else if (mem.cxs() == SchemaKind.Array && mem.cxx() != null)
+                        else if (mem.GetPaging() == SchemaKind.Array && mem.GetResultItem() != null)
                         {
                             // The item schema is looked up in order: by full reference, then as a
                             // primitive, then by name with and without the "#/components/schemas/"
                             // prefix.
-                            var of = mem.cxx().dai();
+                            var of = mem.GetResultItem().GetOptions();
                             if (of != null)
                             {
-                                ITypeReference ofSchema = null;
+                                Builders.ITypeReference ofSchema = null;
 
                                 // Handle both FullReference and direct Reference cases
-                                if (!string.IsNullOrEmpty(of.gfo) && _registry.fdh.ContainsKey(of.gfo))
+                                if (!string.IsNullOrEmpty(of.DisplayName) && _registry.typeByName.ContainsKey(of.DisplayName))
                                 {
-                                    ofSchema = _registry.fdh[of.gfo];
+                                    ofSchema = _registry.typeByName[of.DisplayName];
                                 }
                                 // Handle basic types
-                                else if (of.cxs() == SchemaKind.Primitive)
+                                else if (of.GetPaging() == SchemaKind.Primitive)
                                 {
-                                    var itemType = of.gfn?.ToLowerInvariant() switch
+                                    var itemType = of.SourceName?.ToLowerInvariant() switch
                                     {
                                         "string" => typeof(string),
                                         "number" => typeof(int),
@@ -97,7 +97,7 @@ namespace ApiClientGeneration
                                     };
                                     if (_definition != null)
                                     {
-                                        ((IArrayResolver<Definition>)_definition).__nabfbd10daf8965c8860b3582(itemType, out var primitiveArrayType);
+                                        ((IArrayResolver<Definition>)_definition).CreateArray(itemType, out var primitiveArrayType);
                                         var definition = $"$array{objects.Count}";
                                         types.Add(definition);
                                         objects[definition] = primitiveArrayType;
@@ -108,19 +108,19 @@ namespace ApiClientGeneration
                                     throw new InvalidOperationException("Definition must be set to generate arrays in circular-safe union types");
                                 }
                                 // Handle direct references without FullReference
-                                else if (!string.IsNullOrEmpty(of.gfn))
+                                else if (!string.IsNullOrEmpty(of.SourceName))
                                 {
                                     // Try different reference formats
                                     var referenceFormats = new[]
                                     {
-                                            "#/components/schemas/" + of.gfn,
-                                            of.gfn
+                                            "#/components/schemas/" + of.SourceName,
+                                            of.SourceName
                                     };
                                     foreach (var refFormat in referenceFormats)
                                     {
-                                        if (_registry.fdh.ContainsKey(refFormat))
+                                        if (_registry.typeByName.ContainsKey(refFormat))
                                         {
-                                            ofSchema = _registry.fdh[refFormat];
+                                            ofSchema = _registry.typeByName[refFormat];
                                             break;
                                         }
                                     }
@@ -133,7 +133,7 @@ namespace ApiClientGeneration
                                     // For complex types: create lazy reference instead of embedding
                                     if (_definition != null)
                                     {
-                                        ((IArrayResolver<Definition>)_definition).__nabfbd10daf8965c8860b3582(ofSchema, out var lazyArrayType);
+                                        ((IArrayResolver<Definition>)_definition).CreateArray(ofSchema, out var lazyArrayType);
                                         var disArray = $"$array{objects.Count}";
 
                                         types.Add(disArray);
@@ -144,12 +144,12 @@ namespace ApiClientGeneration
                                         throw new InvalidOperationException("Definition must be set to generate arrays in circular-safe union types");
                                     }
                                 }
-                                else if (of.cxx() != null && of.cxx().dai() != null)
+                                else if (of.GetResultItem() != null && of.GetResultItem().GetOptions() != null)
                                 {
                                     // Inline array: array of array - create lazy array of object type
                                     if (_definition != null)
                                     {
-                                        ((IArrayResolver<Definition>)_definition).__nabfbd10daf8965c8860b3582(typeof(object), out var objectArrayType);
+                                        ((IArrayResolver<Definition>)_definition).CreateArray(typeof(object), out var objectArrayType);
                                         var disArray = $"$array{objects.Count}";
                                         types.Add(disArray);
                                         objects[disArray] = objectArrayType;
@@ -159,16 +159,16 @@ namespace ApiClientGeneration
                                         throw new InvalidOperationException("Definition must be set to generate arrays in circular-safe union types");
                                     }
                                 }
-                                else if (!string.IsNullOrEmpty(of.gfn) && of.gfn != "InlineMemberArray")
+                                else if (!string.IsNullOrEmpty(of.SourceName) && of.SourceName != "InlineMemberArray")
                                 {
                                     // If it's a named type (like Issue.Any), treat it as a complex type reference
                                     
-                                    if (of.gfn.ToLowerInvariant() == "object")
+                                    if (of.SourceName.ToLowerInvariant() == "object")
                                     {
                                         // Handle object arrays properly
                                         if (_definition != null)
                                         {
-                                            ((IArrayResolver<Definition>)_definition).__nabfbd10daf8965c8860b3582(typeof(object), out var objectArrayType);
+                                            ((IArrayResolver<Definition>)_definition).CreateArray(typeof(object), out var objectArrayType);
                                             var disArray = $"$array{objects.Count}";
                                             types.Add(disArray);
                                             objects[disArray] = objectArrayType;
@@ -182,7 +182,7 @@ namespace ApiClientGeneration
                                     {
                                         if (_definition != null)
                                         {
-                                            ((IArrayResolver<Definition>)_definition).__nabfbd10daf8965c8860b3582(of.gfn, out var namedArrayType);
+                                            ((IArrayResolver<Definition>)_definition).CreateArray(of.SourceName, out var namedArrayType);
                                             var disArray = $"$array{objects.Count}";
                                             types.Add(disArray);
                                             objects[disArray] = namedArrayType;
@@ -198,7 +198,7 @@ namespace ApiClientGeneration
                                     // Fallback: lazy array of object
                                     if (_definition != null)
                                     {
-                                        ((IArrayResolver<Definition>)_definition).__nabfbd10daf8965c8860b3582(typeof(object), out var basicArrayType);
+                                        ((IArrayResolver<Definition>)_definition).CreateArray(typeof(object), out var basicArrayType);
                                         var disArray = $"$array{objects.Count}";
                                         types.Add(disArray);
                                         objects[disArray] = basicArrayType;
@@ -214,7 +214,7 @@ namespace ApiClientGeneration
                                 // Array with no items type - default to any[]
                                 if (_definition != null)
                                 {
-                                    ((IArrayResolver<Definition>)_definition).__nabfbd10daf8965c8860b3582(typeof(object), out var anyArrayType);
+                                    ((IArrayResolver<Definition>)_definition).CreateArray(typeof(object), out var anyArrayType);
                                     var disArray = $"$array{objects.Count}";
 
                                     types.Add(disArray);
@@ -229,28 +229,28 @@ namespace ApiClientGeneration
                         else
                         {
                             // Prioritize FullReference over Reference for nested schemas
-                            if (!string.IsNullOrEmpty(mem.gfo) && _registry.fdh.ContainsKey(mem.gfo))
+                            if (!string.IsNullOrEmpty(mem.DisplayName) && _registry.typeByName.ContainsKey(mem.DisplayName))
                             {
                                 var dIs = $"$ref{objects.Count}";
                                 types.Add(dIs);
-                                objects[dIs] = _registry.fdh[mem.gfo];
+                                objects[dIs] = _registry.typeByName[mem.DisplayName];
                             }
-                            else if (_registry.fdg.TryGetValue(mem, out var reg) &&
-                                     reg.eyc() != null)
+                            else if (_registry.nodeCache.TryGetValue(mem, out var reg) &&
+                                     reg.GetResolver() != null)
                             {
                                 var dIs = $"$ref{objects.Count}";
                                 types.Add(dIs);
-                                objects[dIs] = reg.eyc();
+                                objects[dIs] = reg.GetResolver();
                             }
-                            else if (!string.IsNullOrEmpty(mem.gfn) ||
-                                     !string.IsNullOrEmpty(mem.gfo))
+                            else if (!string.IsNullOrEmpty(mem.SourceName) ||
+                                     !string.IsNullOrEmpty(mem.DisplayName))
                             {
                                 var found = false;
 
                                 // Try full reference first - this is the most reliable
-                                var existingTypeDecl = !string.IsNullOrEmpty(mem.gfo) &&
-                                                       _registry.fdk.ContainsKey(mem.gfo)
-                                    ? _registry.fdk[mem.gfo].Item1
+                                var existingTypeDecl = !string.IsNullOrEmpty(mem.DisplayName) &&
+                                                       _registry.unionMembersC.ContainsKey(mem.DisplayName)
+                                    ? _registry.unionMembersC[mem.DisplayName].Item1
                                     : null;
                                 if (existingTypeDecl != null)
                                 {
@@ -261,43 +261,43 @@ namespace ApiClientGeneration
                                 else
                                 {
                                     // Fallback to name-based detection with existing generated type declarations only
-                                    var pascalName = !string.IsNullOrEmpty(mem.gfn)
-                                        ? _namingPolicy.__n5b09f1760f9afd982528ff0e(mem.gfn)
+                                    var pascalName = !string.IsNullOrEmpty(mem.SourceName)
+                                        ? _namingPolicy.GetTypeName(mem.SourceName)
                                         : null;
 
                                     // Try regular schema matching in _registry using FullReference
-                                    ITypeReference attemptedMatch = null;
+                                    Builders.ITypeReference attemptedMatch = null;
 
                                     // First try full reference match
-                                    if (!string.IsNullOrEmpty(mem.gfo) &&
-                                        _registry.fdh.ContainsKey(mem.gfo))
+                                    if (!string.IsNullOrEmpty(mem.DisplayName) &&
+                                        _registry.typeByName.ContainsKey(mem.DisplayName))
                                     {
-                                        attemptedMatch = _registry.fdh[mem.gfo];
+                                        attemptedMatch = _registry.typeByName[mem.DisplayName];
                                     }
 
                                     // Fallback to name-based matching if no full reference match
-                                    if (attemptedMatch == null && !string.IsNullOrEmpty(mem.gfn))
+                                    if (attemptedMatch == null && !string.IsNullOrEmpty(mem.SourceName))
                                     {
                                         var referenceFormats = new[]
                                         {
-                                                                "#/components/schemas/" + mem.gfn,
-                                                                mem.gfn,
+                                                                "#/components/schemas/" + mem.SourceName,
+                                                                mem.SourceName,
                                                                 pascalName
                                         };
 
                                         foreach (var refFormat in referenceFormats.Where(r =>
                                                      !string.IsNullOrEmpty(r)))
                                         {
-                                            if (_registry.fdh.ContainsKey(refFormat))
+                                            if (_registry.typeByName.ContainsKey(refFormat))
                                             {
-                                                attemptedMatch = _registry.fdh[refFormat];
+                                                attemptedMatch = _registry.typeByName[refFormat];
                                                 break;
                                             }
                                         }
                                     }
 
                                     // Last resort: generate name variants (for naming collision cases)
-                                    if (attemptedMatch == null && !string.IsNullOrEmpty(mem.gfn))
+                                    if (attemptedMatch == null && !string.IsNullOrEmpty(mem.SourceName))
                                     {
                                         // The last step matches any registry key ending in "/"
                                         // plus a variant of the name. Keys are scanned in
@@ -305,15 +305,15 @@ namespace ApiClientGeneration
                                         // first one found wins.
                                         var variants = new[]
                                         {
-                                                                mem.gfn,
-                                                                mem.gfn.ToLowerInvariant(),
-                                                                _namingPolicy.__n52971bcba71a75792dbd36ac(mem.gfn),
-                                                                _namingPolicy.__n21c067dc6baf8054608a6d16(mem.gfn)
+                                                                mem.SourceName,
+                                                                mem.SourceName.ToLowerInvariant(),
+                                                                _namingPolicy.GetTypeName(mem.SourceName),
+                                                                _namingPolicy.GetSafeIdentifier(mem.SourceName)
                                         };
 
                                         foreach (var variant in variants)
                                         {
-                                            var schemaKey = _registry.fdh.Keys
+                                            var schemaKey = _registry.typeByName.Keys
                                                 .FirstOrDefault(k =>
                                                     k.EndsWith("/" + variant) ||
                                                     k.EndsWith("/schemas/" + variant) ||
@@ -321,7 +321,7 @@ namespace ApiClientGeneration
 
                                             if (schemaKey != null)
                                             {
-                                                attemptedMatch = _registry.fdh[schemaKey];
+                                                attemptedMatch = _registry.typeByName[schemaKey];
                                                 break;
                                             }
                                         }
@@ -339,7 +339,7 @@ namespace ApiClientGeneration
                                 if (!found)
                                 {
                                     // Handle special browser API types first
-                                    var browserType = mem.gfn switch
+                                    var browserType = mem.SourceName switch
                                     {
                                         "File" => typeof(object),
                                         "Blob" => typeof(object),
@@ -351,7 +351,7 @@ namespace ApiClientGeneration
 
                                     if (browserType != null)
                                     {
-                                        if (mem.gfn?.ToLowerInvariant() == "object")
+                                        if (mem.SourceName?.ToLowerInvariant() == "object")
                                         {
                                             // Use $ref{} wrapper for object types to ensure import is generated
                                             var disObj = $"$ref{objects.Count}";
@@ -360,16 +360,16 @@ namespace ApiClientGeneration
                                         }
                                         else
                                         {
-                                            types.Add(mem.gfn);
+                                            types.Add(mem.SourceName);
                                         }
                                     }
                                     // Handle implicit unions (Inline union with Name but no Reference)
-                                    else if (mem.cxs() == SchemaKind.Union)
+                                    else if (mem.GetPaging() == SchemaKind.Union)
                                     {
                                         // This is an implicit union type reference
                                         // Create proper TypeScript union type reference using Union suffix
                                         var implicitUnionType = new
-                                            { TypeName = mem.gfn };
+                                            { TypeName = mem.SourceName };
                                         if (!string.IsNullOrEmpty(implicitUnionType.TypeName) &&
                                             !implicitUnionType.TypeName.EndsWith("Union"))
                                         {
@@ -377,13 +377,13 @@ namespace ApiClientGeneration
                                             implicitUnionType = new
                                             {
                                                 TypeName = _namingPolicy
-                                                    .__nabfbd10daf8965c8860b3582(
+                                                    .GetTypeName(
                                                         implicitUnionType.TypeName) + "Union"
                                             };
                                         }
 
                                         // Check if union is registered - if not, this might indicate forward declaration needed
-                                        var unionExists = _registry.fdk.Any(kvp =>
+                                        var unionExists = _registry.unionMembersC.Any(kvp =>
                                             kvp.Value.Item1 ==
                                             implicitUnionType.TypeName);
 
@@ -399,7 +399,7 @@ namespace ApiClientGeneration
                                             types.Add(implicitUnionType.TypeName);
                                         }
                                     }
-                                    else if (mem.gfn?.ToLowerInvariant() == "object")
+                                    else if (mem.SourceName?.ToLowerInvariant() == "object")
                                     {
                                         // Use $ref{} wrapper for object types to ensure import is generated
                                         var disObj2 = $"$ref{objects.Count}";
@@ -410,7 +410,7 @@ namespace ApiClientGeneration
                                     {
                                         // An unknown name is written as is, with no import and no
                                         // check.
-                                        types.Add(mem.gfn);
+                                        types.Add(mem.SourceName);
                                     }
                                 }
                             }
@@ -425,28 +425,28 @@ namespace ApiClientGeneration
                     }
                 }
             }
-            else if (schema.cyb()?.dfj() != null)
+            else if (schema.GetPageInfo()?.GetEntries() != null)
             {
                 // Handle explicit union types - ensure all types are properly defined
-                foreach (var v in schema.cyb().dfj())
+                foreach (var v in schema.GetPageInfo().GetEntries())
                 {
-                    // Entries with an empty dfu() are skipped and add nothing.
-                    if (!string.IsNullOrEmpty(v.dfu()))
+                    // Entries with an empty GetName() are skipped and add nothing.
+                    if (!string.IsNullOrEmpty(v.GetName()))
                     {
-                        var pascalName = _namingPolicy.__n5b09f1760f9afd982528ff0e(v.dfu());
+                        var pascalName = _namingPolicy.GetTypeName(v.GetName());
 
                         // Try multiple matching strategies for union types
-                        ITypeReference schema2 = null;
+                        Builders.ITypeReference schema2 = null;
 
                         // Try full reference first
-                        if (!string.IsNullOrEmpty(v.dft()) && _registry.fdh.ContainsKey(v.dft()))
+                        if (!string.IsNullOrEmpty(v.GetValue()) && _registry.typeByName.ContainsKey(v.GetValue()))
                         {
-                            schema2 = _registry.fdh[v.dft()];
+                            schema2 = _registry.typeByName[v.GetValue()];
                         }
                         // Try with components/schemas prefix
-                        else if (_registry.fdh.ContainsKey("#/components/schemas/" + v.dfu()))
+                        else if (_registry.typeByName.ContainsKey("#/components/schemas/" + v.GetName()))
                         {
-                            schema2 = _registry.fdh["#/components/schemas/" + v.dfu()];
+                            schema2 = _registry.typeByName["#/components/schemas/" + v.GetName()];
                         }
 
                         if (schema2 != null)
@@ -458,7 +458,7 @@ namespace ApiClientGeneration
                         else
                         {
                             // Handle primitive types in union references
-                            var primitiveType = v.dfu()?.ToLowerInvariant() switch
+                            var primitiveType = v.GetName()?.ToLowerInvariant() switch
                             {
                                 "string" => (Type)typeof(string),
                                 "number" => (Type)typeof(int),
@@ -473,17 +473,17 @@ namespace ApiClientGeneration
                                 types.Add(dIs);
                                 objects[dIs] = primitiveType;
                             }
-                            else if (new[] { "File", "Blob", "ArrayBuffer", "FormData" }.Contains(v.dfu()))
+                            else if (new[] { "File", "Blob", "ArrayBuffer", "FormData" }.Contains(v.GetName()))
                             {
                                 // Browser API types (File, Blob, etc.) - just add the type name
                                 // These types are expected to be available in the environment
-                                types.Add(v.dfu());
+                                types.Add(v.GetName());
                             }
                             else
                             {
                                 // Type not found - throw exception to prevent invalid union with missing imports
                                 throw new InvalidOperationException(
-                                    $"Type '{v.dfu()}' (FullReference: '{v.dft()}') is not registered. This will cause missing imports. Ensure all types are properly registered before generating union types.");
+                                    $"Type '{v.GetName()}' (FullReference: '{v.GetValue()}') is not registered. This will cause missing imports. Ensure all types are properly registered before generating union types.");
                             }
                         }
                     }

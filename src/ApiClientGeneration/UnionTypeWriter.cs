@@ -25,9 +25,9 @@ namespace ApiClientGeneration {
     public bool IsUnionProperty(PropertyDefinition property) {
       // A union with no reference cannot be looked up in the union tables, so it does not count as
       // a union property.
-      return property.ResolvedSchema != null &&
-             property.ResolvedSchema.Kind == SchemaKind.Union &&
-             !string.IsNullOrEmpty(property.ResolvedSchema.Reference);
+      return property.GetPrimary() != null &&
+             property.GetPrimary().Kind == SchemaKind.Union &&
+             !string.IsNullOrEmpty(property.GetPrimary().DisplayName);
     }
 
     /// <summary>
@@ -44,13 +44,13 @@ namespace ApiClientGeneration {
 
       // Callers are expected to check IsUnionProperty first; this throws where that check would
       // have failed.
-      if (property.ResolvedSchema == null || string.IsNullOrEmpty(property.ResolvedSchema.Reference))
+      if (property.GetPrimary() == null || string.IsNullOrEmpty(property.GetPrimary().DisplayName))
         throw new InvalidOperationException("Union property '" + propertyName + "' has no resolved type information.");
 
-      SchemaDefinition unionSchema = property.ResolvedSchema;
+      SchemaDefinition unionSchema = property.GetPrimary();
 
-      if (unionTypes.ContainsKey(unionSchema.Reference)) {
-        (string, TypeDescriptor) unionType = unionTypes[unionSchema.Reference];
+      if (unionTypes.ContainsKey(unionSchema.DisplayName)) {
+        (string, TypeDescriptor) unionType = unionTypes[unionSchema.DisplayName];
 
         // An existing type reference is preferred; otherwise the union is written by its name with
         // no type arguments.
@@ -58,22 +58,22 @@ namespace ApiClientGeneration {
           ITypeReference reference = unionReferences[unionType.Item1];
 
           if (property.IsNullable)
-            _nullablePropertyHelper.AddNullableProperty(writer, propertyName, "$unionType", true,
-                valueWriter => valueWriter.WriteType("$unionType", reference), false, null);
+            _nullablePropertyHelper.AddInstance(writer, propertyName, "$unionType", true,
+                valueWriter => valueWriter.AddPlaceholder("$unionType", reference), false, null);
           else
-            writer.AddProperty(propertyName, "$unionType",
-                valueWriter => valueWriter.WriteType("$unionType", reference), null, false, null, null);
+            writer.AddMember(propertyName, "$unionType",
+                valueWriter => valueWriter.AddPlaceholder("$unionType", reference), null, false, null, null);
         } else if (property.IsNullable) {
-          _nullablePropertyHelper.AddNullableProperty(writer, propertyName, "$unionType", true,
-              valueWriter => valueWriter.WriteType("$unionType", unionType.Item1, Array.Empty<TypeDescriptor>()), false, null);
+          _nullablePropertyHelper.AddInstance(writer, propertyName, "$unionType", true,
+              valueWriter => valueWriter.AddPlaceholder("$unionType", unionType.Item1, Array.Empty<TypeDescriptor>()), false, null);
         } else {
-          writer.AddProperty(propertyName, "$unionType",
-              valueWriter => valueWriter.WriteType("$unionType", unionType.Item1, Array.Empty<TypeDescriptor>()), null, false, null, null);
+          writer.AddMember(propertyName, "$unionType",
+              valueWriter => valueWriter.AddPlaceholder("$unionType", unionType.Item1, Array.Empty<TypeDescriptor>()), null, false, null, null);
         }
 
         // Only unions found in the known union table are recorded as written; the fallback below
         // records nothing.
-        writtenUnions.Add(unionSchema.Reference);
+        writtenUnions.Add(unionSchema.DisplayName);
         return;
       }
 
@@ -82,11 +82,11 @@ namespace ApiClientGeneration {
       string typeName = unionSchema.Name ?? "unknown";
 
       if (property.IsNullable) {
-        writer.AddProperty(typeName + " | null", propertyName, null, false, null, null);
+        writer.AddMember(typeName + " | null", propertyName, null, false, null, null);
         return;
       }
 
-      writer.AddProperty(typeName, propertyName, null, false, null, null);
+      writer.AddMember(typeName, propertyName, null, false, null, null);
     }
   }
 }

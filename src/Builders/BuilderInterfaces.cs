@@ -36,13 +36,13 @@ namespace Builders
     /// </summary>
     internal interface IDictionaryResolver<out T0> where T0 : IDefinitionBase
     {
-        T0 Map(Type keyType, Type valueType, out CodeTypeReference reference);
-        T0 Map(ITypeReference keyType, ITypeReference valueType, out CodeTypeReference reference);
-        T0 Map(string keyType, string valueType, out CodeTypeReference reference);
-        T0 Map(Type keyType, ITypeReference valueType, out CodeTypeReference reference);
-        T0 Map(ITypeReference keyType, Type valueType, out CodeTypeReference reference);
-        T0 Map(Type keyType, string valueType, out CodeTypeReference reference);
-        T0 Map(string keyType, Type valueType, out CodeTypeReference reference);
+        T0 ResolveDictionary(Type keyType, Type valueType, out CodeTypeReference reference);
+        T0 ResolveDictionary(ITypeReference keyType, ITypeReference valueType, out CodeTypeReference reference);
+        T0 ResolveDictionary(string keyType, string valueType, out CodeTypeReference reference);
+        T0 ResolveDictionary(Type keyType, ITypeReference valueType, out CodeTypeReference reference);
+        T0 ResolveDictionary(ITypeReference keyType, Type valueType, out CodeTypeReference reference);
+        T0 ResolveDictionary(Type keyType, string valueType, out CodeTypeReference reference);
+        T0 ResolveDictionary(string keyType, Type valueType, out CodeTypeReference reference);
     }
 
     /// <summary>
@@ -51,19 +51,19 @@ namespace Builders
     /// </summary>
     internal interface GenericHost<out T0> where T0 : IDefinitionBase
     {
-        T0 Enumerate(string name, Action<StringEnumOptions>? builder = null);
-        T0 Enumerate(string name, out EnumDefinitionResult definition);
-        T0 Enumerate(string name, Action<StringEnumOptions> builder, out EnumDefinitionResult definition);
+        T0 AddEnum(string name, Action<StringEnumOptions>? builder = null);
+        T0 AddEnum(string name, out EnumDefinitionResult definition);
+        T0 AddEnum(string name, Action<StringEnumOptions> builder, out EnumDefinitionResult definition);
         /// <summary>
         /// The Enum constraint is checked at compile time here; the Type overloads carry no such
         /// constraint.
         /// </summary>
-        T0 Enumerate<T>(Action<EnumBuilder>? builder = null) where T : Enum;
-        T0 Enumerate<T>(out EnumDefinitionResult definition) where T : Enum;
-        T0 Enumerate<T>(Action<EnumBuilder> builder, out EnumDefinitionResult definition) where T : Enum;
-        T0 Enumerate(Type type, Action<EnumBuilder>? builder = null);
-        T0 Enumerate(Type type, out EnumDefinitionResult definition);
-        T0 Enumerate(Type type, Action<EnumBuilder> builder, out EnumDefinitionResult definition);
+        T0 AddEnum<T>(Action<EnumBuilder>? builder = null) where T : Enum;
+        T0 AddEnum<T>(out EnumDefinitionResult definition) where T : Enum;
+        T0 AddEnum<T>(Action<EnumBuilder> builder, out EnumDefinitionResult definition) where T : Enum;
+        T0 AddEnum(Type type, Action<EnumBuilder>? builder = null);
+        T0 AddEnum(Type type, out EnumDefinitionResult definition);
+        T0 AddEnum(Type type, Action<EnumBuilder> builder, out EnumDefinitionResult definition);
     }
 
     /// <summary>
@@ -73,30 +73,30 @@ namespace Builders
     /// </summary>
     internal interface IObjectTypeBuilder<out T0> where T0 : IDefinitionBase
     {
-        T0 Relate(string name, Action<StringFileOptions>? builder = null);
-        T0 Relate(string name, out IValueHolder holder);
-        T0 Relate(string name, Action<StringFileOptions> builder, out IValueHolder holder);
-        T0 Relate(Type type, Action<TypeFileOptions>? builder = null);
-        T0 Relate(Type type, out IValueHolder holder);
-        T0 Relate(Type type, Action<TypeFileOptions> builder, out IValueHolder holder);
+        T0 Configure(string name, Action<StringFileOptions>? builder = null);
+        T0 Configure(string name, out IValueHolder holder);
+        T0 Configure(string name, Action<StringFileOptions> builder, out IValueHolder holder);
+        T0 Configure(Type type, Action<TypeFileOptions>? builder = null);
+        T0 Configure(Type type, out IValueHolder holder);
+        T0 Configure(Type type, Action<TypeFileOptions> builder, out IValueHolder holder);
         /// <summary>
         /// The Type overloads below have the same overlap with the TypeFileOptions ones.
         /// </summary>
-        T0 Relate(string name, Action<StringDocOptions>? builder = null);
-        T0 Relate(string name, out IRecordSource source);
-        T0 Relate(string name, Action<StringDocOptions> builder, out IRecordSource source);
-        T0 Relate(Type type, Action<TypeDocOptions>? builder = null);
-        T0 Relate(Type type, out IRecordSource source);
-        T0 Relate(Type type, Action<TypeDocOptions> builder, out IRecordSource source);
+        T0 Configure(string name, Action<StringDocOptions>? builder = null);
+        T0 Configure(string name, out IRecordSource source);
+        T0 Configure(string name, Action<StringDocOptions> builder, out IRecordSource source);
+        T0 Configure(Type type, Action<TypeDocOptions>? builder = null);
+        T0 Configure(Type type, out IRecordSource source);
+        T0 Configure(Type type, Action<TypeDocOptions> builder, out IRecordSource source);
         /// <summary>
         /// The holder from a file Relate yields an IVersioned result, and the source from a doc
         /// Relate yields an IDisplayable one. Type arguments come either as a list or through an
         /// argument builder.
         /// </summary>
-        T0 RelateMany(IValueHolder holder, IEnumerable<ITypeReference> types, out IVersioned result);
-        T0 RelateMany(IValueHolder holder, Action<IArgumentBuilder> arguments, out IVersioned result);
-        T0 RelateMany(IRecordSource source, IEnumerable<ITypeReference> types, out IDisplayable result);
-        T0 RelateMany(IRecordSource source, Action<IArgumentBuilder> arguments, out IDisplayable result);
+        T0 MakeGeneric(IValueHolder holder, IEnumerable<ITypeReference> types, out IVersioned result);
+        T0 MakeGeneric(IValueHolder holder, Action<IArgumentBuilder> arguments, out IVersioned result);
+        T0 MakeGeneric(IRecordSource source, IEnumerable<ITypeReference> types, out IDisplayable result);
+        T0 MakeGeneric(IRecordSource source, Action<IArgumentBuilder> arguments, out IDisplayable result);
     }
 
     internal interface IMapBuilder<out T0> where T0 : IDefinitionBase
@@ -105,9 +105,9 @@ namespace Builders
         /// A call with no arguments matches both params overloads, so pass at least one type or
         /// assembly.
         /// </summary>
-        T0 Scan(params Type[] types);
-        T0 Scan(IEnumerable<Type> types);
-        T0 Scan(params Assembly[] sourceAssemblies);
+        T0 Include(params Type[] types);
+        T0 Include(IEnumerable<Type> types);
+        T0 Include(params Assembly[] sourceAssemblies);
     }
 
     internal interface INamedTypeBuilder<out T0> where T0 : IDefinitionBase
@@ -115,15 +115,15 @@ namespace Builders
         /// <summary>
         /// Same three shapes as the other builders. The generic form gets typed index options.
         /// </summary>
-        T0 Index(string name, Action<Endpoint>? builder = null);
-        T0 Index(string name, out IImplementation implementation);
-        T0 Index(string name, Action<Endpoint> builder, out IImplementation implementation);
-        T0 Index<T>(Action<GenericIndexOptions<T>>? builder = null);
+        T0 Configure(string name, Action<Endpoint>? builder = null);
+        T0 Configure(string name, out IImplementation implementation);
+        T0 Configure(string name, Action<Endpoint> builder, out IImplementation implementation);
+        T0 Index<T>(Action<EnumItemOptions<T>>? builder = null);
         T0 Index<T>(out IImplementation implementation);
-        T0 Index<T>(Action<GenericIndexOptions<T>> builder, out IImplementation implementation);
-        T0 Index(Type type, Action<TypeClassOptions>? builder = null);
-        T0 Index(Type type, out IImplementation implementation);
-        T0 Index(Type type, Action<TypeClassOptions> builder, out IImplementation implementation);
+        T0 Index<T>(Action<EnumItemOptions<T>> builder, out IImplementation implementation);
+        T0 Configure(Type type, Action<TypeClassOptions>? builder = null);
+        T0 Configure(Type type, out IImplementation implementation);
+        T0 Configure(Type type, Action<TypeClassOptions> builder, out IImplementation implementation);
     }
 
     internal interface IForeignKeyBuilder<out T0> where T0 : IDefinitionBase
@@ -144,7 +144,7 @@ namespace Builders
         /// <summary>
         /// The extension result is handed out only through the out parameter.
         /// </summary>
-        T0 Query(Action<RootOptions> configure, out ExtensionResult result);
+        T0 Build(Action<RootOptions> configure, out ExtensionResult result);
     }
 
     /// <summary>
@@ -184,7 +184,7 @@ namespace Builders
 
     internal interface ISchemaContainer
     {
-        ISchemaRoot Execute();
+        ISchemaRoot GetSchemaRoot();
     }
 
     internal interface ValueWriter
@@ -224,7 +224,7 @@ namespace Builders
     /// </summary>
     internal interface IServiceScope<out T0>
     {
-        T0 WriteFile(string content, string? path = null, string? fileName = null);
+        T0 Configure(string content, string? path = null, string? fileName = null);
     }
 
     internal interface IHeaderBuilder<out T0>
@@ -291,22 +291,22 @@ namespace Builders
         /// The item type can be a Type, an ITypeReference or a name; the resulting array reference
         /// is returned through out.
         /// </summary>
-        T0 Resolve(Type itemType, out ArrayReference reference);
-        T0 Resolve(ITypeReference itemType, out ArrayReference reference);
-        T0 Resolve(string itemType, out ArrayReference reference);
+        T0 CreateArray(Type itemType, out ArrayReference reference);
+        T0 CreateArray(ITypeReference itemType, out ArrayReference reference);
+        T0 CreateArray(string itemType, out ArrayReference reference);
     }
 
     internal interface IClassRegistrar<out T0> where T0 : IDefinitionBase
     {
-        T0 Map(string name, Action<StringClassOptions>? builder = null);
-        T0 Map(string name, out ClassDefinitionResult definition);
-        T0 Map(string name, Action<StringClassOptions> builder, out ClassDefinitionResult definition);
-        T0 MapGeneric<T>(Action<GenericClassOptions<T>>? builder = null);
+        T0 Configure(string name, Action<StringClassOptions>? builder = null);
+        T0 Configure(string name, out ClassDefinitionResult definition);
+        T0 Configure(string name, Action<StringClassOptions> builder, out ClassDefinitionResult definition);
+        T0 MapGeneric<T>(Action<ICollectionOptions<T>>? builder = null);
         T0 MapGeneric<T>(out ClassDefinitionResult definition);
-        T0 MapGeneric<T>(Action<GenericClassOptions<T>> builder, out ClassDefinitionResult definition);
-        T0 Map(Type type, Action<ClassBuilder>? builder = null);
-        T0 Map(Type type, out ClassDefinitionResult definition);
-        T0 Map(Type type, Action<ClassBuilder> builder, out ClassDefinitionResult definition);
+        T0 MapGeneric<T>(Action<ICollectionOptions<T>> builder, out ClassDefinitionResult definition);
+        T0 Configure(Type type, Action<ClassBuilder>? builder = null);
+        T0 Configure(Type type, out ClassDefinitionResult definition);
+        T0 Configure(Type type, Action<ClassBuilder> builder, out ClassDefinitionResult definition);
     }
 
     internal interface IFileBuilder<out T0> where T0 : IDefinitionBase
@@ -315,8 +315,8 @@ namespace Builders
         /// Compose(name) with no second argument binds here. With a lambda, it can also match the
         /// Action&lt;T0&gt; overload, so type its parameter.
         /// </summary>
-        T0 Compose(string name, Action<ExtractedItem>? builder = null);
-        T0 Compose(string name, Action<ExtractedItem> builder, out TypeDescriptor descriptor);
-        T0 Compose(string name, Action<T0> configure);
+        T0 AddCustomFile(string name, Action<ExtractedItem>? builder = null);
+        T0 AddCustomFile(string name, Action<ExtractedItem> builder, out TypeDescriptor descriptor);
+        T0 AddCustomFile(string name, Action<T0> configure);
     }
 }

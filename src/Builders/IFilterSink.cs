@@ -10,16 +10,16 @@ namespace Builders
   /// </summary>
   internal interface IFilterSink<out T>
   {
-    T Resolve(string name);
+    T Add(string name);
 
-    T Resolve(string name, params string[] types);
+    T Add(string name, params string[] types);
 
-    T Resolve(TypeDescriptor descriptor);
+    T Add(TypeDescriptor descriptor);
 
-    T Resolve(string name, IEnumerable<ITypeReference> references);
+    T Add(string name, IEnumerable<ITypeReference> references);
 
-    T Resolve(string name, IEnumerable<Type> types);
+    T Add(string name, IEnumerable<Type> types);
 
-    T Resolve(string name, Action<IValueWriter> configure);
+    T Add(string name, Action<IValueWriter> configure);
   }
 }

@@ -12,7 +12,7 @@ namespace Builders;
 /// Per-type settings collected during generation. Every setter stores its value as given, with no
 /// checks, and every getter hands out the live list or dictionary, not a copy.
 /// </summary>
-internal class ItemResolution : ICloneable
+internal partial class ItemResolution : ICloneable
 {
     private readonly List<ItemResolution> parents;
 
@@ -579,7 +579,7 @@ internal class ItemResolution : ICloneable
         {
             // Back-link so the sink can reach the settings that own it. Passing a null type leaves
             // Relationship null and links nothing.
-            Relationship.cim = this;
+            Relationship.Resolution = this;
         }
     }
 

@@ -15,13 +15,13 @@ namespace Builders
         /// </summary>
         public static void MapProperties(IEnumerable<ITypeReference> references, ItemResolution source, ItemResolution target)
         {
-            Type[] typeArguments = source.Type.GetGenericArguments();
-            PropertyInfo[] properties = source.Type.GetProperties();
+            Type[] typeArguments = source.Relationship.GetGenericArguments();
+            PropertyInfo[] properties = source.Relationship.GetProperties();
 
             // Cleared first so that repeated calls do not pile up stale entries.
-            target.GetArgumentTypes().Clear();
-            target.GetReferencedTypes().Clear();
-            target.GetDependencies().Clear();
+            target.TypeArguments().Clear();
+            target.ClrUnderlyingTypes().Clear();
+            target.ClrTypes().Clear();
 
             Dictionary<int, Tuple<PropertyInfo, bool>> indexByArgument
                  = new Dictionary<int, Tuple<PropertyInfo, bool>>();
@@ -33,7 +33,7 @@ namespace Builders
                 int index = Array.IndexOf(typeArguments, property.PropertyType);
                 if (index > -1)
                 {
-                    PropertyBinding existing = target.Bindings.Find(binding =>
+                    PropertyBinding existing = target.PropertyMappings.Find(binding =>
                         binding.GetProperty() == property);
                     bool isNew = true;
                     if (existing != null)
@@ -41,7 +41,7 @@ namespace Builders
                         isNew = false;
                         // An existing binding is removed here and recreated below, so it is
                         // replaced rather than duplicated.
-                        target.Bindings.Remove(existing);
+                        target.PropertyMappings.Remove(existing);
                     }
 
                     indexByArgument.Add(
@@ -63,11 +63,11 @@ namespace Builders
             {
                 // Every reference must be a RecordWrapper, or the cast throws.
                 ItemSink sink =
-                    ((RecordWrapper)items[i]).Source.Type;
+                    ((RecordWrapper)items[i]).Source.Relationship;
                 Type argumentType = sink;
 
-                target.GetArgumentTypes().Add(argumentType);
-                target.GetReferencedTypes().Add(argumentType);
+                target.TypeArguments().Add(argumentType);
+                target.ClrUnderlyingTypes().Add(argumentType);
 
                 if (indexByArgument.ContainsKey(i))
                 {
@@ -79,20 +79,20 @@ namespace Builders
                     // fresh binding instead.
                     if (isNew)
                     {
-                        target.Descriptors.Add(
+                        target.ReplacePropertyConfigs.Add(
                             new PropertyDescriptor(
                                 property,
                                 new PropertyAccessor(
-                                    target.Type,
+                                    target.Relationship,
                                     sink,
                                     propertyName)));
                     }
                     else
                     {
-                        target.Bindings.Add(
+                        target.PropertyMappings.Add(
                             new PropertyBinding(
                                 new PropertyAccessor(
-                                    target.Type,
+                                    target.Relationship,
                                     sink,
                                     propertyName),
                                 false));

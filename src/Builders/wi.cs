@@ -87,7 +87,7 @@ namespace Builders
   {
     
     [System.Runtime.CompilerServices.SpecialName()]
-    App.OpenApi.Models.ExtractedItem Context();
+    App.OpenApi.Models.ExtractedItem GetHandler();
   }
 }
 namespace App.OpenApi.Models
@@ -98,34 +98,10 @@ namespace App.OpenApi.Models
   using System.Threading.Tasks;
   
   /// <summary>
-  /// Members take values from 0 in declaration order, so None is the default. Inserting or
+  /// Members take values from 0 in declaration order, so Get is the default. Inserting or
   /// reordering a member shifts the number of every member after it.
   /// </summary>
   internal enum HttpMethod
-  {
-    
-    None,
-    
-    Nullable,
-    
-    ReadOnly,
-    
-    WriteOnly,
-    
-    Deprecated,
-    
-    Required,
-    
-    Nullable2,
-    
-    Extended,
-  }
-  
-  /// <summary>
-  /// There is no None member, so default(HttpVerbKind), and any unset field of this type, reads as
-  /// Get.
-  /// </summary>
-  internal enum HttpVerbKind
   {
     
     Get,
@@ -136,7 +112,31 @@ namespace App.OpenApi.Models
     
     Delete,
     
+    Options,
+    
+    Head,
+    
     Patch,
+    
+    Trace,
+  }
+  
+  /// <summary>
+  /// There is no None member, so default(HttpVerbKind), and any unset field of this type, reads as
+  /// Path.
+  /// </summary>
+  internal enum HttpVerbKind
+  {
+    
+    Path,
+    
+    Query,
+    
+    Header,
+    
+    Cookie,
+    
+    Body,
   }
   
   /// <summary>
@@ -196,96 +196,163 @@ namespace App.OpenApi.Models
   }
   
   /// <summary>
-  /// No member stands for an unknown kind, and default(SchemaKind) is Object.
+  /// default(SchemaKind) is Unknown. The members after AnyOf are other names, used by callers, for
+  /// the kinds above them.
   /// </summary>
   internal enum SchemaKind
   {
     
-    Object,
+    Unknown,
+    
+    Primitive,
+    
+    ConstrainedPrimitive,
+    
+    Enumeration,
     
     Array,
     
-    String,
+    Object,
     
-    Integer,
+    Union,
     
-    Number,
+    Intersection,
     
-    Boolean,
+    Reference,
     
-    Enum,
+    Dictionary,
     
-    OneOf,
+    Any,
     
-    AllOf,
+    Date,
+    
+    Literal,
+    
+    Body,
     
     AnyOf,
+    
+    PrimitiveSchema = Primitive,
+    
+    ComplexPrimitiveSchema = ConstrainedPrimitive,
+    
+    EnumSchema = Enumeration,
+    
+    Enum = Enumeration,
+    
+    StringEnum = Enumeration,
+    
+    NumberEnum = Enumeration,
+    
+    IntegerEnum = Enumeration,
+    
+    OneOfEnum = Enumeration,
+    
+    AnyOfEnum = Enumeration,
+    
+    FlagEnum = Enumeration,
+    
+    ArraySchema = Array,
+    
+    UnionSchema = Union,
+    
+    OneOf = Union,
+    
+    Composite = Union,
+    
+    AllOf = Intersection,
+    
+    AnyOfReference = Reference,
+    
+    Alias = Reference,
+    
+    Map = Dictionary,
+    
+    FreeForm = Any,
+    
+    FreeFormType = Any,
+    
+    ReferenceSchema = Any,
   }
   
   internal enum SchemaValueType
   {
     
-    Path,
+    String,
     
-    Query,
+    Number,
     
-    Header,
+    Integer,
     
-    Cookie,
+    Boolean,
+    
+    Object,
+    
+    DateTime,
   }
   
   internal enum AnnotationKind
   {
     
-    Pascal,
+    Any,
     
-    Camel,
+    FreeForm,
     
-    Snake,
+    TypedFreeForm,
+    
+    ObjectFreeFormType,
+    
+    FreeFormType,
   }
   
   internal enum ReferenceKind
   {
     
-    Json,
+    Schemas,
     
-    Xml,
+    Parameters,
     
-    Form,
+    Responses,
     
-    Text,
+    Examples,
     
-    Html,
+    RequestBodies,
     
-    Multipart,
+    Headers,
     
-    Stream,
+    SecuritySchemes,
     
-    Image,
+    Links,
     
-    Other,
+    Callbacks,
+    
+    Schema = Schemas,
   }
   
   internal enum UnionKind
   {
     
-    Public,
+    OneOf,
     
-    Internal,
+    AnyOf,
     
-    Private,
+    AllOf,
   }
   
   internal enum FacetKind
   {
     
-    Literal,
-    
     Generated,
     
-    Default,
+    Synthetic,
     
-    Custom,
+    Composition,
+    
+    Interface,
+    
+    Response,
+    
+    Polymorphic,
   }
   
   /// <summary>
@@ -342,27 +409,27 @@ namespace App.Bootstrap
   internal interface IAllOfPropertyMerger
   {
     
-    void MergeSchema(App.OpenApi.Models.SchemaDefinition schema, System.Collections.Generic.Dictionary<string, App.OpenApi.Models.SchemaDefinition> baseSchemas);
+    void CopyInheritedProperties(App.OpenApi.Models.SchemaDefinition schema, System.Collections.Generic.Dictionary<string, App.OpenApi.Models.SchemaDefinition> baseSchemas);
   }
   
   internal interface ICanonicalPathUpdater
   {
     
-    string FormatName(string path);
+    string ResolveReferencedTypeName(string path);
   }
   
   internal interface IExternalReferenceResolver
   {
     
-    bool Contains(string schemaId);
+    bool IsExternalReference(string schemaId);
     
-    App.OpenApi.Models.SchemaDefinition Lookup(string schemaId);
+    App.OpenApi.Models.SchemaDefinition CreateExternalTypePlaceholder(string schemaId);
   }
   
   internal interface IRootTypeDetector
   {
     
-    void Prune(System.Collections.Generic.Dictionary<string, App.OpenApi.Models.SchemaDefinition> schemas);
+    void MarkSchemaCycles(System.Collections.Generic.Dictionary<string, App.OpenApi.Models.SchemaDefinition> schemas);
   }
   
   internal interface ITypeCategorizer
@@ -374,9 +441,9 @@ namespace App.Bootstrap
   internal interface IDocumentHydrator
   {
     
-    void BuildDocument(Microsoft.OpenApi.Models.OpenApiDocument document);
+    void Hydrate(Microsoft.OpenApi.Models.OpenApiDocument document);
     
-    App.OpenApi.Models.SchemaDefinition BuildSchema(Microsoft.OpenApi.Models.OpenApiSchema schema);
+    App.OpenApi.Models.SchemaDefinition? CreateTypeInfo(Microsoft.OpenApi.Models.OpenApiSchema schema);
   }
   
   internal interface ISchemaClassifier
@@ -394,7 +461,7 @@ namespace App.Bootstrap
   internal interface IExtensionRemover
   {
     
-    void ValidateDocument(Microsoft.OpenApi.Models.OpenApiDocument document);
+    void ExtractFromDocument(Microsoft.OpenApi.Models.OpenApiDocument document);
   }
   
   internal interface IEnumTypeExtractor
@@ -424,7 +491,7 @@ namespace App.Bootstrap
   internal interface ISchemaRegistrationPolicy
   {
     
-    bool IsEquivalent(Microsoft.OpenApi.Models.OpenApiSchema schema, string operationId);
+    bool TryRegisterSchema(Microsoft.OpenApi.Models.OpenApiSchema schema, string operationId);
   }
   
   internal interface IComponentPruner

@@ -27,7 +27,7 @@ namespace Configuration
             get { return source; }
         }
 
-        public IDictionary<string, object> Properties
+        public IDictionary<string, object> Metadata
         {
             get { return properties; }
             set { properties = value; }

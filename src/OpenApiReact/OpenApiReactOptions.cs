@@ -71,7 +71,7 @@ namespace OpenApiReact
 
         public IOpenApiReactFluentOptions WithDynamicTemplate(Action<IFilterRulesBuilder> action)
         {
-            baseOptions.WithFilter(action);
+            baseOptions.AddDynamicTemplates(action);
             return this;
         }
 
@@ -83,7 +83,7 @@ namespace OpenApiReact
 
         public IOpenApiReactFluentOptions WithDynamicTemplate(Action<IGenerationBuilder> action)
         {
-            baseOptions.WithGeneration(action);
+            baseOptions.AddDynamicTemplates(action);
             return this;
         }
 
@@ -95,7 +95,7 @@ namespace OpenApiReact
 
         public IOpenApiReactFluentOptions WithDynamicTemplate(Action<IDynamicTemplateBuilder> action)
         {
-            baseOptions.WithDynamicTemplates(action);
+            baseOptions.AddDynamicTemplates(action);
             return this;
         }
 

@@ -25,73 +25,58 @@ namespace OpenApiReact
             this.ownerTypeNameProvider = knownTypeRules as IOwnerTypeNameProvider;
         }
 
-        public string GetName(System.Type type)
+        public string GetTypeName(System.Type type)
         {
             // The project context call runs only for types the rules mark for caching, and its
             // result is discarded, so it is made for its side effect of recording the type before
             // the rules supply the name.
-            if (this.knownTypeRules.ShouldCacheType(type))
+            if (this.knownTypeRules.IsKnownType(type))
             {
-                this.projectContext.GetName(type);
+                this.projectContext.Register(type);
             }
-            return this.knownTypeRules.GetName(type);
+            return this.knownTypeRules.GetTypeName(type);
         }
 
-        public string GetRootName()
+        public bool RequiresInitialization(System.Type type)
         {
-            return this.knownTypeRules.GetRootName();
+            return this.knownTypeRules.RequiresInitialization(type);
         }
 
-        public string GetAssemblyName()
+        public bool IsKnownType(System.Type type)
         {
-            return this.knownTypeRules.GetAssemblyName();
+            return this.knownTypeRules.IsKnownType(type);
         }
 
-        public bool ContainsName(System.Type type)
+        public bool IsNumeric(System.Type type)
         {
-            return this.knownTypeRules.ContainsName(type);
+            return this.knownTypeRules.IsNumeric(type);
         }
 
-        public bool ShouldCacheType(System.Type type)
+		public System.ValueTuple<string, string> GetCollectionBrackets()
         {
-            return this.knownTypeRules.ShouldCacheType(type);
+            return this.knownTypeRules.GetCollectionBrackets();
         }
 
-        public bool IsNameReserved(System.Type type)
+		public System.ValueTuple<string, string> GetDictionaryBrackets()
         {
-            return this.knownTypeRules.IsNameReserved(type);
+            return this.knownTypeRules.GetDictionaryBrackets();
         }
 
-        public bool IsOwnedType(System.Type type)
+        public string GetDictionarySeparator()
         {
-            return this.knownTypeRules.IsOwnedType(type);
+            return this.knownTypeRules.GetDictionarySeparator();
         }
 
-		public System.ValueTuple<string, string> GetNamePair()
+		public System.ValueTuple<string, string> GetGenericBrackets()
         {
-            return this.knownTypeRules.GetNamePair();
+            return this.knownTypeRules.GetGenericBrackets();
         }
 
-		public System.ValueTuple<string, string> GetKeyPair()
-        {
-            return this.knownTypeRules.GetKeyPair();
-        }
-
-        public string GetSourceName()
-        {
-            return this.knownTypeRules.GetSourceName();
-        }
-
-		public System.ValueTuple<string, string> GetQualifiedNamePair()
-        {
-            return this.knownTypeRules.GetQualifiedNamePair();
-        }
-
-        public string ResolveName(string name, System.Type type, System.Type? ownerType)
+        public string GetTypeName(string name, System.Type type, System.Type? ownerType)
         {
             // When the rules object does not also implement IOwnerTypeNameProvider, or it returns
             // null, the name passes through unchanged.
-            return ownerTypeNameProvider?.ResolveName(name, type, ownerType) ?? name;
+            return ownerTypeNameProvider?.GetTypeName(name, type, ownerType) ?? name;
         }
     }
 }

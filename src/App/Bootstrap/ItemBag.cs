@@ -24,5 +24,14 @@ namespace App.Bootstrap
 
         public void SetHeaderFilter(Func<IHeaderFilterContext, bool> value) => this.headerFilter = value;
         public Func<IHeaderFilterContext, bool> GetHeaderFilter() => this.headerFilter;
+
+        /// <summary>
+        /// Strict validation, the flag that SetEnabled stores; the options builders copy it through
+        /// Naming, and the two filters through FilterRules and GenerationSettings.
+        /// </summary>
+        public bool StrictMode { get => this.enabled; set => this.enabled = value; }
+        public bool Naming { get => this.enabled; set => this.enabled = value; }
+        public Func<IOperationContext, bool> FilterRules { get => this.operationFilter; set => this.operationFilter = value; }
+        public Func<IHeaderFilterContext, bool> GenerationSettings { get => this.headerFilter; set => this.headerFilter = value; }
     }
 }

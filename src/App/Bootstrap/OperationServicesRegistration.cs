@@ -16,13 +16,13 @@ internal static class OperationServicesRegistration
     {
         // Each line binds one interface to its implementation; the pairing follows the class names
         // shown here, not the interface names.
-        services.Add<IRequestBodyMapper, ParameterNamer>();
-        services.Add<IResponseMapper, ResponseMapper>();
-        services.Add<ISchemaNamer, SchemaNamer>();
-        services.Add<IOptionsBuilder, OptionsBuilder>();
-        services.Add<IPathBuilder, ServiceMethodNamer>();
+        services.Add<IParameterNamer, ParameterNamer>();
+        services.Add<IDocumentationGenerator, JsDocGenerator>();
+        services.Add<IRewriter, TemplateOptionsRewriter>();
+        services.Add<ITypeResolver, OperationSignatureBuilder>();
+        services.Add<INameGenerator, ServiceMethodNamer>();
         services.Add<IServiceNaming, ServiceNameBuilder>();
-        services.Add<IHeaderBuilder, HeaderBuilder>();
+        services.Add<ITypeAnalyzer, OperationParameterFilter>();
         services.Add<ITypeNamer, ParameterTypeNamer>();
     }
 }

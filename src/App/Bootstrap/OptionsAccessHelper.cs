@@ -14,15 +14,15 @@ internal static class OptionsAccessHelper
     /// </summary>
     public static bool HasRequiredOptions(OperationParameters parameters)
     {
-        if (parameters == null || !parameters.HasOptions)
+        if (parameters == null || !parameters.GetIsAsync())
             return false;
 
-        if (parameters.RequiredCount > 0)
+        if (parameters.GetMaxRetries() > 0)
             return true;
 
-        if (parameters.Parameters != null)
+        if (parameters.GetHeaders() != null)
         {
-            if (parameters.Parameters.Any(p => p.IsRequired))
+            if (parameters.GetHeaders().Any(p => p.GetIsRequired()))
                 return true;
         }
 

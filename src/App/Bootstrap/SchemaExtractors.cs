@@ -8,7 +8,7 @@ namespace App.Bootstrap
     /// </summary>
     internal interface IFallbackTypeExtractor
     {
-        void WriteSchema(string name, OpenApiSchema schema);
+        void Extract(string name, OpenApiSchema schema);
     }
 
     /// <summary>
@@ -16,6 +16,6 @@ namespace App.Bootstrap
     /// </summary>
     internal interface IReferenceTypeExtractor
     {
-        void ReadSchema(string name, OpenApiSchema schema);
+        void Extract(string name, OpenApiSchema schema);
     }
 }

@@ -13,13 +13,13 @@ namespace App.Bootstrap
             // Shared schema services are registered first, before the React-specific generators.
             SchemaServicesRegistration.RegisterSchemaServices(
                 services);
-            services.Add<IApiClientGenerator, ApiClientGenerator>();
-            services.Add<IModelsGenerator, ModelsGenerator>();
-            services.Add<IHooksGenerator, HooksGenerator>();
-            services.Add<IOperationsWriter, OperationsWriter>();
+            services.Add<ClientGeneratorBase, ReactClientGenerator>();
+            services.Add<ISignatureGenerator, MethodSignatureWriter>();
+            services.Add<IHttpCallGenerator, TypeScriptOperationWriter>();
+            services.Add<IImportManager, OperationsWriter>();
             services.Add<IHttpUtilsGenerator, HttpUtilsGenerator>();
             services.Add<IApiConfigGenerator, ApiConfigGenerator>();
-            services.Add<ITemplateReferenceService, TemplateReferenceService>();
+            services.Add<ITemplateReferenceService, TypeAnnotator>();
         }
     }
 }

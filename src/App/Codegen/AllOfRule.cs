@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using App.Bootstrap;
 using App.OpenApi.Models;
+using SchemaContext = App.Bootstrap.SchemaContext;
 
 namespace App.Codegen
 {

@@ -9,7 +9,7 @@ namespace App.Codegen;
 /// Emits the "api-config" TypeScript file, which reads the service base URL from one environment
 /// variable and exports it as apiConfig.baseUrl.
 /// </summary>
-internal class ApiConfigGenerator : SingleFileGenerator
+internal class ApiConfigGenerator : IApiConfigGenerator
 {
     public TypeDescriptor? CreateApiConfig(TypeDefinition definition, ApiSettings options)
     {
@@ -27,18 +27,18 @@ internal class ApiConfigGenerator : SingleFileGenerator
 
         // The file body is produced by the subscribed callback. The method returns whatever
         // descriptor WithFile hands back through result, and that may be null.
-        definition.WithFile("api-config", (item) => item.Subscribe((file) => Generate(file, options)), out result);
+        definition.AddCustomFile("api-config", (item) => item.Configure((file) => Generate(file, options)), out result);
 
         return result;
     }
 
     private void Generate(IEmitArgs file, ApiSettings options)
     {
-        file.Statement("/**\n * API Configuration\n * The base URL must be provided via environment variable.\n * This ensures explicit configuration and supports multiple APIs in monorepos.\n */");
+        file.Add("/**\n * API Configuration\n * The base URL must be provided via environment variable.\n * This ensures explicit configuration and supports multiple APIs in monorepos.\n */");
 
         // When no variable name is configured, the Create React App prefix is used. That prefix
         // also sends generation into the final else branch below.
-        var envVarName = options.EnvironmentVariableName() ?? "REACT_APP_API_BASE_URL";
+        var envVarName = options.EnvironmentVariableName ?? "REACT_APP_API_BASE_URL";
 
         // Framework-specific base URL retrieval
         string baseUrlExpression;
@@ -107,9 +107,9 @@ internal class ApiConfigGenerator : SingleFileGenerator
         // getBaseUrl must be emitted before apiConfig, because apiConfig calls it while the module
         // loads. A missing variable therefore throws on the first import, not on the first
         // request.
-        file.Statement(baseUrlExpression);
+        file.Add(baseUrlExpression);
 
-        file.Statement("export const apiConfig = {\n  baseUrl: getBaseUrl()\n};");
-        file.Statement("export type ApiConfig = typeof apiConfig;");
+        file.Add("export const apiConfig = {\n  baseUrl: getBaseUrl()\n};");
+        file.Add("export type ApiConfig = typeof apiConfig;");
     }
 }

@@ -17,10 +17,10 @@ namespace App.Codegen
 
         public ApiSettings()
         {
-            AsyncResultType = "Promise";
-            GenerateInterfaces = true;
-            ServiceSuffix = null;
-            ApiFolderName = "api";
+            ReturnTypeWrapper = "Promise";
+            EmitDocComments(true);
+            ClientSuffix = null;
+            DefaultServiceName("api");
         }
 
         public string EnvironmentVariableName

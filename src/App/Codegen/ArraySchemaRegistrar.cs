@@ -53,11 +53,11 @@ namespace App.Codegen
             // A missing Items gives a null item code; GetItemTypeName itself would throw on null.
             constraints.SetCode(schema.Items != null ? GetItemTypeName(key, schema.Items) : null);
             constraints.SetIsActive(schema.Nullable);
-            constraints.SetIsVisible(schema.MinItems);
+            constraints.SetSortOrder(schema.MinItems);
             constraints.SetWidth(schema.MaxItems);
             constraints.SetIsVisible(schema.UniqueItems);
             constraints.SetDefaultValue(ConvertDefault(schema.Default));
-            var definition = new SchemaDefinition { SourceName = IdentifierNaming.ToMachineReadableName(key), DisplayName = key };
+            var definition = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(key), DisplayName = key };
             definition.SetPaging(SchemaKind.Array);
             definition.SetResultItem(constraints);
             registry.AddWithSource(key, definition, schema);
@@ -67,16 +67,16 @@ namespace App.Codegen
         {
             // The union is named from the array key plus "ItemUnion", and the array's item code
             // points at that name.
-            var unionName = IdentifierNaming.ToMachineReadableName(key) + "ItemUnion";
+            var unionName = IdentifierNaming.ToTypeName(key) + "ItemUnion";
             unionExtractor.RenameSchema(unionName, schema.Items);
             var constraints = new ArrayConstraints();
             constraints.SetCode(unionName);
             constraints.SetIsActive(schema.Nullable);
-            constraints.SetIsVisible(schema.MinItems);
+            constraints.SetSortOrder(schema.MinItems);
             constraints.SetWidth(schema.MaxItems);
             constraints.SetIsVisible(schema.UniqueItems);
             constraints.SetDefaultValue(ConvertDefault(schema.Default));
-            var definition = new SchemaDefinition { SourceName = IdentifierNaming.ToMachineReadableName(key), DisplayName = key };
+            var definition = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(key), DisplayName = key };
             definition.SetPaging(SchemaKind.Array);
             definition.SetResultItem(constraints);
             registry.AddWithSource(key, definition, schema);
@@ -106,7 +106,7 @@ namespace App.Codegen
             {
                 // Prefers the v3 reference string and falls back to a key built from the reference
                 // type and id.
-                return items.Reference.ReferenceV3 ?? schemaHelper.GenerateTypeKey(items.Reference.Type, items.Reference.Id);
+                return items.Reference.ReferenceV3 ?? schemaHelper.BuildReference(items.Reference.Type, items.Reference.Id);
             }
 
             // Handle arrays (put in nested array definition)
@@ -145,7 +145,7 @@ namespace App.Codegen
                 }
                 catch (KeyNotFoundException) { }
 
-                var definition = new SchemaDefinition { SourceName = IdentifierNaming.ToMachineReadableName(itemName), DisplayName = itemName };
+                var definition = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(itemName), DisplayName = itemName };
                 definition.SetPaging(SchemaKind.Object);
                 // The item type is registered with an empty property map; the item's properties
                 // are not copied here.
@@ -161,7 +161,7 @@ namespace App.Codegen
             if (!string.IsNullOrEmpty(items.Type))
             {
                 // Typed items without a reference share one primitive key across all arrays.
-                return schemaHelper.GetPrimitiveTypeKey(items.Type, items.Format);
+                return schemaHelper.MapToJsonType(items.Type, items.Format);
             }
 
             // Default to any for unknown schemas, with a unique name per array context
@@ -174,7 +174,7 @@ namespace App.Codegen
             }
             catch (KeyNotFoundException) { }
 
-            var schema = new SchemaDefinition { SourceName = IdentifierNaming.ToMachineReadableName(arrayKey), DisplayName = arrayKey };
+            var schema = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(arrayKey), DisplayName = arrayKey };
             schema.SetPaging(SchemaKind.Any);
             var annotation = new Annotation();
             annotation.SetSection(AnnotationKind.Any);
@@ -198,7 +198,7 @@ namespace App.Codegen
         /// <summary>Find a reliable name that is tied to the property</summary>
         private string BuildItemName(string key, OpenApiSchema schema)
         {
-            var baseName = IdentifierNaming.ToMachineReadableName(key);
+            var baseName = IdentifierNaming.ToTypeName(key);
             // Suffixes are checked in this order and case-insensitively: "OrderLines" gives
             // "OrderLineItem", "CartItems" gives "CartItem", "UserList" gives "UserItem",
             // "TagArray" gives "TagItem", "Pets" gives "PetItem", and anything else gets "Item"

@@ -1,5 +1,6 @@
 using App.Bootstrap;
 using App.OpenApi.Models;
+using SchemaContext = App.Bootstrap.SchemaContext;
 
 namespace App.Codegen
 {

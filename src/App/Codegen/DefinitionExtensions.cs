@@ -45,7 +45,7 @@ namespace App.Codegen
                 throw new ArgumentException(@"Type name cannot be null or empty", nameof(typeName));
             }
 
-            ((INamedTypeBuilder<TypeDefinition>)definition).__nabfbd10daf8965c8860b3582(typeName, item => builderAction?.Invoke(item), out implementation);
+            ((INamedTypeBuilder<TypeDefinition>)definition).Configure(typeName, item => builderAction?.Invoke(item), out implementation);
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace App.Codegen
                 throw new ArgumentNullException(nameof(enumType));
             }
 
-            ((GenericHost<TypeDefinition>)definition).__nabfbd10daf8965c8860b3582(enumType, item => builderAction?.Invoke(item), out @enum);
+            ((GenericHost<TypeDefinition>)definition).AddEnum(enumType, item => builderAction?.Invoke(item), out @enum);
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace App.Codegen
                 throw new ArgumentNullException(nameof(classType));
             }
 
-            ((IClassRegistrar<TypeDefinition>)definition).__nabfbd10daf8965c8860b3582(classType, item => builderAction?.Invoke(item), out @class);
+            ((IClassRegistrar<TypeDefinition>)definition).Configure(classType, item => builderAction?.Invoke(item), out @class);
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace App.Codegen
                 throw new ArgumentNullException(nameof(builderAction));
             }
 
-            ((IFileBuilder<TypeDefinition>)definition).__nabfbd10daf8965c8860b3582(fileName, item => builderAction(item), out file);
+            ((IFileBuilder<TypeDefinition>)definition).AddCustomFile(fileName, item => builderAction(item), out file);
         }
     }
 }

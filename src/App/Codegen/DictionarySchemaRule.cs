@@ -10,9 +10,9 @@ namespace App.Codegen
     /// </summary>
     internal class DictionarySchemaRule : SchemaRuleBase
     {
-        public int Priority => 50;
+        public override int Priority => 50;
 
-        public bool MatchesDictionary(Microsoft.OpenApi.Models.OpenApiSchema schema)
+        public override bool Matches(Microsoft.OpenApi.Models.OpenApiSchema schema)
         {
             if ((schema.AdditionalProperties != null) && (schema.Properties == null || schema.Properties.Count == 0))
             {
@@ -22,7 +22,7 @@ namespace App.Codegen
             return false;
         }
 
-        public SchemaKind GetSchemaKind(Microsoft.OpenApi.Models.OpenApiSchema schema) => SchemaKind.Dictionary;
+        public override SchemaKind GetKind(Microsoft.OpenApi.Models.OpenApiSchema schema) => SchemaKind.Dictionary;
 
         /// <summary>
         /// Counts only non-empty lists; an empty oneOf, anyOf or allOf list does not count as

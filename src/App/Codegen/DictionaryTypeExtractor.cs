@@ -1,6 +1,7 @@
 using System;
 using App.Bootstrap;
 using App.OpenApi.Models;
+using SchemaContext = App.OpenApi.Models.SchemaContext;
 using Microsoft.OpenApi.Models;
 
 namespace App.Codegen;
@@ -48,14 +49,14 @@ internal class DictionaryTypeExtractor : IDictionaryTypeExtractor
         var registeredSchema = new SchemaDefinition
         {
             SourceName = name.StartsWith("#/components/schemas/") 
-                ? IdentifierNaming.Create(name) 
+                ? IdentifierNaming.ToTypeName(name) 
                 : string.IsNullOrEmpty(schema.Title) 
-                    ? IdentifierNaming.Create(name)
-                    : IdentifierNaming.Create($"#/components/schemas/{schema.Title}"),
+                    ? IdentifierNaming.ToTypeName(name)
+                    : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
         registeredSchema.SetPaging(SchemaKind.Dictionary);
-        registeredSchema.SetSchema(partial);
+        registeredSchema.SetSorting(partial);
             
         if (Environment.GetEnvironmentVariable("DEBUG_TYPEKIND") == "1")
         {

@@ -38,9 +38,9 @@ internal class DocumentGenerator : IDocumentGeneratorBase
         // document and not the input as read.
         _documentProcessor.Run(openApiDocument);
         _documentHydrator.Hydrate(openApiDocument);
-        List<OperationItem> operations = _operationCollector.Collect(openApiDocument);
+        List<OperationItem> operations = _operationCollector.CollectOperations(openApiDocument);
 
         // Options are passed only at assembly, so they do not affect the earlier steps shown here.
-        return _documentAssembler.Assemble(_options, operations);
+        return _documentAssembler.Collect(_options, operations);
     }
 }

@@ -57,15 +57,15 @@ internal class DocumentTransformer : IDocumentProcessor
             throw new ArgumentNullException(nameof(document));
 
         // Initialization takes no document and runs before every pass.
-        _initializationStep.Initialize();
-        _schemaResolver.Resolve(document);
-        _pathNormalizer.Normalize(document);
-        _serverFilter.Filter(document);
-        _parameterFixer.Fix(document);
-        _responseCleaner.Clean(document);
-        _tagSorter.Sort(document);
-        _componentPruner.Prune(document);
-        _securityMerger.Merge(document);
-        _extensionRemover.Remove(document);
+        _initializationStep.Reset();
+        _schemaResolver.Process(document);
+        _pathNormalizer.Walk(document);
+        _serverFilter.Process(document);
+        _parameterFixer.Process(document);
+        _responseCleaner.Visit(document);
+        _tagSorter.PostProcess(document);
+        _componentPruner.Optimize(document);
+        _securityMerger.Clean(document);
+        _extensionRemover.ExtractFromDocument(document);
     }
 }

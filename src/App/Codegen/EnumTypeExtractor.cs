@@ -80,8 +80,8 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
         var registeredSchema = new SchemaDefinition
         {
             SourceName = string.IsNullOrEmpty(schema.Title) 
-                ? IdentifierNaming.Create(name)
-                : IdentifierNaming.Create($"#/components/schemas/{schema.Title}"),
+                ? IdentifierNaming.ToTypeName(name)
+                : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
         registeredSchema.SetPaging(SchemaKind.Enumeration);
@@ -110,8 +110,8 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
         var registeredSchema = new SchemaDefinition
         {
             SourceName = string.IsNullOrEmpty(schema.Title) 
-                ? IdentifierNaming.Create(name)
-                : IdentifierNaming.Create($"#/components/schemas/{schema.Title}"),
+                ? IdentifierNaming.ToTypeName(name)
+                : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
         registeredSchema.SetPaging(SchemaKind.Enumeration);
@@ -143,8 +143,8 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
         var registeredSchema = new SchemaDefinition
         {
             SourceName = string.IsNullOrEmpty(schema.Title) 
-                ? IdentifierNaming.Create(name)
-                : IdentifierNaming.Create($"#/components/schemas/{schema.Title}"),
+                ? IdentifierNaming.ToTypeName(name)
+                : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
         registeredSchema.SetPaging(SchemaKind.Enumeration);
@@ -172,8 +172,8 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
         var registeredSchema = new SchemaDefinition
         {
             SourceName = string.IsNullOrEmpty(schema.Title) 
-                ? IdentifierNaming.Create(name)
-                : IdentifierNaming.Create($"#/components/schemas/{schema.Title}"),
+                ? IdentifierNaming.ToTypeName(name)
+                : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
         registeredSchema.SetPaging(SchemaKind.Enumeration);
@@ -223,8 +223,8 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
         var registeredSchema = new SchemaDefinition
         {
             SourceName = string.IsNullOrEmpty(schema.Title) 
-                ? IdentifierNaming.Create(name)
-                : IdentifierNaming.Create($"#/components/schemas/{schema.Title}"),
+                ? IdentifierNaming.ToTypeName(name)
+                : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
         registeredSchema.SetPaging(SchemaKind.Enumeration);

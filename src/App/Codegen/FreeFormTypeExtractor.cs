@@ -79,7 +79,7 @@ internal class FreeFormTypeExtractor : IFallbackTypeExtractor
             
         var registeredSchema = new SchemaDefinition
         {
-            SourceName = IdentifierNaming.Create(name),
+            SourceName = IdentifierNaming.ToTypeName(name),
             DisplayName = name
         };
         registeredSchema.SetPaging(SchemaKind.FreeFormType);
@@ -102,7 +102,7 @@ internal class FreeFormTypeExtractor : IFallbackTypeExtractor
             
         var registeredSchema = new SchemaDefinition
         {
-            SourceName = IdentifierNaming.Create(name),
+            SourceName = IdentifierNaming.ToTypeName(name),
             DisplayName = name
         };
         registeredSchema.SetPaging(SchemaKind.FreeFormType);
@@ -124,7 +124,7 @@ internal class FreeFormTypeExtractor : IFallbackTypeExtractor
             
         var registeredSchema = new SchemaDefinition
         {
-            SourceName = IdentifierNaming.Create(name),
+            SourceName = IdentifierNaming.ToTypeName(name),
             DisplayName = name
         };
         registeredSchema.SetPaging(SchemaKind.FreeFormType);

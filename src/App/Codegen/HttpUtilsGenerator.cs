@@ -9,13 +9,13 @@ namespace App.Codegen;
 /// Emits the "http-utils" TypeScript file of shared request helpers. It depends on the api-config
 /// file for the base URL.
 /// </summary>
-internal class HttpUtilsGenerator : DependentFileGenerator
+internal class HttpUtilsGenerator : IHttpUtilsGenerator
 {
     /// <summary>
     /// All four arguments are required. The optional helper functions emitted later are chosen by
     /// flags on requirements.
     /// </summary>
-    public TypeDescriptor? CreateHttpUtils(TypeDefinition definition, ApiSettings options, TypeDescriptor apiConfigFile, FeatureRequirements requirements)
+    public TypeDescriptor? CreateHttpUtils(TypeDefinition definition, ApiSettings options, TypeDescriptor apiConfigFile, OutputFlags requirements)
     {
         if (definition == null)
         {
@@ -39,22 +39,22 @@ internal class HttpUtilsGenerator : DependentFileGenerator
 
         TypeDescriptor? result = null;
 
-        definition.WithFile("http-utils", (item) => item.Subscribe((file) =>
+        definition.AddCustomFile("http-utils", (item) => item.Configure((file) =>
         {
             // Constructing apiConfigFile first makes apiConfig available to the baseUrl statement
             // emitted next.
-            file.Construct(apiConfigFile);
+            file.Add(apiConfigFile);
             Generate(file, options, requirements);
         }), out result);
 
         return result;
     }
 
-    private void Generate(IEmitArgs file, ApiSettings options, FeatureRequirements requirements)
+    private void Generate(IEmitArgs file, ApiSettings options, OutputFlags requirements)
     {
         // Every emitted builder below uses baseUrl. It is read once, when the module loads.
-        file.Statement("const baseUrl = apiConfig.baseUrl;");
-        file.Statement("export { baseUrl };");
+        file.Add("const baseUrl = apiConfig.baseUrl;");
+        file.Add("export { baseUrl };");
 
         // buildUrl function
         String s = """
@@ -71,7 +71,7 @@ internal class HttpUtilsGenerator : DependentFileGenerator
 
         // Template replaces each $stringType placeholder with the TypeScript form of string. The
         // helpers that use Statement carry no placeholders, so their text is emitted unchanged.
-        file.Template(s, (document) => document.Replace("$stringType", typeof(string)));
+        file.Add(s, (document) => document.AddPlaceholder("$stringType", typeof(string)));
 
         // buildQueryString function
         s = """
@@ -103,10 +103,10 @@ internal class HttpUtilsGenerator : DependentFileGenerator
         // Emitted buildQueryString skips undefined values but keeps null, which String turns into
         // "null". Dates become ISO text, and arrays repeat the key. For example, {ids: [1, 2], q:
         // undefined} gives "?ids=1&ids=2", and an empty result gives "".
-        file.Template(s, (document) =>
+        file.Add(s, (document) =>
         {
-            document.Replace("$stringType", typeof(string));
-            document.Replace("$unknownType", typeof(object));
+            document.AddPlaceholder("$stringType", typeof(string));
+            document.AddPlaceholder("$unknownType", typeof(object));
         });
 
         // buildHeaders function
@@ -132,10 +132,10 @@ internal class HttpUtilsGenerator : DependentFileGenerator
         // Emitted buildHeaders adds Content-Type application/json only when there is a body and
         // the caller has not set that exact key. The $booleanType replacement finds nothing to
         // replace, because the default value of hasBody supplies its type.
-        file.Template(s, (document) =>
+        file.Add(s, (document) =>
         {
-            document.Replace("$stringType", typeof(string));
-            document.Replace("$booleanType", typeof(bool));
+            document.AddPlaceholder("$stringType", typeof(string));
+            document.AddPlaceholder("$booleanType", typeof(bool));
         });
 
         // buildRequest function
@@ -169,10 +169,10 @@ internal class HttpUtilsGenerator : DependentFileGenerator
         // Emitted buildRequest sends string bodies as they are and JSON-serialises anything else.
         // When the caller passes headers, default headers are not built, so the JSON Content-Type
         // is added only if the caller's headers include it.
-        file.Template(s, (document) =>
+        file.Add(s, (document) =>
         {
-            document.Replace("$stringType", typeof(string));
-            document.Replace("$unknownType", typeof(object));
+            document.AddPlaceholder("$stringType", typeof(string));
+            document.AddPlaceholder("$unknownType", typeof(object));
         });
 
         // executeRequest function
@@ -229,7 +229,7 @@ internal class HttpUtilsGenerator : DependentFileGenerator
         // body's message or error field, or from the body text, and otherwise falls back to "HTTP
         // status: text". A 204 status or a zero content-length resolves to undefined even when T
         // is not optional.
-        file.Template(s, (document) => document.Replace("$stringType", typeof(string)));
+        file.Add(s, (document) => document.AddPlaceholder("$stringType", typeof(string)));
 
         // executeVoidRequest function
         s = """
@@ -267,7 +267,7 @@ internal class HttpUtilsGenerator : DependentFileGenerator
 
         // Emitted executeVoidRequest repeats the same error handling but never reads a successful
         // body.
-        file.Template(s, (document) => document.Replace("$stringType", typeof(string)));
+        file.Add(s, (document) => document.AddPlaceholder("$stringType", typeof(string)));
 
         // API call options interface
         s = """
@@ -286,14 +286,14 @@ internal class HttpUtilsGenerator : DependentFileGenerator
 
         // ApiCallConfig is the shared input for apiCall, apiCallVoid and apiCallBlob. Its
         // responseType field is not read by any helper emitted here.
-        file.Template(s, (document) =>
+        file.Add(s, (document) =>
         {
-            document.Replace("$stringType", typeof(string));
-            document.Replace("$unknownType", typeof(object));
+            document.AddPlaceholder("$stringType", typeof(string));
+            document.AddPlaceholder("$unknownType", typeof(object));
         });
 
         // transformDates function (only if dates are used)
-        if (requirements.UsesDates())
+        if (requirements.IncludeTests())
         {
             // This text is emitted only when requirements report dates. It must come before the
             // date-aware apiCall, which calls transformDates.
@@ -366,15 +366,15 @@ internal class HttpUtilsGenerator : DependentFileGenerator
             // A path segment ending in "[]" maps over that array and applies the rest of the path
             // to each item. Strings that do not parse as dates are left unchanged. For example,
             // 'items[].shippedAt' converts shippedAt inside each element of items.
-            file.Template(s, (document) => document.Replace("$stringType", typeof(string)));
+            file.Add(s, (document) => document.AddPlaceholder("$stringType", typeof(string)));
         }
 
         // apiCall function
-        if (requirements.UsesResultOperations())
+        if (requirements.IncludeModels())
         {
             // The two apiCall versions share one name, and only one is emitted. The date version
             // accepts datePaths and applies transformDates only when the list is non-empty.
-            if (requirements.UsesDates())
+            if (requirements.IncludeTests())
             {
                 s = """
                     /**
@@ -393,7 +393,7 @@ internal class HttpUtilsGenerator : DependentFileGenerator
                     }
                     """;
 
-                file.Template(s, (document) => document.Replace("$stringType", typeof(string)));
+                file.Add(s, (document) => document.AddPlaceholder("$stringType", typeof(string)));
             }
             else
             {
@@ -413,12 +413,12 @@ internal class HttpUtilsGenerator : DependentFileGenerator
                     """;
 
                 // Statement is enough here because this text contains no placeholders.
-                file.Statement(s);
+                file.Add(s);
             }
         }
 
         // apiCallVoid function (for void returns)
-        if (requirements.UsesVoidOperations())
+        if (requirements.IncludeClients())
         {
             // apiCallVoid is emitted only when void operations exist. It relies on
             // executeVoidRequest, which is always emitted.
@@ -436,11 +436,11 @@ internal class HttpUtilsGenerator : DependentFileGenerator
                 }
                 """;
 
-            file.Statement(s);
+            file.Add(s);
         }
 
         // apiCallBlob function (for binary file downloads)
-        if (requirements.UsesFiles())
+        if (requirements.IncludeServices())
         {
             // Emitted apiCallBlob calls fetch directly instead of executeRequest, because
             // executeRequest would parse the body as JSON or text. It repeats the same
@@ -481,7 +481,7 @@ internal class HttpUtilsGenerator : DependentFileGenerator
                 }
                 """;
 
-            file.Statement(s);
+            file.Add(s);
         }
     }
 }

@@ -244,7 +244,7 @@ internal class JsDocGenerator : IDocumentationGenerator
                 case ParameterLocation.Header:
                     text = "Header parameter for " + parameter.Label;
                     break;
-                case ParameterLocation.RequestBody:
+                case ParameterLocation.Body:
                     text = "Request body parameter for " + parameter.Label;
                     break;
                 default:
@@ -282,7 +282,7 @@ internal class JsDocGenerator : IDocumentationGenerator
         {
             return "any";
         }
-        string text = parameter.GetValueType().__nabfbd10daf8965c8860b3582().auw();
+        string text = parameter.GetValueType().Name;
         if (!text.Contains("$"))
         {
             return text;

@@ -33,7 +33,7 @@ namespace App.Codegen
             var methodName = operation.GetBaseUrl() ?? "method";
             var parameters = this.BuildParameterList(operation, options);
 
-            var returnType = this.returnTypeGenerator.Generate(operation);
+            var returnType = this.returnTypeGenerator.GetReturnTypeName(operation);
             // For example, wrapper Promise and return type User give "Promise<User>". Without a
             // wrapper, the bare type is used.
             var returnTypeStr = options.ReturnTypeWrapper != null

@@ -2,6 +2,7 @@ using Microsoft.OpenApi.Models;
 using System.Linq;
 using App.Bootstrap;
 using App.OpenApi.Models;
+using SchemaContext = App.Bootstrap.SchemaContext;
 using App.CodegenRules;
 
 namespace App.Codegen

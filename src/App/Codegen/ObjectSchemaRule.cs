@@ -10,9 +10,9 @@ namespace App.Codegen
     /// </summary>
     internal class ObjectSchemaRule : SchemaRuleBase
     {
-        public int Priority => 40;
+        public override int Priority => 40;
 
-        public bool MatchesObject(Microsoft.OpenApi.Models.OpenApiSchema schema)
+        public override bool Matches(Microsoft.OpenApi.Models.OpenApiSchema schema)
         {
             if (schema.Properties?.Count > 0)
                 return true;
@@ -33,7 +33,7 @@ namespace App.Codegen
             return false;
         }
 
-        public SchemaKind GetSchemaKind(Microsoft.OpenApi.Models.OpenApiSchema schema) => SchemaKind.Object;
+        public override SchemaKind GetKind(Microsoft.OpenApi.Models.OpenApiSchema schema) => SchemaKind.Object;
 
         private bool HasComposition(Microsoft.OpenApi.Models.OpenApiSchema schema) => schema.OneOf?.Count > 0 || schema.AnyOf?.Count > 0 || schema.AllOf?.Count > 0;
 

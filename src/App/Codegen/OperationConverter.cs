@@ -27,51 +27,51 @@ namespace App.Codegen
             if (parametersResult is null) { throw new ArgumentNullException(nameof(parametersResult)); }
 
             ParameterGroup result = new ParameterGroup();
-            result.RequiredParameters = GetProperties(operation);
+            result.RequiredParameters(GetProperties(operation));
 
-            // An operation without header parameters returns an empty group with no flags set.
-            if (!result.RequiredParameters.Any())
+            // An operation without query parameters returns an empty group with no flags set.
+            if (!result.RequiredParameters().Any())
             { return result; }
 
-            // For a grouped signature, the header parameters come from parametersResult rather
+            // For a grouped signature, the query parameters come from parametersResult rather
             // than from the operation, and IsArray is set.
             if (parametersResult.GetIsAsync())
             {
-                if (parametersResult.GetHeaders().Any(p => p.GetValidator() == ParameterLocation.Header))
+                if (parametersResult.GetHeaders().Any(p => p.GetValidator() == ParameterLocation.Query))
                 {
-                    result.IsArray = true;
-                    result.RequiredParameters = parametersResult.GetHeaders().Where(p => p.GetValidator() == ParameterLocation.Header).ToList();
+                    result.IsArray(true);
+                    result.RequiredParameters(parametersResult.GetHeaders().Where(p => p.GetValidator() == ParameterLocation.Query).ToList());
                     return result;
                 }
             }
 
-            // A lone header parameter is exposed as Parameter only when it is deprecated.
-            if (result.RequiredParameters.Count == 1 && !IsPropertyIncluded(result.RequiredParameters[0]))
+            // A lone query parameter is exposed as Parameter only when it is deprecated.
+            if (result.RequiredParameters().Count == 1 && !IsPropertyIncluded(result.RequiredParameters()[0]))
             {
-                result.IsNullable = true;
-                result.Parameter = result.RequiredParameters[0];
+                result.IsNullable(true);
+                result.Parameter = result.RequiredParameters()[0];
             }
 
             return result;
         }
 
         /// <summary>
-        /// Gets the operation parameters of the header location
+        /// Gets the operation parameters of the query location
         /// </summary>
         public List<ParameterModel> GetProperties(OperationModel operation)
         {
             // A null operation or a null parameter list yields an empty list, never null.
             if (operation?.GetHeaders() is null) { return new List<ParameterModel>(); }
-            return operation.GetHeaders().Where(p => p.GetValidator() == ParameterLocation.Header).ToList();
+            return operation.GetHeaders().Where(p => p.GetValidator() == ParameterLocation.Query).ToList();
         }
 
         /// <summary>
-        /// Gets the operation parameters of the cookie location
+        /// Gets the operation parameters of the header location
         /// </summary>
         public List<ParameterModel> GetPropertiesInContext(OperationModel operation, AngularOptions options)
         {
             if (operation?.GetHeaders() is null) { return new List<ParameterModel>(); }
-            return operation.GetHeaders().Where(p => p.GetValidator() == ParameterLocation.Cookie).ToList();
+            return operation.GetHeaders().Where(p => p.GetValidator() == ParameterLocation.Header).ToList();
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace App.Codegen
             // Grouping applies only when IndentSize is positive and the operation has at least
             // that many parameters. For example, IndentSize 3 with 3 parameters gives one options
             // object, and IndentSize 0 never groups.
-            if (options.IndentSize > 0 && parameters.Count >= options.IndentSize)
+            if (options.IndentSize() > 0 && parameters.Count >= options.IndentSize())
             {
                 // Then group required and optional parameters together in one:
                 // 'input: { a: number, b?: string }'
@@ -188,7 +188,7 @@ namespace App.Codegen
 
             // This holds for union-typed parameters, meaning their written type contains " | ". It
             // checks every parameter of the operation in both the grouped and the ungrouped case.
-            parameterDescriptions.SetIsEnabled(operation.GetHeaders().Any(p => p.GetValueType() != null && p.GetValueType().GetTemplateType().WriteType().Contains(" | ")));
+            parameterDescriptions.SetIsEnabled(operation.GetHeaders().Any(p => p.GetValueType() != null && p.GetValueType().Name.Contains(" | ")));
             parameterDescriptions.SetName(string.Join(", ", resultList));
             parameterDescriptions.SetHeaders(localTypeParameters);
 
@@ -205,15 +205,15 @@ namespace App.Codegen
                         // binding with none of these registers nothing.
                         if (localTypeParameter.GetTemplateType() != null)
                         {
-                            generator.AddLocalTypeTemplate(localTypeParameter.PlaceholderName, localTypeParameter.GetTemplateType());
+                            generator.AddPlaceholder(localTypeParameter.PlaceholderName, localTypeParameter.GetTemplateType());
                         }
                         else if (localTypeParameter.GetInterfaceType() != null)
                         {
-                            generator.AddLocalTypeTemplate(localTypeParameter.PlaceholderName, localTypeParameter.GetInterfaceType());
+                            generator.AddPlaceholder(localTypeParameter.PlaceholderName, localTypeParameter.GetInterfaceType());
                         }
                         else if (localTypeParameter.GetSystemType() != null)
                         {
-                            generator.AddLocalTypeTemplate(localTypeParameter.PlaceholderName, localTypeParameter.GetSystemType());
+                            generator.AddPlaceholder(localTypeParameter.PlaceholderName, localTypeParameter.GetSystemType());
                         }
                     }
                 };
@@ -259,7 +259,7 @@ namespace App.Codegen
             }
 
             string paramName = !string.IsNullOrEmpty(param.Placeholder) ? param.Placeholder : param.Label;
-            string payload = param.GetValueType().GetTemplateType().WriteType();
+            string payload = param.GetValueType().Name;
 
             // Templated types are replaced by a local type
             if (!payload.Contains("$"))
@@ -295,7 +295,7 @@ namespace App.Codegen
         {
             (string typeName, Action<IValueWriter>? configure, OperationParameters parameterDescriptions) = ResolveTypeName(operation, options);
 
-            ((ITypeRegistry<TypeDefinition>)contract).Extend(root => root.AddParameters(typeName, writer => configure?.Invoke(writer)), out ExtensionResult result);
+            ((ITypeRegistry<TypeDefinition>)contract).Build(root => root.Configure(typeName, writer => configure?.Invoke(writer)), out ExtensionResult result);
 
             return (result, parameterDescriptions);
         }

@@ -23,10 +23,10 @@ internal class OperationInfoAdapter : IOperationInfo
         if (operation == null)
             throw new ArgumentNullException(nameof(operation));
 
-        OperationId = operation.OperationId ?? string.Empty;
-        HttpMethod = MapOperationTypeToHttpMethod(operation.HttpMethod);
-        Summary = operation.Summary ?? string.Empty;
-        Description = operation.Description ?? string.Empty;
+        OperationId = operation.GetBaseUrl() ?? string.Empty;
+        HttpMethod = MapOperationTypeToHttpMethod(operation.GetHttpMethod());
+        Summary = operation.Url ?? string.Empty;
+        Description = operation.Path ?? string.Empty;
     }
 
     private static string MapOperationTypeToHttpMethod(string? method)

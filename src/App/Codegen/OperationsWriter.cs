@@ -6,7 +6,7 @@ using Builders;
 
 namespace App.Codegen;
 
-internal class OperationsWriter : OperationGroupWriter
+internal class OperationsWriter : IImportManager
 {
     /// <summary>
     /// Only operations and content are checked. The method has no other effect, and options may be
@@ -28,7 +28,7 @@ internal class OperationsWriter : OperationGroupWriter
     {
         foreach (var construct in constructs ?? [])
         {
-            content.Construct(construct);
+            content.Add(construct);
         }
     }
 }

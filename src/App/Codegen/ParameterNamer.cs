@@ -25,14 +25,14 @@ namespace App.Codegen
                 throw new ArgumentNullException(nameof(parameter));
             }
             
-            string originalName = (string.IsNullOrEmpty(parameter.GetJsonName())) ? (parameter.Name ?? string.Empty) : parameter.GetJsonName();
-            parameter.OriginalName = originalName ?? string.Empty;
-            string codeName = _namingService.ToParameterName(parameter.Name ?? string.Empty);
-            parameter.PropertyName = codeName;
-            parameter.ArgumentName = codeName;
-            if (string.IsNullOrEmpty(parameter.GetJsonName()))
+            string originalName = (string.IsNullOrEmpty(parameter.GetName())) ? (parameter.Label ?? string.Empty) : parameter.GetName();
+            parameter.Description = originalName ?? string.Empty;
+            string codeName = _namingService.GetName(parameter.Label ?? string.Empty);
+            parameter.Hint = codeName;
+            parameter.Placeholder = codeName;
+            if (string.IsNullOrEmpty(parameter.GetName()))
             {
-                parameter.SetJsonName(originalName);
+                parameter.SetName(originalName);
             }
         }
         
@@ -51,7 +51,7 @@ namespace App.Codegen
                     "IParameterNamingService is required. Inject it via DI or pass explicitly.");
             }
             
-            if (string.IsNullOrEmpty(parameter.PropertyName) || string.IsNullOrEmpty(parameter.ArgumentName) || string.IsNullOrEmpty(parameter.OriginalName))
+            if (string.IsNullOrEmpty(parameter.Hint) || string.IsNullOrEmpty(parameter.Placeholder) || string.IsNullOrEmpty(parameter.Description))
             {
                 ParameterNamer namer = new ParameterNamer(namingService);
                 namer.ApplyNaming(parameter);

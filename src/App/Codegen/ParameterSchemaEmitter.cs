@@ -53,7 +53,7 @@ namespace App.Codegen
         )
         {
             // Lower-casing makes this match ignore case. A null result matches nothing.
-            var explicitType = IdentifierNaming.Pascalize(key)
+            var explicitType = IdentifierNaming.ToTypeName(key)
                                ?.ToLowerInvariant();
             var oaType = schema.Type?.ToLowerInvariant();
             var hasMatchingWellknownType = false;
@@ -134,7 +134,7 @@ namespace App.Codegen
 
             var c = new SchemaDefinition
             {
-                SourceName = IdentifierNaming.Pascalize(key),
+                SourceName = IdentifierNaming.ToTypeName(key),
                 DisplayName = key,
             };
             c.SetPaging(SchemaKind.Primitive);
@@ -165,7 +165,7 @@ namespace App.Codegen
 
             var c = new SchemaDefinition
             {
-                SourceName = IdentifierNaming.Pascalize(key),
+                SourceName = IdentifierNaming.ToTypeName(key),
                 DisplayName = key,
             };
             c.SetPaging(SchemaKind.ConstrainedPrimitive);

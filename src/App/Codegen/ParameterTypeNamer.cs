@@ -10,7 +10,7 @@ namespace App.Codegen;
 /// Assigns "$"-prefixed alias names to parameter and return types, and writes them out for
 /// emission.
 /// </summary>
-internal class ParameterTypeNamer : ITypeNamer
+internal class ParameterTypeNamer : App.Bootstrap.ITypeNamer
 {
     private readonly INamingService _namingService;
 
@@ -21,50 +21,50 @@ internal class ParameterTypeNamer : ITypeNamer
 
     public string GetParameterTypeName(ParameterModel param)
     {
-        if (param.TypeReference == null)
+        if (param.GetValueType() == null)
             return null;
         // Only types whose display name contains "$" get an alias. Every other parameter gets null
         // and is skipped when collecting.
-        if (!param.TypeReference.Resolve().GetDisplayName().Contains("$"))
+        if (!param.GetValueType().Name.Contains("$"))
             return null;
-        // Naming defaults are applied first so that PascalName is filled in before it is read.
+        // Naming defaults are applied first so that Placeholder is filled in before it is read.
         ParameterNamer.ApplyNamingDefaults(param, _namingService);
-        var paramName = param.PascalName;
+        var paramName = param.Placeholder;
         return "$param" + paramName + "Type";
     }
 
     public string GetReturnTypeName(ResponseModel response)
     {
-        if (response.Model != null || response.ClrType != null)
+        if (response.GetInterfaceType() != null || response.GetSystemType() != null)
             return "$returnType";
         return null;
     }
 
     public void NameOperationTypes(OperationModel operation, IValueWriter unionTypes)
     {
-        foreach (var param in operation.Parameters)
+        foreach (var param in operation.GetHeaders())
         {
-            param.TypeAlias = GetParameterTypeName(param);
+            param.SetFormat(GetParameterTypeName(param));
             CollectFromParameter(param, unionTypes);
         }
 
-        CollectFromResponse(operation.Response, unionTypes);
+        CollectFromResponse(operation.GetCredentials(), unionTypes);
     }
 
     public void NameParameterTypes(OperationModel operation)
     {
-        foreach (var param in operation.Parameters)
-            param.TypeAlias = GetParameterTypeName(param);
+        foreach (var param in operation.GetHeaders())
+            param.SetFormat(GetParameterTypeName(param));
     }
 
     private void CollectFromParameter(ParameterModel param, IValueWriter unionTypes)
     {
-        if (string.IsNullOrEmpty(param.TypeAlias))
+        if (string.IsNullOrEmpty(param.GetFormat()))
             return;
-        if (param.TypeReference == null)
+        if (param.GetValueType() == null)
             return;
-        if (param.TypeReference.Resolve().GetDisplayName().Contains("$"))
-            unionTypes.Write(param.TypeAlias, param.TypeReference);
+        if (param.GetValueType().Name.Contains("$"))
+            unionTypes.AddPlaceholder(param.GetFormat(), param.GetValueType());
     }
 
     /// <summary>
@@ -73,24 +73,24 @@ internal class ParameterTypeNamer : ITypeNamer
     /// </summary>
     private void CollectFromResponse(ResponseModel response, IValueWriter unionTypes)
     {
-        if (response.UnionCases != null && System.Linq.Enumerable.Any(response.UnionCases))
+        if (response.Parameters != null && System.Linq.Enumerable.Any(response.Parameters))
         {
             var index = 0;
-            foreach (var option in response.UnionCases)
+            foreach (var option in response.Parameters)
             {
-                if (option.TypeReference != null)
+                if (option.GetTemplateType() != null)
                 {
-                    unionTypes.Write(string.Format("$returnUnion{0}", index), option.TypeReference);
+                    unionTypes.AddPlaceholder(string.Format("$returnUnion{0}", index), option.GetTemplateType());
                     index++;
                 }
-                else if (option.Model != null)
+                else if (option.GetInterfaceType() != null)
                 {
-                    unionTypes.Write(string.Format("$returnUnion{0}", index), option.Model);
+                    unionTypes.AddPlaceholder(string.Format("$returnUnion{0}", index), option.GetInterfaceType());
                     index++;
                 }
-                else if (option.ClrType != null)
+                else if (option.GetSystemType() != null)
                 {
-                    unionTypes.Write(string.Format("$returnUnion{0}", index), option.ClrType);
+                    unionTypes.AddPlaceholder(string.Format("$returnUnion{0}", index), option.GetSystemType());
                     index++;
                 }
             }
@@ -100,19 +100,19 @@ internal class ParameterTypeNamer : ITypeNamer
 
         // For a single return type, the type reference is preferred over the model, and the model
         // over the CLR type.
-        if (response.TypeReference != null)
+        if (response.GetTemplateType() != null)
         {
-            unionTypes.Write("$returnType", response.TypeReference);
+            unionTypes.AddPlaceholder("$returnType", response.GetTemplateType());
             return;
         }
 
-        if (response.Model != null)
+        if (response.GetInterfaceType() != null)
         {
-            unionTypes.Write("$returnType", response.Model);
+            unionTypes.AddPlaceholder("$returnType", response.GetInterfaceType());
             return;
         }
 
-        if (response.ClrType != null)
-            unionTypes.Write("$returnType", response.ClrType);
+        if (response.GetSystemType() != null)
+            unionTypes.AddPlaceholder("$returnType", response.GetSystemType());
     }
 }

@@ -40,7 +40,7 @@ namespace App.Codegen
                 : registeredTypes.Values.ToList();
 
             var dataInfoTypes = new ApiSpecification();
-            dataInfoTypes.SetLinks(collectedTypes);
+            dataInfoTypes.SetSegments(collectedTypes);
             dataInfoTypes.SetLinks(filteredOperations);
 
             return dataInfoTypes;
@@ -93,16 +93,16 @@ namespace App.Codegen
         /// </summary>
         private static void EnqueueOperationTypes(OperationItem operation, HashSet<SchemaDefinition> typesToKeep, Queue<SchemaDefinition> queue)
         {
-            var requestInfo = operation.GetRequestBody()?.GetSchemaInfo();
-            Enqueue(requestInfo?.GetSchema(), typesToKeep, queue);
-            Enqueue(requestInfo?.KeySchema, typesToKeep, queue);
+            var requestInfo = operation.GetRequestBody()?.GetSchema();
+            Enqueue(requestInfo?.GetSchemaType(), typesToKeep, queue);
+            Enqueue(requestInfo?.ItemType, typesToKeep, queue);
 
             // Include header types
             foreach (var header in operation.GetParameterList())
             {
                 var headerInfo = header.GetSchemaInfo();
-                Enqueue(headerInfo?.GetSchema(), typesToKeep, queue);
-                Enqueue(headerInfo?.KeySchema, typesToKeep, queue);
+                Enqueue(headerInfo?.GetSchemaType(), typesToKeep, queue);
+                Enqueue(headerInfo?.ItemType, typesToKeep, queue);
             }
         }
 
@@ -136,9 +136,9 @@ namespace App.Codegen
                 }
 
                 // If this is a union type, add all union variants
-                if (currentType.GetPaging() == SchemaKind.Union && currentType.GetPageInfo()?.GetVariants() != null)
+                if (currentType.GetPaging() == SchemaKind.Union && currentType.GetPageInfo()?.GetMetadataList() != null)
                 {
-                    foreach (var variant in currentType.GetPageInfo().GetVariants())
+                    foreach (var variant in currentType.GetPageInfo().GetMetadataList())
                     {
                         Enqueue(variant, typesToKeep, queue);
                     }
@@ -147,13 +147,13 @@ namespace App.Codegen
                 // If this is a dictionary type, add the value type
                 if (currentType.GetPaging() == SchemaKind.Dictionary)
                 {
-                    Enqueue(currentType.GetSorting()?.GetValueSchema(), typesToKeep, queue);
+                    Enqueue(currentType.GetSorting()?.GetSchema(), typesToKeep, queue);
                 }
 
                 // If this is a reference type, add the referenced type
                 if (currentType.GetPaging() == SchemaKind.Reference)
                 {
-                    Enqueue(currentType.GetGrouping()?.GetTargetSchema(), typesToKeep, queue);
+                    Enqueue(currentType.GetGrouping()?.GetMetadata(), typesToKeep, queue);
                 }
             }
         }

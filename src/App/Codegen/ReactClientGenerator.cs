@@ -69,14 +69,14 @@ internal class ReactClientGenerator : ClientGeneratorBase
             return;
 
         // Determine the API configuration and which return types are used for conditional generation
-        var reactOptions = apiConfigGenerator.GenerateReactApiConfiguration(definition, options);
+        var reactOptions = apiConfigGenerator.CreateApiConfig(definition, options);
         // Usage is gathered across every group, so all generated modules share one HTTP utility
         // import block.
         var contentTypeUsage = CollectContentTypeUsage(pathGroups, options);
-        var httpUtilsImports = httpUtilsGenerator.GenerateReactHttpUtilsImports(definition, options, reactOptions, contentTypeUsage);
+        var httpUtilsImports = httpUtilsGenerator.CreateHttpUtils(definition, options, reactOptions, contentTypeUsage);
 
         // Apply naming to the parameters of all endpoints
-        var parameterNamer = new ParameterNamer(new SchemaRegistry());
+        var parameterNamer = new ParameterNamer(new NamingService());
         // Header naming runs over every group before any module is written, so all modules see the
         // named parameters.
         foreach (var group in pathGroups.Values)
@@ -130,7 +130,7 @@ internal class ReactClientGenerator : ClientGeneratorBase
 
         definition.AddCustomFile(apiName, file =>
         {
-            file.Configure(apiName, null, null).Subscribe(code =>
+            file.Configure(apiName, null, null).Configure(code =>
             {
                 GenerateReactCode(code, serviceName, groupName, operations, options, metadata, httpUtils);
             });
@@ -149,7 +149,7 @@ internal class ReactClientGenerator : ClientGeneratorBase
         ITemplateAware metadata,
         TypeDescriptor httpUtils)
     {
-        code.AppendLine(httpUtils);
+        code.Add(httpUtils);
 
         // Import only the TanStack Query functions that are used
         if (options.Enabled)
@@ -162,15 +162,15 @@ internal class ReactClientGenerator : ClientGeneratorBase
 
             if (hasQueries && hasMutations)
             {
-                code.AppendLine($"import {{ useQuery, useMutation }} from '@tanstack/react-query';");
+                code.Add($"import {{ useQuery, useMutation }} from '@tanstack/react-query';");
             }
             else if (hasQueries)
             {
-                code.AppendLine($"import {{ useQuery }} from '@tanstack/react-query';");
+                code.Add($"import {{ useQuery }} from '@tanstack/react-query';");
             }
             else if (hasMutations)
             {
-                code.AppendLine($"import {{ useMutation }} from '@tanstack/react-query';");
+                code.Add($"import {{ useMutation }} from '@tanstack/react-query';");
             }
         }
 
@@ -180,7 +180,7 @@ internal class ReactClientGenerator : ClientGeneratorBase
         {
             foreach (var import in uniqueImports)
             {
-                code.AppendLine(import);
+                code.Add(import);
             }
         }
 
@@ -189,7 +189,7 @@ internal class ReactClientGenerator : ClientGeneratorBase
         var apiName = string.IsNullOrEmpty(apiGroupName) ? "api" : char.ToLowerInvariant(apiGroupName[0]) + apiGroupName.Substring(1) + "Api";
 
         // Generate base functions object with method signature and http call
-        code.Emit("export const $EvteNia.CustomFile.TypeName = {");
+        code.Add("export const $EvteNia.CustomFile.TypeName = {");
 
         // First, generate all method names in the group to pass to context
         var groupMethodNames = new Dictionary<OperationModel, string>();
@@ -216,10 +216,10 @@ internal class ReactClientGenerator : ClientGeneratorBase
             var (methodSignature, extraWriter, resolvedParameters) = parameterOrganizer.ResolveTypeName(metadataItem, options);
 
             // Generate method documentation
-            var methodDocumentation = documentationGenerator.GenerateMethodDocumentation(metadataItem, options, resolvedParameters);
+            var methodDocumentation = documentationGenerator.BuildOperationComment(metadataItem, options, resolvedParameters);
 
             // Generate method signature
-            var methodCode = signatureGenerator.GenerateMethodSignature(metadataItem, options);
+            var methodCode = signatureGenerator.BuildMethodSignature(metadataItem, options);
 
             // Extract return type from method signature code if available
             string returnType = "Promise<void>";
@@ -232,7 +232,7 @@ internal class ReactClientGenerator : ClientGeneratorBase
             }
 
             // Generate HTTP call
-            var httpCallCode = httpCallGenerator.GenerateHttpCall(metadataItem, options, resolvedParameters);
+            var httpCallCode = httpCallGenerator.BuildOperationCall(metadataItem, options, resolvedParameters);
 
             // Indent the HTTP call code
             var indentedHttpCall = string.Join("\n", httpCallCode.Split('\n').Select(line => "    " + line));
@@ -243,24 +243,24 @@ internal class ReactClientGenerator : ClientGeneratorBase
             {
                 // Indent the documentation with proper spacing
                 var indentedJsDoc = string.Join("\n", methodDocumentation.Split('\n').Select(line => "  " + line));
-                code.AppendLine(indentedJsDoc, builder =>
+                code.Add(indentedJsDoc, builder =>
                 {
                     extraWriter?.Invoke(builder);
                     // The first type found wins, in this order: template, interface, then system
                     // type.
                     if (metadataItem.GetCredentials()?.GetTemplateType() != null)
                     {
-                        builder.Bind("$returnType", metadataItem.GetCredentials().GetTemplateType());
+                        builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetTemplateType());
                         return;
                     }
                     if (metadataItem.GetCredentials()?.GetInterfaceType() != null)
                     {
-                        builder.Bind("$returnType", metadataItem.GetCredentials().GetInterfaceType());
+                        builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetInterfaceType());
                         return;
                     }
                     if (metadataItem.GetCredentials()?.GetSystemType() != null)
                     {
-                        builder.Bind("$returnType", metadataItem.GetCredentials().GetSystemType());
+                        builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetSystemType());
                     }
                 });
             }
@@ -284,27 +284,27 @@ internal class ReactClientGenerator : ClientGeneratorBase
                 methodBuilder.AppendLine(); // Line break after the comma (but no indentation)
             }
 
-            code.AppendLine(methodBuilder.ToString().TrimEnd(), builder =>
+            code.Add(methodBuilder.ToString().TrimEnd(), builder =>
             {
                 extraWriter?.Invoke(builder);
                 if (metadataItem.GetCredentials()?.GetTemplateType() != null)
                 {
-                    builder.Bind("$returnType", metadataItem.GetCredentials().GetTemplateType());
+                    builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetTemplateType());
                     return;
                 }
                 if (metadataItem.GetCredentials()?.GetInterfaceType() != null)
                 {
-                    builder.Bind("$returnType", metadataItem.GetCredentials().GetInterfaceType());
+                    builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetInterfaceType());
                     return;
                 }
                 if (metadataItem.GetCredentials()?.GetSystemType() != null)
                 {
-                    builder.Bind("$returnType", metadataItem.GetCredentials().GetSystemType());
+                    builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetSystemType());
                 }
             });
         }
 
-        code.Emit("};");
+        code.Add("};");
 
         // Generate TanStack Query hooks if enabled
         if (options.Enabled)
@@ -323,7 +323,7 @@ internal class ReactClientGenerator : ClientGeneratorBase
         string apiName,
         ApiSettings options)
     {
-        code.Emit("// TanStack Query Hooks");
+        code.Add("// TanStack Query Hooks");
 
         foreach (var metadataItem in operations)
         {
@@ -347,15 +347,18 @@ internal class ReactClientGenerator : ClientGeneratorBase
             var hookCallingOptions = needsParameterIgnoring ?
                 new ApiSettings
                 {
-                    IndentSize = 2,
-                    UseAuthentication = options.UseAuthentication,
                     MethodNameResolver = options.MethodNameResolver,
                     ReturnTypeWrapper = options.ReturnTypeWrapper,
-                    EmitDocComments = options.EmitDocComments,
                     ClientSuffix = options.ClientSuffix,
                     EnvironmentVariableName = options.EnvironmentVariableName,
                     Enabled = options.Enabled
                 } : options;
+            if (needsParameterIgnoring)
+            {
+                hookCallingOptions.IndentSize(2);
+                hookCallingOptions.UseAuthentication(options.UseAuthentication());
+                hookCallingOptions.EmitDocComments(options.EmitDocComments());
+            }
 
             // Generate parameters for the hook definition
             var (hookMethodSignature, hookExtraWriter, hookParameters) = parameterOrganizer.ResolveTypeName(metadataItem, hookCallingOptions);
@@ -379,7 +382,7 @@ internal class ReactClientGenerator : ClientGeneratorBase
                 code2.AppendLine($"  }});");
                 code2.Append($"}}");
 
-                code.AppendLine(code2.ToString(), builder => hookExtraWriter?.Invoke(builder));
+                code.Add(code2.ToString(), builder => hookExtraWriter?.Invoke(builder));
             }
             else
             {
@@ -411,7 +414,7 @@ internal class ReactClientGenerator : ClientGeneratorBase
                 codeBuilder.AppendLine($"  }});");
                 codeBuilder.Append($"}}");
 
-                code.AppendLine(codeBuilder.ToString(), builder => hookExtraWriter?.Invoke(builder));
+                code.Add(codeBuilder.ToString(), builder => hookExtraWriter?.Invoke(builder));
             }
         }
     }
@@ -484,18 +487,18 @@ internal class ReactClientGenerator : ClientGeneratorBase
             foreach (var endpoint in group)
             {
                 // Check for date paths when response date transformation is enabled
-                if (options.GenerateComments && endpoint.GetOptions().TryGetValue("DatePaths", out var datePathsValue))
+                if (options.GenerateComments() && endpoint.GetOptions().TryGetValue("DatePaths", out var datePathsValue))
                 {
                     if (datePathsValue is List<string> datePaths && datePaths.Count > 0)
                     {
-                        usage.IncludeTests = true;
+                        usage.IncludeTests(true);
                     }
                 }
 
                 // Check for void return type
                 if (endpoint.GetCredentials() == null)
                 {
-                    usage.IncludeClients = true;
+                    usage.IncludeClients(true);
                 }
                 else
                 {
@@ -504,27 +507,27 @@ internal class ReactClientGenerator : ClientGeneratorBase
                     // Check for Blob response
                     if (typeName == "Blob" || typeName == "File" || typeName == "ArrayBuffer")
                     {
-                        usage.IncludeServices = true;
+                        usage.IncludeServices(true);
                     }
                     // Check for object types
                     else if (endpoint.GetCredentials().GetTemplateType() != null
                         || endpoint.GetCredentials().GetInterfaceType() != null
                         || endpoint.GetCredentials().GetSystemType() != null)
                     {
-                        usage.IncludeModels = true;
+                        usage.IncludeModels(true);
                     }
                     // Check for void return type
                     else if (typeName == "void")
                     {
-                        usage.IncludeClients = true;
+                        usage.IncludeClients(true);
                     }
                     else
                     {
-                        usage.IncludeModels = true;
+                        usage.IncludeModels(true);
                     }
 
                     // Early exit if we've found all types
-                    if (usage.IncludeModels && usage.IncludeClients && usage.IncludeServices && usage.IncludeTests)
+                    if (usage.IncludeModels() && usage.IncludeClients() && usage.IncludeServices() && usage.IncludeTests())
                     {
                         return usage;
                     }

@@ -2,14 +2,13 @@ using System;
 using EvteNia.Http.Shared;
 using EvteNia.Http.Shared.Options.Fluent;
 using EvteNia.TypeScript.React.Shared.Options.Fluent;
-using EvteNia.TypeScript.Http.Shared.Options.Fluent;
 
 namespace App.Codegen;
 
 /// <summary>
 /// Options implementation for the ReactGenerator
 /// </summary>
-internal class ReactOptionsBuilder : IReactOptionsBuilder, ITypeScriptHttpOptionsBuilder<IReactOptionsBuilder>, IHttpOptionsBuilder<IReactOptionsBuilder>
+internal class ReactOptionsBuilder : IReactOptionsBuilder, IHttpOptionsBuilder<IReactOptionsBuilder>
 {
     /// <summary>
     /// Every With* call writes straight into this instance, so the caller's options change too.
@@ -35,7 +34,7 @@ internal class ReactOptionsBuilder : IReactOptionsBuilder, ITypeScriptHttpOption
     {
         // The threshold is stored in IndentSize with no range check. The hook generator overrides
         // the same field with 2 for some mutations.
-        this.options.IndentSize = threshold;
+        this.options.IndentSize(threshold);
         return this;
     }
 
@@ -45,7 +44,7 @@ internal class ReactOptionsBuilder : IReactOptionsBuilder, ITypeScriptHttpOption
     /// <returns>This options builder for method chaining</returns>
     public IReactOptionsBuilder WithDocumentation()
     {
-        this.options.UseAuthentication = true;
+        this.options.UseAuthentication(true);
         return this;
     }
 
@@ -92,7 +91,7 @@ internal class ReactOptionsBuilder : IReactOptionsBuilder, ITypeScriptHttpOption
     {
         // GenerateComments controls whether DatePaths entries are examined when content type usage
         // is collected.
-        this.options.GenerateComments = true;
+        this.options.GenerateComments(true);
         return this;
     }
 }

@@ -5,13 +5,13 @@ namespace App.Codegen
 {
     internal class ReferenceSchemaRule : SchemaRuleBase
     {
-        public int Priority => 100;
+        public override int Priority => 100;
 
         /// <summary>
         /// Matches only a reference with nothing layered on top; a reference that also has a type,
         /// members or composition is left to other rules.
         /// </summary>
-        public bool MatchesReference(Microsoft.OpenApi.Models.OpenApiSchema schema)
+        public override bool Matches(Microsoft.OpenApi.Models.OpenApiSchema schema)
         {
             if (schema.Reference == null)
                 return false;
@@ -24,7 +24,7 @@ namespace App.Codegen
         /// </summary>
         private bool IsPrimitiveSchema(Microsoft.OpenApi.Models.OpenApiSchema schema) => string.IsNullOrEmpty(schema.Type) && (schema.Properties == null || schema.Properties.Count == 0) && (schema.Enum == null || schema.Enum.Count == 0) && (schema.OneOf == null || schema.OneOf.Count == 0) && (schema.AnyOf == null || schema.AnyOf.Count == 0) && (schema.AllOf == null || schema.AllOf.Count == 0) && schema.Items == null && schema.AdditionalProperties == null && schema.Minimum == null && schema.Maximum == null && string.IsNullOrEmpty(schema.Pattern) && string.IsNullOrEmpty(schema.Format);
 
-        public SchemaKind GetSchemaKind(Microsoft.OpenApi.Models.OpenApiSchema schema) => SchemaKind.Reference;
+        public override SchemaKind GetKind(Microsoft.OpenApi.Models.OpenApiSchema schema) => SchemaKind.Reference;
 
         private bool IsBareSchema(Microsoft.OpenApi.Models.OpenApiSchema schema) => string.IsNullOrEmpty(schema.Type) && (schema.Properties == null || schema.Properties.Count == 0) && (schema.Enum == null || schema.Enum.Count == 0) && (schema.OneOf == null || schema.OneOf.Count == 0) && (schema.AnyOf == null || schema.AnyOf.Count == 0) && (schema.AllOf == null || schema.AllOf.Count == 0) && schema.Items == null && schema.AdditionalProperties == null;
     }

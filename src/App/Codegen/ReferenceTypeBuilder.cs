@@ -39,7 +39,7 @@ namespace App.Codegen
                 throw new ArgumentNullException(nameof(extractedType));
             }
 
-            Abstractions.ITypeReference memberData = this.clrTypeMemberResolver.ResolveMemberData(extractedType);
+            Abstractions.ITypeReference memberData = this.clrTypeMemberResolver.ToTypeInfo(extractedType);
             if (memberData == null)
             {
                 // A type that cannot be resolved still gets a declared body, with the literal text
@@ -68,9 +68,9 @@ namespace App.Codegen
             Dictionary<string, object> zodBodyVariables = new Dictionary<string, object>();
             string zodBody = this.GenerateValidator(memberData, zodBodyVariables);
 
-            ((ITypeRegistry<Definition>)definition).Declare(delegate (RootOptions document)
+            ((ITypeRegistry<Definition>)definition).Build(delegate (RootOptions document)
             {
-                document.Write(zodBody, delegate (IValueWriter statements)
+                document.Configure(zodBody, delegate (IValueWriter statements)
                 {
                     // Each placeholder is bound according to the kind of value stored. Values of
                     // any other kind are left unbound.
@@ -78,23 +78,23 @@ namespace App.Codegen
                     {
                         if (item.Value is Builders.ITypeReference item2)
                         {
-                            statements.Write(item.Key, item2);
+                            statements.AddPlaceholder(item.Key, item2);
                         }
                         else if (item.Value is Type item3)
                         {
-                            statements.Write(item.Key, item3);
+                            statements.AddPlaceholder(item.Key, item3);
                         }
                         else if (item.Value is ExtensionResult item4)
                         {
-                            statements.Write(item.Key, item4);
+                            statements.AddPlaceholder(item.Key, item4);
                         }
                         else if (item.Value is ValueTuple<string, TypeDescriptor> valueTuple)
                         {
-                            statements.Write(item.Key, valueTuple.Item1, new TypeDescriptor[] { valueTuple.Item2 });
+                            statements.AddPlaceholder(item.Key, valueTuple.Item1, new TypeDescriptor[] { valueTuple.Item2 });
                         }
                         else if (item.Value is string item5)
                         {
-                            statements.Write(item.Key, item5, Array.Empty<TypeDescriptor>());
+                            statements.AddPlaceholder(item.Key, item5, Array.Empty<TypeDescriptor>());
                         }
                     }
                 });
@@ -114,66 +114,66 @@ namespace App.Codegen
                 return "unknown";
             }
 
-            switch (memberData.GetKind())
+            switch (memberData.Kind)
             {
                 case TypeReferenceKind.Reference:
                     {
                         string variableName = string.Format("$ref{0}", bodyVariables.Count);
-                        bodyVariables[variableName] = memberData.GetReference();
+                        bodyVariables[variableName] = memberData.Source;
                         return variableName;
                     }
-                case TypeReferenceKind.Clr:
+                case TypeReferenceKind.ClrType:
                     {
                         string variableName = string.Format("$ref{0}", bodyVariables.Count);
-                        bodyVariables[variableName] = memberData.GetClrType();
+                        bodyVariables[variableName] = memberData.TargetType;
                         return variableName;
                     }
                 case TypeReferenceKind.Array:
-                    if (memberData.GetElementType() != null)
+                    if (memberData.Parent != null)
                     {
                         // The element is generated first. Its placeholder is then looked up and
                         // wrapped, so a nested array uses two variables, e.g. $ref0 for the
                         // element and $ref1 for the array.
-                        string variableName = this.GenerateValidator(memberData.GetElementType(), bodyVariables);
-                        // Indexing throws if the element came back as a literal name (a Named
+                        string variableName = this.GenerateValidator(memberData.Parent, bodyVariables);
+                        // Indexing throws if the element came back as a literal name (a Literal
                         // member with no registered schema, or "unknown"), because that name was
                         // never added to bodyVariables.
                         object variable = bodyVariables[variableName];
                         ArrayReference validator;
                         if (variable is Builders.ITypeReference zodType)
                         {
-                            validator = this.registrationData.ResolveArrayReference(this.definition, zodType);
+                            validator = this.registrationData.GetArrayType(this.definition, zodType);
                         }
                         else if (variable is Type clrType)
                         {
-                            ((IArrayResolver<Definition>)this.definition).ResolveArray(clrType, out validator);
+                            ((IArrayResolver<Definition>)this.definition).CreateArray(clrType, out validator);
                         }
                         else if (variable is ValueTuple<string, TypeDescriptor> zodTypeStatement)
                         {
-                            ((IArrayResolver<Definition>)this.definition).ResolveArray(zodTypeStatement.Item1, out validator);
+                            ((IArrayResolver<Definition>)this.definition).CreateArray(zodTypeStatement.Item1, out validator);
                         }
                         else if (variable is string intrinsicTypeName)
                         {
-                            ((IArrayResolver<Definition>)this.definition).ResolveArray(intrinsicTypeName, out validator);
+                            ((IArrayResolver<Definition>)this.definition).CreateArray(intrinsicTypeName, out validator);
                         }
                         else
                         {
-                            ((IArrayResolver<Definition>)this.definition).ResolveArray(typeof(object), out validator);
+                            ((IArrayResolver<Definition>)this.definition).CreateArray(typeof(object), out validator);
                         }
 
                         string variableName2 = string.Format("$ref{0}", bodyVariables.Count);
                         bodyVariables[variableName2] = validator;
                         return variableName2;
                     }
-                    ((IArrayResolver<Definition>)this.definition).ResolveArray(typeof(object), out ArrayReference importedType);
+                    ((IArrayResolver<Definition>)this.definition).CreateArray(typeof(object), out ArrayReference importedType);
                     // An array without an element type is resolved as an array of object.
                     string variableName3 = string.Format("$unknown{0}", bodyVariables.Count);
                     bodyVariables[variableName3] = importedType;
                     return variableName3;
                 case TypeReferenceKind.Dictionary:
-                    if (memberData.GetValueType() != null)
+                    if (memberData.Child != null)
                     {
-                        string variableName = this.GenerateValidator(memberData.GetValueType(), bodyVariables);
+                        string variableName = this.GenerateValidator(memberData.Child, bodyVariables);
                         object variable = bodyVariables[variableName];
                         CodeTypeReference rawTypeValidator;
                         if (variable is Builders.ITypeReference zodType)
@@ -205,25 +205,25 @@ namespace App.Codegen
                     string variableName5 = string.Format("$ref{0}", bodyVariables.Count);
                     bodyVariables[variableName5] = importedRawType;
                     return variableName5;
-                case TypeReferenceKind.Named:
+                case TypeReferenceKind.Literal:
                     {
-                        (string, TypeDescriptor) item = System.Linq.Enumerable.FirstOrDefault(registrationData.TsTypeSchemaReferences.Values, unionTypeSchema => unionTypeSchema.Item1 == memberData.GetName());
-                        (string, TypeDescriptor) item2 = System.Linq.Enumerable.FirstOrDefault(registrationData.ZodSchemaReferences.Values, zodTypeSchema => zodTypeSchema.Item1 == memberData.GetName());
+                        (string, TypeDescriptor) item = System.Linq.Enumerable.FirstOrDefault(registrationData.unionMembersA.Values, unionTypeSchema => unionTypeSchema.Item1 == memberData.Text);
+                        (string, TypeDescriptor) item2 = System.Linq.Enumerable.FirstOrDefault(registrationData.unionMembersB.Values, zodTypeSchema => zodTypeSchema.Item1 == memberData.Text);
                         if (item.Item1 != null || item.Item2 != null)
                         {
                             string tsVariableName = string.Format("$ref{0}", bodyVariables.Count);
-                            bodyVariables[tsVariableName] = new ValueTuple<string, TypeDescriptor>(memberData.GetName(), item.Item2);
+                            bodyVariables[tsVariableName] = new ValueTuple<string, TypeDescriptor>(memberData.Text, item.Item2);
                             return tsVariableName;
                         }
 
                         if (item2.Item1 != null || item2.Item2 != null)
                         {
                             string zodVariableName = string.Format("$ref{0}", bodyVariables.Count);
-                            bodyVariables[zodVariableName] = new ValueTuple<string, TypeDescriptor>(memberData.GetName(), item2.Item2);
+                            bodyVariables[zodVariableName] = new ValueTuple<string, TypeDescriptor>(memberData.Text, item2.Item2);
                             return zodVariableName;
                         }
 
-                        return memberData.GetName();
+                        return memberData.Text;
                     }
                 default:
                     return "unknown";
@@ -235,9 +235,9 @@ namespace App.Codegen
         /// </summary>
         private ExtensionResult BuildUnknownTypeBody(Definition definition, string reason)
         {
-            ((ITypeRegistry<Definition>)definition).Declare(delegate (RootOptions document)
+            ((ITypeRegistry<Definition>)definition).Build(delegate (RootOptions document)
             {
-                document.Write(reason, delegate (IValueWriter statements)
+                document.Configure(reason, delegate (IValueWriter statements)
                 {
                 });
             }, out ExtensionResult block);

@@ -259,7 +259,7 @@ namespace App.Codegen {
                 // A component response name is used alone without a status label, e.g.
                 // "#/components/responses/BadRequest" gives the sanitized "BadRequest".
                 var responseName = segments[3];
-                return _schemaHelper.SanitizeTypeName(responseName);
+                return _schemaHelper.ToSafeIdentifier(responseName);
             }
 
             // Handle operation responses: #/paths/{path}/{operation}/responses/{statusCode}
@@ -300,7 +300,7 @@ namespace App.Codegen {
             // Combine: pathBased + operation + statusLabel
             var schemaName = pathBased + operation + statusLabel;
 
-            return _schemaHelper.SanitizeTypeName(schemaName);
+            return _schemaHelper.ToSafeIdentifier(schemaName);
         }
 
         /// <summary>

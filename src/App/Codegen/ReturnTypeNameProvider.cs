@@ -17,46 +17,46 @@ internal class ReturnTypeNameProvider : IReturnTypeResolver
     public string GetReturnTypeName(OperationModel operation)
     {
         // A missing return type yields "void" and is never made nullable.
-        if (operation.GetReturnType() == null)
+        if (operation.GetCredentials() == null)
         {
             return "void";
         }
 
         // If explicit return type is set, return it directly
-        if (operation.GetReturnType()!.ExplicitReturnType != null)
+        if (operation.GetCredentials()!.GetTemplateType() != null)
         {
             // The placeholder text "$returnType" is emitted as is, to be filled later by the
             // template.
             string returnType = "$returnType";
-            if (operation.GetReturnType().IsNullable == true)
+            if (operation.GetCredentials().GetIsOptional() == true)
                 return returnType + " | null";
             else
                 return returnType;
         }
 
         // If return types are present from multiple content types, generate union
-        if (operation.GetReturnType().ReturnTypes != null && operation.GetReturnType().ReturnTypes!.Any())
+        if (operation.GetCredentials().Parameters != null && operation.GetCredentials().Parameters!.Any())
         {
             // Primitive, typed and additional-properties entries each get their own numbered
             // placeholder, so indexes count only those entries.
             var types = new System.Collections.Generic.List<string>();
             int returnUnionIndex = 0;
-            foreach (var returnType in operation.GetReturnType().ReturnTypes!)
+            foreach (var returnType in operation.GetCredentials().Parameters!)
             {
-                if (returnType.PrimitiveType != null)
+                if (returnType.GetSystemType() != null)
                 {
                     types.Add($"$returnUnion{returnUnionIndex}");
                     returnUnionIndex++;
                 }
-                else if (returnType.Type != null || returnType.AdditionalPropertiesType != null)
+                else if (returnType.GetInterfaceType() != null || returnType.GetTemplateType() != null)
                 {
                     types.Add($"$returnUnion{returnUnionIndex}");
                     returnUnionIndex++;
                 }
-                else if (!String.IsNullOrWhiteSpace(returnType.ReturnType))
+                else if (!String.IsNullOrWhiteSpace(returnType.GetName()))
                 {
                     // Named types with dots are flattened, e.g. "a.b_c" becomes "ABC".
-                    string second = returnType.ReturnType!;
+                    string second = returnType.GetName()!;
                     if(second.Contains('.'))
                     {
                         // convert namespace to filename, e.g. EvteNia.Http.OpenApi.Services.GeneratedReturnTypes -> EvteNiaHttpOpenApiServicesGeneratedReturnTypes
@@ -71,7 +71,7 @@ internal class ReturnTypeNameProvider : IReturnTypeResolver
             if (distinctTypes.Any())
             {
                 string returnTypeString = string.Join(" | ", distinctTypes);
-                if (operation.GetReturnType().IsNullable == true)
+                if (operation.GetCredentials().GetIsOptional() == true)
                     return returnTypeString + " | null";
                 else
                     return returnTypeString;
@@ -79,21 +79,21 @@ internal class ReturnTypeNameProvider : IReturnTypeResolver
         }
 
         // List and dictionary results also use the "$returnType" placeholder.
-        if (operation.GetReturnType().ListItemType != null || operation.GetReturnType().AdditionalPropertiesType != null)
+        if (operation.GetCredentials().GetInterfaceType() != null || operation.GetCredentials().GetSystemType() != null)
         {
-            if (operation.GetReturnType().IsNullable == true)
+            if (operation.GetCredentials().GetIsOptional() == true)
                 return "$returnType" + " | null";
             else
                 return "$returnType";
         }
 
-        string returnTypeName = operation.GetReturnType().ReturnType ?? "void";
+        string returnTypeName = operation.GetCredentials().TypeName ?? "void";
         // A literal "void" is never made nullable.
         if (returnTypeName == "void")
         {
             return returnTypeName;
         }
-        if (operation.GetReturnType().IsNullable == true)
+        if (operation.GetCredentials().GetIsOptional() == true)
             return returnTypeName + " | null";
         else
             return returnTypeName;

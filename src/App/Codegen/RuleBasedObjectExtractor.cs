@@ -18,10 +18,10 @@ internal class RuleBasedObjectExtractor : IObjectTypeExtractor
         // Rules are sorted highest Priority first, so the first match in Extract is the
         // highest-priority rule that fits. Rules with equal priority keep their input order. A
         // null rules list throws here rather than on first use.
-        this._rules = rules?.OrderByDescending(r => r.Priority).ToList() ?? throw new ArgumentNullException(nameof(rules));
+        this._rules = rules?.OrderByDescending(r => r.MaxDepth).ToList() ?? throw new ArgumentNullException(nameof(rules));
     }
 
-    public void Extract(string name, OpenApiSchema schema)
+    public void Process(string name, OpenApiSchema schema)
     {
         // Schemas with oneOf or anyOf are skipped before they are classified, so no rule ever sees
         // them.
@@ -38,7 +38,7 @@ internal class RuleBasedObjectExtractor : IObjectTypeExtractor
             return;
         }
 
-        var rule = _rules.FirstOrDefault(r => r.IsMatch(name, schema));
+        var rule = _rules.FirstOrDefault(r => r.ShouldEmitSchema(name, schema));
         // An object schema that no rule matches stops the whole run. The message lists the shape
         // counts to show why nothing matched.
         if (rule == null)
@@ -48,6 +48,6 @@ internal class RuleBasedObjectExtractor : IObjectTypeExtractor
                 $"AllOf: {schema.AllOf?.Count}, OneOf: {schema.OneOf?.Count}, AnyOf: {schema.AnyOf?.Count}");
         }
 
-        rule.Extract(name, schema);
+        rule.GenerateSchema(name, schema);
     }
 }

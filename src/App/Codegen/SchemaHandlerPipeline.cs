@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using App.Bootstrap;
 using App.OpenApi.Models;
+using SchemaContext = App.Bootstrap.SchemaContext;
 
 namespace App.Codegen;
 
@@ -21,7 +22,7 @@ internal class SchemaHandlerPipeline : IObjectTypeExtractor
         ];
         // Higher Priority runs first; OrderByDescending is stable, so equal priorities keep the
         // listed order.
-        _handlers = [.. _handlers.OrderByDescending(h => h.Priority())];
+        _handlers = [.. _handlers.OrderByDescending(h => h.Priority)];
     }
     public void Process(string originalKey, Microsoft.OpenApi.Models.OpenApiSchema schema)
     {
@@ -37,10 +38,10 @@ internal class SchemaHandlerPipeline : IObjectTypeExtractor
         }
         // If no handler marked the context resolved, its current target is registered under its
         // name and the context is then marked resolved.
-        if (!context.IsResolved())
+        if (!context.IsResolved)
         {
-            _typeRegistry.Add(context.Name(), context.Target());
-            context.IsResolved(true);
+            _typeRegistry.Add(context.Name, context.Target);
+            context.IsResolved = true;
         }
     }
 }

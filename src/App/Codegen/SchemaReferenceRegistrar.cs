@@ -50,7 +50,7 @@ namespace App.Codegen {
 
             var node = new SchemaDefinition
             {
-                SourceName = IdentifierNaming.ToIdentifier(nodeName),
+                SourceName = IdentifierNaming.ToTypeName(nodeName),
                 DisplayName = nodeName
             };
             node.SetPaging(SchemaKind.AnyOfReference);

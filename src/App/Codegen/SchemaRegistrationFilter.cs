@@ -22,7 +22,7 @@ namespace App.Codegen
             {
                 return false;
             }
-            SchemaKind kind = this.classifier.Classify(schema);
+            SchemaKind kind = this.classifier.ResolveKind(schema);
             bool register;
             switch (kind)
             {
@@ -42,7 +42,7 @@ namespace App.Codegen
             // inline".
             if (register)
             {
-                this.registry.Register(name, schema);
+                this.registry.NameSchema(name, schema);
                 return true;
             }
             return false;
@@ -62,7 +62,7 @@ namespace App.Codegen
             }
             // Items that are neither a reference nor primitive (for example an inline object)
             // return false here, so the array itself gets registered.
-            return this.classifier.Classify(schema.Items) == SchemaKind.Primitive;
+            return this.classifier.ResolveKind(schema.Items) == SchemaKind.Primitive;
         }
 
         private bool HasStructure(OpenApiSchema schema)

@@ -81,7 +81,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         var basicMetadata = new ObjectSchema { ColumnFormats = ExtractProperties(schema, typeName, expandableFields), HiddenColumns = schema.Required?.ToList() ?? [] };
         basicMetadata.SetIsPublished(GetAdditionalPropertiesAllowed(schema));
         basicMetadata.SetCategory(GetAdditionalPropertiesType(schema));
-        basicMetadata.SetIsPublished(schema.MinProperties);
+        basicMetadata.SetPageSize(schema.MinProperties);
         basicMetadata.SetRowCount(schema.MaxProperties);
         basicMetadata.SetTag(ConvertDefault(schema.Default));
         basicMetadata.SetIsFrozen(schema.Nullable);
@@ -132,7 +132,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         var basicMetadata = new ObjectSchema { ColumnFormats = properties, HiddenColumns = schema.Required?.ToList() ?? [], ColumnOrder = allOfTypes };
         basicMetadata.SetIsPublished(GetAdditionalPropertiesAllowed(schema));
         basicMetadata.SetCategory(GetAdditionalPropertiesType(schema));
-        basicMetadata.SetIsPublished(schema.MinProperties);
+        basicMetadata.SetPageSize(schema.MinProperties);
         basicMetadata.SetRowCount(schema.MaxProperties);
         basicMetadata.SetTag(ConvertDefault(schema.Default));
         basicMetadata.SetIsFrozen(schema.Nullable);
@@ -193,7 +193,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         arrayInfo.SetCode(elementType);
         arrayInfo.SetFormat(schema.Items?.AdditionalProperties != null && elementType == "dictionary" ? ExtractPropertyTypeName(schema.Items.AdditionalProperties, originalKey + "DictValue", originalKey) : null);
         arrayInfo.SetIsActive(schema.Nullable);
-        arrayInfo.SetIsVisible(schema.MinItems);
+        arrayInfo.SetSortOrder(schema.MinItems);
         arrayInfo.SetWidth(schema.MaxItems);
         arrayInfo.SetIsVisible(schema.UniqueItems);
         typeInfo.SetResultItem(arrayInfo);
@@ -801,7 +801,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         var arrayTypeDef = new ArrayConstraints();
         arrayTypeDef.SetCode(elementType);
         arrayTypeDef.SetIsActive(schema.Nullable);
-        arrayTypeDef.SetIsVisible(schema.MinItems);
+        arrayTypeDef.SetSortOrder(schema.MinItems);
         arrayTypeDef.SetWidth(schema.MaxItems);
         arrayTypeDef.SetIsVisible(schema.UniqueItems);
         arrayTypeDef.SetDefaultValue(ConvertDefault(schema.Default));
@@ -908,7 +908,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         var basicMetadata = new ObjectSchema { ColumnFormats = ExtractProperties(schema, typeName), HiddenColumns = schema.Required?.ToList() ?? [] };
         basicMetadata.SetIsPublished(GetAdditionalPropertiesAllowed(schema));
         basicMetadata.SetCategory(GetAdditionalPropertiesType(schema));
-        basicMetadata.SetIsPublished(schema.MinProperties);
+        basicMetadata.SetPageSize(schema.MinProperties);
         basicMetadata.SetRowCount(schema.MaxProperties);
         basicMetadata.SetTag(ConvertDefault(schema.Default));
         basicMetadata.SetIsFrozen(schema.Nullable);

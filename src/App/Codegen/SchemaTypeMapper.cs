@@ -9,7 +9,7 @@ namespace App.Codegen
     /// Maps schemas to script type information, caching one result per schema instance so repeated
     /// and cyclic references share the same object.
     /// </summary>
-    internal class SchemaTypeMapper : ISchemaTypeMapper
+    internal class SchemaTypeMapper : SymbolResolver
     {
         private readonly ContextStore registrationData;
         /// <summary>
@@ -29,25 +29,25 @@ namespace App.Codegen
         /// </summary>
         public IScriptWriter ResolveReference(ResponseEntry parameter)
         {
-            if (parameter?.GetSchema() == null)
+            if (parameter?.GetSchemaType() == null)
             {
                 return null;
             }
 
             // Resolved even when the original-schema branch returns, so the current schema is
             // always cached and registered.
-            IScriptWriter schemaResult = this.GetOrCreateType(parameter.GetSchema());
-            if (parameter.HasOriginalSchema() && parameter.OriginalSchema != null)
+            IScriptWriter schemaResult = this.GetOrCreateType(parameter.GetSchemaType());
+            if (parameter.GetIsDeprecated() && parameter.ItemType != null)
             {
-                IScriptWriter originalResult = this.GetOrCreateType(parameter.OriginalSchema);
+                IScriptWriter originalResult = this.GetOrCreateType(parameter.ItemType);
                 // A fresh object rather than the cached one, so copying the original schema's info
                 // never changes the result cached for the current schema.
-                IScriptWriter combinedResult = new IScriptWriter() { OriginalSchema = parameter.GetSchema() };
-                combinedResult.AddTypeInfo(originalResult.GetTypeReference());
-                combinedResult.AddTypeInfo(originalResult.GetClrType());
-                combinedResult.AddTypeInfo(originalResult.GetTsType());
-                combinedResult.AddTypeInfo(originalResult.GetZodSchema());
-                combinedResult.AddTypeInfo(originalResult.GetUnionType());
+                IScriptWriter combinedResult = new IScriptWriter() { Record = parameter.GetSchemaType() };
+                combinedResult.SetResolver(originalResult.GetResolver());
+                combinedResult.SetPayloadType(originalResult.GetPayloadType());
+                combinedResult.SetKey(originalResult.GetKey());
+                combinedResult.SetFormatter(originalResult.GetFormatter());
+                combinedResult.SetProvider(originalResult.GetProvider());
                 return combinedResult;
             }
 
@@ -79,7 +79,7 @@ namespace App.Codegen
             // A reference id registered to something other than a schema is wrapped as is and
             // cached under the referencing schema. A schema match replaces the lookup target
             // instead.
-            if (!string.IsNullOrEmpty(schema.ReferenceId) && registrationData.RegisteredSchemas.TryGetValue(schema.ReferenceId, out Builders.ITypeReference referenceType))
+            if (!string.IsNullOrEmpty(schema.ReferenceId) && registrationData.typeByName.TryGetValue(schema.ReferenceId, out Builders.ITypeReference referenceType))
             {
                 if (referenceType is SchemaDefinition actualSchema)
                 {
@@ -89,14 +89,14 @@ namespace App.Codegen
                 }
                 else
                 {
-                    IScriptWriter referenceResult = new IScriptWriter() { OriginalSchema = schema };
-                    referenceResult.AddTypeInfo(referenceType);
+                    IScriptWriter referenceResult = new IScriptWriter() { Record = schema };
+                    referenceResult.SetResolver(referenceType);
                     schemaResults[schema] = referenceResult;
                     return referenceResult;
                 }
             }
 
-            if (registrationData.TypeScriptRequestTypes.TryGetValue(schema, out IScriptWriter requestTypeResult))
+            if (registrationData.nodeCache.TryGetValue(schema, out IScriptWriter requestTypeResult))
             {
                 // Copies the shared result into the local cache so later lookups skip the shared
                 // store.
@@ -104,62 +104,62 @@ namespace App.Codegen
                 return requestTypeResult;
             }
 
-            IScriptWriter result = new IScriptWriter() { OriginalSchema = schema };
+            IScriptWriter result = new IScriptWriter() { Record = schema };
             // Stored in both places before the kind-specific work below, so a self-referencing
             // array or dictionary gets back this partly filled result instead of recursing
             // forever.
             schemaResults[schema] = result;
-            registrationData.TypeScriptRequestTypes[schema] = result;
+            registrationData.nodeCache[schema] = result;
 
-            if (schema.GetKind() == SchemaKind.Primitive)
+            if (schema.GetPaging() == SchemaKind.Primitive)
             {
-                result.AddTypeInfo(this.GetPrimitiveType(schema));
+                result.SetPayloadType(this.GetPrimitiveType(schema));
                 // GetPrimitiveType returns null for binary strings and blobs. A binary format then
                 // falls back to the TypeScript name "Blob".
-                if (result.GetClrType() == null)
+                if (result.GetPayloadType() == null)
                 {
-                    if (schema.GetFormatFacet()?.GetFormat() == "binary")
+                    if (schema.GetFilter()?.GetName() == "binary")
                     {
-                        result.AddTypeInfo("Blob");
+                        result.SetKey("Blob");
                     }
                 }
             }
-            else if (schema.GetKind() == SchemaKind.Any)
+            else if (schema.GetPaging() == SchemaKind.Any)
             {
-                result.AddTypeInfo(typeof(object));
+                result.SetPayloadType(typeof(object));
             }
-            else if (schema.GetKind() == SchemaKind.Array && schema.GetArraySchema() != null)
+            else if (schema.GetPaging() == SchemaKind.Array && schema.GetResultItem() != null)
             {
                 // An array with no items schema keeps an empty result.
-                if (schema.GetArraySchema().GetItems() != null)
+                if (schema.GetResultItem().GetOptions() != null)
                 {
-                    IScriptWriter elementResult = this.GetOrCreateType(schema.GetArraySchema().GetItems());
-                    result.AddTypeInfo(elementResult.GetTypeReference());
-                    result.AddTypeInfo(elementResult.GetClrType());
-                    result.AddTypeInfo(elementResult.GetTsType());
-                    result.AddTypeInfo(elementResult.GetZodSchema());
+                    IScriptWriter elementResult = this.GetOrCreateType(schema.GetResultItem().GetOptions());
+                    result.SetResolver(elementResult.GetResolver());
+                    result.SetPayloadType(elementResult.GetPayloadType());
+                    result.SetKey(elementResult.GetKey());
+                    result.SetFormatter(elementResult.GetFormatter());
                 }
             }
-            else if (schema.GetKind() == SchemaKind.Dictionary && schema.GetDictionarySchema()?.GetValueSchema() != null)
+            else if (schema.GetPaging() == SchemaKind.Dictionary && schema.GetSorting()?.GetSchema() != null)
             {
-                IScriptWriter valueResult = this.GetOrCreateType(schema.GetDictionarySchema().GetValueSchema());
-                result.AddTypeInfo(valueResult.GetTypeReference());
-                result.AddTypeInfo(valueResult.GetClrType());
-                result.AddTypeInfo(valueResult.GetTsType());
-                result.AddTypeInfo(valueResult.GetZodSchema());
+                IScriptWriter valueResult = this.GetOrCreateType(schema.GetSorting().GetSchema());
+                result.SetResolver(valueResult.GetResolver());
+                result.SetPayloadType(valueResult.GetPayloadType());
+                result.SetKey(valueResult.GetKey());
+                result.SetFormatter(valueResult.GetFormatter());
                 // Unlike the array branch, the value's union type is copied too.
-                result.AddTypeInfo(valueResult.GetUnionType());
+                result.SetProvider(valueResult.GetProvider());
             }
-            else if (schema.GetKind() == SchemaKind.Object)
+            else if (schema.GetPaging() == SchemaKind.Object)
             {
                 // Object schemas explicitly record null for both the CLR type and the script type
                 // name.
-                result.AddTypeInfo((Type)null);
-                result.AddTypeInfo((string)null);
+                result.SetPayloadType((Type)null);
+                result.SetKey((string)null);
             }
-            else if (schema.GetKind() == SchemaKind.Unknown)
+            else if (schema.GetPaging() == SchemaKind.Unknown)
             {
-                result.AddTypeInfo(typeof(object));
+                result.SetPayloadType(typeof(object));
             }
 
             return result;
@@ -190,12 +190,12 @@ namespace App.Codegen
                     return cachedResult;
                 }
 
-                if (registrationData.TypeScriptRequestTypes.TryGetValue(schema, out IScriptWriter requestResult))
+                if (registrationData.nodeCache.TryGetValue(schema, out IScriptWriter requestResult))
                 {
                     return requestResult;
                 }
 
-                return new IScriptWriter() { OriginalSchema = schema };
+                return new IScriptWriter() { Record = schema };
             }
 
             // The schema is resolved before its children, so a child that refers back hits the
@@ -211,7 +211,7 @@ namespace App.Codegen
         /// </summary>
         public Type GetPrimitiveType(SchemaDefinition schema)
         {
-            if (schema.GetKind() != SchemaKind.Primitive)
+            if (schema.GetPaging() != SchemaKind.Primitive)
             {
                 return null;
             }
@@ -220,7 +220,7 @@ namespace App.Codegen
             switch (lowerCasedPrimitiveType)
             {
                 case "string":
-                    string format = schema.GetFormatFacet()?.GetFormat();
+                    string format = schema.GetFilter()?.GetName();
                     // Null for binary means "no CLR type", which tells GetOrCreateType to use
                     // Blob.
                     return format switch
@@ -232,7 +232,7 @@ namespace App.Codegen
                 case "blob":
                     return null;
                 case "number":
-                    string numberFormat = schema.GetFormatFacet()?.GetFormat();
+                    string numberFormat = schema.GetFilter()?.GetName();
                     // A "number" with an integer format maps to int or long. Any other or missing
                     // format defaults to double.
                     return numberFormat switch
@@ -244,7 +244,7 @@ namespace App.Codegen
                         _ => typeof(double),
                     };
                 case "integer":
-                    string integerFormat = schema.GetFormatFacet()?.GetFormat();
+                    string integerFormat = schema.GetFilter()?.GetName();
                     return integerFormat switch
                     {
                         "int32" => typeof(int),
@@ -266,35 +266,35 @@ namespace App.Codegen
         /// </summary>
         private void ResolveDependencies(SchemaDefinition schema, HashSet<SchemaDefinition> visitedSchemas)
         {
-            if (schema.GetArraySchema()?.GetItems() != null)
+            if (schema.GetResultItem()?.GetOptions() != null)
             {
-                this.ResolveWithDependencies(schema.GetArraySchema().GetItems(), visitedSchemas);
+                this.ResolveWithDependencies(schema.GetResultItem().GetOptions(), visitedSchemas);
             }
 
-            if (schema.GetObjectSchema()?.Properties != null)
+            if (schema.GetReport()?.Properties != null)
             {
-                foreach (PropertyDefinition property in schema.GetObjectSchema().Properties.Values)
+                foreach (PropertyDefinition property in schema.GetReport().Properties.Values)
                 {
-                    if (property.GetSchema() != null)
+                    if (property.GetPrimary() != null)
                     {
-                        this.ResolveWithDependencies(property.GetSchema(), visitedSchemas);
+                        this.ResolveWithDependencies(property.GetPrimary(), visitedSchemas);
                     }
 
-                    if (property.GetItemsSchema() != null)
+                    if (property.GetSecondary() != null)
                     {
-                        this.ResolveWithDependencies(property.GetItemsSchema(), visitedSchemas);
+                        this.ResolveWithDependencies(property.GetSecondary(), visitedSchemas);
                     }
 
-                    if (property.GetAdditionalPropertiesSchema() != null)
+                    if (property.GetTertiary() != null)
                     {
-                        this.ResolveWithDependencies(property.GetAdditionalPropertiesSchema(), visitedSchemas);
+                        this.ResolveWithDependencies(property.GetTertiary(), visitedSchemas);
                     }
                 }
             }
 
-            if (schema.GetComposition()?.GetSchemas() != null)
+            if (schema.GetPageInfo()?.GetMetadataList() != null)
             {
-                foreach (SchemaDefinition value in schema.GetComposition().GetSchemas())
+                foreach (SchemaDefinition value in schema.GetPageInfo().GetMetadataList())
                 {
                     if (value is not null)
                     {
@@ -303,14 +303,14 @@ namespace App.Codegen
                 }
             }
 
-            if (schema.GetTupleSchema()?.GetItemSchema() != null)
+            if (schema.GetSorting()?.GetItemSchema() != null)
             {
-                this.ResolveWithDependencies(schema.GetTupleSchema().GetItemSchema(), visitedSchemas);
+                this.ResolveWithDependencies(schema.GetSorting().GetItemSchema(), visitedSchemas);
             }
 
-            if (schema.GetDictionarySchema()?.GetValueSchema() != null)
+            if (schema.GetSorting()?.GetSchema() != null)
             {
-                this.ResolveWithDependencies(schema.GetDictionarySchema().GetValueSchema(), visitedSchemas);
+                this.ResolveWithDependencies(schema.GetSorting().GetSchema(), visitedSchemas);
             }
         }
     }

@@ -124,11 +124,11 @@ namespace App.Codegen
                                 // doubles as an existence check and keeps the first registration.
                                 try
                                 {
-                                    TypeRegistry.Lookup(nestedName);
+                                    TypeRegistry.Get(nestedName);
                                 }
                                 catch (KeyNotFoundException)
                                 {
-                                    TypeRegistry.Register(nestedName, nestedDefinition, propertySchema.Items);
+                                    TypeRegistry.AddWithSource(nestedName, nestedDefinition, propertySchema.Items);
                                 }
                                 definition.ArrayElementTypeName = nestedName;
                             }
@@ -322,7 +322,7 @@ namespace App.Codegen
             {
                 // Prefers the full reference string; the helper only builds one when no such
                 // string is available.
-                return schema.Reference.ReferenceV3 ?? SchemaUtility.GetReferenceName(schema.Reference.Type, schema.Reference.Id);
+                return schema.Reference.ReferenceV3 ?? SchemaUtility.BuildReference(schema.Reference.Type, schema.Reference.Id);
             }
             if (schema.OneOf?.Count > 0 || schema.AnyOf?.Count > 0)
             {
@@ -334,9 +334,9 @@ namespace App.Codegen
                 if (schema.AllOf.Count == 1 && schema.AllOf[0].Reference != null)
                 {
                     return schema.AllOf[0].Reference.ReferenceV3
-                    ?? SchemaUtility.GetReferenceName(schema.AllOf[0].Reference.Type, schema.AllOf[0].Reference.Id);
+                    ?? SchemaUtility.BuildReference(schema.AllOf[0].Reference.Type, schema.AllOf[0].Reference.Id);
                 }
-                var kind = TypeKindDetermination.DetermineKind(schema);
+                var kind = TypeKindDetermination.ResolveKind(schema);
                 if (kind == SchemaKind.Union)
                 {
                     return ResolveUnionType(schema, propertyName, parentTypeName);
@@ -378,7 +378,7 @@ namespace App.Codegen
                     + "_ArrayType";
                 try
                 {
-                    TypeRegistry.Lookup(arrayName);
+                    TypeRegistry.Get(arrayName);
                     return arrayName;
                 }
                 catch (KeyNotFoundException)
@@ -386,7 +386,7 @@ namespace App.Codegen
                     var arrayDefinition = BuildArrayDefinition(
                         arrayName,
                         schema);
-                    TypeRegistry.Register(arrayName, arrayDefinition, schema);
+                    TypeRegistry.AddWithSource(arrayName, arrayDefinition, schema);
                     return arrayName;
                 }
             }
@@ -477,13 +477,13 @@ namespace App.Codegen
                 if (referenced != null && hasEmptyObject)
                 {
                     return referenced.Reference.ReferenceV3
-                        ?? SchemaUtility.GetReferenceName(referenced.Reference.Type, referenced.Reference.Id);
+                        ?? SchemaUtility.BuildReference(referenced.Reference.Type, referenced.Reference.Id);
                 }
             }
             string unionName = GenerateUnionName(schema, propertyContext, parentTypeName);
             try
             {
-                TypeRegistry.Lookup(unionName);
+                TypeRegistry.Get(unionName);
                 return unionName;
             }
             catch (KeyNotFoundException) { }
@@ -515,7 +515,7 @@ namespace App.Codegen
 		Union = union,
 		OwnerScriptName = parentTypeName
 	    };
-            TypeRegistry.Register(unionName, definition, schema);
+            TypeRegistry.AddWithSource(unionName, definition, schema);
             return unionName;
         }
 
@@ -683,7 +683,7 @@ namespace App.Codegen
                 TypeKind = SchemaKind.Array,
                 Array = constraints
             };
-            TypeRegistry.Register(arrayName, definition, schema);
+            TypeRegistry.AddWithSource(arrayName, definition, schema);
         }
 
         /// <summary>
@@ -737,7 +737,7 @@ namespace App.Codegen
             // object is reached again.
             try
             {
-                TypeRegistry.Lookup(objectName);
+                TypeRegistry.Get(objectName);
                 return;
             }
             catch (KeyNotFoundException) { }
@@ -761,7 +761,7 @@ namespace App.Codegen
                 TypeKind = SchemaKind.Object,
                 Object = objectSchema
             };
-            TypeRegistry.Register(objectName, definition, schema);
+            TypeRegistry.AddWithSource(objectName, definition, schema);
         }
 
         /// <summary>
@@ -817,11 +817,11 @@ namespace App.Codegen
                 schema.Items);
                 try
                 {
-                    TypeRegistry.Lookup(innerName);
+                    TypeRegistry.Get(innerName);
                 }
                 catch (KeyNotFoundException)
                 {
-                    TypeRegistry.Register(innerName, innerDefinition, schema.Items);
+                    TypeRegistry.AddWithSource(innerName, innerDefinition, schema.Items);
                 }
                 type = innerName;
             }

@@ -33,7 +33,7 @@ namespace App.Codegen
                 throw new System.ArgumentNullException("enumType");
             }
 
-            ((GenericHost<Definition>)definition).Configure(valueType, (EnumBuilder enumBuilder) => builder?.Invoke(enumBuilder), out enumDeclaration);
+            ((GenericHost<Definition>)definition).AddEnum(valueType, (EnumBuilder enumBuilder) => builder?.Invoke(enumBuilder), out enumDeclaration);
         }
 
         public void AddClassType(Definition definition, System.Type valueType, AngularOptions? options, System.Action<ClassBuilder> builder, out ClassDefinitionResult classDeclaration)
@@ -68,12 +68,12 @@ namespace App.Codegen
             if (!string.IsNullOrEmpty(path))
             {
                 TypeDescriptor? result = null;
-                ((IFileBuilder<Definition>)definition).Configure(path, (Definition doc) => ((IFileBuilder<Definition>)doc).Configure(fileName, builder, out result));
+                ((IFileBuilder<Definition>)definition).AddCustomFile(path, (Definition doc) => ((IFileBuilder<Definition>)doc).AddCustomFile(fileName, builder, out result));
                 fileDeclaration = result!;
                 return;
             }
 
-            ((IFileBuilder<Definition>)definition).Configure(fileName, builder, out fileDeclaration);
+            ((IFileBuilder<Definition>)definition).AddCustomFile(fileName, builder, out fileDeclaration);
         }
 
         private string? ResolveFilePath(string typeName, bool includeExtension, AngularOptions? options)

@@ -13,21 +13,21 @@ namespace App.Codegen
     /// Builds service class names, service file names and unique, identifier-safe method names from
     /// operation ids and tags.
     /// </summary>
-    internal class ServiceMethodNamer : IServiceMethodNamer
+    internal class ServiceMethodNamer : INameGenerator
     {
         /// <summary>
         /// Returns a method name not yet in usedNames and adds it there, so one usedNames set must
         /// be shared by all operations of a service.
         /// </summary>
-        public string ResolveUniqueName(OperationModel operation, HashSet<string> usedNames, string serviceName,
+        public string GenerateUniqueName(OperationModel operation, HashSet<string> usedNames, string serviceName,
             IEnumerable<OperationModel> serviceOperations, AngularOptions options)
         {
-            string defaultName = BuildMethodName(operation, serviceName, options);
+            string defaultName = GenerateNameForNode(operation, serviceName, options);
             
             if (options.MethodNameResolver != null)
             {
                 OperationInfoAdapter operationInfo = new OperationInfoAdapter(operation);
-                ServiceInfoAdapter serviceInfo = new ServiceInfoAdapter(serviceName);
+                HttpClientClass serviceInfo = new HttpClientClass(serviceName);
                 List<OperationInfoAdapter> siblings = serviceOperations.Select(op => new OperationInfoAdapter(op)).ToList();
                 MethodNameContext context = new MethodNameContext(operationInfo, serviceInfo, siblings, defaultName);
                 // The resolver sees the computed default name; a null, empty or whitespace result
@@ -44,9 +44,9 @@ namespace App.Codegen
             return EnsureUnique(defaultName, usedNames);
         }
         
-        public string BuildMethodName(OperationModel operation, string serviceName, AngularOptions options)
+        public string GenerateNameForNode(OperationModel operation, string serviceName, AngularOptions options)
         {
-            string actionName = BuildActionName(operation.GetOperationId(), serviceName, options);
+            string actionName = GenerateNameForText(operation.GetBaseUrl(), serviceName, options);
             string camelName = ToCamelCase(actionName);
             return SanitizeIdentifier(camelName);
         }
@@ -56,7 +56,7 @@ namespace App.Codegen
         /// first one matching the service. For example "UserService.Get_ById" with service
         /// "UserService" gives "GetById".
         /// </summary>
-        public string BuildActionName(string operationId, string serviceName, AngularOptions options)
+        public string GenerateNameForText(string operationId, string serviceName, AngularOptions options)
         {
             if (string.IsNullOrEmpty(operationId))
                 return "execute";
@@ -132,7 +132,7 @@ namespace App.Codegen
             return result;
         }
         
-        public string ToServiceName(string tag, AngularOptions options)
+        public string GenerateName(string tag, AngularOptions options)
         {
             string name = tag;
             // "Users (Admin)" becomes "Users -Admin", and "Users ()" becomes "Users ". A
@@ -177,9 +177,9 @@ namespace App.Codegen
         
         /// <summary>
         /// Gives the file base name, such as "user-admin.service". The tag is handled for
-        /// parentheses the same way ToServiceName handles it.
+        /// parentheses the same way GenerateName handles it.
         /// </summary>
-        public string ToQualifiedName(string tag, AngularOptions options)
+        public string BuildName(string tag, AngularOptions options)
         {
             string name = tag;
             if (name.Contains('(') && name.Contains(')'))
@@ -207,7 +207,7 @@ namespace App.Codegen
             
             string kebabName = KebabCaseHelper.ToKebabCase(name);
             // With options missing or GetServiceSuffix returning null, "service" is used.
-            string suffix = options?.GetServiceSuffix() ?? "service";
+            string suffix = options?.ClientSuffix ?? "service";
             return kebabName + "." + suffix;
         }
         

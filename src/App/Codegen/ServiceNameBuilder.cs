@@ -7,7 +7,7 @@ namespace App.Codegen;
 
 internal class ServiceNameBuilder : IServiceNaming
 {
-    public string BuildServiceName(string serviceTag, AngularOptions config)
+    public string ProvideName(string serviceTag, AngularOptions config)
     {
         if (string.IsNullOrWhiteSpace(serviceTag))
             throw new System.ArgumentException("Service tag cannot be null or empty", "serviceTag");
@@ -16,7 +16,7 @@ internal class ServiceNameBuilder : IServiceNaming
         return EnsureServiceSuffix(className);
     }
 
-    public string BuildServiceFileName(string serviceTag, AngularOptions config)
+    public string ProvideAlias(string serviceTag, AngularOptions config)
     {
         if (string.IsNullOrWhiteSpace(serviceTag))
             throw new System.ArgumentException("Service tag cannot be null or empty", "serviceTag");
@@ -25,17 +25,17 @@ internal class ServiceNameBuilder : IServiceNaming
         return EnsureServiceFileExtension(kebabCase);
     }
 
-    public string GetOperationName(OperationModel operation, AngularOptions config)
+    public string ProvideNameForType(OperationModel operation, AngularOptions config)
     {
         if (operation == null)
             throw new System.ArgumentNullException("operation");
-        if (string.IsNullOrWhiteSpace(operation.Id))
+        if (string.IsNullOrWhiteSpace(operation.GetBaseUrl()))
             return GetFallbackMethodName(operation);
-        // Any non-null KeepOperationIds value keeps the raw id. This check only tests for null and
+        // Any non-null BaseUrlVariable value keeps the raw id. This check only tests for null and
         // never reads the value itself.
-        if (config?.KeepOperationIds != null)
-            return operation.Id;
-        var methodName = ToCamelCase(operation.Id);
+        if (config?.BaseUrlVariable() != null)
+            return operation.GetBaseUrl();
+        var methodName = ToCamelCase(operation.GetBaseUrl());
         // Method names that would start with a digit get a leading underscore. "2faVerify" becomes
         // "_2faVerify".
         if (!string.IsNullOrEmpty(methodName) && char.IsDigit(methodName[0]))
@@ -43,7 +43,7 @@ internal class ServiceNameBuilder : IServiceNaming
         return methodName;
     }
 
-    public ServiceDescription BuildServiceModel(IEnumerable<OperationModel> operations)
+    public ServiceDescription ProvideNameForTypes(IEnumerable<OperationModel> operations)
     {
         if (operations == null)
             throw new System.ArgumentNullException("operations");
@@ -51,27 +51,27 @@ internal class ServiceNameBuilder : IServiceNaming
         // An empty sequence gives a placeholder description with a zero operation count instead of
         // failing on First().
         if (System.Linq.Enumerable.Any(operationList) == false)
-            return new ServiceDescription
-            {
-                Name = "Empty",
-                Description = "Service with no operations"
-            };
+        {
+            var empty = new ServiceDescription();
+            empty.SetRootNamespace("Empty");
+            empty.SetOutputFolder("Service with no operations");
+            return empty;
+        }
         // The service is named after the first operation's tag only. Any other tags appear only in
         // Tags.
-        var firstTag = System.Linq.Enumerable.First(operationList).Tag ?? "Unknown";
-        return new ServiceDescription
-        {
-            Name = firstTag,
-            Description = GenerateSampleDescription(operationList),
-            OperationCount = operationList.Count,
-            HasUnionTypes = RequiresTypeScriptFile(operationList),
-            RequiresHttpOptions = NeedsHttpOptions(operationList),
-            Tags = CollectTags(operationList),
-            RequiresAuthentication = NeedsAuthentication(operationList),
-            HttpMethods = CollectHttpMethods(operationList),
-            HasFileUploads = AnyFileUploads(operationList),
-            HasRequestBodyUnions = AnyRequestBodyUnions(operationList)
-        };
+        var firstTag = System.Linq.Enumerable.First(operationList).GetUserAgent() ?? "Unknown";
+        var description = new ServiceDescription();
+        description.SetRootNamespace(firstTag);
+        description.SetOutputFolder(GenerateSampleDescription(operationList));
+        description.SetIndentSize(operationList.Count);
+        description.SetEmitComments(RequiresTypeScriptFile(operationList));
+        description.SetSortMembers(NeedsHttpOptions(operationList));
+        description.SetExcludedNames(CollectTags(operationList));
+        description.SetUseStrictMode(NeedsAuthentication(operationList));
+        description.SetIncludedNames(CollectHttpMethods(operationList));
+        description.SetExportDefault(AnyFileUploads(operationList));
+        description.SetEmitDeclarations(AnyRequestBodyUnions(operationList));
+        return description;
     }
 
     private string CleanServiceTag(string serviceTag)
@@ -173,8 +173,8 @@ internal class ServiceNameBuilder : IServiceNaming
     /// </summary>
     private string GetFallbackMethodName(OperationModel operation)
     {
-        var method = operation.Method?.ToLowerInvariant() ?? "request";
-        var pathParts = operation.Path?.Split(new[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries) ?? new string[0];
+        var method = operation.GetHttpMethod()?.ToLowerInvariant() ?? "request";
+        var pathParts = operation.GetAccept()?.Split(new[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries) ?? new string[0];
         if (pathParts.Length > 0)
         {
             var lastPart = System.Linq.Enumerable.Last(pathParts).Replace("{", "").Replace("}", "");
@@ -187,8 +187,8 @@ internal class ServiceNameBuilder : IServiceNaming
     private string GenerateSampleDescription(List<OperationModel> operations)
     {
         var uniqueMethods = System.Linq.Enumerable.Count(
-            System.Linq.Enumerable.Distinct(System.Linq.Enumerable.Select(operations, op => op.Method)));
-        var firstTag = System.Linq.Enumerable.First(operations).Tag ?? "Unknown";
+            System.Linq.Enumerable.Distinct(System.Linq.Enumerable.Select(operations, op => op.GetHttpMethod())));
+        var firstTag = System.Linq.Enumerable.First(operations).GetUserAgent() ?? "Unknown";
         return string.Format("Service for {0} operations with {1} methods using {2} HTTP verbs", firstTag, operations.Count,
             uniqueMethods);
     }
@@ -200,20 +200,20 @@ internal class ServiceNameBuilder : IServiceNaming
 
     private bool HasUnionTypes(OperationModel operation)
     {
-        if (System.Linq.Enumerable.Any(operation.Parameters, param => HasUnionTypeInParameter(param)))
+        if (System.Linq.Enumerable.Any(operation.GetHeaders(), param => HasUnionTypeInParameter(param)))
             return true;
-        if (HasUnionTypeInResponse(operation.Response))
+        if (HasUnionTypeInResponse(operation.GetCredentials()))
             return true;
-        if (operation.RequestBody != null && HasUnionTypeInRequestBody(operation.RequestBody))
+        if (operation.Body != null && HasUnionTypeInRequestBody(operation.Body))
             return true;
         return false;
     }
 
     private bool HasUnionTypeInParameter(ParameterModel param)
     {
-        if (param.TypeReference == null)
+        if (param.GetValueType() == null)
             return false;
-        var typeString = param.TypeReference.Resolve().GetDisplayName();
+        var typeString = param.GetValueType().Name;
         return typeString.Contains(" | ");
     }
 
@@ -225,18 +225,18 @@ internal class ServiceNameBuilder : IServiceNaming
     {
         if (string.IsNullOrEmpty(response.TypeName))
             return false;
-        if (response.Model != null)
+        if (response.GetInterfaceType() != null)
             return false;
-        if (response.ClrType != null)
+        if (response.GetSystemType() != null)
             return false;
         return response.TypeName.Contains(" | ");
     }
 
     private bool HasUnionTypeInRequestBody(PropertyModel requestBody)
     {
-        if (string.IsNullOrEmpty(requestBody.TypeName))
+        if (string.IsNullOrEmpty(requestBody.Content))
             return false;
-        return requestBody.TypeName.Contains(" | ");
+        return requestBody.Content.Contains(" | ");
     }
 
     private bool NeedsHttpOptions(List<OperationModel> operations)
@@ -249,21 +249,21 @@ internal class ServiceNameBuilder : IServiceNaming
             return true;
         // This compares against exact uppercase "GET", so a lowercase "get" also counts as needing
         // options.
-        if (System.Linq.Enumerable.Any(operations, op => op.Method != "GET"))
+        if (System.Linq.Enumerable.Any(operations, op => op.GetHttpMethod() != "GET"))
             return true;
         return false;
     }
 
     private bool HasHeaderParameters(OperationModel operation)
     {
-        return System.Linq.Enumerable.Any(operation.Parameters, param => param.Location == ParameterLocation.Header);
+        return System.Linq.Enumerable.Any(operation.GetHeaders(), param => param.GetValidator() == ParameterLocation.Header);
     }
 
     private string[] CollectTags(List<OperationModel> operations)
     {
         return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Distinct(System.Linq.Enumerable.Select(
-            System.Linq.Enumerable.Where(operations, op => !string.IsNullOrEmpty(op.Tag)),
-            op => op.Tag)));
+            System.Linq.Enumerable.Where(operations, op => !string.IsNullOrEmpty(op.GetUserAgent())),
+            op => op.GetUserAgent())));
     }
 
     private bool NeedsAuthentication(List<OperationModel> operations)
@@ -274,8 +274,8 @@ internal class ServiceNameBuilder : IServiceNaming
     private string[] CollectHttpMethods(List<OperationModel> operations)
     {
         return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Distinct(System.Linq.Enumerable.Select(
-            System.Linq.Enumerable.Where(operations, op => !string.IsNullOrEmpty(op.Method)),
-            op => op.Method.ToUpperInvariant())));
+            System.Linq.Enumerable.Where(operations, op => !string.IsNullOrEmpty(op.GetHttpMethod())),
+            op => op.GetHttpMethod().ToUpperInvariant())));
     }
 
     private bool AnyFileUploads(List<OperationModel> operations)
@@ -290,29 +290,29 @@ internal class ServiceNameBuilder : IServiceNaming
 
     private bool HasAuthParameters(OperationModel operation)
     {
-        return System.Linq.Enumerable.Any(operation.Parameters, param => HasAuthParameter(param));
+        return System.Linq.Enumerable.Any(operation.GetHeaders(), param => HasAuthParameter(param));
     }
 
     private bool HasAuthParameter(ParameterModel param)
     {
         // Any header whose name contains "auth" matches, which already covers the "authorization"
         // test. Names like "x-token-id" match as well.
-        return param.Location == ParameterLocation.Header &&
-               (param.Name.IndexOf("authorization", System.StringComparison.OrdinalIgnoreCase) >= 0 ||
-                param.Name.IndexOf("auth", System.StringComparison.OrdinalIgnoreCase) >= 0 ||
-                param.Name.IndexOf("token", System.StringComparison.OrdinalIgnoreCase) >= 0);
+        return param.GetValidator() == ParameterLocation.Header &&
+               (param.Label.IndexOf("authorization", System.StringComparison.OrdinalIgnoreCase) >= 0 ||
+                param.Label.IndexOf("auth", System.StringComparison.OrdinalIgnoreCase) >= 0 ||
+                param.Label.IndexOf("token", System.StringComparison.OrdinalIgnoreCase) >= 0);
     }
 
     private bool HasFileParameters(OperationModel operation)
     {
-        return System.Linq.Enumerable.Any(operation.Parameters, param => HasFileProperty(param));
+        return System.Linq.Enumerable.Any(operation.GetHeaders(), param => HasFileProperty(param));
     }
 
     private bool HasFileProperty(ParameterModel param)
     {
-        if (param.TypeReference == null)
+        if (param.GetValueType() == null)
             return false;
-        var type = param.TypeReference.Resolve().GetDisplayName();
+        var type = param.GetValueType().Name;
         // This is a substring test on the display name, so any type name containing "File" or
         // "Blob" counts as an upload.
         return type.IndexOf("File", System.StringComparison.OrdinalIgnoreCase) >= 0 ||
@@ -324,7 +324,7 @@ internal class ServiceNameBuilder : IServiceNaming
     /// </summary>
     private bool HasRequestBodyUnion(OperationModel operation)
     {
-        return operation.RequestBody != null &&
-               !string.IsNullOrEmpty(operation.RequestBody.TypeName);
+        return operation.Body != null &&
+               !string.IsNullOrEmpty(operation.Body.Content);
     }
 }

@@ -11,6 +11,6 @@ using Abstractions;
 /// </summary>
 interface TemplateBase : ITemplateAware
 {
-    bool IsIncluded(OperationModel operation);
-    bool IsExcluded(OperationModel operation);
+    bool HasDirectReference(OperationModel operation);
+    bool HasUnionReference(OperationModel operation);
 }

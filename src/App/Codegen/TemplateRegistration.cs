@@ -24,7 +24,7 @@ namespace App.Codegen
     }
     public void Configure(Abstractions.OperationModel operation,Builders.IValueWriter writer)
     {
-      _templateReferenceService.Configure(operation,writer);
+      _templateReferenceService.NameOperationTypes(operation,writer);
     }
     /// <summary>
     /// This always returns true, so every operation is accepted. IsApplicable below behaves the

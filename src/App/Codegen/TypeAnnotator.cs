@@ -29,7 +29,7 @@ internal class TypeAnnotator : ITemplateReferenceService
         }
 
         // Only parameters whose schema reference holds a $ placeholder get a type name
-        var typeName = parameter.GetValueType().GetSchemaReference().String();
+        var typeName = parameter.GetValueType().Name;
         // References without "$" get null, which callers store through SetFormat.
         if (!typeName.Contains("$"))
         {
@@ -108,9 +108,9 @@ internal class TypeAnnotator : ITemplateReferenceService
             return;
         }
 
-        if (parameter.GetValueType().GetSchemaReference().String().Contains("$"))
+        if (parameter.GetValueType().Name.Contains("$"))
         {
-            writer.Bind(parameter.GetFormat(), parameter.GetValueType());
+            writer.AddPlaceholder(parameter.GetFormat(), parameter.GetValueType());
         }
     }
 
@@ -128,13 +128,13 @@ internal class TypeAnnotator : ITemplateReferenceService
         // The interface type takes precedence over the system type when both are present.
         if (returnType.GetInterfaceType() != null)
         {
-            writer.Bind(typeName, returnType.GetInterfaceType());
+            writer.AddPlaceholder(typeName, returnType.GetInterfaceType());
             return;
         }
 
         if (returnType.GetSystemType() != null)
         {
-            writer.Bind(typeName, returnType.GetSystemType());
+            writer.AddPlaceholder(typeName, returnType.GetSystemType());
         }
     }
 }

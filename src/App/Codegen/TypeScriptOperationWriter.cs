@@ -33,15 +33,15 @@ namespace App.Codegen
             if (options == null) throw new ArgumentNullException(nameof(options));
 
             var body = new StringBuilder();
-            var urlTemplate = this.urlTemplateGenerator.Generate(operation, options, parameters);
+            var urlTemplate = this.urlTemplateGenerator.RewriteTemplate(operation, options, parameters);
             // Only the first parameter located in the body is sent; any later ones are ignored.
             var bodyParam = operation.GetHeaders()?.Any(p => p.GetValidator() == ParameterLocation.Body) == true
                 ? operation.GetHeaders().First(p => p.GetValidator() == ParameterLocation.Body)
                 : null;
 
-            var returnType = this.returnTypeGenerator.Generate(operation);
+            var returnType = this.returnTypeGenerator.GetReturnTypeName(operation);
             bool isVoidReturn = returnType == "void";
-            bool isFileDownload = operation.GetCredentials()?.IsFileResponse() == true;
+            bool isFileDownload = operation.GetCredentials()?.GetIsNullableRef() == true;
 
             // Void takes precedence over a file response, so a void file operation still uses
             // apiCallVoid.

@@ -39,8 +39,8 @@ namespace App.Codegen
 
             if (!string.IsNullOrEmpty(schema.TypeName))
             {
-                string resolvedReferenceId = symbolNamingStrategy.CreateSymbolIdentifier(schema.TypeName);
-                string resolvedSymbolName = symbolNamingStrategy.GetSymbolName(resolvedReferenceId);
+                string resolvedReferenceId = symbolNamingStrategy.GetSafeIdentifier(schema.TypeName);
+                string resolvedSymbolName = symbolNamingStrategy.GetTypeName(resolvedReferenceId);
                 // The subtype suffix is removed before "Union" is appended, so "PetOneOf" becomes
                 // "PetUnion", not "PetOneOfUnion".
                 resolvedSymbolName = this.StripSubtypeSuffix(resolvedSymbolName);
@@ -52,11 +52,11 @@ namespace App.Codegen
                 return resolvedSymbolName;
             }
 
-            if (schema.GetComposition()?.GetMembers()?.Any() == true)
+            if (schema.GetPageInfo()?.GetEntries()?.Any() == true)
             {
                 // Members without a reference id are skipped. If every member lacks one, the
                 // result is just "Union".
-                IEnumerable<string> elements = schema.GetComposition().GetMembers().Where(item => !string.IsNullOrEmpty(item.GetReferenceId())).Take(3).Select(this.GetProperName);
+                IEnumerable<string> elements = schema.GetPageInfo().GetEntries().Where(item => !string.IsNullOrEmpty(item.GetValue())).Take(3).Select(this.GetProperName);
                 string result = (string.Join("Or", elements) + unionTypeSuffix);
                 cachedResults[schema] = result;
                 return result;
@@ -78,8 +78,8 @@ namespace App.Codegen
                 return null;
             }
 
-            string resolvedReferenceId = symbolNamingStrategy.CreateSymbolIdentifier(schema.TypeName);
-            string resolvedSymbolName = symbolNamingStrategy.GetSymbolName(resolvedReferenceId);
+            string resolvedReferenceId = symbolNamingStrategy.GetSafeIdentifier(schema.TypeName);
+            string resolvedSymbolName = symbolNamingStrategy.GetTypeName(resolvedReferenceId);
             resolvedSymbolName = this.StripSubtypeSuffix(resolvedSymbolName);
             if (!resolvedSymbolName.EndsWith(unionTypeSuffix))
             {
@@ -96,8 +96,8 @@ namespace App.Codegen
                 return null;
             }
 
-            string resolvedReferenceId = symbolNamingStrategy.CreateSymbolIdentifier(schemaReferenceId);
-            string resolvedSymbolName = symbolNamingStrategy.GetSymbolName(resolvedReferenceId);
+            string resolvedReferenceId = symbolNamingStrategy.GetSafeIdentifier(schemaReferenceId);
+            string resolvedSymbolName = symbolNamingStrategy.GetTypeName(resolvedReferenceId);
             resolvedSymbolName = this.StripSubtypeSuffix(resolvedSymbolName);
             if (!resolvedSymbolName.EndsWith(unionTypeSuffix))
             {
@@ -151,7 +151,7 @@ namespace App.Codegen
 
         private string GetProperName(CompositeMemberInfo member)
         {
-            return symbolNamingStrategy.GetSymbolName(member.GetReferenceId());
+            return symbolNamingStrategy.GetTypeName(member.GetValue());
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Linq;
 using Microsoft.OpenApi.Models;
 using App.Bootstrap;
 using App.OpenApi.Models;
+using SchemaContext = App.Bootstrap.SchemaContext;
 
 namespace App.Codegen
 {

@@ -24,7 +24,7 @@ namespace App.CodegenRules
         {
             var schemaRef = BuildSchemaRef(identifier, schema);
             var expandableFields = GetExpandableFields(schema);
-            var properties = ResolvePropertyType(schema, schemaRef, expandableFields);
+            var properties = BuildProperties(schema, schemaRef, expandableFields);
             var baseTypes = new List<string>();
             // Seeded from the outer schema so its own required names survive; the set drops
             // duplicates repeated across parts.
@@ -37,12 +37,12 @@ namespace App.CodegenRules
                     // type list instead.
                     if (part.Reference != null)
                     {
-                        var baseType = part.Reference.ReferenceV3 ?? SchemaUtility.FormatReference(part.Reference.Type, part.Reference.Id);
+                        var baseType = part.Reference.ReferenceV3 ?? SchemaUtility.BuildReference(part.Reference.Type, part.Reference.Id);
                         baseTypes.Add(baseType);
                     }
                     else if (part.Properties != null)
                     {
-                        foreach (var kvp in ResolvePropertyType(part, schemaRef, expandableFields))
+                        foreach (var kvp in BuildProperties(part, schemaRef, expandableFields))
                         {
                             // The first definition of a property name wins; a later part can only
                             // raise it to required, never lower it or replace its type.
@@ -52,9 +52,9 @@ namespace App.CodegenRules
                                 continue;
                             }
 
-                            if (kvp.Value.IsRequired())
+                            if (kvp.Value.IsRequired)
                             {
-                                properties[kvp.Key].SetRequired(true);
+                                properties[kvp.Key].SetIsActive(true);
                             }
                         }
 
@@ -76,23 +76,23 @@ namespace App.CodegenRules
                 Properties = properties,
                 Required = currentRequired.ToList()
             };
-            objectSchema.IncludeMetadata(IsDictionaryAllowed(schema));
-            objectSchema.IncludeMetadata(GetAdditionalPropertiesType(schema));
-            objectSchema.IncludeMetadata(schema.MinProperties);
-            objectSchema.IncludeMaxProperties(schema.MaxProperties);
-            objectSchema.IncludeMetadata(ToAnyValue(schema.Default));
-            objectSchema.IncludeMetadata(schema.Nullable);
-            objectSchema.IncludeMetadata(BuildDiscriminator(schema));
+            objectSchema.SetIsPublished(IsDictionaryAllowed(schema));
+            objectSchema.SetCategory(GetAdditionalPropertiesType(schema));
+            objectSchema.SetPageSize(schema.MinProperties);
+            objectSchema.SetRowCount(schema.MaxProperties);
+            objectSchema.SetTag(ToAnyValue(schema.Default));
+            objectSchema.SetIsFrozen(schema.Nullable);
+            objectSchema.SetThreshold(BuildDiscriminator(schema));
             // Base types are in allOf order, so reordering allOf changes their order in the
             // generated type.
-            objectSchema.BaseTypes = baseTypes;
+            objectSchema.AllOf = baseTypes;
             var entry = objectSchema;
             var definition = new SchemaDefinition { SchemaRef = schemaRef, Name = identifier };
-            definition.Apply(SchemaKind.Object);
-            definition.Apply(entry);
+            definition.SetPaging(SchemaKind.Object);
+            definition.SetReport(entry);
             // Registered under the schema's own identifier with the object kind, whatever kind the
             // referenced parts have.
-            TypeRegistry.Register(identifier, definition, schema);
+            TypeRegistry.AddWithSource(identifier, definition, schema);
         }
     }
 }

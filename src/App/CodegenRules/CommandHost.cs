@@ -18,18 +18,18 @@ namespace App.CodegenRules {
         public void RunWithTimeout(Action<CompletionArgs> onResult, int eventTimeoutMs = 1000) {
             ServiceProvider? serviceProvider = Services();
             var eventHandler = Context()!;
-            eventHandler.OnResult = onResult;
+            eventHandler.ProgressHandler = onResult;
             // When a provider was passed in, it is used as is, and only the command handler is
             // added to it.
             if (Services() == null) {
                 serviceProvider = new ServiceProvider();
                 serviceProvider.Add<ContextRegistration>(eventHandler);
-                ServiceBootstrapper.AddGenerator(serviceProvider);
+                ServiceBootstrapper.RegisterServices(serviceProvider);
             }
             serviceProvider!.Add<ICommandHandler, CommandHandler>();
             // The command handler has to be registered before this call, or the delayed handler
             // cannot resolve it.
-            serviceProvider.Get<DelayedHandler>().Generator(eventTimeoutMs);
+            serviceProvider.Get<DelayedHandler>().Execute(eventTimeoutMs);
         }
     }
 }

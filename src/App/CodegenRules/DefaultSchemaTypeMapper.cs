@@ -70,7 +70,7 @@ namespace App.CodegenRules
 		Object = objectSchema
 		};
             // Registers without a lookup first, so each schema name must be generated once.
-            TypeRegistry.Register(schemaName, definition, schema);
+            TypeRegistry.AddWithSource(schemaName, definition, schema);
         }
     }
 }

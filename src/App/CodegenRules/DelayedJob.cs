@@ -24,7 +24,7 @@ namespace App.CodegenRules
             if (Services() == null)
             {
                 services.Add<ContextRegistration>(Context());
-                ServiceBootstrapper.Configure(services);
+                ServiceBootstrapper.RegisterServices(services);
             }
 
             services.Get<DelayedHandler>().Execute(delay);

@@ -56,7 +56,7 @@ namespace App.CodegenRules
         /// <param name="name">Name of the model type.</param>
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string name, Action<StringClassOptions>? builder = null)
+        public T0 Configure(string name, Action<StringClassOptions>? builder = null)
         {
             var model = CreateModel(name);
 
@@ -71,7 +71,7 @@ namespace App.CodegenRules
         /// <param name="name">Name of the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 Register(string name, out ClassDefinitionResult meta)
+        public T0 Configure(string name, out ClassDefinitionResult meta)
         {
             var model = CreateModel(name);
 
@@ -87,7 +87,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 Register(string name, Action<StringClassOptions>? builder, out ClassDefinitionResult meta)
+        public T0 Configure(string name, Action<StringClassOptions>? builder, out ClassDefinitionResult meta)
         {
             var model = CreateModel(name);
 
@@ -103,7 +103,7 @@ namespace App.CodegenRules
         /// </summary>
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <returns>This builder object</returns>
-        public T0 RegisterGeneric<T>(Action<GenericClassOptions<T>>? builder = null)
+        public T0 MapGeneric<T>(Action<ICollectionOptions<T>>? builder = null)
         {
             var model = CreateModel(null, typeof(T));
 
@@ -117,7 +117,7 @@ namespace App.CodegenRules
         /// </summary>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This builder object</returns>
-        public T0 RegisterGeneric<T>(out ClassDefinitionResult meta)
+        public T0 MapGeneric<T>(out ClassDefinitionResult meta)
         {
             var model = CreateModel(null, typeof(T));
 
@@ -132,7 +132,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This builder object</returns>
-        public T0 RegisterGeneric<T>(Action<GenericClassOptions<T>>? builder, out ClassDefinitionResult meta)
+        public T0 MapGeneric<T>(Action<ICollectionOptions<T>>? builder, out ClassDefinitionResult meta)
         {
             var model = CreateModel(null, typeof(T));
 
@@ -149,7 +149,7 @@ namespace App.CodegenRules
         /// <param name="type">The .NET type of the model.</param>
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <returns>This builder object</returns>
-        public T0 Register(Type type, Action<ClassBuilder>? builder = null)
+        public T0 Configure(Type type, Action<ClassBuilder>? builder = null)
         {
             var model = CreateModel(null, type);
 
@@ -164,7 +164,7 @@ namespace App.CodegenRules
         /// <param name="type">The .NET type of the model.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This builder object</returns>
-        public T0 Register(Type type, out ClassDefinitionResult meta)
+        public T0 Configure(Type type, out ClassDefinitionResult meta)
         {
             var model = CreateModel(null, type);
 
@@ -180,7 +180,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This builder object</returns>
-        public T0 Register(Type type, Action<ClassBuilder>? builder, out ClassDefinitionResult meta)
+        public T0 Configure(Type type, Action<ClassBuilder>? builder, out ClassDefinitionResult meta)
         {
             var model = CreateModel(null, type);
 
@@ -197,7 +197,7 @@ namespace App.CodegenRules
         /// <param name="name">Name of the model type.</param>
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string name, Action<Endpoint>? builder = null)
+        public T0 Configure(string name, Action<Endpoint>? builder = null)
         {
             var model = CreateModel(name);
 
@@ -216,7 +216,7 @@ namespace App.CodegenRules
         /// <param name="name">Name of the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterSingleton(string name, out IImplementation meta)
+        public T0 Configure(string name, out IImplementation meta)
         {
             var model = CreateModel(name);
 
@@ -234,7 +234,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterSingleton(string name, Action<Endpoint>? builder, out IImplementation meta)
+        public T0 Configure(string name, Action<Endpoint>? builder, out IImplementation meta)
         {
             var model = CreateModel(name);
 
@@ -252,7 +252,7 @@ namespace App.CodegenRules
         /// </summary>
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterGeneric<T>(Action<GenericCollectionOptions<T>>? builder = null)
+        public T0 Index<T>(Action<EnumItemOptions<T>>? builder = null)
         {
             var model = CreateModel(null, typeof(T));
 
@@ -266,7 +266,7 @@ namespace App.CodegenRules
         /// </summary>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterGeneric<T>(out IImplementation meta)
+        public T0 Index<T>(out IImplementation meta)
         {
             var model = CreateModel(null, typeof(T));
 
@@ -281,7 +281,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterGeneric<T>(Action<GenericCollectionOptions<T>>? builder, out IImplementation meta)
+        public T0 Index<T>(Action<EnumItemOptions<T>>? builder, out IImplementation meta)
         {
             var model = CreateModel(null, typeof(T));
 
@@ -298,7 +298,7 @@ namespace App.CodegenRules
         /// <param name="type">The .NET type of the model.</param>
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterSingleton(Type type, Action<TypeClassOptions>? builder = null)
+        public T0 Configure(Type type, Action<TypeClassOptions>? builder = null)
         {
             var model = CreateModel(null, type);
 
@@ -313,7 +313,7 @@ namespace App.CodegenRules
         /// <param name="type">The .NET type of the model.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterSingleton(Type type, out IImplementation meta)
+        public T0 Configure(Type type, out IImplementation meta)
         {
             var model = CreateModel(null, type);
 
@@ -329,7 +329,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterSingleton(Type type, Action<TypeClassOptions>? builder, out IImplementation meta)
+        public T0 Configure(Type type, Action<TypeClassOptions>? builder, out IImplementation meta)
         {
             var model = CreateModel(null, type);
 
@@ -346,7 +346,7 @@ namespace App.CodegenRules
         /// <param name="name">Name of the model type.</param>
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string name, Action<StringFileOptions>? builder = null)
+        public T0 Configure(string name, Action<StringFileOptions>? builder = null)
         {
             var model = CreateModel(name);
 
@@ -366,7 +366,7 @@ namespace App.CodegenRules
         /// <param name="name">Name of the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string name, out IValueHolder meta)
+        public T0 Configure(string name, out IValueHolder meta)
         {
             var model = CreateModel(name);
 
@@ -385,7 +385,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string name, Action<StringFileOptions>? builder, out IValueHolder meta)
+        public T0 Configure(string name, Action<StringFileOptions>? builder, out IValueHolder meta)
         {
             var model = CreateModel(name);
 
@@ -405,7 +405,7 @@ namespace App.CodegenRules
         /// <param name="type">The .NET type of the model.</param>
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(Type type, Action<TypeFileOptions>? builder = null)
+        public T0 Configure(Type type, Action<TypeFileOptions>? builder = null)
         {
             var model = CreateModel(null, type);
 
@@ -426,7 +426,7 @@ namespace App.CodegenRules
         /// <param name="type">The .NET type of the model.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(Type type, out IValueHolder meta)
+        public T0 Configure(Type type, out IValueHolder meta)
         {
             var model = CreateModel(null, type);
 
@@ -442,7 +442,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(Type type, Action<TypeFileOptions>? builder, out IValueHolder meta)
+        public T0 Configure(Type type, Action<TypeFileOptions>? builder, out IValueHolder meta)
         {
             var model = CreateModel(null, type);
 
@@ -459,7 +459,7 @@ namespace App.CodegenRules
         /// <param name="name">Name of the model type.</param>
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string name, Action<StringDocOptions>? builder = null)
+        public T0 Configure(string name, Action<StringDocOptions>? builder = null)
         {
             var model = CreateModel(name);
 
@@ -476,7 +476,7 @@ namespace App.CodegenRules
         /// <param name="name">Name of the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string name, out IRecordSource meta)
+        public T0 Configure(string name, out IRecordSource meta)
         {
             var model = CreateModel(name);
 
@@ -494,7 +494,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string name, Action<StringDocOptions>? builder, out IRecordSource meta)
+        public T0 Configure(string name, Action<StringDocOptions>? builder, out IRecordSource meta)
         {
             var model = CreateModel(name);
 
@@ -513,7 +513,7 @@ namespace App.CodegenRules
         /// <param name="type">The .NET type of the model.</param>
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(Type type, Action<TypeDocOptions>? builder = null)
+        public T0 Configure(Type type, Action<TypeDocOptions>? builder = null)
         {
             var model = CreateModel(null, type);
 
@@ -533,7 +533,7 @@ namespace App.CodegenRules
         /// <param name="type">The .NET type of the model.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(Type type, out IRecordSource meta)
+        public T0 Configure(Type type, out IRecordSource meta)
         {
             var model = CreateModel(null, type);
 
@@ -549,7 +549,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(Type type, Action<TypeDocOptions>? builder, out IRecordSource meta)
+        public T0 Configure(Type type, Action<TypeDocOptions>? builder, out IRecordSource meta)
         {
             var model = CreateModel(null, type);
 
@@ -567,7 +567,7 @@ namespace App.CodegenRules
         /// <param name="arguments">Type arguments to map.</param>
         /// <param name="meta">Output parameter of the method. Represents the derived model type.</param>
         /// <returns>This object</returns>
-        public T0 ExtendRegistration(IRecordSource record, IEnumerable<ITypeReference> arguments, out IDisplayable meta)
+        public T0 MakeGeneric(IRecordSource record, IEnumerable<ITypeReference> arguments, out IDisplayable meta)
         {
             // The record must have been produced by this builder, because any other IRecordSource
             // implementation makes the cast throw InvalidCastException.
@@ -590,7 +590,7 @@ namespace App.CodegenRules
         /// <param name="configure">Builder method that adds the type arguments.</param>
         /// <param name="meta">Output parameter of the method. Represents the derived model type.</param>
         /// <returns>This object</returns>
-        public T0 ExtendRegistration(IRecordSource record, Action<IArgumentBuilder> configure, out IDisplayable meta)
+        public T0 MakeGeneric(IRecordSource record, Action<IArgumentBuilder> configure, out IDisplayable meta)
         {
             var source = ((RecordWrapper)record).Source;
             var model = CreateModel(source, false);
@@ -616,7 +616,7 @@ namespace App.CodegenRules
         /// <param name="arguments">Type arguments to map.</param>
         /// <param name="meta">Output parameter of the method. Represents the derived model type.</param>
         /// <returns>This object</returns>
-        public T0 ExtendRegistrationSingleton(IValueHolder record, IEnumerable<ITypeReference> arguments, out IVersioned meta)
+        public T0 MakeGeneric(IValueHolder record, IEnumerable<ITypeReference> arguments, out IVersioned meta)
         {
             var source = ((RecordWrapper)record).Source;
             // The enumerable flag is passed into CreateModel and then set again on the result.
@@ -639,7 +639,7 @@ namespace App.CodegenRules
         /// <param name="configure">Builder method that adds the type arguments.</param>
         /// <param name="meta">Output parameter of the method. Represents the derived model type.</param>
         /// <returns>This object</returns>
-        public T0 ExtendRegistrationSingleton(IValueHolder record, Action<IArgumentBuilder> configure, out IVersioned meta)
+        public T0 MakeGeneric(IValueHolder record, Action<IArgumentBuilder> configure, out IVersioned meta)
         {
             var source = ((RecordWrapper)record).Source;
             // The record must come from this builder, or the cast throws InvalidCastException.
@@ -663,7 +663,7 @@ namespace App.CodegenRules
         /// <param name="name">Name of the enum model type.</param>
         /// <param name="builder">Optional builder method that can add attributes etc. on the enum model type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string name, Action<StringEnumOptions>? builder = null)
+        public T0 AddEnum(string name, Action<StringEnumOptions>? builder = null)
         {
             var model = CreateModel(name);
 
@@ -682,7 +682,7 @@ namespace App.CodegenRules
         /// <param name="name">Name of the enum model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the enum model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterInstance(string name, out EnumDefinitionResult meta)
+        public T0 AddEnum(string name, out EnumDefinitionResult meta)
         {
             var model = CreateModel(name);
 
@@ -700,7 +700,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the enum model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the enum model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterInstance(string name, Action<StringEnumOptions>? builder, out EnumDefinitionResult meta)
+        public T0 AddEnum(string name, Action<StringEnumOptions>? builder, out EnumDefinitionResult meta)
         {
             var model = CreateModel(name);
 
@@ -719,11 +719,11 @@ namespace App.CodegenRules
         /// <typeparam name="T">The enum type to add.</typeparam>
         /// <param name="builder">Optional builder method that can add attributes etc. on the enum model type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterEnum<T>(Action<EnumBuilder>? builder = null) where T : Enum
+        public T0 AddEnum<T>(Action<EnumBuilder>? builder = null) where T : Enum
         {
             // Forwards to the Type overload, so generic and non-generic registration create
             // identical entries.
-            return RegisterEnum(typeof(T), builder);
+            return AddEnum(typeof(T), builder);
         }
 
         /// <summary>
@@ -732,7 +732,7 @@ namespace App.CodegenRules
         /// <typeparam name="T">The enum type to add.</typeparam>
         /// <param name="meta">Output parameter of the method. Represents the enum model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterEnum<T>(out EnumDefinitionResult meta) where T : Enum
+        public T0 AddEnum<T>(out EnumDefinitionResult meta) where T : Enum
         {
             var model = CreateModel(null, typeof(T));
 
@@ -748,7 +748,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the enum model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the enum model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterEnum<T>(Action<EnumBuilder>? builder, out EnumDefinitionResult meta) where T : Enum
+        public T0 AddEnum<T>(Action<EnumBuilder>? builder, out EnumDefinitionResult meta) where T : Enum
         {
             var model = CreateModel(null, typeof(T));
 
@@ -765,7 +765,7 @@ namespace App.CodegenRules
         /// <param name="type">The .NET type of the enum.</param>
         /// <param name="builder">Optional builder method that can add attributes etc. on the enum model type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterEnum(Type type, Action<EnumBuilder>? builder = null)
+        public T0 AddEnum(Type type, Action<EnumBuilder>? builder = null)
         {
             var model = CreateModel(null, type);
 
@@ -780,7 +780,7 @@ namespace App.CodegenRules
         /// <param name="type">The .NET type of the enum.</param>
         /// <param name="meta">Output parameter of the method. Represents the enum model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterEnum(Type type, out EnumDefinitionResult meta)
+        public T0 AddEnum(Type type, out EnumDefinitionResult meta)
         {
             var model = CreateModel(null, type);
 
@@ -796,7 +796,7 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add attributes etc. on the enum model type.</param>
         /// <param name="meta">Output parameter of the method. Represents the enum model type when added to this builder.</param>
         /// <returns>This object</returns>
-        public T0 RegisterEnum(Type type, Action<EnumBuilder>? builder, out EnumDefinitionResult meta)
+        public T0 AddEnum(Type type, Action<EnumBuilder>? builder, out EnumDefinitionResult meta)
         {
             var model = CreateModel(null, type);
 
@@ -813,7 +813,7 @@ namespace App.CodegenRules
         /// </summary>
         /// <param name="types">Class types of model types to be added.</param>
         /// <returns>This builder object</returns>
-        public T0 RegisterTypes(params Type[] types)
+        public T0 Include(params Type[] types)
         {
             // The checks run in order: enum, then interface, then class. Enums and interfaces are
             // not classes, so each type matches exactly one branch. Structs and other value types
@@ -822,7 +822,7 @@ namespace App.CodegenRules
             {
                 if (type.IsEnum)
                 {
-                    RegisterEnum(type);
+                    AddEnum(type);
                 }
                 else if (type.IsInterface)
                 {
@@ -830,13 +830,13 @@ namespace App.CodegenRules
                     {
                         // The cast picks the TypeFileOptions overload. A bare null would match
                         // several RegisterScoped overloads and not compile.
-                        RegisterScoped(type, (Action<TypeFileOptions>?)null);
+                        Configure(type, (Action<TypeFileOptions>?)null);
                     }
                     else
                     {
                         // Non-generic interfaces go to the singleton overload, which sets no extra
                         // flags.
-                        RegisterSingleton(type);
+                        Configure(type, (Action<TypeClassOptions>?)null);
                     }
                 }
                 else if (type.IsClass)
@@ -845,11 +845,11 @@ namespace App.CodegenRules
                     {
                         // The cast selects the TypeDocOptions overload, which marks open generic
                         // classes as nullable maps.
-                        RegisterScoped(type, (Action<TypeDocOptions>?)null);
+                        Configure(type, (Action<TypeDocOptions>?)null);
                     }
                     else
                     {
-                        Register(type);
+                        Configure(type, (Action<ClassBuilder>?)null);
                     }
                 }
                 else
@@ -869,11 +869,11 @@ namespace App.CodegenRules
         /// </summary>
         /// <param name="types">Class types of model types to be added.</param>
         /// <returns>This builder object</returns>
-        public T0 RegisterTypes(IEnumerable<Type> types)
+        public T0 Include(IEnumerable<Type> types)
         {
             // The sequence is materialised once, so it is enumerated a single time before
             // registration starts.
-            return RegisterTypes(types.ToArray());
+            return Include(types.ToArray());
         }
 
         /// <summary>
@@ -881,14 +881,14 @@ namespace App.CodegenRules
         /// </summary>
         /// <param name="sourceAssemblies">Source assemblies the class types included in.</param>
         /// <returns>This builder object</returns>
-        public T0 RegisterAssemblies(params Assembly[] sourceAssemblies)
+        public T0 Include(params Assembly[] sourceAssemblies)
         {
             foreach (var sourceAssembly in sourceAssemblies)
             {
                 // ExportedTypes yields only publicly visible types. A type exported by two given
                 // assemblies, or passed in twice, is registered twice because nothing removes
                 // duplicates.
-                RegisterTypes(sourceAssembly.ExportedTypes.ToArray());
+                Include(sourceAssembly.ExportedTypes.ToArray());
             }
 
             return (T0)(object)this;
@@ -900,7 +900,7 @@ namespace App.CodegenRules
         /// <param name="path">Sub path of the nested group.</param>
         /// <param name="configure">Optional builder method for the nested group.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string path, Action<T0> configure)
+        public T0 AddCustomFile(string path, Action<T0> configure)
         {
             // The child shares Models and Paths with this builder. Its base path is RootPath
             // combined with the sub path.
@@ -919,14 +919,14 @@ namespace App.CodegenRules
         /// <param name="name">Name of custom path.</param>
         /// <param name="builder">Optional builder method that can add additional attributes to API path.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string name, Action<ExtractedItem>? builder = null)
+        public T0 AddCustomFile(string name, Action<ExtractedItem>? builder = null)
         {
             var path = new CodeItem(Models);
             {
-                path.Name(name);
+                path.SetName(name);
                 // A null RootPath becomes an empty base path, so paths in the root group never
                 // carry a null base path.
-                path.BasePath(RootPath ?? string.Empty);
+                path.SetBasePath(RootPath ?? string.Empty);
             }
 
             var builder2 = new ConfigurationBuilder(path);
@@ -947,13 +947,13 @@ namespace App.CodegenRules
         /// <param name="builder">Optional builder method that can add additional attributes to API path.</param>
         /// <param name="meta">Output parameter of the method. Represents the added path.</param>
         /// <returns>This object</returns>
-        public T0 RegisterScoped(string name, Action<ExtractedItem>? builder, out TypeDescriptor meta)
+        public T0 AddCustomFile(string name, Action<ExtractedItem>? builder, out TypeDescriptor meta)
         {
             var path = new CodeItem(Models);
             {
-                path.Name(name);
+                path.SetName(name);
                 // As above, a null RootPath becomes an empty base path.
-                path.BasePath(RootPath ?? string.Empty);
+                path.SetBasePath(RootPath ?? string.Empty);
             }
 
             var builder2 = new ConfigurationBuilder(path);
@@ -974,7 +974,7 @@ namespace App.CodegenRules
         /// <param name="builder">Builder method of the response type.</param>
         /// <param name="meta">Output parameter of the method. Represents the built response type.</param>
         /// <returns>This object</returns>
-        public T0 RegisterBuilder(Action<RootOptions> builder, out ExtensionResult meta)
+        public T0 Build(Action<RootOptions> builder, out ExtensionResult meta)
         {
             // builder is required here, unlike the optional callbacks elsewhere, because the
             // result comes entirely from what it builds.
@@ -1029,14 +1029,14 @@ namespace App.CodegenRules
         {
             // Requires the source entry to have an UnderlyingType. The null-forgiving operator
             // only silences the warning, so a null value throws NullReferenceException here.
-            var type = new ItemOptions(model.UnderlyingType!.Name, null, false);
+            var type = new ItemOptions(model.Relationship!.Name, null, false);
             var subject = new ItemSink(type);
             var result = new ItemResolution(Models, subject);
             {
                 result.IsEnumerable(isEnumerable);
                 // Derived models are always flagged as maps, whatever isEnumerable says.
                 result.IsMap(true);
-                result.SourceType(model.UnderlyingType);
+                result.SourceType(model.Relationship);
                 result.FullTypeName(true);
             }
             // type is always an ItemOptions at this point, so the bind always runs and ties the
@@ -1067,7 +1067,7 @@ namespace App.CodegenRules
         /// <param name="type">Element type of the list.</param>
         /// <param name="meta">Output parameter of the method.</param>
         /// <returns>This object</returns>
-        public T0 RegisterList(Type type, out ArrayReference meta)
+        public T0 CreateArray(Type type, out ArrayReference meta)
         {
             // MakeGenericType throws ArgumentException for types that cannot be generic arguments,
             // such as pointer or by-ref types. For int the result is List<int>.
@@ -1100,11 +1100,11 @@ namespace App.CodegenRules
         /// <param name="reference">Element model type added via other method.</param>
         /// <param name="meta">Output parameter of the method.</param>
         /// <returns>This object</returns>
-        public T0 RegisterList(ITypeReference reference, out ArrayReference meta)
+        public T0 CreateArray(ITypeReference reference, out ArrayReference meta)
         {
             // The reference must be a wrapper made by this builder, and its source needs a
             // non-null UnderlyingType; otherwise the cast or MakeGenericType throws.
-            var type = ((RecordWrapper)reference).Source.UnderlyingType;
+            var type = ((RecordWrapper)reference).Source.Relationship;
             var collectionType = typeof(List<>).MakeGenericType(type);
             var subject = new ItemSink(collectionType);
             var entry = new ItemResolution(Models, subject);
@@ -1129,7 +1129,7 @@ namespace App.CodegenRules
         /// <param name="typeName">Full name of the element type. Model name will be the same.</param>
         /// <param name="meta">Output parameter of the method.</param>
         /// <returns>This object</returns>
-        public T0 RegisterList(string typeName, out ArrayReference meta)
+        public T0 CreateArray(string typeName, out ArrayReference meta)
         {
             // The third argument differs from CreateModel's name-only placeholder, which passes
             // false.
@@ -1152,7 +1152,7 @@ namespace App.CodegenRules
             var meta1 = new RecordWrapper(entry);
             // Delegates to the reference overload, which reads UnderlyingType from the placeholder
             // entry.
-            RegisterList(meta1, out var meta2);
+            CreateArray(meta1, out var meta2);
 
             meta = meta2;
 
@@ -1166,7 +1166,7 @@ namespace App.CodegenRules
         /// <param name="value">Class type of value.</param>
         /// <param name="meta">Output parameter of the method.</param>
         /// <returns>This object</returns>
-        public T0 RegisterDictionary(Type key, Type value, out CodeTypeReference meta)
+        public T0 ResolveDictionary(Type key, Type value, out CodeTypeReference meta)
         {
             // Key comes first and value second, matching Dictionary<TKey,TValue>. For
             // Dictionary<string,int> the model name becomes "Dictionary`2".
@@ -1200,12 +1200,12 @@ namespace App.CodegenRules
         /// <param name="value">Value model type added via other method.</param>
         /// <param name="meta">Output parameter of the method.</param>
         /// <returns>This object</returns>
-        public T0 RegisterDictionary(ITypeReference key, ITypeReference value, out CodeTypeReference meta)
+        public T0 ResolveDictionary(ITypeReference key, ITypeReference value, out CodeTypeReference meta)
         {
             // Both references must be wrappers made by this builder, with non-null underlying
             // types.
-            var keyType = ((RecordWrapper)key).Source.UnderlyingType;
-            var valueType = ((RecordWrapper)value).Source.UnderlyingType;
+            var keyType = ((RecordWrapper)key).Source.Relationship;
+            var valueType = ((RecordWrapper)value).Source.Relationship;
             var type = typeof(Dictionary<,>).MakeGenericType(keyType, valueType);
             var subject = new ItemSink(type);
             var entry = new ItemResolution(Models, subject);
@@ -1233,7 +1233,7 @@ namespace App.CodegenRules
         /// <param name="valueName">Full name of value type. Model name will be the same.</param>
         /// <param name="meta">Output parameter of the method.</param>
         /// <returns>This object</returns>
-        public T0 RegisterDictionary(string keyName, string valueName, out CodeTypeReference meta)
+        public T0 ResolveDictionary(string keyName, string valueName, out CodeTypeReference meta)
         {
             // The key and value placeholders are built the same way as in the string list
             // overload, and neither is added to Models.
@@ -1263,7 +1263,7 @@ namespace App.CodegenRules
 
             // Delegates to the reference overload, which builds the dictionary from the
             // placeholders' underlying types.
-            RegisterDictionary(new RecordWrapper(keyModel), new RecordWrapper(valueModel), out meta);
+            ResolveDictionary(new RecordWrapper(keyModel), new RecordWrapper(valueModel), out meta);
 
             return (T0)(object)this;
         }
@@ -1275,11 +1275,11 @@ namespace App.CodegenRules
         /// <param name="value">Value model type added via other method.</param>
         /// <param name="meta">Output parameter of the method.</param>
         /// <returns>This object</returns>
-        public T0 RegisterDictionary(Type key, ITypeReference value, out CodeTypeReference meta)
+        public T0 ResolveDictionary(Type key, ITypeReference value, out CodeTypeReference meta)
         {
             // value must be a wrapper made by this builder, or the cast throws
             // InvalidCastException.
-            var valueType = ((RecordWrapper)value).Source.UnderlyingType;
+            var valueType = ((RecordWrapper)value).Source.Relationship;
             var type = typeof(Dictionary<,>).MakeGenericType(key, valueType);
             var subject = new ItemSink(type);
             var entry = new ItemResolution(Models, subject);
@@ -1307,10 +1307,10 @@ namespace App.CodegenRules
         /// <param name="value">Class type of value.</param>
         /// <param name="meta">Output parameter of the method.</param>
         /// <returns>This object</returns>
-        public T0 RegisterDictionary(ITypeReference key, Type value, out CodeTypeReference meta)
+        public T0 ResolveDictionary(ITypeReference key, Type value, out CodeTypeReference meta)
         {
             // key must be a wrapper made by this builder, or the cast throws InvalidCastException.
-            var keyType = ((RecordWrapper)key).Source.UnderlyingType;
+            var keyType = ((RecordWrapper)key).Source.Relationship;
             var type = typeof(Dictionary<,>).MakeGenericType(keyType, value);
             var subject = new ItemSink(type);
             var entry = new ItemResolution(Models, subject);
@@ -1338,7 +1338,7 @@ namespace App.CodegenRules
         /// <param name="valueName">Full name of value type. Model name will be the same.</param>
         /// <param name="meta">Output parameter of the method.</param>
         /// <returns>This object</returns>
-        public T0 RegisterDictionary(Type key, string valueName, out CodeTypeReference meta)
+        public T0 ResolveDictionary(Type key, string valueName, out CodeTypeReference meta)
         {
             var valueType = new ItemOptions(valueName, null, true);
             var valueSubject = new ItemSink(valueType);
@@ -1353,7 +1353,7 @@ namespace App.CodegenRules
             }
 
             // Only the value needs a placeholder; the key CLR type is passed through as is.
-            RegisterDictionary(key, new RecordWrapper(valueModel), out meta);
+            ResolveDictionary(key, new RecordWrapper(valueModel), out meta);
 
             return (T0)(object)this;
         }
@@ -1365,7 +1365,7 @@ namespace App.CodegenRules
         /// <param name="value">Class type of value.</param>
         /// <param name="meta">Output parameter of the method.</param>
         /// <returns>This object</returns>
-        public T0 RegisterDictionary(string keyName, Type value, out CodeTypeReference meta)
+        public T0 ResolveDictionary(string keyName, Type value, out CodeTypeReference meta)
         {
             var keyType = new ItemOptions(keyName, null, true);
             var keySubject = new ItemSink(keyType);
@@ -1380,7 +1380,7 @@ namespace App.CodegenRules
             }
 
             // Only the key needs a placeholder; the value CLR type is passed through as is.
-            RegisterDictionary(new RecordWrapper(keyModel), value, out meta);
+            ResolveDictionary(new RecordWrapper(keyModel), value, out meta);
 
             return (T0)(object)this;
         }

@@ -45,7 +45,7 @@ class ConstructorModelBuilder
         for (var i = 0; i < parameters.Length; i++)
         {
             var parameter = parameters[i];
-            var typeName = _typeNameMapper.MapTypeName(parameter.Type);
+            var typeName = _typeNameMapper.FormatType(parameter.Type);
             descriptors.Add(new ParameterDescriptor
             {
                 Name = parameter.Name,
@@ -53,14 +53,14 @@ class ConstructorModelBuilder
                 Modifier = parameter.Modifier ?? string.Empty,
                 IsNullable = parameter.IsNullable,
                 IsOptional = parameter.IsOptional,
-                Decorators = parameter.Decorators?.ToArray() ?? Array.Empty<string>()
+                Modifiers = parameter.Decorators?.ToArray() ?? Array.Empty<string>()
             });
         }
 
         // Trims so that both Body and ParseSuperCall start at the call itself.
         var body = (_bodyBuilder.BuildSuperCall(type).Item1 ?? string.Empty).TrimStart('\n', '\r', ' ', '\t');
         var superCall = ParseSuperCall(body, type);
-        var documentation = _documentationProvider.GetDocumentation(type);
+        var documentation = _documentationProvider.GenerateAssignments(type);
         var docLines = new List<DocLine>();
         if (!string.IsNullOrEmpty(documentation))
         {
@@ -77,9 +77,9 @@ class ConstructorModelBuilder
             Name = type.Name,
             Parameters = descriptors,
             Body = body,
-            SuperCall = superCall,
+            Container = superCall,
             DocLines = docLines,
-            IndentLevel = 1
+            Indent = 1
         };
     }
 
@@ -111,7 +111,7 @@ class ConstructorModelBuilder
         {
             arguments.Add(new SuperArgument
             {
-                Value = values[i],
+                Name = values[i],
                 Type = baseParameters[i].ParameterType
             });
         }

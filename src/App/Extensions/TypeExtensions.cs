@@ -8,20 +8,20 @@ namespace App.Extensions;
 ///</summary>
 static class TypeExtensions {
     /// <summary>
-    /// Counts two types as equal when they are the same, when one is a WrappedType whose RealType
-    /// is the other, or when both are WrappedTypes with the same RealType.
+    /// Counts two types as equal when they are the same, when one is a ItemSink whose UnderlyingType
+    /// is the other, or when both are ItemSinks with the same UnderlyingType.
     /// </summary>
     public static bool IsEquivalentTo(this Type sourceType, Type newType) {
         if (sourceType == newType) {
             return true;
         }
-        if (sourceType is WrappedType sourceTypingData && sourceTypingData.RealType == newType) {
+        if (sourceType is ItemSink sourceTypingData && sourceTypingData.UnderlyingType == newType) {
             return true;
         }
-        if (newType is WrappedType targetTypeTypingData && targetTypeTypingData.RealType == sourceType) {
+        if (newType is ItemSink targetTypeTypingData && targetTypeTypingData.UnderlyingType == sourceType) {
             return true;
         }
-        if (sourceType is WrappedType && newType is WrappedType targetTypingData && ((WrappedType)sourceType).RealType == targetTypingData.RealType) {
+        if (sourceType is ItemSink && newType is ItemSink targetTypingData && ((ItemSink)sourceType).UnderlyingType == targetTypingData.UnderlyingType) {
             return true;
         }
         return false;

@@ -13,9 +13,9 @@ namespace App.Extensions
 
   internal interface ITypeNameMapper
   {
-    string GetTypeName(Type type);
+    string FormatType(Type type);
 
-    string GetTypeName(Type type, Type? ownerType);
+    string FormatType(Type type, Type? ownerType);
   }
 
   /// <summary>
@@ -23,7 +23,7 @@ namespace App.Extensions
   /// </summary>
   internal enum PropertyMode
   {
-    None = 0, Direct = 1, Recursive = 2, Cached = 3
+    None = 0, Optional = 1, Manual = 2, Required = 3, IncludeOnClass = 4
   }
 
   internal interface IProjectContext
@@ -59,7 +59,7 @@ namespace App.Extensions
 
   internal interface IMemberProvider
   {
-    IEnumerable<ConstructorParameter> GetParameters(Type type);
+    IEnumerable<ConstructorParameter> GetParameterDescriptors(Type type);
   }
 
   internal interface IParameterListBuilder
@@ -83,36 +83,52 @@ namespace App.Extensions
   /// </summary>
   internal interface IConstructorRuleBuilder
   {
-    IConstructorRuleBuilder Add(string name);
+    IConstructorRuleBuilder AddNamePattern(string name);
 
-    IConstructorRuleBuilder Add(string name, string value);
+    IConstructorRuleBuilder AddNamePatternWithMapping(string name, string value);
 
-    IConstructorRuleBuilder Where(Func<Type, bool> predicate);
+    IConstructorRuleBuilder AddTypePredicate(Func<Type, bool> predicate);
 
-    IConstructorRuleBuilder Rename(string name, string newName);
+    IConstructorRuleBuilder AddNameMapping(string name, string newName);
 
-    IConstructorRuleBuilder Remove(string name);
+    IConstructorRuleBuilder AddExcludedNamePattern(string name);
 
-    IConstructorRuleBuilder Replace(string name, string value);
+    IConstructorRuleBuilder AddExcludedNamePatternWithMapping(string name, string value);
 
-    IConstructorRuleBuilder Map(string name, string value);
+    IConstructorRuleBuilder AddExcludedNameMapping(string name, string value);
 
-    void Apply(Func<Type, bool> predicate);
+    void SetTypePredicate(Func<Type, bool> predicate);
   }
 
   /// <summary>
-  /// Global is 0, so a scope left unset is Global.
+  /// Global is 0, so a write mode left unset is Global, which writes like Always. WhenChanged
+  /// rewrites a file whose code changed, and OnlyWhenNew writes only files that do not exist.
   /// </summary>
   internal enum DefaultValue
   {
-    Global = 0, Namespace = 1, TypeLocal = 2
+    Global = 0, Namespace = 1, TypeLocal = 2,
+    Always = Global, ModulePerPath = Global,
+    WhenChanged = Namespace, OnlyWhenModelChanged = Namespace,
+    OnlyWhenNew = TypeLocal
   }
 
   /// <summary>
-  /// Numbering starts at 1, so 0 is not a named change kind.
+  /// Numbering of the change kinds starts at 1; the same setting holds how interfaces are
+  /// generated (None is 0) and how missing types are handled (Generate stops the run, Resolve
+  /// adds them).
   /// </summary>
   internal enum GenerationSettings
   {
-    Added = 1, Modified = 2, Removed = 3
+    Added = 1, Modified = 2, Removed = 3,
+    None = 0, Always = 4, All = Always, AllTypes = Always, OnlyWhenNotExistent = 5,
+    Generate = 6, Resolve = 7
+  }
+
+  /// <summary>
+  /// The generation strategy chosen through WithGenerationMode; the host stores it, and its callers
+  /// name no member.
+  /// </summary>
+  internal enum GenerationOption
+  {
   }
 }

@@ -28,22 +28,22 @@ namespace App.Files
 
         public bool ResolveAmbiguousNames( Type? targetType )
         {
-            System.Collections.Generic.HashSet<string> aliases = new System.Collections.Generic.HashSet<string>( aliasSource.GetAliases() );
-            List<Type> excludedTypes = aliasSource.GetExcludedTypes();
+            System.Collections.Generic.HashSet<string> aliases = new System.Collections.Generic.HashSet<string>( aliasSource.GetTypeNames() );
+            List<Type> excludedTypes = aliasSource.GetTypes();
 
             // Candidates are the project's types with duplicates removed by TypeEqualityComparer
             // and any type equivalent to an excluded type dropped, so excluded types never count
             // toward a clash.
             var candidates = System.Linq.Enumerable.ToList(
                 System.Linq.Enumerable.Where(
-                    System.Linq.Enumerable.Distinct(projectContext.GetTypes(), new TypeEqualityComparer()),
+                    System.Linq.Enumerable.Distinct(projectContext.Types, new TypeEqualityComparer()),
                     type => !System.Linq.Enumerable.Any<Type>(excludedTypes, excluded => TypeExtensions.IsEquivalentTo( excluded, type ) )
                 )
             );
 
             // A name counts as a duplicate only when two or more candidates map to it through
             // GetName.
-            List<string> duplicateNames = Enumerable.ToList(Enumerable.Select(Enumerable.Where(Enumerable.GroupBy(Enumerable.Select(candidates, type => logSink.GetName( type )), name => name),
+            List<string> duplicateNames = Enumerable.ToList(Enumerable.Select(Enumerable.Where(Enumerable.GroupBy(Enumerable.Select(candidates, type => logSink.GetConventionName( type )), name => name),
                                                        grouping => Enumerable.Count(grouping) > 1),
                                                        grouping => grouping.Key));
             if(Enumerable.Any(duplicateNames))
@@ -58,13 +58,13 @@ namespace App.Files
                                                                                               targetType == null
                                                                                               || !TypeExtensions.IsEquivalentTo( candidate, targetType )
                                                                                           )
-                                                                                          && logSink.GetName( candidate ) == duplicateName));
-                    logSink.MarkAmbiguous( clashingTypes );
+                                                                                          && logSink.GetConventionName( candidate ) == duplicateName));
+                    logSink.RegisterGenericGroup( clashingTypes );
                 }
 
                 // The context is refreshed and true is returned only when at least one name
                 // clashed.
-                projectContext.Refresh();
+                projectContext.Clear();
                 return true;
             }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Annotations;
 using App.Extensions;
+using Builders;
 
 namespace App.Files
 {
@@ -15,10 +16,10 @@ namespace App.Files
     {
         private readonly ITypeDescriptorProvider _typeProvider;
         private readonly IObjectFactory _instanceProvider;
-        private readonly IConstructorProvider _constructorProvider;
+        private readonly IInstanceResolver _constructorProvider;
         private readonly IConstructorLookup _constructorInfoProvider;
 
-        public ArgumentResolver(ITypeDescriptorProvider typeProvider, IObjectFactory instanceProvider, IConstructorProvider constructorProvider, IConstructorLookup constructorInfoProvider)
+        public ArgumentResolver(ITypeDescriptorProvider typeProvider, IObjectFactory instanceProvider, IInstanceResolver constructorProvider, IConstructorLookup constructorInfoProvider)
         {
             _typeProvider = typeProvider;
             _instanceProvider = instanceProvider;
@@ -32,7 +33,7 @@ namespace App.Files
         /// </summary>
         public InstanceCreationResult ResolveArguments(System.Type schema, int parameterIndex)
         {
-            var constructorParameters = _constructorInfoProvider.CreateConstructorParameters(schema);
+            var constructorParameters = _constructorInfoProvider.GetConstructorParameters(schema);
             var constructorValues = new object[constructorParameters.Length];
 
             for (int index = 0; index < constructorValues.Length; index++)
@@ -41,7 +42,7 @@ namespace App.Files
                 // Every other parameter gets a null-flagged value, so the chosen one can be traced
                 // to the property that stores it.
                 var isNull = index != parameterIndex;
-                var value = _constructorProvider.CreateConstructorValue(propertyType, isNull);
+                var value = _constructorProvider.Resolve(propertyType, isNull);
                 constructorValues[index] = value;
             }
 
@@ -65,14 +66,14 @@ namespace App.Files
 
         private PropertyAccessor CreateMoqExpression(System.Type schema, int parameterIndex)
         {
-            var constructor = _typeProvider.FindSchema(schema);
+            var constructor = _typeProvider.ResolveNode(schema);
 
             if (constructor != null && constructor.RelationshipConfigs.Any())
             {
                 // RelationshipConfigs must have an entry at the same index as the constructor
                 // parameter.
                 var parameter = constructor.RelationshipConfigs[parameterIndex];
-                return new PropertyAccessor(parameter.ParameterType, schema, parameter.Name);
+                return new PropertyAccessor(schema, parameter.ParameterType, parameter.Name);
             }
 
             return null;

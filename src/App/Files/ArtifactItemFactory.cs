@@ -37,46 +37,46 @@ namespace App.Files
         public ArtifactItem CreateItem(CodeItem openApiOperations)
         {
             // Both contexts must be initialised before any lookup below reads from them.
-            _projectContext.EnsureInit();
-            _logSink.EnsureInit();
+            _projectContext.Clear();
+            _logSink.ClearGenericGroups();
 
             // A missing path becomes empty, so CalcMethodName returns only the file name or a
             // separator plus file name.
             string urlPath = openApiOperations.GetPath() ?? string.Empty;
             string operationType = openApiOperations.GetName();
 
-            // With a CodeGenerateType set, the request name is that type's full name followed by a
-            // separator-led path; otherwise it is the bare relative path.
-            string _httpRequestName = _generatorInfo.CodeGenerateType != null ?
+            // With an output directory set, the request name is that directory's full path followed
+            // by a separator-led path; otherwise it is the bare relative path.
+            string _httpRequestName = _generatorInfo.OutputDirectory != null ?
                 CalcMethodName(urlPath, operationType) :
                 CalcMethodName(urlPath, operationType, preFix: true);
 
 
             // The operation's own content type wins; the registration's default is used only when
             // it is null.
-            DefaultValue mediaType = openApiOperations.GetContentType() ?? _generatorInfo.GetDefaultValue();
-            string name = _nameProvider.GetName(openApiOperations);
+            DefaultValue mediaType = openApiOperations.GetContentType() ?? _generatorInfo.GenerationDefault;
+            string name = _nameProvider.WriteSourceFile(openApiOperations);
             OutputPath outputPath = _outputResolver.Resolve(mediaType, _httpRequestName, name);
-            string extension = _extensionProvider.GetExtension(null);
+            string extension = _extensionProvider.ResolveName((System.Type)null!);
             // Unlike HttpRequestName, the file name always appends the extension, even when the
             // operation name already ends with it.
             string fileName = operationType + extension;
 
             return new ArtifactItem
             {
-                HttpLocation = urlPath,
-                FileName = fileName,
-                Name = name,
-                GeneratedType = null,
-                HttpRequestName = _httpRequestName,
-                OutputPath = outputPath,
-                ReferencedTypes = _projectContext.GetTypes().ToList()
+                Name = urlPath,
+                Alias = fileName,
+                Namespace = name,
+                ClrType = null,
+                Label = _httpRequestName,
+                Kind = outputPath,
+                Dependencies = _projectContext.Types.ToList()
             };
         }
 
         private string CalcMethodName(string urlPath, string operationType)
         {
-            return _generatorInfo.CodeGenerateType.FullName + CalcMethodName(urlPath, operationType, preFix: false);
+            return _generatorInfo.OutputDirectory.FullName + CalcMethodName(urlPath, operationType, preFix: false);
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace App.Files
         private string CalcMethodName(string p1, string p2, bool preFix = true)
         {
             string before = p1.Replace(@"/", $@"{Path.DirectorySeparatorChar}");
-            var suffixToFileName = _extensionProvider.GetExtension(null);
+            var suffixToFileName = _extensionProvider.ResolveName((System.Type)null!);
             // Skipping an existing suffix keeps "get.ts" from becoming "get.ts.ts".
             string fileBase = p2.EndsWith(suffixToFileName) ? p2 : p2 + suffixToFileName;
             if (!preFix)

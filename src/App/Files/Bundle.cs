@@ -45,13 +45,13 @@ namespace App.Files
         /// </summary>
         public Bundle(string rootPath, IEnumerable<ItemInfo> generatedSchemaTypes)
         {
-            RootPath(rootPath);
+            SetName(rootPath);
             // A null sequence becomes an empty list, so GetItems and HasItems never see null.
             SetItems(generatedSchemaTypes?.ToList() ?? new List<ItemInfo>());
-            Types(GetItems().Select(g => g.GeneratedTypeType()).ToList());
+            SetTypes(GetItems().Select(g => g.TargetType).ToList());
             // Entries with no custom file are skipped, so the resource list can be shorter than
             // the item list.
-            SetItems(GetItems().Where(g => g.CustomFile() != null).Select(g => g.CustomFile()).ToList());
+            SetItems(GetItems().Where(g => g.Context != null).Select(g => g.Context).ToList());
         }
 
         public bool HasItems() =>

@@ -2,7 +2,7 @@ using Annotations;
 
 namespace App.Files
 {
-    internal class CommentFormatter : ICommentProcessor
+    internal class CommentFormatter : DocFormatterBase
     {
         public string FormatComment(string unsanitizedComment, string currentNamespace)
         {

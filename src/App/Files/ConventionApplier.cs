@@ -7,7 +7,6 @@ namespace App.Files
 {
     internal class ConventionApplier : IEntityConvention
     {
-        [ByteValue(1)]
         public void ApplyConventions(Type type, ItemResolution typeConfiguration, List<TypeConvention> configurations)
         {
             if (type == null) throw new ArgumentNullException(nameof(type));
@@ -19,34 +18,33 @@ namespace App.Files
             {
                 // Skips conventions already recorded for this type, so calling this repeatedly
                 // with the same list applies each one once.
-                if (!typeConfiguration.AppliedConfigurations.Contains(configuration))
+                if (!typeConfiguration.AnnotationConfigs.Contains(configuration))
                 {
                     this.ApplyConvention(type, typeConfiguration, configuration);
 
                     // Recorded only after a successful apply, so a convention that throws is not
                     // marked and is tried again on the next call.
-                    typeConfiguration.AppliedConfigurations.Add(configuration);
+                    typeConfiguration.AnnotationConfigs.Add(configuration);
                 }
             }
         }
 
-        [ByteValue(1)]
         private void ApplyConvention(Type type, ItemResolution typeConfiguration, TypeConvention configuration)
         {
-            typeConfiguration.SetComponentName(configuration.SetComponentName?.Invoke(type));
+            typeConfiguration.SetNamePrefix(configuration.NameSelector?.Invoke(type));
 
             // A missing delegate, or one that returns null, adds nothing to the list.
-            typeConfiguration.GetFilters().AddRange(configuration.AddFilters?.Invoke(type) ?? Array.Empty<string>());
-            typeConfiguration.GetIgnoreGenerations().AddRange(configuration.AddIgnoreGenerations?.Invoke(type) ?? Array.Empty<string>());
+            typeConfiguration.GetAliases().AddRange(configuration.AliasSelector?.Invoke(type) ?? Array.Empty<string>());
+            typeConfiguration.GetColumnNames().AddRange(configuration.GroupSelector?.Invoke(type) ?? Array.Empty<string>());
 
-            typeConfiguration.SetModule(configuration.SetModule?.Invoke(type));
+            typeConfiguration.SetTableName(configuration.NamespaceSelector?.Invoke(type));
 
-            typeConfiguration.SetIgnoreBaseTypeGenerator(configuration.SetIgnoreBaseTypeGenerator?.Invoke(type));
-            typeConfiguration.SetCreateImplementation(configuration.SetCreateImplementation?.Invoke(type));
+            typeConfiguration.SetSchemaName(configuration.FullNameSelector?.Invoke(type));
+            typeConfiguration.SetDatabaseGeneratedOption(configuration.FactorySelector?.Invoke(type));
 
-            typeConfiguration.PropertyAttributeModifiers.AddRange(configuration.AddPropertyAttributeModifier?.Invoke(type) ?? Array.Empty<ItemSetBase>());
+            typeConfiguration.AttributeConfigs.AddRange(configuration.MemberSelector?.Invoke(type) ?? Array.Empty<ItemSetBase>());
 
-            typeConfiguration.SetModule(configuration.SetImplementationDocComment?.Invoke(type));
+            typeConfiguration.SetTableName(configuration.PathSelector?.Invoke(type));
         }
     }
 }

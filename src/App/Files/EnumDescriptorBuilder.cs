@@ -31,10 +31,10 @@ namespace App.Files
         {
             // Values are written as names when UseStringEnums returns true for the type or the
             // configuration marks a row version; a null callback or configuration counts as false.
-            bool useNames = ( contextRegistration.UseStringEnums?.Invoke( type ) == true ) || ( typeConfiguration?.GetIsRowVersion() == true );
+            bool useNames = ( contextRegistration.ShouldExcludeType?.Invoke( type ) == true ) || ( typeConfiguration?.GetIsRowVersion() == true );
             List<EnumEntry> entries = new List<EnumEntry>();
             // Integer division, so a measured length of 7 gives an indentation of 3.
-            int indentation = memberSizer.Measure( type ).Length / 2;
+            int indentation = memberSizer.GetTypeName( type ).Length / 2;
             if(typeConfiguration?.GetIsStored() == true)
             {
                 Dictionary<string, int?> indexOrders = typeConfiguration.GetIndexOrders();
@@ -113,7 +113,7 @@ namespace App.Files
                 }
             }
 
-            string typeName = typeNameProvider.GetTypeName( type );
+            string typeName = typeNameProvider.GetOverloadSuffix( type );
             return
             (
                 new EnumDefinition

@@ -6,7 +6,7 @@ namespace App.Files
     {
         /// <summary>
         /// These switches are fixed constants that cannot be changed at run time. Only OptionThree
-        /// and OptionFour are on.
+        /// and OptionFour are on: a blank line follows the imports, and constructors are skipped.
         /// </summary>
         public bool OptionOne                          => false;
         public bool OptionTwo                          => false;
@@ -17,5 +17,16 @@ namespace App.Files
         public bool OptionSeven                        => false;
         public bool OptionEight                        => false;
         public bool OptionNine                         => false;
+
+        public bool EmitHeader() => OptionOne;
+        public bool BlankLineAfterHeader() => OptionTwo;
+        public bool BlankLineAfterImports() => OptionThree;
+        public bool SkipConstructor() => OptionFour;
+        public bool EmitConstructors() => OptionFive;
+        public bool UseTypeNameInitializers() => OptionFive;
+        public bool DeclarationFirst() => OptionSix;
+        public bool BlankLineAfterDeclaration() => OptionSeven;
+        public bool AllowDuplicateProperties() => OptionEight;
+        public bool UseFullTypeNames() => OptionNine;
     }
 }

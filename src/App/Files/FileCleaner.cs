@@ -8,8 +8,8 @@ namespace App.Files
 	internal class FileCleaner : IFileCleaner
 	{
 		private readonly IFileSystem _fileSystem;
-		private readonly ILogger _logger;
-		public FileCleaner(IFileSystem fileSystem, ILogger logger)
+		private readonly App.Extensions.ILogger _logger;
+		public FileCleaner(IFileSystem fileSystem, App.Extensions.ILogger logger)
 		{
 			_fileSystem = fileSystem;
 			_logger = logger;
@@ -30,7 +30,7 @@ namespace App.Files
 		{
 			// Materialised once so the recursion does not re-enumerate the caller's sequence.
 			var originates = originals.ToList();
-			foreach (var file in _fileSystem.GetFiles(directory).ToList())
+			foreach (var file in _fileSystem.GetFilePaths(directory).ToList())
 			{
 				// Both paths are lowercased, so a generated file is kept whatever its casing. The
 				// paths must still be in the form GetFiles returns.
@@ -43,16 +43,16 @@ namespace App.Files
 						// returned list.
 						_fileSystem.DeleteFile(file);
 						deleted.Add(file);
-						_logger.Info("Deleted file " + file, true);
+						_logger.LogInfo("Deleted file " + file, true);
 					}
 					catch
 					{
-						_logger.Warning("Could not delete file: " + file, true);
+						_logger.LogWarning("Could not delete file: " + file, true);
 					}
 				}
 			}
 
-			foreach (var subDirectory in _fileSystem.GetDirectories(directory))
+			foreach (var subDirectory in _fileSystem.GetDirectoryPaths(directory))
 			{
 				// Subfolders are cleaned first so a folder emptied by the recursion can be removed
 				// right after. Only files are counted, and removed directories are not reported.
@@ -61,15 +61,15 @@ namespace App.Files
 				try
 				{
 					// Remove directory based on lack of content
-					if (_fileSystem.GetFiles(subDirectory).Length == 0)
+					if (_fileSystem.GetFilePaths(subDirectory).Length == 0)
 					{
 						_fileSystem.DeleteDirectory(subDirectory);
-						_logger.Info("Deleted directory " + subDirectory, true);
+						_logger.LogInfo("Deleted directory " + subDirectory, true);
 					}
 				}
 				catch
 				{
-					_logger.Warning("Could not delete directory: " + subDirectory, true);
+					_logger.LogWarning("Could not delete directory: " + subDirectory, true);
 				}
 			}
 

@@ -13,10 +13,10 @@ namespace App.Files
         private static readonly string DoubleSeparator = Separator.ToString();
 
         private readonly ILogSink _namespaceProvider;
-        private readonly ITypeNameResolver _instanceNameProvider;
+        private readonly App.Extensions.ITypeNameResolver _instanceNameProvider;
         private readonly IExtensionProvider _pathBuilder;
 
-        public FileNameBuilder(ILogSink namespaceProvider, ITypeNameResolver instanceNameProvider, IExtensionProvider pathBuilder)
+        public FileNameBuilder(ILogSink namespaceProvider, App.Extensions.ITypeNameResolver instanceNameProvider, IExtensionProvider pathBuilder)
         {
             _namespaceProvider = namespaceProvider;
             _instanceNameProvider = instanceNameProvider;
@@ -29,14 +29,14 @@ namespace App.Files
         /// </summary>
         public string BuildPath(string outputPath, System.Type schema)
         {
-            var namespaceString = _namespaceProvider.CreateNamespace(schema);
-            var instanceName = _instanceNameProvider.CreateInstanceName(schema);
+            var namespaceString = _namespaceProvider.ResolveTypeName(schema);
+            var instanceName = _instanceNameProvider.BuildPath(schema);
             return Compose(outputPath, instanceName, namespaceString);
         }
 
         public string Compose(string outputPath, string schemaName, string namespaceString)
         {
-            return _pathBuilder.CreatePath(outputPath, schemaName, namespaceString);
+            return _pathBuilder.ResolveName(outputPath, schemaName, namespaceString);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace App.Files
     internal class GenerationPipeline : ExecuteHandler
     {
         private readonly IExecutionTimer _stopwatch;
-        private readonly ILogger _logger;
+        private readonly App.Extensions.ILogger _logger;
         private readonly IFileSystem _fileReader;
         private readonly ContextRegistration _openApiService;
         private readonly ITypeDescriptorProvider2 _reactWriter;
@@ -22,7 +22,7 @@ namespace App.Files
         private readonly AssemblyLoader _serializerService;
         private readonly ICommandHandler _writeFileService;
 
-        public GenerationPipeline(IExecutionTimer stopwatch, ILogger logger, IFileSystem fileReader, AssemblyLoader serializerService, IInterfaceSource exceptionService, ContextRegistration openApiService, IMissingTypeChecker interfaceExtension, ITypeDescriptorProvider2 reactWriter, ICommandHandler writeFileService)
+        public GenerationPipeline(IExecutionTimer stopwatch, App.Extensions.ILogger logger, IFileSystem fileReader, AssemblyLoader serializerService, IInterfaceSource exceptionService, ContextRegistration openApiService, IMissingTypeChecker interfaceExtension, ITypeDescriptorProvider2 reactWriter, ICommandHandler writeFileService)
         {
             _fileReader = fileReader;
             _openApiService = openApiService;
@@ -35,32 +35,32 @@ namespace App.Files
             _writeFileService = writeFileService;
         }
 
-        public void Run()
+        public void Execute()
         {
             _logger.LogInfo("Starting generation.");
             _stopwatch.Start();
 
             // The list is cleared first so that it holds only the deserialized file. This runs
             // before descriptors are collected.
-            if (_openApiService.GetOpenApiReferenceType() == InputSource.File)
+            if (_openApiService.GetInputSource() == InputSource.File)
             {
-                var bytes = _fileReader.ReadAllBytes(_openApiService.OpenApiReferencePath);
-                _openApiService.GetOpenApiReferences().Clear();
-                _openApiService.GetOpenApiReferences().Add(_serializerService.Deserialize(bytes));
+                var bytes = _fileReader.ReadFileBytes(_openApiService.SourceDirectory);
+                _openApiService.GetAssemblies().Clear();
+                _openApiService.GetAssemblies().Add(_serializerService.LoadWithFallback(bytes));
             }
 
             var schemas = _reactWriter.CollectTypeDescriptors().ToList();
             // Under Generate, missing types abort the run. Under Resolve, TypeDescriptorCollector
             // adds them itself, so no check happens here.
-            if (_openApiService.GetExceptionResolveType() == GenerationSettings.Generate)
+            if (_openApiService.InterfaceGeneration == GenerationSettings.Generate)
             {
-                HandleMissingTypes(schemas, _exceptionService.GetReferencedExceptions());
+                HandleMissingTypes(schemas, _exceptionService.ResolvedTypes);
             }
 
-            _writeFileService.WriteFiles(schemas);
+            _writeFileService.WriteEntities(schemas);
 
             // The timing line is flagged as debug, so Logger only emits it when debug is on.
-            _logger.LogInfo(string.Format("Execution time: {0} milliseconds.", _stopwatch.GetElapsedMilliseconds()), true);
+            _logger.LogInfo(string.Format("Execution time: {0} milliseconds.", _stopwatch.ElapsedMilliseconds), true);
             _logger.LogInfo("Executed successfully.");
         }
 

@@ -115,10 +115,10 @@ namespace App.Files
         }
 
         /// <summary>
-        /// Configure and the other nullable delegates are null until assigned, so callers must
+        /// ProgressHandler and the other nullable delegates are null until assigned, so callers must
         /// check before invoking them.
         /// </summary>
-        public Action<CompletionArgs>? Configure { get; set; }
+        public Action<CompletionArgs>? ProgressHandler { get; set; }
 
         public GenerationSettings GetContext()
         {
@@ -174,11 +174,11 @@ namespace App.Files
         /// A single optional filter. GetTypeFilters holds a separate list of filters, and both can
         /// be set at the same time.
         /// </summary>
-        public Func<Type, bool>? TypeFilter { get; set; }
+        public Func<Type, bool>? ShouldIncludeType { get; set; }
 
         public Func<Type, ConstructorInfo>? ConstructorSelector { get; set; }
 
-        public string? Label { get; set; }
+        public string? SourceDirectory { get; set; }
 
         /// <summary>
         /// Nothing in this class creates or checks the directory.
@@ -205,9 +205,9 @@ namespace App.Files
             assemblies = value;
         }
 
-        public Func<Type, bool>? MemberFilter { get; set; }
+        public Func<Type, bool>? ShouldRenameType { get; set; }
 
-        public Action<string>? Logger { get; set; }
+        public Action<string>? MessageHandler { get; set; }
 
         public DefaultValue GetBuilder()
         {
@@ -295,7 +295,7 @@ namespace App.Files
             caseSensitive = value;
         }
 
-        public Func<Type, bool>? ExcludeFilter { get; set; }
+        public Func<Type, bool>? ShouldExcludeType { get; set; }
 
         public GenerationOption GetNamingStrategy()
         {
@@ -340,5 +340,56 @@ namespace App.Files
         {
             typeNameRules = value;
         }
+
+        // ContextRegistration reads each setting from the field that stores it.
+        public InputSource GetInputSource() => host;
+
+        public void AddMetaData(RuntimeKind kind) => host = (InputSource)kind;
+
+        public void AddMetaData(DefaultValue value) => builder = value;
+
+        public void AddSources(List<ISchemaRoot> sources) => plugins.AddRange(sources);
+
+        public void AddSources(List<Assembly> sources) => assemblies.AddRange(sources);
+
+        public List<ISchemaRoot> GetSchemaRoots() => plugins;
+
+        public bool Verbose { get => enabled; set => enabled = value; }
+
+        public bool CleanDestination { get => strict; set => strict = value; }
+
+        public bool UnifiedDependencies { get => caseSensitive; set => caseSensitive = value; }
+
+        public GenerationSettings InterfaceGeneration { get => context; set => context = value; }
+
+        public DefaultValue GenerationDefault { get => builder; set => builder = value; }
+
+        public GenerationOption GenerationMode { get => namingStrategy; set => namingStrategy = value; }
+
+        public List<string> ExcludedTypeNames => excludedNames;
+
+        public List<string> CleanDirectories => includedNames;
+
+        public List<TypeRule> NamingRules => rules;
+
+        public List<TypeConvention> DynamicTemplates => filters;
+
+        public List<Type> ExcludedTypes => ignoredTypes;
+
+        public List<NamedEntry> MatchNamespaces => prefixes;
+
+        public List<NamedEntry> MatchTypeNames => skipPrefixes;
+
+        public List<RegexReplacement> NamespaceReplacements => mappings;
+
+        public List<RegexReplacement> GetNameReplacements() => overrides;
+
+        public List<Func<Type, bool>> MatchTypePredicates => typeFilters;
+
+        public List<Func<EvteNia.Core.Options.Fluent.INamingContext, string>> TypeNameTransformers => typeNameRules;
+
+        public List<Func<EvteNia.Core.Options.Fluent.INamingContext, string>> PathTransformers => nameRules;
+
+        public List<Func<EvteNia.Core.Options.Fluent.INamingContext, string>> FileNameTransformers => memberNameRules;
     }
 }

@@ -30,12 +30,12 @@ namespace App.Files {
 		/// </summary>
 		private readonly Dictionary<string, ExtensionResult> extensionResults;
 		
-		private readonly ISchemaTypeMapper typeMapper;
+		private readonly IPathParser typeMapper;
 		
 		/// <summary>
 		/// Initializes a new instance of the IOperationRegistry class
 		/// </summary>
-		public IOperationRegistry(ContextStore contextStore, ISchemaTypeMapper typeMapper, IEmitOptionsProvider emitOptions, IFileGenerator fileGenerator) {
+		public IOperationRegistry(ContextStore contextStore, IPathParser typeMapper, IEmitOptionsProvider emitOptions, IFileGenerator fileGenerator) {
 			this.contextStore = contextStore;
 			this.emitOptions = emitOptions;
 			this.fileGenerator = fileGenerator;
@@ -78,7 +78,7 @@ namespace App.Files {
 			if (sharedTypes.Any()) {
 				// All shared types go into one file, and descriptor is set through the out
 				// parameter; the loop below depends on it.
-				fileGenerator.GenerateFile(definition, emitOptions.GetOutputFileName(), (string)null, angularOptions, (item) => ((ISubscribable<ExtractedItem>)item).Configure((declaration) => {
+				fileGenerator.AddFile(definition, emitOptions.GetDictionaryTypesFeatureName(), (string)null, angularOptions, (item) => ((ISubscribable<ExtractedItem>)item).Configure((declaration) => {
 							foreach (var sharedType in sharedTypes) {
 								this.AddTypeToDeclaration(definition, declaration, sharedType);
 							}
@@ -95,7 +95,7 @@ namespace App.Files {
 					contextStore.seenKeys.Add(typeName);
 				}
 				// The descriptor is registered once, after all of its nodes are keyed.
-				contextStore.RegisterType(descriptor);
+				contextStore.SecondaryType = descriptor;
 			}
 			// Add regular union types
 			foreach (var remainingType in remainingTypes) {
@@ -114,7 +114,7 @@ namespace App.Files {
 		private bool IsReferencedByObjects(SchemaDefinition target, List<SchemaDefinition> allTypes) {
 			// Matching is by DisplayName against the items of object schemas only; null items
 			// never match.
-			return allTypes.Where((schema) => schema.GetPaging() == SchemaKind.Object).Where((schema) => schema.GetPageInfo()?.GetItems() != null).SelectMany((schema) => schema.GetPageInfo().GetItems()).Any((nested) => nested?.DisplayName == target.DisplayName);
+			return allTypes.Where((schema) => schema.GetPaging() == SchemaKind.Object).Where((schema) => schema.GetPageInfo()?.GetMetadataList() != null).SelectMany((schema) => schema.GetPageInfo().GetMetadataList()).Any((nested) => nested?.DisplayName == target.DisplayName);
 		}
 		
 		/// <summary>
@@ -129,20 +129,20 @@ namespace App.Files {
 			string typeName = ToPascalCase(extractedType.SourceName);
 			System.Action<IValueWriter> writeValue;
 			string typeExpression;
-			typeExpression = this.typeMapper.MapType(definition, extractedType, out writeValue);
+			typeExpression = this.typeMapper.ResolveDataTypeName(definition, extractedType, out writeValue);
 			// Both the expression and the writer are needed; otherwise a string-to-object
 			// dictionary alias is emitted instead.
 			if (typeExpression != null && writeValue != null) {
 				string aliasName;
-				aliasName = emitOptions.FormatAlias(typeName, typeExpression);
+				aliasName = emitOptions.WriteAliasDeclaration(typeName, typeExpression);
 				((IFilterSink<IEmitArgs>)rootDeclaration).Add(aliasName, writeValue);
 				return;
 			}
 			CodeTypeReference dictType;
 			((IDictionaryResolver<Definition>)definition).ResolveDictionary(typeof(string), typeof(object), out dictType);
 			string dictAlias;
-			dictAlias = emitOptions.FormatAlias(typeName, "$dictType");
-			((IFilterSink<IEmitArgs>)rootDeclaration).Add(dictAlias, (IValueWriter writer) => writer.Bind("$dictType", (ITypeReference)dictType));
+			dictAlias = emitOptions.WriteAliasDeclaration(typeName, "$dictType");
+			((IFilterSink<IEmitArgs>)rootDeclaration).Add(dictAlias, (IValueWriter writer) => writer.AddPlaceholder("$dictType", (Builders.ITypeReference)dictType));
 		}
 		
 		/// <summary>
@@ -151,15 +151,15 @@ namespace App.Files {
 		/// <param name="definition">TypeScript definition</param>
 		/// <param name="extractedType">Extracted type</param>
 		private void AddExtractedType(Definition definition, SchemaDefinition extractedType) {
-			string typeExpression = this.typeMapper.MapType(definition, extractedType, out var writeValue);
+			string typeExpression = this.typeMapper.ResolveDataTypeName(definition, extractedType, out var writeValue);
 			// When mapping fails, nothing is registered and no node or extension result is
 			// created.
 			if (typeExpression != null && writeValue != null) {
 				Action<RootOptions> configure = (options) => {
-					options.AddAlias(typeExpression, writeValue);
+					options.Configure(typeExpression, writeValue);
 				};
 				ExtensionResult result;
-				((ITypeRegistry<Definition>)definition).Register(configure, out result);
+				((ITypeRegistry<Definition>)definition).Build(configure, out result);
 				this.extensionResults[extractedType.DisplayName] = result;
 				IScriptWriter writer = contextStore.GetOrAddNode(extractedType);
 				writer.SetOptions(result);
@@ -175,7 +175,7 @@ namespace App.Files {
 			if (schema.GetResultItem() == null) {
 				return false;
 			}
-			var typeName = schema.GetResultItem().GetTypeName();
+			var typeName = schema.GetResultItem().GetCode();
 			return IsPrimitiveType(typeName);
 		}
 		

@@ -6,16 +6,16 @@ using Builders;
 
 namespace App.Files
 {
-    internal class ItemResolver : IApiReader
+    internal class ItemResolver : IExtraTypeSource
     {
         private readonly ContextRegistration swaggerDocumentRetriever;
-        private readonly IOperationProcessor operationProcessor;
-        private readonly IUrlTemplateFactory urlTemplateFactory;
+        private readonly ITypeConfigurationRegistrar operationProcessor;
+        private readonly IStringNormalizer urlTemplateFactory;
 
         public ItemResolver(
             ContextRegistration swaggerDocumentRetriever,
-            IOperationProcessor operationProcessor,
-            IUrlTemplateFactory urlTemplateFactory)
+            ITypeConfigurationRegistrar operationProcessor,
+            IStringNormalizer urlTemplateFactory)
         {
             this.swaggerDocumentRetriever = swaggerDocumentRetriever;
             this.operationProcessor        = operationProcessor;
@@ -24,12 +24,12 @@ namespace App.Files
 
         public List<CodeItem> ResolveAll()
         {
-            var swaggerOperations = this.swaggerDocumentRetriever.RetrieveSwaggerOperations();
+            var swaggerOperations = this.swaggerDocumentRetriever.GetSchemaRoots();
 
             // The list returned holds every path, including entries that need no generating; those
             // come back unchanged.
             var apis = swaggerOperations.SelectMany(d => d.Paths).ToList();
-            foreach (var api in apis.Where(d=>d.IsCodeGenerationRequired()))
+            foreach (var api in apis.Where(d=>d.IsCustom()))
             {
                 this.ProcessApi(api);
             }
@@ -40,38 +40,38 @@ namespace App.Files
         private void ProcessApi(CodeItem api)
         {
             // Summaries are left unsanitized here.
-            var method = new ItemOptions(api.operationName, api.method, sanitizeSummary: false);
-            var opts = new ItemResolution(api.operation, new ItemSink(method));
-            opts.OperationName = api.operationName;
-            opts.MethodName = api.method;
-            this.operationProcessor.ProcessOperation(method, opts);
+            var method = new ItemOptions(api.GetName(), api.GetPath(), isEnabled: false);
+            var opts = new ItemResolution(api.GetTypes(), new ItemSink(method));
+            opts.SetColumnName(api.GetName());
+            opts.SetTableName(api.GetPath());
+            this.operationProcessor.Configure(method, opts);
 
-            // The return type falls back to the operation name when the processor reports none.
-            if (!string.IsNullOrEmpty(opts.ReturnTypeName))
+            // The name falls back to the item's own name when the naming rules give no file name.
+            if (!string.IsNullOrEmpty(opts.GetFullName()))
             {
-                api.typescriptReturnType = opts.ReturnTypeName;
+                api.SetName(opts.GetFullName());
             }
             else
             {
-                api.typescriptReturnType = api.operationName;
+                api.SetName(api.GetName());
             }
 
-            // A wrapper name wins. Otherwise the sanitized return type is used. If both are empty,
-            // the existing wrapped type name is kept.
-            if (!string.IsNullOrEmpty(opts.WrapperTypeName))
+            // A configured path wins. Otherwise the normalized file name is used. If both are empty,
+            // the existing path is kept.
+            if (!string.IsNullOrEmpty(opts.GetTableName()))
             {
-                api.wrappedTypeName = opts.WrapperTypeName;
+                api.SetPath(opts.GetTableName());
             }
-            else if (!string.IsNullOrEmpty(opts.ReturnTypeName))
+            else if (!string.IsNullOrEmpty(opts.GetFullName()))
             {
-                api.wrappedTypeName = this.urlTemplateFactory.SanitizeType(opts.ReturnTypeName);
+                api.SetPath(this.urlTemplateFactory.Normalize(opts.GetFullName()));
             }
 
             // The array flag is written only for enumerable results, so other entries keep
             // whatever value they already had.
-            if (opts.IsEnumerable)
+            if (opts.GetIsEnumerable())
             {
-                api.wrapWithArray = opts.WrapWithArray;
+                api.WrapWithArray = opts.GetIsEnumerable();
             }
         }
     }

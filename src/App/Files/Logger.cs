@@ -3,7 +3,7 @@ using App.Extensions;
 
 namespace App.Files
 {
-    internal class Logger : ILogger
+    internal class Logger : App.Extensions.ILogger
     {
         private readonly ContextRegistration _generationOptions;
 
@@ -18,17 +18,17 @@ namespace App.Files
         /// </summary>
         public void LogInfo(string message, bool isDebug = false)
         {
-            if (!isDebug || _generationOptions.IsDebug())
+            if (!isDebug || _generationOptions.Verbose)
             {
-                _generationOptions.LogAction?.Invoke("[EvteNia] " + message);
+                _generationOptions.MessageHandler?.Invoke("[EvteNia] " + message);
             }
         }
 
         public void LogWarning(string message, bool isDebug = false)
         {
-            if (!isDebug || _generationOptions.IsDebug())
+            if (!isDebug || _generationOptions.Verbose)
             {
-                _generationOptions.LogAction?.Invoke("[EvteNia] ⚠ " + message);
+                _generationOptions.MessageHandler?.Invoke("[EvteNia] ⚠ " + message);
             }
         }
     }

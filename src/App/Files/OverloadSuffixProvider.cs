@@ -22,7 +22,7 @@ namespace App.Files
         /// <inheritdoc />
         public string GetOverloadSuffix(Type type)
         {
-            var enums = entrySource.GetEntries();
+            var enums = entrySource.GetColumns();
             // SingleOrDefault throws if more than one entry matches the type.
             var enumData = enums.SingleOrDefault(o => TypeExtensions.IsEquivalentTo(o.TargetType, type));
 

@@ -40,7 +40,7 @@ namespace App.Files
         /// </summary>
         public string BuildText()
         {
-            _buildSession.Execute(out var generatedFiles);
+            _buildSession.ExecuteWithResult(out var generatedFiles);
             var stringBuilder = new StringBuilder();
             
             foreach (var generatedFile in generatedFiles.GetItems())
@@ -62,9 +62,9 @@ namespace App.Files
         /// <summary>
         /// Also executes the session again rather than reusing earlier output.
         /// </summary>
-        public void Fetch(out CompletionArgs files)
+        public void ExecuteWithResult(out CompletionArgs files)
         {
-            _buildSession.Execute(out var files_);
+            _buildSession.ExecuteWithResult(out var files_);
             files = files_;
         }
     }

@@ -23,12 +23,12 @@ namespace App.Files
         private readonly IImportFormatter importFormatter;
         private readonly IDeclarationFormatter declarationFormatter;
         private readonly ISourceCustomizer? sourceCustomizer;
-        private readonly ILogger logger;
+        private readonly Annotations.ILogger logger;
         private readonly IExtensionProvider extensionProvider;
         private readonly IInterfaceSource interfaceSource;
         private readonly IMemberTransformer memberTransformer;
 
-        public SourceFileWriter( IDeclarationRenderer declarationRenderer, IMemberFormatter memberFormatter, IAmbiguityChecker ambiguityChecker, ITypeListSource typeListSource, IImportFormatter importFormatter, IDeclarationFormatter declarationFormatter, ILogger logger, IExtensionProvider extensionProvider, IInterfaceSource interfaceSource, IMemberTransformer memberTransformer )
+        public SourceFileWriter( IDeclarationRenderer declarationRenderer, IMemberFormatter memberFormatter, IAmbiguityChecker ambiguityChecker, ITypeListSource typeListSource, IImportFormatter importFormatter, IDeclarationFormatter declarationFormatter, Annotations.ILogger logger, IExtensionProvider extensionProvider, IInterfaceSource interfaceSource, IMemberTransformer memberTransformer )
         {
             this.declarationRenderer = declarationRenderer;
             this.memberFormatter = memberFormatter;
@@ -48,13 +48,13 @@ namespace App.Files
         public string WriteSourceFile( CodeItem model )
         {
             // The formatter is reset at the start of every file, before any member is formatted.
-            declarationFormatter.Reset();
+            declarationFormatter.Finish();
             var output = new StringBuilder();
             int memberCount = model.Items.Count;
             string @namespace = model.GetNamespace() ?? string.Empty;
             // Known types start from the allowed interfaces and gain each non-null bundle type
             // once; the customizer receives this list.
-            List<Type> knownTypes = System.Linq.Enumerable.ToList(this.interfaceSource.GetAllowedInterfaces());
+            List<Type> knownTypes = System.Linq.Enumerable.ToList(this.interfaceSource.ResolvedTypes);
             foreach(var item in model.Items)
             {
                 if(item is Bundle bundle && bundle.GetTypes() != null)
@@ -74,8 +74,8 @@ namespace App.Files
                 for(int index = 0; index < memberCount; index++)
                 {
                     var member = model.Items[index];
-                    string text = memberFormatter.Format( member, true, true );
-                    text = memberTransformer.Transform( text, model );
+                    string text = memberFormatter.FormatSignature( member, true, true );
+                    text = memberTransformer.ReplaceCustomFileTypeName( text, model );
                     if(sourceCustomizer != null)
                     {
                         text = sourceCustomizer.Customize( text, @namespace, knownTypes );
@@ -104,7 +104,7 @@ namespace App.Files
             if(logger.EmitHeader())
             {
                 string headerNamespace = model.GetNamespace() ?? string.Empty;
-                string extension = extensionProvider.GetExtension( headerNamespace );
+                string extension = extensionProvider.ResolveName( headerNamespace );
                 if( !string.IsNullOrEmpty( extension ) )
                 {
                     header.AppendLine( extension );
@@ -115,7 +115,7 @@ namespace App.Files
                 }
             }
 
-            var types = typeListSource.GetTypes();
+            var types = typeListSource.GetDistinctTypes();
             var imports = importFormatter.GetImports( types );
             // Only type-list imports set this flag, so imports found only in the body do not by
             // themselves add the trailing blank line.
@@ -129,7 +129,7 @@ namespace App.Files
             bool hasDeclarations = !string.IsNullOrEmpty( declarations );
             string body = output.ToString();
             // Body imports are read after the final render, so they reflect any renamed types.
-            foreach(var bodyImport in importFormatter.GetImports( body ))
+            foreach(var bodyImport in importFormatter.ExtractImports( body ))
             {
                 if(!imports.Contains( bodyImport ))
                 {

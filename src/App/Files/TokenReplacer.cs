@@ -25,7 +25,7 @@ namespace App.Files
                 return input;
             }
 
-            var typeNamespace = _fileProvider.CreateNamespace(type);
+            var typeNamespace = _fileProvider.GetOverloadSuffix(type);
             var typeName = type.Name + typeNamespace;
 
             return input.Replace(typeNamePlaceholder, typeName);

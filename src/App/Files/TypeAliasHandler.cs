@@ -48,7 +48,7 @@ namespace App.Files
 
             if (aliasDefinitions.Any())
             {
-                definition.AddFile("alias-types", x =>
+                definition.AddCustomFile("alias-types", x =>
                 {
                     aliasFile = x;
                 }, out alias);
@@ -85,7 +85,7 @@ namespace App.Files
                 return;
             }
 
-            fileDefinition.AddStatement(output =>
+            fileDefinition.Configure((IEmitArgs output) =>
             {
                 if (definition.GetSchema() != null && !string.IsNullOrEmpty(definition.GetSchema().GetName()))
                 {
@@ -100,7 +100,7 @@ namespace App.Files
                             var aliasType = registeredTypes[objectOfType];
                             var content = $"export type {name} = $ref;";
 
-                            output.AddRaw(content, x => x.AddWord("$ref", aliasType));
+                            output.Add(content, x => x.AddPlaceholder("$ref", aliasType));
                             return;
                         }
 
@@ -111,13 +111,13 @@ namespace App.Files
                                         : PascalCaseWithNamingPolicy(objectOfType.Split('/').Last());
 
                         var aliasDefinition = $"export type {name} = {propTypeName};";
-                        output.AddRaw(aliasDefinition);
+                        output.Add(aliasDefinition);
                     }
                     else
                     {
                         var aliasType = GenerateFullType(definition.GetSchema());
                         var aliasDefinition = $"export type {name} = {aliasType};";
-                        output.AddRaw(aliasDefinition);
+                        output.Add(aliasDefinition);
                     }
 
                     return;

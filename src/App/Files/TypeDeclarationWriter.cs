@@ -7,6 +7,7 @@ using System.Text;
 using Annotations;
 
 using App.Extensions;
+using Builders;
 
 namespace App.Files
 {
@@ -25,13 +26,13 @@ namespace App.Files
         private readonly IInterfaceSource interfaceSource;
         private readonly IKnownTypeRules knownTypeRules;
         private readonly IDeclarationFormatter declarationFormatter;
-        private readonly ILogger logger;
+        private readonly Annotations.ILogger logger;
         private readonly IConstructorFormatter constructorFormatter;
         private readonly IConstructorLookup constructorLookup;
         private readonly ITypeNameProvider typeNameProvider;
 
 
-        public TypeDeclarationWriter( ContextRegistration contextRegistration, ITypeFilter typeFilter, ITypeNameMapper typeNameMapper, ITypeNameFormatter typeNameFormatter, ILogSink logSink, IInterfaceSource interfaceSource, IKnownTypeRules knownTypeRules, IDeclarationFormatter declarationFormatter, ILogger logger, IConstructorFormatter constructorFormatter, IConstructorLookup constructorLookup, ITypeNameProvider typeNameProvider )
+        public TypeDeclarationWriter( ContextRegistration contextRegistration, ITypeFilter typeFilter, ITypeNameMapper typeNameMapper, ITypeNameFormatter typeNameFormatter, ILogSink logSink, IInterfaceSource interfaceSource, IKnownTypeRules knownTypeRules, IDeclarationFormatter declarationFormatter, Annotations.ILogger logger, IConstructorFormatter constructorFormatter, IConstructorLookup constructorLookup, ITypeNameProvider typeNameProvider )
         {
             this.contextRegistration = contextRegistration;
             this.typeFilter = typeFilter;
@@ -50,7 +51,7 @@ namespace App.Files
         public string WriteDeclaration( Type type )
         {
             StringBuilder builder = new StringBuilder();
-            string typeName = typeNameProvider.GetTypeName( type );
+            string typeName = typeNameProvider.GetOverloadSuffix( type );
 
             // Each flag comes from the kind of type; an abstract class gets IncludePrivate false
             // and IncludeAbstract true unless it is a static class.
@@ -63,18 +64,18 @@ namespace App.Files
                     IncludeInterfaces = type.IsEnum,
                     IncludeAbstract = type.IsAbstract && !IsStaticClass( type ),
                     NamePrefix = type.Name,
-                    NameSuffix = typeNameFormatter.FormatTypeName( type, 0 ),
+                    NameSuffix = typeNameFormatter.RenderTypeName( type, 0 ),
                     BaseType = type,
                     Label = typeName
                 }
             );
 
-            builder.Append( declarationFormatter.Format( scanOptions ) );
+            builder.Append( declarationFormatter.RenderTypeDeclaration( scanOptions ) );
             // Enums and interfaces never get a constructor block; a null or empty parameter list
             // also writes nothing.
             if(( !type.IsEnum ) && ( !type.IsInterface ) && logger.EmitConstructors())
             {
-                ParameterInfo[] parameters = constructorLookup.GetParameters( type );
+                ParameterInfo[] parameters = constructorLookup.GetConstructorParameters( type );
                 if(( parameters != null ) && ( parameters.Length > 0 ))
                 {
                     ConstructorContext constructorContext = (
@@ -84,13 +85,13 @@ namespace App.Files
                             Parameters = parameters.Select( parameter => new ParameterDescriptor
                                                             {
                                                                 Name = parameter.Name ?? string.Empty,
-                                                                TypeName = typeNameMapper.MapTypeName( parameter.ParameterType ),
+                                                                TypeName = typeNameMapper.FormatType( parameter.ParameterType ),
                                                                 DefaultValue = string.Empty,
-                                                                IsNullable = ( (object)parameter is ComponentDefinition component ) ? ( component.IsNullable() ) : ( false )
+                                                                IsNullable = ( (object)parameter is ComponentDefinition component ) ? ( component.IsOptional ) : ( false )
                                                             } ).ToList()
                         }
                     );
-                    builder.Append( constructorFormatter.Format( constructorContext ) );
+                    builder.Append( constructorFormatter.FormatSignature( constructorContext ) );
                 }
             }
 
@@ -104,18 +105,18 @@ namespace App.Files
                 string? baseTypeName = null;
                 if(hasBaseType)
                 {
-                    baseTypeName = typeNameFormatter.FormatTypeName( type.BaseType!, depth );
+                    baseTypeName = typeNameFormatter.RenderTypeName( type.BaseType!, depth );
                 }
 
                 // Interfaces the base type already implements are dropped, so they are not listed
                 // again on the derived type.
                 Type[] baseInterfaces = ( type.BaseType != null ) ? ( type.BaseType.GetInterfaces() ) : ( Array.Empty<Type>() );
-                List<Type> allowedInterfaces = interfaceSource.GetAllowedInterfaces();
+                List<Type> allowedInterfaces = interfaceSource.ResolvedTypes;
                 // Excluded interfaces go first; in mode All every other interface stays, otherwise
                 // only those equivalent to an allowed type or whose generic definition is allowed,
                 // so IList<int> passes when IList<> is allowed.
                 List<Type> interfaces = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(System.Linq.Enumerable.Where(System.Linq.Enumerable.Where(type.GetInterfaces(), candidate => !typeFilter.IsExcluded(candidate)),
-                                                                 candidate => contextRegistration.GetGenerationMode() == GenerationSettings.All || ( Enumerable.Any<Type>(allowedInterfaces, allowed => TypeExtensions.IsEquivalentTo( allowed, candidate )
+                                                                 candidate => contextRegistration.InterfaceGeneration == GenerationSettings.All || ( Enumerable.Any<Type>(allowedInterfaces, allowed => App.Extensions.TypeExtensions.IsEquivalentTo( allowed, candidate )
                                                                                                                                                                                                                                                   ) || ( candidate.IsGenericType && allowedInterfaces.Contains( candidate.GetGenericTypeDefinition() ) ) )),
                                                                  candidate => !baseInterfaces.Contains( candidate ) ));
                 List<string> interfaceNames = new List<string>();
@@ -123,7 +124,7 @@ namespace App.Files
                 {
                     // The depth is incremented before each use, so starting from 1 the first
                     // interface is formatted with 2 and the second with 3.
-                    interfaceNames.Add( typeNameFormatter.FormatTypeName( interfaces[index], ++depth ) );
+                    interfaceNames.Add( typeNameFormatter.RenderTypeName( interfaces[index], ++depth ) );
                 }
 
                 RuleOptions ruleOptions = (
@@ -137,7 +138,7 @@ namespace App.Files
                     }
                 );
 
-                builder.Append( declarationFormatter.Format( ruleOptions ) );
+                builder.Append( declarationFormatter.RenderHeritageClause( ruleOptions ) );
             }
 
             return builder.ToString();

@@ -32,11 +32,11 @@ namespace App.Files
         /// </summary>
         public IEnumerable<ArtifactItem> CollectTypeDescriptors()
         {
-            _entrySource.Refresh();
-            var types = _interfaceSource.GetTypes();
+            _entrySource.ClearColumns();
+            var types = _interfaceSource.ResolveTypes();
             var items = types.Select(_typeDescriptorFactory.Create).ToList();
 
-            if (_contextRegistration.GetExceptionResolveType() == GenerationSettings.Resolve)
+            if (_contextRegistration.InterfaceGeneration == GenerationSettings.Resolve)
             {
                 var allTypes = types.ToList();
                 var addedTypes = new List<System.Type>();
@@ -48,12 +48,12 @@ namespace App.Files
                 {
                     // When anything was added, the entry source is refreshed and all descriptors
                     // are rebuilt from the enlarged list, replacing the first pass.
-                    _entrySource.Refresh();
+                    _entrySource.ClearColumns();
                     items = allTypes.Select(_typeDescriptorFactory.Create).ToList();
                 }
             }
 
-            var customItems = _extraTypeSource.GetCustomFiles().Select(_itemFactory.Create);
+            var customItems = _extraTypeSource.ResolveAll().Select(_itemFactory.CreateItem);
             items.AddRange(customItems);
             return items;
         }

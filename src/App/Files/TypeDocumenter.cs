@@ -11,13 +11,13 @@ namespace App.Files
 {
     internal class TypeDocumenter : ITypeDocumenter
     {
-        private readonly IDeclarationProvider declarationProvider;
+        private readonly ITypeDocumentBuilder declarationProvider;
         private readonly ITypeFilter typeFilter;
         private readonly IEnumDescriptorBuilder enumDescriptorBuilder;
         private readonly IConstructorTemplateFactory constructorTemplateFactory;
         private readonly ITypeDescriptorProvider typeDescriptorProvider;
         private readonly ITypeDeclarationWriter typeDeclarationWriter;
-        private readonly IPropertyFormatter propertyFormatter;
+        private readonly IDescriptorFactory propertyFormatter;
         private readonly IMemberFormatter memberFormatter;
         private readonly IDeclarationFormatter declarationFormatter;
         private readonly IConstructorFormatter constructorFormatter;
@@ -26,10 +26,10 @@ namespace App.Files
         private readonly IImportFormatter importFormatter;
         private readonly IInterfaceSource interfaceSource;
         private readonly DocFormatterBase docFormatter;
-        private readonly ILogger logger;
+        private readonly Annotations.ILogger logger;
         private readonly IMemberTransformer memberTransformer;
         /// <inheritdoc />
-        public TypeDocumenter(IDeclarationProvider declarationProvider, ITypeFilter typeFilter, IEnumDescriptorBuilder enumDescriptorBuilder, IConstructorTemplateFactory constructorTemplateFactory, ITypeDescriptorProvider typeDescriptorProvider, ITypeDeclarationWriter typeDeclarationWriter, IPropertyFormatter propertyFormatter, IMemberFormatter memberFormatter, IDeclarationFormatter declarationFormatter, IConstructorFormatter constructorFormatter, FormatterBase formatter, ITypeListSource typeListSource, IImportFormatter importFormatter, IInterfaceSource interfaceSource, DocFormatterBase docFormatter, ILogger logger, IMemberTransformer memberTransformer)
+        public TypeDocumenter(ITypeDocumentBuilder declarationProvider, ITypeFilter typeFilter, IEnumDescriptorBuilder enumDescriptorBuilder, IConstructorTemplateFactory constructorTemplateFactory, ITypeDescriptorProvider typeDescriptorProvider, ITypeDeclarationWriter typeDeclarationWriter, IDescriptorFactory propertyFormatter, IMemberFormatter memberFormatter, IDeclarationFormatter declarationFormatter, IConstructorFormatter constructorFormatter, FormatterBase formatter, ITypeListSource typeListSource, IImportFormatter importFormatter, IInterfaceSource interfaceSource, DocFormatterBase docFormatter, Annotations.ILogger logger, IMemberTransformer memberTransformer)
         {
             this.declarationProvider = declarationProvider;
             this.typeFilter = typeFilter;
@@ -57,23 +57,23 @@ namespace App.Files
         {
             // The formatter is a shared field used for every type, so it is reset before each
             // type's text is built.
-            declarationFormatter.Reset();
-            ItemResolution resolution = typeDescriptorProvider.Resolve(type);
+            declarationFormatter.Finish();
+            ItemResolution resolution = typeDescriptorProvider.ResolveNode(type);
             StringBuilder body = new StringBuilder();
-            string header = typeDeclarationWriter.GetHeader(type);
+            string header = typeDeclarationWriter.WriteDeclaration(type);
             body.Append(header);
             // Enums get their whole body from FormatEnum. They never get OpenBody or CloseBody,
             // which is why the close below also checks IsEnum.
             if (type.IsEnum)
             {
                 EnumDefinition enumDefinition = enumDescriptorBuilder.Build(type, resolution);
-                body.Append(declarationFormatter.FormatEnum(enumDefinition));
+                body.Append(declarationFormatter.RenderEnumBody(enumDefinition));
             }
             else
             {
-                body.Append(declarationFormatter.OpenBody());
+                body.Append(declarationFormatter.RenderOpenBrace());
                 body.AppendLine();
-                ConstructorTemplateData template = constructorTemplateFactory.Create(type);
+                ConstructorTemplateData template = constructorTemplateFactory.CreateTemplate(type);
                 // With no constructor template, the list is empty, so no property is filtered out
                 // as a template duplicate.
                 IEnumerable<PropertyInfo> templateProperties = template?.GetProperties() ?? Array.Empty<PropertyInfo>();
@@ -84,11 +84,11 @@ namespace App.Files
                 // this type itself are kept, so inherited ones are not repeated.
                 foreach (PropertyInfo property in type.GetProperties().Where(p => template == null || logger.AllowDuplicateProperties() || templateProperties.All(t => t.Name != p.Name)).Where(p => !typeFilter.IsExcluded(p.PropertyType)).Where(p => p.DeclaringType == type).ToList())
                 {
-                    fields.Add(propertyFormatter.Format(type, property));
+                    fields.Add(propertyFormatter.FormatPropertyType(type, property));
                     hasMembers = true;
                 }
 
-                foreach (string field in declarationFormatter.FormatFields(fields))
+                foreach (string field in declarationFormatter.NormalizeLines(fields))
                 {
                     body.AppendLine(field);
                 }
@@ -99,7 +99,7 @@ namespace App.Files
                 {
                     if (template.GetContext() != null)
                     {
-                        string constructor = constructorFormatter.Format(template.GetContext());
+                        string constructor = constructorFormatter.FormatBody(template.GetContext());
                         if (!string.IsNullOrEmpty(constructor))
                         {
                             body.AppendLine(constructor);
@@ -108,7 +108,7 @@ namespace App.Files
                     }
                     else
                     {
-                        body.AppendLine(memberFormatter.Format(template.GetTemplate(), true, false, type));
+                        body.AppendLine(memberFormatter.FormatSignatureForOwner(template.GetTemplate(), true, false, type));
                         hasMembers = true;
                     }
                 }
@@ -116,13 +116,13 @@ namespace App.Files
                 // Attribute members go inside the body only when the formatter does not place them
                 // outside. Line 141 handles the opposite case, so each member is written exactly
                 // once.
-                if (!declarationFormatter.PlacesMembersOutside(type) && resolution != null && resolution.AttributeConfigs.Any())
+                if (!declarationFormatter.ShouldEmitType(type) && resolution != null && resolution.AttributeConfigs.Any())
                 {
-                    List<Type> interfaces = interfaceSource.GetInterfaces();
+                    List<Type> interfaces = interfaceSource.ResolvedTypes;
                     foreach (ItemSetBase attribute in resolution.AttributeConfigs)
                     {
-                        string member = memberFormatter.Format(attribute, true, false, type);
-                        string wrapped = declarationFormatter.WrapMember(member, type, interfaces);
+                        string member = memberFormatter.FormatSignatureForOwner(attribute, true, false, type);
+                        string wrapped = declarationFormatter.MapTypeName(member, type, interfaces);
                         body.Append(wrapped);
                         // Each wrapped member is made to end with a line break, so the next member
                         // starts on its own line.
@@ -139,7 +139,7 @@ namespace App.Files
                 // placeholder adds nothing.
                 if (!hasMembers)
                 {
-                    string emptyBody = declarationFormatter.GetEmptyBody();
+                    string emptyBody = declarationFormatter.RenderEmpty();
                     if (!string.IsNullOrEmpty(emptyBody))
                     {
                         body.AppendLine(emptyBody);
@@ -149,19 +149,19 @@ namespace App.Files
 
             if (!type.IsEnum)
             {
-                body.AppendLine(declarationFormatter.CloseBody());
+                body.AppendLine(declarationFormatter.RenderCloseBrace());
             }
 
             // Members placed outside are written after the closing text, formatted with the first
             // flag false rather than true as inside.
-            if (declarationFormatter.PlacesMembersOutside(type) && resolution != null && resolution.AttributeConfigs.Any())
+            if (declarationFormatter.ShouldEmitType(type) && resolution != null && resolution.AttributeConfigs.Any())
             {
                 body.AppendLine();
-                List<Type> interfaces = interfaceSource.GetInterfaces();
+                List<Type> interfaces = interfaceSource.ResolvedTypes;
                 foreach (ItemSetBase attribute in resolution.AttributeConfigs)
                 {
-                    string member = memberFormatter.Format(attribute, false, false, type);
-                    string wrapped = declarationFormatter.WrapMember(member, type, interfaces);
+                    string member = memberFormatter.FormatSignatureForOwner(attribute, false, false, type);
+                    string wrapped = declarationFormatter.MapTypeName(member, type, interfaces);
                     body.Append(wrapped);
                     if (!wrapped.EndsWith("\n") && !wrapped.EndsWith("\r\n"))
                     {
@@ -173,13 +173,13 @@ namespace App.Files
             string code = body.ToString();
             // The transform runs before imports are extracted from this text, so the imports match
             // the transformed code.
-            code = memberTransformer.Transform(code, type);
+            code = memberTransformer.ReplaceClassTypeName(code, type);
             StringBuilder output = new StringBuilder();
             List<string> attributeLines = new List<string>();
-            List<Type> knownInterfaces = interfaceSource.GetInterfaces();
+            List<Type> knownInterfaces = interfaceSource.ResolvedTypes;
             // Attribute lines are formatted now but written just before the code, after any doc
             // comment.
-            resolution?.GetAttributes().ForEach(attribute => attributeLines.Add(declarationFormatter.WrapMember(memberFormatter.Format(attribute, false, false, type), type, knownInterfaces)));
+            resolution?.GetAttributes().ForEach(attribute => attributeLines.Add(declarationFormatter.MapTypeName(memberFormatter.FormatSignatureForOwner(attribute, false, false, type), type, knownInterfaces)));
             GroupDefinition? group = null;
             if (resolution?.NavigationTarget != null)
             {
@@ -200,7 +200,7 @@ namespace App.Files
                         Bundle bundle = new Bundle();
                         bundle.SetName(reference.Name);
                         bundle.SetItems(new List<ItemInfo>() { reference });
-                        description = description.Replace(reference.Name, memberFormatter.Format(bundle, false, false, type));
+                        description = description.Replace(reference.Name, memberFormatter.FormatSignatureForOwner(bundle, false, false, type));
                     }
 
                     group.Description = description;
@@ -228,7 +228,7 @@ namespace App.Files
             // Or imports first, followed by the declaration.
             if (logger.DeclarationFirst())
             {
-                string declaration = declarationProvider.GetDeclaration(type);
+                string declaration = declarationProvider.BuildTypeDocument(type);
                 if (!string.IsNullOrEmpty(declaration))
                 {
                     output.Append(declaration);
@@ -248,11 +248,11 @@ namespace App.Files
                     // The HashSet merges the four import sources, so an import produced by several
                     // of them is written once.
                     HashSet<string> collected = new HashSet<string>();
-                    foreach (string import in declarationFormatter.GetImports(options))
+                    foreach (string import in declarationFormatter.GetBaseTypeNames(options))
                         collected.Add(import);
-                    foreach (string import in declarationFormatter.GetDefaultImports())
+                    foreach (string import in declarationFormatter.GetImports())
                         collected.Add(import);
-                    List<Type> types = typeListSource.GetTypes();
+                    List<Type> types = typeListSource.GetDistinctTypes();
                     foreach (string import in importFormatter.GetImports(types))
                         collected.Add(import);
                     foreach (string import in importFormatter.ExtractImports(code))
@@ -279,11 +279,11 @@ namespace App.Files
                 HashSet<string> imports;
                 {
                     HashSet<string> collected = new HashSet<string>();
-                    foreach (string import in declarationFormatter.GetImports(options))
+                    foreach (string import in declarationFormatter.GetBaseTypeNames(options))
                         collected.Add(import);
-                    foreach (string import in declarationFormatter.GetDefaultImports())
+                    foreach (string import in declarationFormatter.GetImports())
                         collected.Add(import);
-                    List<Type> types = typeListSource.GetTypes();
+                    List<Type> types = typeListSource.GetDistinctTypes();
                     foreach (string import in importFormatter.GetImports(types))
                         collected.Add(import);
                     foreach (string import in importFormatter.ExtractImports(code))
@@ -298,7 +298,7 @@ namespace App.Files
 
                 string declaration;
                 {
-                    declaration = declarationProvider.GetDeclaration(type);
+                    declaration = declarationProvider.BuildTypeDocument(type);
                     if (!string.IsNullOrEmpty(declaration))
                     {
                         output.Append(declaration);
@@ -309,7 +309,7 @@ namespace App.Files
                 }
             }
 
-            string[] extraLines = declarationFormatter.GetExtraLines();
+            string[] extraLines = declarationFormatter.GetDecorators();
             // Extra lines are separated from what precedes them by one blank line.
             if (extraLines.Any())
             {

@@ -20,9 +20,9 @@ namespace App.Files
         /// </summary>
         public bool IsExcluded(System.Type type)
         {
-            return _contextRegistration.GetIgnoredTypes().Any(x => TypeExtensions.IsEquivalentTo(x, type))
-                || _contextRegistration.GetIgnoredTypeNames().Contains(type.Name)
-                || (type.IsGenericType && _contextRegistration.GetIgnoredTypes().Contains(type.GetGenericTypeDefinition()));
+            return _contextRegistration.ExcludedTypes.Any(x => TypeExtensions.IsEquivalentTo(x, type))
+                || _contextRegistration.ExcludedTypeNames.Contains(type.Name)
+                || (type.IsGenericType && _contextRegistration.ExcludedTypes.Contains(type.GetGenericTypeDefinition()));
         }
     }
 }

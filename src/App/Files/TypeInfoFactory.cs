@@ -9,7 +9,7 @@ namespace App.Files
     /// <inheritdoc />
     internal class TypeInfoFactory : ITypeDescriptorFactory
     {
-        private readonly ITypeNameResolver typeNameResolver;
+        private readonly App.Extensions.ITypeNameResolver typeNameResolver;
         private readonly ITypeDocumenter typeDocumenter;
         private readonly ILogSink logSink;
         private readonly IProjectContext projectContext;
@@ -19,7 +19,7 @@ namespace App.Files
         private readonly IAmbiguityChecker ambiguityChecker;
         private readonly IExtensionProvider extensionProvider;
         /// <inheritdoc />
-        public TypeInfoFactory(ITypeNameResolver typeNameResolver, ITypeDocumenter typeDocumenter, ILogSink logSink, IProjectContext projectContext, IOutputResolver outputResolver, ContextRegistration contextRegistration, ITypeDescriptorProvider typeDescriptorProvider, IAmbiguityChecker ambiguityChecker, IExtensionProvider extensionProvider)
+        public TypeInfoFactory(App.Extensions.ITypeNameResolver typeNameResolver, ITypeDocumenter typeDocumenter, ILogSink logSink, IProjectContext projectContext, IOutputResolver outputResolver, ContextRegistration contextRegistration, ITypeDescriptorProvider typeDescriptorProvider, IAmbiguityChecker ambiguityChecker, IExtensionProvider extensionProvider)
         {
             this.typeNameResolver = typeNameResolver;
             this.typeDocumenter = typeDocumenter;
@@ -40,27 +40,27 @@ namespace App.Files
             // Project context and log sink are shared. They are cleared first so the dependencies
             // read at 373 come only from this type's generation.
             projectContext.Clear();
-            logSink.Reset();
-            string typePath = typeNameResolver.Resolve(type);
+            logSink.ClearGenericGroups();
+            string typePath = typeNameResolver.BuildPath(type);
             string ns = typeDocumenter.Generate(type);
             // For ambiguous types the text is generated a second time, and only that second result
             // is kept.
-            if (ambiguityChecker.IsAmbiguous(type))
+            if (ambiguityChecker.ResolveAmbiguousNames(type))
             {
                 ns = typeDocumenter.Generate(type);
             }
 
-            string fileName = logSink.GetFileName(type);
-            string extension = extensionProvider.GetExtension(type);
+            string fileName = logSink.ResolveTypeName(type);
+            string extension = extensionProvider.ResolveName(type);
             string fullFileName = fileName + extension;
             OutputPath? output = null;
             // With a root directory, the parts are concatenated without adding separators. For
             // example, root "C:\out" with type path "/models/" and "Pet.ts" gives
             // "C:\out\models\Pet.ts".
-            string path = contextRegistration.RootDirectory != null ? BuildRootedPath(typePath, fullFileName) : typePath.Replace("/", $@"{Path.DirectorySeparatorChar}") + fullFileName;
+            string path = contextRegistration.OutputDirectory != null ? BuildRootedPath(typePath, fullFileName) : typePath.Replace("/", $@"{Path.DirectorySeparatorChar}") + fullFileName;
             // The option from the type's resolution is used when present, otherwise the
             // registration default.
-            DefaultValue option = typeDescriptorProvider.Resolve(type)?.GetDatabaseGeneratedOption() ?? contextRegistration.GetDefaultValue();
+            DefaultValue option = typeDescriptorProvider.ResolveNode(type)?.GetDatabaseGeneratedOption() ?? contextRegistration.GenerationDefault;
             output = outputResolver.Resolve(option, path, ns);
             ArtifactItem item = new ArtifactItem()
             {
@@ -71,7 +71,7 @@ namespace App.Files
             };
             item.Name = typePath;
             item.Kind = output;
-            item.Dependencies = projectContext.GetDependencies().ToList();
+            item.Dependencies = projectContext.Types.ToList();
             return item;
         }
 
@@ -84,7 +84,7 @@ namespace App.Files
         
         private string BuildRootedPath(string typePath, string fileName)
         {
-            return contextRegistration.RootDirectory.FullName + typePath.Replace("/", $@"{Path.DirectorySeparatorChar}") + fileName;
+            return contextRegistration.OutputDirectory.FullName + typePath.Replace("/", $@"{Path.DirectorySeparatorChar}") + fileName;
         }
     }
 }

@@ -65,7 +65,7 @@ namespace App.Files
 					return type;
 
 				default:
-					return _descriptorProvider.GetDescriptor(type)?.Relationship ?? type;
+					return _descriptorProvider.ResolveNode(type)?.Relationship ?? type;
 			}
 		}
 
@@ -77,7 +77,7 @@ namespace App.Files
 					return FormatName(sr, ownerType);
 
 				default:
-					return _nameMapper.MapName(type, ownerType);
+					return _nameMapper.FormatType(type, ownerType);
 			}
 		}
 
@@ -130,8 +130,8 @@ namespace App.Files
 							}
 							else if (meta.TargetType != null)
 							{
-								var element = _descriptorProvider.GetDescriptor(meta.TargetType)?.Relationship ?? meta.TargetType;
-								val = _nameMapper.MapName(element, ownerType);
+								var element = _descriptorProvider.ResolveNode(meta.TargetType)?.Relationship ?? meta.TargetType;
+								val = _nameMapper.FormatType(element, ownerType);
 							}
 							else
 							{

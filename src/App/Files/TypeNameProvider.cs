@@ -23,7 +23,7 @@ namespace App.Files
         public string GetTypeName(System.Type type)
         {
             int indentLevel = 1;
-            return _tabulationFormatter.Format(indentLevel);
+            return _tabulationFormatter.Indent(indentLevel);
         }
     }
 }

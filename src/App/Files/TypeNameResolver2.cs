@@ -9,7 +9,7 @@ using App.Extensions;
 namespace App.Files
 {
     internal class TypeNameResolver2
-    : ITypeNameResolver
+    : Annotations.ITypeNameResolver
     {
         private readonly IEntrySource entrySource;
         private readonly ITypeNameProvider typeNameProvider;
@@ -24,15 +24,15 @@ namespace App.Files
         {
             // Returns the empty string for a type with no entry; SingleOrDefault throws
             // InvalidOperationException when more than one entry matches.
-            List<ProjectedType> entries = entrySource.GetEntries();
+            List<ProjectedType> entries = entrySource.GetColumns();
             ProjectedType? entry = System.Linq.Enumerable.SingleOrDefault(entries, candidate => TypeExtensions.IsEquivalentTo( candidate.TargetType, type ));
             if(entry == null)
             {
                 return string.Empty;
             }
 
-            List<ProjectedType> sameLocation = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(entrySource.GetEntries(), candidate => candidate.FileName.Equals( entry.FileName ) && candidate.Path.Equals( entry.Path )));
-            string typeName = typeNameProvider.GetTypeName( type );
+            List<ProjectedType> sameLocation = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(entrySource.GetColumns(), candidate => candidate.FileName.Equals( entry.FileName ) && candidate.Path.Equals( entry.Path )));
+            string typeName = typeNameProvider.GetOverloadSuffix( type );
             // When every entry at the same file name and path shares one ExtendedFileName, the
             // plain name is used; otherwise it is prefixed, so "Orders" and "Item" give
             // "OrdersItem".

@@ -28,19 +28,19 @@ namespace App.Files
 		{
 			var availableTypeInspection = _nodeCollector.CollectNodes(type);
 			var collections = Resolve(type, 0, maxNesting, availableTypeInspection.ToList(), true);
-			return _declarationFormatter.Format(collections);
+			return _declarationFormatter.RenderGenericType(collections);
 		}
 
 		private ModuleGroup Resolve(Type type, int vector, int maxNesting, System.Collections.Generic.List<MatrixItem> genericTypes, bool generic = false)
 		{
 			// Known-type rules look at an ItemSink's SourceType, but the name source receives the
 			// wrapper itself.
-			var contained = (type is ItemSink sink) ? sink.SourceType : type;
+			var contained = (type is ItemSink sink) ? sink.UnderlyingType : type;
 
 			var _results = new ModuleGroup();
 			// The root call passes generic = true, so the outermost type is always named by the
 			// name source, even when it is a known type.
-			_results.Name = !generic && _knownTypeRules.IsKnownType(contained) ? _knownTypeRules.GetKnownName(contained) : _nameSource.GetTypeName(type);
+			_results.Name = !generic && _knownTypeRules.IsKnownType(contained) ? _knownTypeRules.GetTypeName(contained) : _nameSource.ResolveRegisteredName(type);
 
 			var results = _results;
 			if (type.IsGenericType)
@@ -81,9 +81,9 @@ namespace App.Files
 							// A constrained parameter not already seen earlier is emitted under
 							// its own name and marked active, with its constraints as children one
 							// level deeper.
-							var genericCon = genericArgumentType is ItemSink argumentSink ? argumentSink.SourceType : genericArgumentType;
+							var genericCon = genericArgumentType is ItemSink argumentSink ? argumentSink.UnderlyingType : genericArgumentType;
 							newResult = new ModuleItem();
-							newResult.Name = _knownTypeRules.IsKnownType(genericCon) ? _knownTypeRules.GetKnownName(genericCon) : _nameSource.GetTypeName(genericArgumentType);
+							newResult.Name = _knownTypeRules.IsKnownType(genericCon) ? _knownTypeRules.GetTypeName(genericCon) : _nameSource.ResolveRegisteredName(genericArgumentType);
 							newResult.IsActive = true;
 							newResult.Children = new System.Collections.Generic.List<ModuleGroup>();
 							foreach (var argument in arguments)

@@ -12,7 +12,7 @@ class CodeComparer : IOutputResolver
         _fileSystem = fileSystem;
     }
 
-    public OutputPath Compare(DefaultValue mode, string path, string content)
+    public OutputPath Resolve(DefaultValue mode, string path, string content)
     {
         var exists = _fileSystem.FileExists(path);
         var alwaysWrite = mode == DefaultValue.Always;
@@ -25,7 +25,7 @@ class CodeComparer : IOutputResolver
 
     private bool IsCodeChanged(string path, string content)
     {
-        var existing = _fileSystem.ReadAllText(path);
+        var existing = _fileSystem.ReadFile(path);
         return Troncate(content) != Troncate(existing);
     }
 

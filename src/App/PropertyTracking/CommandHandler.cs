@@ -23,17 +23,17 @@ namespace App.PropertyTracking
         public void WriteEntities(IEnumerable<ArtifactItem> entities)
         {
             // Results from a previous run are cleared first, so pages do not pile up across runs.
-            _resultHandler.GetPages().Clear();
+            _resultHandler.Entries.Clear();
 
             foreach (var item in entities)
-                _resultHandler.GetPages().Add(new GeneratedFile(item.ClrType, item.Alias, item.Name, item.Namespace));
+                _resultHandler.Entries.Add(new GeneratedFile(item.ClrType, item.Alias, item.Name, item.Namespace));
 
             // The timer is finished before its ticks are read, so the stored count covers the
             // whole run.
-            _timer.Finish();
-            _resultHandler.SetRecordCount(_timer.GetTicks());
+            _timer.Stop();
+            _resultHandler.Ticks = _timer.ElapsedMilliseconds;
 
-            var args = new CompletionArgs(_resultHandler.GetPages(), _resultHandler.GetRecordCount());
+            var args = new CompletionArgs(_resultHandler.Entries, _resultHandler.Ticks);
             // ProgressHandler is optional. Without one, the results stay only in the result
             // handler.
             _configuration.ProgressHandler?.Invoke(args);

@@ -14,20 +14,20 @@ internal class ComponentBuilder(ItemResolution builder) : IComponentBuilder
 {
     private readonly ItemResolution _builder = builder;
 
-    public IComponentBuilder AddComponentByType(Type type, string propertyName, bool optional = false, params string[] decorators)
+    public IComponentBuilder Declare(Type type, string propertyName, bool optional = false, params string[] decorators)
     {
         this.On(type, propertyName, optional, decorators);
         return this;
     }
 
-    public IComponentBuilder AddComponentByRef(ITypeReference type, string propertyName, bool optional = false, params string[] decorators)
+    public IComponentBuilder Declare(ITypeReference type, string propertyName, bool optional = false, params string[] decorators)
     {
         // The cast throws InvalidCastException when the reference is not a RecordWrapper.
         this.On(((RecordWrapper)type).Source.Relationship, propertyName, optional, decorators);
         return this;
     }
 
-    public IComponentBuilder AddComponentByName(string type, string propertyName, bool optional = false, params string[] decorators)
+    public IComponentBuilder Declare(string type, string propertyName, bool optional = false, params string[] decorators)
     {
         ItemSink       customType = new ItemSink(new ItemOptions(type, string.Empty, false));
         ItemResolution resolution = new ItemResolution(_builder.GetParents(), customType);

@@ -15,13 +15,13 @@ namespace App.PropertyTracking
     {
         private readonly IArgumentResolver argumentResolver;
         private readonly PropertyRegistryBase propertyRegistry;
-        private readonly IReferenceTypeSource referenceTypeSource;
+        private readonly IAliasSource referenceTypeSource;
         private readonly IConstructorLookup constructorLookup;
 
         public ConstructorAssignmentGenerator(
              IArgumentResolver argumentResolver
             , PropertyRegistryBase propertyRegistry
-            , IReferenceTypeSource referenceTypeSource
+            , IAliasSource referenceTypeSource
             , IConstructorLookup constructorLookup
             )
         {
@@ -41,7 +41,7 @@ namespace App.PropertyTracking
                 return string.Empty;
             }
              
-            var parameters = constructorLookup.TryGetConstructorParams(type);
+            var parameters = constructorLookup.GetConstructorParameters(type);
             
             var content = new StringBuilder();
             //iterate all parameters
@@ -49,11 +49,11 @@ namespace App.PropertyTracking
             {
                 // The resolver is asked by index, so its matches are only valid while index i
                 // lines up with parameters[i].
-                var creationResult = argumentResolver.TryGetConstructorParam(type, i);
+                var creationResult = argumentResolver.ResolveArguments(type, i);
 
                 //try find related properties set
                 var propertiesFound = creationResult.MatchedProperties
-                    .Where(p => !propertyRegistry.CtorParameterExclude(p));
+                    .Where(p => !propertyRegistry.Contains(p));
 
                 var paramFound = parameters[i];
 

@@ -17,7 +17,7 @@ namespace App.PropertyTracking
 
         public IConstructorRuleBuilder AddNamePattern(string name)
         {
-            rule.GetNames().Add(new NamedEntry(name));
+            rule.TypePatterns.Add(new NamedEntry(name));
             return this;
         }
 
@@ -26,39 +26,39 @@ namespace App.PropertyTracking
         /// </summary>
         public IConstructorRuleBuilder AddNamePatternWithMapping(string name, string replacement)
         {
-            rule.GetNames().Add(new NamedEntry(name));
-            rule.GetNameMappings().Add(new RegexReplacement(name, replacement));
+            rule.TypePatterns.Add(new NamedEntry(name));
+            rule.TypeRules.Add(new RegexReplacement(name, replacement));
             return this;
         }
 
         public IConstructorRuleBuilder AddTypePredicate(Func<Type, bool> predicate)
         {
-            rule.GetPredicates().Add(predicate);
+            rule.TypePredicates.Add(predicate);
             return this;
         }
 
         public IConstructorRuleBuilder AddNameMapping(string name, string replacement)
         {
-            rule.GetNameMappings().Add(new RegexReplacement(name, replacement));
+            rule.TypeRules.Add(new RegexReplacement(name, replacement));
             return this;
         }
 
         public IConstructorRuleBuilder AddExcludedNamePattern(string name)
         {
-            rule.GetExcludedNames().Add(new NamedEntry(name));
+            rule.NamespacePatterns.Add(new NamedEntry(name));
             return this;
         }
 
         public IConstructorRuleBuilder AddExcludedNamePatternWithMapping(string name, string replacement)
         {
-            rule.GetExcludedNames().Add(new NamedEntry(name));
-            rule.GetExcludedNameMappings().Add(new RegexReplacement(name, replacement));
+            rule.NamespacePatterns.Add(new NamedEntry(name));
+            rule.NamespaceRules.Add(new RegexReplacement(name, replacement));
             return this;
         }
 
         public IConstructorRuleBuilder AddExcludedNameMapping(string name, string replacement)
         {
-            rule.GetExcludedNameMappings().Add(new RegexReplacement(name, replacement));
+            rule.NamespaceRules.Add(new RegexReplacement(name, replacement));
             return this;
         }
 
@@ -68,7 +68,7 @@ namespace App.PropertyTracking
         /// </summary>
         public void SetTypePredicate(Func<Type, bool> predicate)
         {
-            rule.SetEnableWhen(predicate);
+            rule.TypePredicate = predicate;
         }
     }
 }

@@ -37,15 +37,15 @@ namespace App.PropertyTracking
         /// </summary>
         public ConstructorTemplateData? CreateTemplate(Type type)
         {
-            // Populate runs first on every call. GetPublicGetters is read from the same provider
+            // Clear runs first on every call. Properties is read from the same provider
             // when the result is assembled.
-            constructorProvider.Populate();
+            constructorProvider.Clear();
             var typeTheAware = type as ItemSink;
-            // An ItemSink is replaced by its RealType, so every builder below sees the wrapped
+            // An ItemSink is replaced by its UnderlyingType, so every builder below sees the wrapped
             // type.
-            var cleanedType = typeTheAware is not null ? typeTheAware.RealType : type;
+            var cleanedType = typeTheAware is not null ? typeTheAware.UnderlyingType : type;
 
-            var parameterInfos = constructorContextProvider.GetProperies(cleanedType);
+            var parameterInfos = constructorContextProvider.GetConstructorParameters(cleanedType);
 
             var interfaceImports = new ItemSetBase();
             // The list is set up front, and later steps append to it through GetTypes.
@@ -57,16 +57,16 @@ namespace App.PropertyTracking
 
             var constructor = new System.Text.StringBuilder();
 
-            var constructorWitArguments = fromPropertyParameters.Get(cleanedType);
+            var constructorWitArguments = fromPropertyParameters.Build(cleanedType);
 
             constructor.Append(constructorWitArguments.Item1);
 
             // Item1 is the parameter list text; Item2 holds the types it references.
             interfaceImports.GetTypes().AddRange(constructorWitArguments.Item2);
 
-            var constructorspresetData = preMadeConstructorParameters.Get(cleanedType);
+            var constructorspresetData = preMadeConstructorParameters.BuildSuperCall(cleanedType);
             // The post part is text only and adds no imports.
-            var constructorspostData = postMadeConstructorParameters.Get(cleanedType);
+            var constructorspostData = postMadeConstructorParameters.GenerateAssignments(cleanedType);
 
             interfaceImports.GetTypes().AddRange(constructorspresetData.Item2);
 
@@ -94,7 +94,7 @@ namespace App.PropertyTracking
 
             var getName = parameterInfos;
             var item2 = interfaceImports;
-            var item3 = constructorProvider.GetPublicGetters();
+            var item3 = constructorProvider.Properties;
             var item4 = constructorContext;
             var constructorTemplateData = new ConstructorTemplateData(
                                             getName,

@@ -23,9 +23,9 @@ internal class DerivedTypeFinder : IDerivedTypeFinder {
     }
 
     public List<Type> FindDerivedTypes(Type type) {
-        var types = _typeCollector.GetTypes();
+        var types = _typeCollector.Collect();
         // Under AllTypes every collected type is returned, including the queried type.
-        if (_contextRegistration.GetGenerationSettings() == GenerationSettings.AllTypes) {
+        if (_contextRegistration.InterfaceGeneration == GenerationSettings.AllTypes) {
             return types.ToList();
         }
 
@@ -33,8 +33,8 @@ internal class DerivedTypeFinder : IDerivedTypeFinder {
         // base-type branch. A candidate that is itself one of the interfaces qualifies either way.
         return types.Where(candidate =>
                 !TypeExtensions.IsEquivalentTo(type, candidate)
-                && (_interfaceSource.GetInterfaces().Any(x => TypeExtensions.IsEquivalentTo(x, candidate))
-                    || _interfaceSource.GetInterfaces().Any(x => TypeExtensions.IsEquivalentTo(x, candidate.BaseType)) && !candidate.IsGenericParameter))
+                && (_interfaceSource.ResolvedTypes.Any(x => TypeExtensions.IsEquivalentTo(x, candidate))
+                    || _interfaceSource.ResolvedTypes.Any(x => TypeExtensions.IsEquivalentTo(x, candidate.BaseType)) && !candidate.IsGenericParameter))
             .ToList();
     }
 
@@ -43,8 +43,8 @@ internal class DerivedTypeFinder : IDerivedTypeFinder {
     /// with no matching alias type are compared against null.
     /// </summary>
     public List<string> FindMemberNames(Type type) {
-        return _aliasSource.GetAliases()
-            .Where(name => !TypeExtensions.IsEquivalentTo(type, _aliasSource.GetAliasTypes().FirstOrDefault(x => x.Name == name)))
+        return _aliasSource.GetTypeNames()
+            .Where(name => !TypeExtensions.IsEquivalentTo(type, _aliasSource.GetTypes().FirstOrDefault(x => x.Name == name)))
             .ToList();
     }
 }

@@ -20,7 +20,7 @@ internal class DistinctTypeCollector : ITypeListSource {
     /// TypeEqualityComparer match, in first-seen order.
     /// </summary>
     public List<Type> GetDistinctTypes() {
-        var result = _projectContext.GetAllTypes().Where(x => _knownTypeRules.IsKnownType(x)).Distinct(new TypeEqualityComparer()).ToList();
+        var result = _projectContext.Types.Where(x => _knownTypeRules.IsKnownType(x)).Distinct(new TypeEqualityComparer()).ToList();
         return result;
     }
 }

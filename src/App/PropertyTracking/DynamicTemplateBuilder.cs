@@ -22,7 +22,7 @@ namespace App.PropertyTracking
         /// Registers one rule for the types accepted by appliesTo. configure may be null, and the
         /// rule is then added with only its filter set.
         /// </summary>
-        public IDynamicTemplateBuilder AddTemplateRule(Func<Type, bool> appliesTo, Action<GeneratedTemplate> configure)
+        public IDynamicTemplateBuilder WithDynamicServices(Func<Type, bool> appliesTo, Action<GeneratedTemplate> configure)
         {
             if (appliesTo == null)
                 throw new ArgumentNullException(nameof(appliesTo));

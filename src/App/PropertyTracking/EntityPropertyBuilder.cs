@@ -21,7 +21,7 @@ namespace App.PropertyTracking
             context = modelTemplateOutput;
         }
 
-        public ISchemaWriter HasProperty(
+        public ISchemaWriter AddMember(
             Type type,
             string propertyName,
             bool? isOptional = null,
@@ -33,7 +33,7 @@ namespace App.PropertyTracking
             // type is used as the origin; if none matches, the given type is used as is.
             // SingleOrDefault throws when two or more parents match.
             var propertyOriginType = context.GetParents()
-                .SingleOrDefault(p => TypeExtensions.IsEquivalentTo(p.Relationship, type))?.Relationship
+                .SingleOrDefault(p => App.Extensions.TypeExtensions.IsEquivalentTo(p.Relationship, type))?.Relationship
                 ?? type;
 
             PropertyInfo propertyInfo = new PropertyAccessor(context.Relationship, propertyOriginType, propertyName);
@@ -70,7 +70,7 @@ namespace App.PropertyTracking
             PropertyMode decoratorOptions)
         {
             var propertyOriginType = context.GetParents()
-                .SingleOrDefault(p => TypeExtensions.IsEquivalentTo(p.Relationship, type))?.Relationship
+                .SingleOrDefault(p => App.Extensions.TypeExtensions.IsEquivalentTo(p.Relationship, type))?.Relationship
                 ?? type;
 
             PropertyInfo propertyInfo = new PropertyAccessor(context.Relationship, propertyOriginType, propertyName);
@@ -82,7 +82,7 @@ namespace App.PropertyTracking
             return this;
         }
 
-        public ISchemaWriter HasProperty(
+        public ISchemaWriter AddMember(
             ITypeReference model,
             string propertyName,
             bool? isOptional = null,
@@ -93,7 +93,7 @@ namespace App.PropertyTracking
             // The cast throws InvalidCastException for any ITypeReference that is not a
             // RecordWrapper.
             var modelOptions = ((RecordWrapper)model).Source;
-            return HasProperty(modelOptions.Relationship, propertyName, isOptional, isRequired, configureComment, configureDecorators);
+            return AddMember(modelOptions.Relationship, propertyName, isOptional, isRequired, configureComment, configureDecorators);
         }
 
         public ISchemaWriter AddEntityMappedProperty(
@@ -105,7 +105,7 @@ namespace App.PropertyTracking
             return AddMappedProperty(modelOptions.Relationship, propertyName, decoratorOptions);
         }
 
-        public ISchemaWriter HasPropertyList(
+        public ISchemaWriter AddMemberVariant(
             Type type,
             string propertyName,
             bool? isOptional = null,
@@ -116,11 +116,11 @@ namespace App.PropertyTracking
             // An element type Foo becomes List<Foo>; the optional and required flags, comment and
             // decorators pass through unchanged.
             var listType = typeof(List<>).MakeGenericType(type);
-            HasProperty(listType, propertyName, isOptional, isRequired, configureComment, configureDecorators);
+            AddMember(listType, propertyName, isOptional, isRequired, configureComment, configureDecorators);
             return this;
         }
 
-        public ISchemaWriter HasPropertyDictionary(
+        public ISchemaWriter AddMember(
             Type keyType,
             Type valueType,
             string propertyName,
@@ -131,11 +131,11 @@ namespace App.PropertyTracking
         {
             // For keyType string and valueType Foo this yields Dictionary<string, Foo>.
             var dictType = typeof(Dictionary<,>).MakeGenericType(keyType, valueType);
-            HasProperty(dictType, propertyName, isOptional, isRequired, configureComment, configureDecorators);
+            AddMember(dictType, propertyName, isOptional, isRequired, configureComment, configureDecorators);
             return this;
         }
 
-        public ISchemaWriter HasPropertyList(
+        public ISchemaWriter AddMemberVariant(
             ITypeReference typeModel,
             string propertyName,
             bool? isOptional = null,
@@ -143,12 +143,12 @@ namespace App.PropertyTracking
             Action<CommentBuilder>? configureComment = null,
             Action<IPropertyMetadata>? configureDecorators = null)
         {
-            HasPropertyList(((RecordWrapper)typeModel).Source.Relationship, propertyName, isOptional, isRequired,
+            AddMemberVariant(((RecordWrapper)typeModel).Source.Relationship, propertyName, isOptional, isRequired,
                 configureComment, configureDecorators);
             return this;
         }
 
-        public ISchemaWriter HasPropertyDictionary(
+        public ISchemaWriter AddMember(
             ITypeReference keyType,
             ITypeReference valueType,
             string propertyName,
@@ -157,13 +157,13 @@ namespace App.PropertyTracking
             Action<CommentBuilder>? configureComment = null,
             Action<IPropertyMetadata>? configureDecorators = null)
         {
-            HasPropertyDictionary(((RecordWrapper)keyType).Source.Relationship,
+            AddMember(((RecordWrapper)keyType).Source.Relationship,
                 ((RecordWrapper)valueType).Source.Relationship,
                 propertyName, isOptional, isRequired, configureComment, configureDecorators);
             return this;
         }
 
-        public ISchemaWriter HasPropertyDictionary(
+        public ISchemaWriter AddMember(
             Type keyType,
             ITypeReference valueType,
             string propertyName,
@@ -172,12 +172,12 @@ namespace App.PropertyTracking
             Action<CommentBuilder>? configureComment = null,
             Action<IPropertyMetadata>? configureDecorators = null)
         {
-            HasPropertyDictionary(keyType, ((RecordWrapper)valueType).Source.Relationship, propertyName, isOptional,
+            AddMember(keyType, ((RecordWrapper)valueType).Source.Relationship, propertyName, isOptional,
                 isRequired, configureComment: configureComment, configureDecorators: configureDecorators);
             return this;
         }
 
-        public ISchemaWriter HasProperty(
+        public ISchemaWriter AddMember(
             string name,
             string typeTemplate,
             bool? isOptional = null,
@@ -210,7 +210,7 @@ namespace App.PropertyTracking
             return this;
         }
 
-        public ISchemaWriter HasProperty(
+        public ISchemaWriter AddMember(
             string name,
             string typeTemplate,
             Action<IValueWriter> configure,
@@ -234,7 +234,7 @@ namespace App.PropertyTracking
             // ordinal substring test, so with placeholders named T and TKey, a template containing
             // only TKey keeps both.
             var templateParameters = propertyOptions.Placeholders()
-                .Where(p => typeTemplate.IndexOf(p.Name(), StringComparison.Ordinal) >= 0)
+                .Where(p => typeTemplate.IndexOf(p.Name, StringComparison.Ordinal) >= 0)
                 .ToList();
 
             PropertyInfo propertyInfo = new TemplatedProperty(context.Relationship, name, typeTemplate, templateParameters, isOptional);
@@ -275,7 +275,7 @@ namespace App.PropertyTracking
 
             var commentText = propertyComment.CommentText;
             var templateParameters = propertyComment.GetPlaceholders()
-                .Where(p => commentText.IndexOf(p.Name(), StringComparison.Ordinal) >= 0)
+                .Where(p => commentText.IndexOf(p.Name, StringComparison.Ordinal) >= 0)
                 .ToList();
 
             // When the text uses no placeholders, null is stored instead of an empty list.

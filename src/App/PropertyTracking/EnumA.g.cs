@@ -21,7 +21,7 @@ namespace App.PropertyTracking
         /// </summary>
         /// <param name="argument">The type argument to add.</param>
         /// <returns>A builder interface for chaining additional methods.</returns>
-        public IArgumentBuilder Add2(
+        public IArgumentBuilder Add(
             ITypeReference argument)
         {
             _arguments.Add(argument);
@@ -32,7 +32,7 @@ namespace App.PropertyTracking
         /// </summary>
         /// <param name="type">The primitive type to add.</param>
         /// <returns>A builder interface for chaining additional methods.</returns>
-        public IArgumentBuilder Add3(
+        public IArgumentBuilder Add(
             global::System.Type type)
         {
             if (IsPrimitiveType(type))

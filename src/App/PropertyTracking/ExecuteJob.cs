@@ -20,7 +20,7 @@ namespace App.PropertyTracking
             if (Services() == null)
             {
                 services.Add<ContextRegistration>(Context());
-                ServiceBootstrapper.Configure(services);
+                ServiceBootstrapper.RegisterServices(services);
             }
 
             // The handler is resolved after configuration, so the registrations above must come

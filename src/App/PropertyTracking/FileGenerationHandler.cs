@@ -15,10 +15,10 @@ namespace App.PropertyTracking
         private readonly IExecutionTimer _timer;
         private readonly IFileCleaner _fileCleaner;
         private readonly IFileSystem _fileSystem;
-        private readonly ILogger _logger;
+        private readonly App.Extensions.ILogger _logger;
         private readonly ContextRegistration _configuration;
 
-        public FileGenerationHandler(IExecutionTimer timer, IFileCleaner fileCleaner, IFileSystem fileSystem, ILogger logger, ContextRegistration configuration)
+        public FileGenerationHandler(IExecutionTimer timer, IFileCleaner fileCleaner, IFileSystem fileSystem, App.Extensions.ILogger logger, ContextRegistration configuration)
         {
             _timer = timer;
             _fileCleaner = fileCleaner;
@@ -29,7 +29,7 @@ namespace App.PropertyTracking
 
         public void WriteEntities(IEnumerable<ArtifactItem> entities)
         {
-            _fileSystem.ClearFile(_configuration.OutputDirectory.FullName);
+            _fileSystem.CreateDirectory(_configuration.OutputDirectory.FullName);
             // Materialized once because the items are enumerated several times below: the write
             // loop, the file-name list and both counts.
             var items = entities.ToList();
@@ -41,16 +41,16 @@ namespace App.PropertyTracking
 
                 if (kind.WriteFile)
                 {
-                    _fileSystem.CopyFile(fileName, item.Namespace);
+                    _fileSystem.WriteFile(fileName, item.Namespace);
 
                     if (kind.FileExists)
-                        _logger.LogMessage("Updated " + fileName, true);
+                        _logger.LogInfo("Updated " + fileName, true);
                     else
-                        _logger.LogMessage("Created " + fileName, true);
+                        _logger.LogInfo("Created " + fileName, true);
                 }
                 else
                 {
-                    _logger.LogMessage("Skipped " + fileName, true);
+                    _logger.LogInfo("Skipped " + fileName, true);
                 }
             }
 
@@ -73,7 +73,7 @@ namespace App.PropertyTracking
                 var fileNames = items.Select(x => x.Label).ToList();
 
                 foreach (var directory in directories)
-                    deletedCount += _fileCleaner.ExpandPaths(directory, fileNames).Count();
+                    deletedCount += _fileCleaner.CleanFolder(directory, fileNames).Count();
             }
 
             // Example: 5 items, 2 of them new, 2 existing and rewritten, 1 existing and skipped.
@@ -82,19 +82,19 @@ namespace App.PropertyTracking
             var createdCount = items.Count(x => !x.Kind.FileExists);
             var updatedCount = items.Count(x => x.Kind.WriteFile && x.Kind.FileExists);
 
-            _logger.LogMessage($"Files are updated - {DateTime.Now:HH:mm:ss}", false);
-            _logger.LogMessage($"Total files: {items.Count}", false);
-            _logger.LogMessage($"Created files: {createdCount}", false);
+            _logger.LogInfo($"Files are updated - {DateTime.Now:HH:mm:ss}", false);
+            _logger.LogInfo($"Total files: {items.Count}", false);
+            _logger.LogInfo($"Created files: {createdCount}", false);
 
             // Left out under OnlyWhenNew, since that mode only generates new files.
             if (_configuration.GenerationDefault != DefaultValue.OnlyWhenNew)
-                _logger.LogMessage($"Updated files: {updatedCount}", false);
+                _logger.LogInfo($"Updated files: {updatedCount}", false);
 
             if (cleaning)
-                _logger.LogMessage($"Deleted files: {deletedCount}", false);
+                _logger.LogInfo($"Deleted files: {deletedCount}", false);
 
             // Stopped last, so the elapsed time covers writing, cleaning and logging.
-            _timer.Finish();
+            _timer.Stop();
         }
 
         /// <summary>

@@ -22,9 +22,9 @@ namespace App.PropertyTracking
         /// Generate interfaces with the provided setting.
         /// </summary>
         /// <param name="interfaceGeneration">Setting of interface generation.</param>
-        public IGenerationBuilder Interfaces(GenerationSettings interfaceGeneration)
+        public IGenerationBuilder WithGenerationSettings(GenerationSettings interfaceGeneration)
         {
-            // All four Interfaces methods write the same setting, so the last call wins.
+            // These four methods write the same setting, so the last call wins.
             _configuration.InterfaceGeneration = interfaceGeneration;
             return this;
         }
@@ -33,7 +33,7 @@ namespace App.PropertyTracking
         /// Generate interfaces.
         /// </summary>
         /// <returns></returns>
-        public IGenerationBuilder Interfaces()
+        public IGenerationBuilder WithUnionTypes()
         {
             // With no argument this means OnlyWhenNotExistent, not Always.
             _configuration.InterfaceGeneration = GenerationSettings.OnlyWhenNotExistent;
@@ -44,7 +44,7 @@ namespace App.PropertyTracking
         /// Always overwrite interfaces.
         /// </summary>
         /// <returns></returns>
-        public IGenerationBuilder InterfacesAlways()
+        public IGenerationBuilder WithLiteralTypes()
         {
             _configuration.InterfaceGeneration = GenerationSettings.Always;
             return this;
@@ -54,7 +54,7 @@ namespace App.PropertyTracking
         /// Don't generate interfaces.
         /// </summary>
         /// <returns></returns>
-        public IGenerationBuilder InterfacesNone()
+        public IGenerationBuilder WithAliasTypes()
         {
             _configuration.InterfaceGeneration = GenerationSettings.None;
             return this;
@@ -64,7 +64,7 @@ namespace App.PropertyTracking
         /// Expect unified interface for all services.
         /// </summary>
         /// <returns></returns>
-        public IGenerationBuilder ConstructorMethodStyle()
+        public IGenerationBuilder WithDictionaryTypes()
         {
             // A flag with no setter for false. Once set through this builder, it stays set.
             _configuration.UnifiedDependencies = true;
@@ -75,10 +75,10 @@ namespace App.PropertyTracking
         /// Matchpoints with types as Service.
         /// </summary>
         /// <param name="predicate">Lambda expression used for evaluation service.</param>
-        public IGenerationBuilder RuleWhenIsService(Func<Type, bool> predicate)
+        public IGenerationBuilder WithDynamicTemplates(Func<Type, bool> predicate)
         {
             // Single slot: a second call replaces the earlier predicate instead of combining with
-            // it. The same holds for RuleWhenIsResponse and RuleWhenIsClient.
+            // it. The same holds for WithClassResolver and WithPropertyResolver.
             _configuration.ShouldIncludeType = predicate;
             return this;
         }
@@ -87,7 +87,7 @@ namespace App.PropertyTracking
         /// Matchpoints with types as Response.
         /// </summary>
         /// <param name="predicate">Lambda expression used for evaluation response.</param>
-        public IGenerationBuilder RuleWhenIsResponse(Func<Type, bool> predicate)
+        public IGenerationBuilder WithClassResolver(Func<Type, bool> predicate)
         {
             _configuration.ShouldExcludeType = predicate;
             return this;
@@ -97,7 +97,7 @@ namespace App.PropertyTracking
         /// Defines the generation mode.
         /// </summary>
         /// <param name="generationMode">Generation mode.</param>
-        public IGenerationBuilder WithGenerationMode(GenerationOption generationMode)
+        public IGenerationBuilder WithGenerationStrategy(GenerationOption generationMode)
         {
             // Replaces any mode set before.
             _configuration.GenerationMode = generationMode;
@@ -108,7 +108,7 @@ namespace App.PropertyTracking
         /// Matchpoints with types as Client.
         /// </summary>
         /// <param name="predicate">Lambda expression used for evaluation client.</param>
-        public IGenerationBuilder RuleWhenIsClient(Func<Type, bool> predicate)
+        public IGenerationBuilder WithPropertyResolver(Func<Type, bool> predicate)
         {
             _configuration.ShouldRenameType = predicate;
             return this;
@@ -118,7 +118,7 @@ namespace App.PropertyTracking
         /// Defines which constructor of a type is used.
         /// </summary>
         /// <param name="constructorResolver">Lambda expression selecting the constructor.</param>
-        public IGenerationBuilder WithConstructorResolver(Func<Type, ConstructorInfo> constructorResolver)
+        public IGenerationBuilder WithClassFilter(Func<Type, ConstructorInfo> constructorResolver)
         {
             // Replaces any earlier resolver. Null is stored as given.
             _configuration.ConstructorSelector = constructorResolver;

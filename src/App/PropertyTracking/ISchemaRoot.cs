@@ -11,7 +11,7 @@ namespace App.PropertyTracking;
 internal abstract class ISchemaRoot(List<ItemResolution> properties, List<CodeItem> relations, String ownerName)
     : IDefinitionBase
 {
-    public readonly List<ItemResolution> properties = properties;
-    public readonly List<CodeItem> relations = relations;
-    protected readonly String ownerName = ownerName;
+    public readonly List<ItemResolution> Models = properties;
+    public readonly List<CodeItem> Paths = relations;
+    protected readonly String RootPath = ownerName;
 }

@@ -7,17 +7,17 @@ internal class KeyBuilder(CodeItem selectorBuilder) : IKeyBuilder, IFluentBuilde
 {
     private readonly CodeItem _builder = selectorBuilder;
 
-    public IKeyBuilder AddKeyByName(string name)
+    public IKeyBuilder WithTypeName(string name)
     {
         // The name is joined to the item's base path, while AddKeyByValue stores its value as
         // given.
-        _builder.SetKey(PathExtensions.CombinePath(_builder.GetBasePath(), name));
+        _builder.SetPath(PathExtensions.CombinePath(_builder.GetBasePath(), name));
         return this;
     }
 
-    public IKeyBuilder AddKeyByValue(DefaultValue value)
+    public IKeyBuilder WithDefault(DefaultValue value)
     {
-        _builder.SetKey(value);
+        _builder.SetContentType(value);
         return this;
     }
 }

@@ -6,7 +6,7 @@ internal class LengthBuilder(ItemResolution builder) : ValueWriter
 {
     private readonly ItemResolution _builder = builder;
 
-    public ValueWriter AddLength(string name, int length)
+    public ValueWriter Order(string name, int length)
     {
         // The length is stored as given. No range check is made here, so zero or negative values
         // pass through.

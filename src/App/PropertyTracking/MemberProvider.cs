@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Annotations;
 using App.Extensions;
+using Builders;
 
 namespace App.PropertyTracking;
 
@@ -42,7 +43,7 @@ class MemberProvider : IMemberProvider
         var tsParameters = new List<ConstructorParameter>();
 
         var isFollowInternal = type.BaseType != null && !_knownTypeRules.IsKnownType(type.BaseType) && !_typeFilter.IsExcluded(type.BaseType);
-        var resolution = _typeDescriptorProvider.GetResolution(type);
+        var resolution = _typeDescriptorProvider.ResolveNode(type);
         var hasConfigs = resolution != null && resolution.RelationshipConfigs.Any();
         var configs = resolution?.RelationshipConfigs.ToArray() ?? Array.Empty<ComponentDefinition>();
 
@@ -50,7 +51,7 @@ class MemberProvider : IMemberProvider
         {
             var name = members[i].Name;
             var type2 = members[i].ParameterType;
-            var resolved = _argumentResolver.Resolve(type, i);
+            var resolved = _argumentResolver.ResolveArguments(type, i);
             var attributeValue = resolved.InstanceValue;
             // Without an instance value a name match is enough. With one, the property's value on
             // that instance must also equal one of the resolved arguments.
@@ -62,7 +63,7 @@ class MemberProvider : IMemberProvider
             if (isProperty)
             {
                 var namedProperty = type.GetProperty(name);
-                this.usedMemberChecker.ConfirmUse(namedProperty);
+                this.usedMemberChecker.Add(namedProperty);
             }
             if (!isProperty)
             {
@@ -74,7 +75,7 @@ class MemberProvider : IMemberProvider
                     if (GetPropertyName(property.Name) == members[i].Name && (shouldCancelValue || attributes.Any(a => a != null && a.Equals(currentValue))))
                     {
                         isProperty = true;
-                        this.usedMemberChecker.ConfirmUse(property);
+                        this.usedMemberChecker.Add(property);
                         break;
                     }
                 }
@@ -92,7 +93,7 @@ class MemberProvider : IMemberProvider
                     if (isFindName && (shouldCancelValue || attributes.Any(a => a != null && a.Equals(getValue))))
                     {
                         isFollowInternalBody = true;
-                        this.usedMemberChecker.ConfirmUse(property); 
+                        this.usedMemberChecker.Add(property); 
                         break;
                     }
                 }

@@ -35,21 +35,21 @@ namespace App.PropertyTracking
 
         public string ResolveTypeName(Type type)
         {
-            var configuration = this.namingService.GetConfiguration(type);
+            var configuration = this.namingService.ResolveNode(type);
             var configurationAlias = configuration?.GetFullName();
             var isAliasSet = !string.IsNullOrEmpty(configurationAlias);
             var schemaName = isAliasSet ? configurationAlias : this.typeNameService.GetName(type);
             // An alias is used verbatim as the key. Only a generated type name is passed through
             // the file-name sanitizer. The schema suffix is appended in both cases.
-            var definitionKey = isAliasSet ? schemaName : this.filePathService.GetSafeFileNameFromType(schemaName);
-            var schemaSuffix = this.schemaSuffixResolver.SchemaSuffixFunction(type);
+            var definitionKey = isAliasSet ? schemaName : this.filePathService.Normalize(schemaName);
+            var schemaSuffix = this.schemaSuffixResolver.GetTypeName(type);
             definitionKey += schemaSuffix;
-            return this.definitionKeySink.DefinitionKeyFunction(definitionKey, type, isAliasSet);
+            return this.definitionKeySink.Format(definitionKey, type, isAliasSet);
         }
 
         public string ResolveRegisteredName(Type type)
         {
-            this.typeExtractor.Extract(type);
+            this.typeExtractor.Register(type);
 
             if (IsGenericRegistered(type))
             {
@@ -89,12 +89,12 @@ namespace App.PropertyTracking
 
         public string GetConventionName(Type type)
         {
-            this.typeExtractor.Extract(type);
+            this.typeExtractor.Register(type);
             return this.typeNameService.GetName(type);
         }
     }
 
-    internal class TypeConfigurationRegistrar : IOpenApiSchemaConfigurer
+    internal class TypeConfigurationRegistrar : ITypeConfigurationRegistrar
     {
         private readonly ContextRegistration _namingService;
         private readonly IStringNormalizer _filePathService;
@@ -136,7 +136,7 @@ namespace App.PropertyTracking
             _configuredTypes.Add(type);
 
             var typeName = this._typeNameService.GetName(type);
-            var fileName = _filePathService.GetSafeFileNameFromType(typeName);
+            var fileName = _filePathService.Normalize(typeName);
 
             var configuration = new NamingContext(typeName, fileName, type.Namespace ?? string.Empty);
 
@@ -149,11 +149,11 @@ namespace App.PropertyTracking
 
         private void ConfigureTypeName(ItemResolution typeConfiguration, ref NamingContext context)
         {
-            if (this._namingService.TypeNameConfigurations.Any())
+            if (this._namingService.TypeNameTransformers.Any())
             {
                 // Rules run in order on the latest context. A null or empty result keeps the
                 // previous name, and a later rule overrides an earlier one.
-                foreach (var typeNameConfiguration in this._namingService.TypeNameConfigurations)
+                foreach (var typeNameConfiguration in this._namingService.TypeNameTransformers)
                 {
                     var configurationTypeName = typeNameConfiguration(context);
 
@@ -161,7 +161,7 @@ namespace App.PropertyTracking
                     {
                         // A renamed type also resets the file name to the sanitized new name,
                         // discarding the previous one.
-                        context = new NamingContext(configurationTypeName, this._filePathService.GetSafeFileNameFromType(configurationTypeName), context.Path);
+                        context = new NamingContext(configurationTypeName, this._filePathService.Normalize(configurationTypeName), context.Path);
                     }
                 }
 
@@ -176,7 +176,7 @@ namespace App.PropertyTracking
 
         private void ConfigurePath(ItemResolution typeConfiguration, ref NamingContext context)
         {
-            if (this._namingService.PathConfigurations.Any())
+            if (this._namingService.PathTransformers.Any())
             {
                 // An existing table name seeds the path before the path rules run.
                 if (typeConfiguration.HasTableName())
@@ -184,7 +184,7 @@ namespace App.PropertyTracking
                     context = new NamingContext(context.TypeName, context.FileName, typeConfiguration.GetTableName());
                 }
 
-                foreach (var pathConfiguration in this._namingService.PathConfigurations)
+                foreach (var pathConfiguration in this._namingService.PathTransformers)
                 {
                     var configurationPath = pathConfiguration(context);
 
@@ -208,9 +208,9 @@ namespace App.PropertyTracking
         private void ConfigureFileName(ItemResolution typeConfiguration, ref NamingContext context)
         {
             // File name rules are skipped entirely when a name suffix is already set.
-            if (!typeConfiguration.HasNameSuffix() && this._namingService.FileNameConfigurations.Any())
+            if (!typeConfiguration.HasNameSuffix() && this._namingService.FileNameTransformers.Any())
             {
-                foreach (var fileNameConfiguration in this._namingService.FileNameConfigurations)
+                foreach (var fileNameConfiguration in this._namingService.FileNameTransformers)
                 {
                     var configurationFileName = fileNameConfiguration(context);
 
@@ -229,9 +229,9 @@ namespace App.PropertyTracking
     }
 
     /// <summary>
-    /// 類型實體生成器類，實現了 <see cref="IInstanceGenerator"/> 介面。
+    /// 類型實體生成器類，實現了 <see cref="IInstanceResolver"/> 介面。
     /// </summary>
-    internal class InstanceResolver : IInstanceGenerator
+    internal class InstanceResolver : IInstanceResolver
     {
         private readonly IObjectFactory instanceProvider;
         private readonly IValueGenerator enumService;
@@ -258,7 +258,7 @@ namespace App.PropertyTracking
             var instance = this.GetObject(type, nullable);
             // This runs once per top-level call, after the whole recursive graph is built, not
             // inside GetObject.
-            this.enumService.Dispose();
+            this.enumService.Reset();
             return instance;
         }
 
@@ -278,7 +278,7 @@ namespace App.PropertyTracking
                 // For an ItemSink whose resolution is stored, this returns the integer 1 when not
                 // nullable and 0 when nullable. Otherwise the value comes from the value
                 // generator.
-                return typeToCreateInstanceFor is ItemSink sink ? sink.Resolution.GetIsStored() ? (!nullable ? 1 : 0) : this.enumService.Instance(sink.KnownType, nullable) : this.enumService.Instance(typeToCreateInstanceFor, nullable);
+                return typeToCreateInstanceFor is ItemSink sink ? sink.Resolution.GetIsStored() ? (!nullable ? 1 : 0) : this.enumService.GenerateValue(sink.UnderlyingType, nullable) : this.enumService.GenerateValue(typeToCreateInstanceFor, nullable);
             }
 
             // Nullable requests for any other type yield null, so collections, arrays and objects
@@ -322,7 +322,7 @@ namespace App.PropertyTracking
                 return this.InstanceCache[typeToCreateInstanceFor];
             }
 
-            var parameters = this.instanceGeneratorConfigure.Constructor(typeToCreateInstanceFor);
+            var parameters = this.instanceGeneratorConfigure.GetConstructorParameters(typeToCreateInstanceFor);
 
             if (!parameters.Any())
             {
@@ -368,7 +368,7 @@ namespace App.PropertyTracking
 
         private object CreateAndCacheInstance(Type type, object[] parameters)
         {
-            var instance = instanceProvider.Instance(type, parameters);
+            var instance = instanceProvider.CreateInstance(type, parameters);
             // Dictionary.Add throws if the type is already cached, so callers check the cache
             // first.
             this.InstanceCache.Add(type, instance);
@@ -391,8 +391,8 @@ namespace App.PropertyTracking
         {
             // SingleOrDefault throws when more than one configured item is equivalent to the type.
             // The configured item's namespace takes precedence over the type's own.
-            var configuredType = this.configuration.Schemas
-                .SelectMany(x => x.Items)
+            var configuredType = this.configuration.GetSchemaRoots()
+                .SelectMany(x => x.Models)
                 .ToList()
                 .Select(x => x.Relationship)
                 .SingleOrDefault(x => TypeExtensions.IsEquivalentTo(x, type));
@@ -406,8 +406,8 @@ namespace App.PropertyTracking
             // Rules without a predicate apply to every type. The predicate sees the requested
             // type, not the configured one.
             path = this.configuration.NamingRules
-                .Where(rule => rule.GetPredicate() == null || rule.GetPredicate().Invoke(type))
-                .SelectMany(rule => rule.GetReplacements())
+                .Where(rule => rule.TypePredicate == null || rule.TypePredicate.Invoke(type))
+                .SelectMany(rule => rule.NamespaceRules)
                 .Aggregate(path, (current, replacement) => Regex.Replace(current, replacement.GetName(), replacement.GetAlias()));
 
             // Empty segments are dropped, so "A..B" yields two folders.
@@ -417,15 +417,15 @@ namespace App.PropertyTracking
             // The result always starts and ends with '/'. "Api.Models" gives "/Api/Models/" with
             // each segment sanitized, and no namespace gives "/".
             builder.Append('/');
-            segments?.ForEach(segment => builder.Append($"{this.filePathService.GetSafeFileNameFromType(segment, false)}/"));
+            segments?.ForEach(segment => builder.Append($"{this.filePathService.Normalize(segment, false)}/"));
             return builder.ToString();
         }
     }
 
     /// <summary>
-    /// 結束實體去構造器類，實現了 <see cref="IDisposer"/> 介面。
+    /// 結束實體去構造器類，實現了 <see cref="IProcessExitNotifier"/> 介面。
     /// </summary>
-    internal class ProcessExitNotifier : IDisposer
+    internal class ProcessExitNotifier : IProcessExitNotifier
     {
         private EventHandler? _exit;
 
@@ -489,15 +489,15 @@ namespace App.PropertyTracking
         /// </summary>
         private IEnumerable<ProjectedType> GetTypeWrappers()
         {
-            foreach (var type in this.typeExtractor.GetTypes().ToList())
+            foreach (var type in this.typeExtractor.ResolvedTypes.ToList())
             {
                 // A configured alias becomes the file name verbatim. Otherwise the sanitized
                 // generated name is used.
-                var alias = this.typeDescriptorProvider.GetConfiguration(type)?.GetFullName();
+                var alias = this.typeDescriptorProvider.ResolveNode(type)?.GetFullName();
 
                 yield return new ProjectedType(
                     type,
-                    string.IsNullOrEmpty(alias) ? this.filePahtService.GetSafeFileNameFromType(this.typeNameService.GetName(type)) : alias,
+                    string.IsNullOrEmpty(alias) ? this.filePahtService.Normalize(this.typeNameService.GetName(type)) : alias,
                     this.pathResolver.BuildPath(type),
                     this.GetDisplayValue(type));
             }
@@ -519,7 +519,7 @@ namespace App.PropertyTracking
 
         private string GetFileName(Type x)
         {
-            return this.filePahtService.GetSafeFileNameFromType(x.Name);
+            return this.filePahtService.Normalize(x.Name);
         }
 
         /// <summary>

@@ -25,10 +25,10 @@ namespace App.PropertyTracking
         /// </summary>
         /// <param name="value">The default value.</param>
         /// <returns>A builder interface for chaining additional methods.</returns>
-        public IDefaultValueBuilder WithValue(
+        public IDefaultValueBuilder WithTag(
             string value)
         {
-            _builder.SetDefault(value);
+            _builder.SetNameSuffix(value);
             return this;
         }
         /// <summary>
@@ -39,7 +39,7 @@ namespace App.PropertyTracking
         public IDefaultValueBuilder WithTypeName(
             string typeName)
         {
-            _builder.TypeName = PathExtensions.CombinePath(_builder.TypeName, typeName);
+            _builder.SetTableName(PathExtensions.CombinePath(_builder.GetTableName(), typeName));
             return this;
         }
         /// <summary>
@@ -50,7 +50,7 @@ namespace App.PropertyTracking
         public IDefaultValueBuilder WithDefault(
             DefaultValue value)
         {
-            _builder.SetDefault(value);
+            _builder.SetDatabaseGeneratedOption(value);
             return this;
         }
     }

@@ -20,7 +20,7 @@ class ParameterListBuilder : IParameterListBuilder
     /// Each entry reads "decorators modifier name?: {i}", where {i} is an escaped placeholder whose
     /// number is the index of that parameter's type in the returned list.
     /// </summary>
-    public Tuple<string, IEnumerable<Type>> BuildParameterList(Type type)
+    public Tuple<string, IEnumerable<Type>> Build(Type type)
     {
         var result = new StringBuilder();
         var newTypes = new List<Type>();

@@ -30,7 +30,7 @@ class ParameterProvider : IConstructorLookup
     /// </summary>
     public ParameterInfo[] GetConstructorParameters(Type type)
     {
-        var resolution = _typeDescriptorProvider.GetResolution(type);
+        var resolution = _typeDescriptorProvider.ResolveNode(type);
         if (resolution != null)
         {
             var isOptional = resolution.GetIsOptional();
@@ -45,7 +45,7 @@ class ParameterProvider : IConstructorLookup
         bool useConstructor;
         if (!configured.HasValue)
         {
-            var predicate = _contextRegistration.ConstructorPredicate;
+            var predicate = _contextRegistration.ShouldExcludeType;
             useConstructor = predicate == null
                 ? _contextRegistration.ConstructorSelector != null
                 : predicate(type);

@@ -28,10 +28,10 @@ namespace App.PropertyTracking
         {
             var additonalTemplates = new List<Type>();
 
-            foreach (var template in projectConfigurationProvider.GetControlledTemplates().Where(_ => _.GetEnableWhen() is not null))
+            foreach (var template in projectConfigurationProvider.NamingRules.Where(_ => _.TypePredicate is not null))
             {
                 var enabledTemplates = defaultTemplates
-                    .Where(_ => IsEnableWhenMatch(new List<Func<Type, bool>> { template.GetEnableWhen()! }, _))
+                    .Where(_ => IsEnableWhenMatch(new List<Func<Type, bool>> { template.TypePredicate! }, _))
                     .ToList();
 
                 // Claimed types leave the default list, so a later rule cannot claim them again
@@ -42,19 +42,19 @@ namespace App.PropertyTracking
 
                 // A rule with no names, excluded names or predicates keeps everything it claimed.
                 // Otherwise, claimed types that fail its matchers are dropped from both lists.
-                var done = template.GetNames().Any() || template.GetPredicates().Any() || template.GetExcludedNames().Any()
+                var done = template.TypePatterns.Any() || template.TypePredicates.Any() || template.NamespacePatterns.Any()
                     ? enabledTemplates.Where(_ => MatchesNamespaceOrName(template, _)).ToList()
                     : enabledTemplates;
 
                 additonalTemplates.AddRange(done);
             }
 
-            var selectedTemplates = projectConfigurationProvider.GetControlledTemplates().Where(_ => _.GetEnableWhen() is null)
+            var selectedTemplates = projectConfigurationProvider.NamingRules.Where(_ => _.TypePredicate is null)
                 .ToList();
 
-            var includeMatchers = selectedTemplates.SelectMany(_ => _.GetNames()).ToList();
-            var excludeMatchers = selectedTemplates.SelectMany(_ => _.GetExcludedNames()).ToList();
-            var predicates = selectedTemplates.SelectMany(_ => _.GetPredicates()).ToList();
+            var includeMatchers = selectedTemplates.SelectMany(_ => _.TypePatterns).ToList();
+            var excludeMatchers = selectedTemplates.SelectMany(_ => _.NamespacePatterns).ToList();
+            var predicates = selectedTemplates.SelectMany(_ => _.TypePredicates).ToList();
 
             // If no pooled rule has any matcher, every remaining default passes unfiltered.
             var isAnyDefaultsEnabled = includeMatchers.Any() || excludeMatchers.Any() || predicates.Any();
@@ -79,7 +79,7 @@ namespace App.PropertyTracking
 
         private static Type RealTypeOrTheInterfaceImpl(Type _)
         {
-            return _ is ItemSink template ? template.RealType : _;
+            return _ is ItemSink template ? template.UnderlyingType : _;
         }
 
         private bool IsAllowedType(Type type,
@@ -98,9 +98,9 @@ namespace App.PropertyTracking
 
         private bool MatchesNamespaceOrName(TypeRule rule, Type type)
         {
-            return rule.GetExcludedNames().Any(_ => type.Namespace != null && Regex.Match(type.Namespace, _.GetName()).Success)
-                   || rule.GetNames().Any(_ => Regex.Match(RemoveGenericPart(type.Name), _.GetName()).Success)
-                   || IsEnableWhenMatch(rule.GetPredicates(), type);
+            return rule.NamespacePatterns.Any(_ => type.Namespace != null && Regex.Match(type.Namespace, _.GetName()).Success)
+                   || rule.TypePatterns.Any(_ => Regex.Match(RemoveGenericPart(type.Name), _.GetName()).Success)
+                   || IsEnableWhenMatch(rule.TypePredicates, type);
         }
 
         /// <summary>

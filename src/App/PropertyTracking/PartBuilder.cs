@@ -25,7 +25,7 @@ internal class PartBuilder(CodeItem builder) : IEmitArgs, IFilterSink<IEmitArgs>
         return this;
     }
 
-    public IEmitArgs AddDependencyWithTypes(string name, params string[] types)
+    public IEmitArgs Add(string name, params string[] types)
     {
         List<PageTags> dependencies = _builder.GetDependencies();
         PageTags tags = new PageTags();
@@ -35,7 +35,7 @@ internal class PartBuilder(CodeItem builder) : IEmitArgs, IFilterSink<IEmitArgs>
         return this;
     }
 
-    public IEmitArgs AddCustomFile(TypeDescriptor import)
+    public IEmitArgs Add(TypeDescriptor import)
     {
         CustomFile(import);
         return this;
@@ -50,27 +50,27 @@ internal class PartBuilder(CodeItem builder) : IEmitArgs, IFilterSink<IEmitArgs>
         _builder.GetCustomFiles().Add(customFile.GetModel());
     }
 
-    public IEmitArgs AddPart(string name)
+    public IEmitArgs Add(string name)
     {
         ItemSetBase item = new ItemSetBase();
         item.SetName(name);
         ItemSetBase part = item;
-        _builder.Parts.Add(part);
+        _builder.Items.Add(part);
         return this;
     }
 
-    public IEmitArgs AddPartRefs(string name, IEnumerable<ITypeReference> types)
+    public IEmitArgs Add(string name, IEnumerable<ITypeReference> types)
     {
         ItemSetBase item = new ItemSetBase();
         item.SetName(name);
         // References are taken as given and are not resolved.
         item.SetTypes(types.Cast<RecordWrapper>().Select(_ => _.Source.Relationship).ToList<Type>());
         ItemSetBase part = item;
-        _builder.Parts.Add(part);
+        _builder.Items.Add(part);
         return this;
     }
 
-    public IEmitArgs AddPartRefs(string name, IEnumerable<Type> types)
+    public IEmitArgs Add(string name, IEnumerable<Type> types)
     {
         ItemSetBase item = new ItemSetBase();
         item.SetName(name);
@@ -78,17 +78,17 @@ internal class PartBuilder(CodeItem builder) : IEmitArgs, IFilterSink<IEmitArgs>
         // one.
         item.SetTypes(types.Select(ResolveType).ToList());
         ItemSetBase part = item;
-        _builder.Parts.Add(part);
+        _builder.Items.Add(part);
         return this;
     }
 
-    public IEmitArgs AddConfiguredPart(string name, Action<IValueWriter> action)
+    public IEmitArgs Add(string name, Action<IValueWriter> action)
     {
         PlaceholderRegistry registry = new PlaceholderRegistry();
         // The action runs immediately, and the bundle captures the placeholders written so far.
         action(registry);
         Bundle bundle = new Bundle(name, registry.Placeholders());
-        _builder.Parts.Add(bundle);
+        _builder.Items.Add(bundle);
         return this;
     }
 

@@ -17,7 +17,7 @@ namespace App.PropertyTracking
             contextRegistration = registration;
             typeDescriptorProvider = descriptorProvider;
             knownTypeRules = rules;
-            typeFilter = registration.TypeFilter;
+            typeFilter = registration.ShouldIncludeType;
         }
 
         public bool IsPropertyIncluded
@@ -26,11 +26,11 @@ namespace App.PropertyTracking
                 System.Reflection.PropertyInfo property
             )
         {
-            var resolution = typeDescriptorProvider.Resolve(type);
+            var resolution = typeDescriptorProvider.ResolveNode(type);
             System.Reflection.PropertyInfo matchedProperty;
             // A descriptor whose source property matches may remap it to a target property; the
             // target's name and type are then used for rule lookup and the type checks.
-            matchedProperty = resolution == null ? null : System.Linq.Enumerable.FirstOrDefault(resolution.Properties, descriptor => descriptor.GetSourceProperty() == property)?.GetTargetProperty();
+            matchedProperty = resolution == null ? null : System.Linq.Enumerable.FirstOrDefault(resolution.ReplacePropertyConfigs, descriptor => descriptor.GetConfiguredProperty() == property)?.GetReplacementValue();
 
             var resolvedProperty = matchedProperty ?? property;
             var propertyType = resolvedProperty.PropertyType;
@@ -38,13 +38,13 @@ namespace App.PropertyTracking
             Builders.PropertyRule rule;
             // Rules are matched by property name, not identity, so a remapped property picks up
             // the rule written for its target.
-            rule = resolution == null ? null : resolution.Rules == null ? null : System.Linq.Enumerable.FirstOrDefault(resolution.Rules, propertyRule => propertyRule.GetProperty().Name == resolvedProperty.Name);
+            rule = resolution == null ? null : resolution.InitializePropertyConfigs == null ? null : System.Linq.Enumerable.FirstOrDefault(resolution.InitializePropertyConfigs, propertyRule => propertyRule.GetConfiguredProperty().Name == resolvedProperty.Name);
             var matchingRule = rule;
             if (matchingRule != null)
             {
                 // An explicit per-property rule replaces the plain type check entirely, including
                 // the type filter.
-                return IsIncludedByMode(matchingRule.GetMode(), type, resolvedProperty, propertyType);
+                return IsIncludedByMode(matchingRule.GetInitializationMode(), type, resolvedProperty, propertyType);
             }
 
             return IsTypeIncluded(propertyType);
@@ -67,21 +67,21 @@ namespace App.PropertyTracking
 
             // A known-type rule decides first; otherwise non-nullable generic collections pass, as
             // do types that are neither interfaces nor generic parameters.
-            if (!(knownTypeRules.HasRule(propertyType) ? knownTypeRules.IsIncluded(propertyType) : (!App.Extensions.TypeExtensions.IsNullableType(propertyType) && App.Extensions.TypeExtensions.IsGenericCollection(propertyType)) || (!propertyType.IsInterface && !propertyType.IsGenericParameter)))
+            if (!(knownTypeRules.IsKnownType(propertyType) ? knownTypeRules.RequiresInitialization(propertyType) : (!App.Extensions.TypeExtensions.IsNullableType(propertyType) && App.Extensions.TypeExtensions.IsGenericCollection(propertyType)) || (!propertyType.IsInterface && !propertyType.IsGenericParameter)))
             {
                 return false;
             }
 
             switch (mode)
             {
-                case App.Extensions.PropertyMode.Ignore:
+                case App.Extensions.PropertyMode.Optional:
                     return false;
 
-                case App.Extensions.PropertyMode.Include:
+                case App.Extensions.PropertyMode.Manual:
                     return true;
 
-                // IncludeAlways currently behaves the same as Include here.
-                case App.Extensions.PropertyMode.IncludeAlways:
+                // Required currently behaves the same as Manual here.
+                case App.Extensions.PropertyMode.Required:
                     return true;
 
                 case App.Extensions.PropertyMode.IncludeOnClass:
@@ -98,14 +98,14 @@ namespace App.PropertyTracking
             )
         {
             // Enums are always excluded from this check, as are types a known-type rule excludes.
-            if ((knownTypeRules.HasRule(type) && !knownTypeRules.IsIncluded(type)) || IsEnumSafe(type))
+            if ((knownTypeRules.IsKnownType(type) && !knownTypeRules.RequiresInitialization(type)) || IsEnumSafe(type))
             {
                 return false;
             }
 
             // With no filter and not all types included, the result is false; an ItemSink is
             // filtered by its UnderlyingType rather than itself.
-            return (!App.Extensions.TypeExtensions.IsNullableType(type) && App.Extensions.TypeExtensions.IsGenericCollection(type)) || (!IsInterfaceSafe(type) && !IsGenericParameterSafe(type)) ? contextRegistration.IncludesAllTypes() || typeFilter?.Invoke(type is App.Extensions.ItemSink sink ? sink.UnderlyingType : type) == true : false;
+            return (!App.Extensions.TypeExtensions.IsNullableType(type) && App.Extensions.TypeExtensions.IsGenericCollection(type)) || (!IsInterfaceSafe(type) && !IsGenericParameterSafe(type)) ? contextRegistration.InterfaceGeneration == App.Extensions.GenerationSettings.All || typeFilter?.Invoke(type is App.Extensions.ItemSink sink ? sink.UnderlyingType : type) == true : false;
         }
 
         /// <summary>

@@ -20,10 +20,10 @@ namespace App.PropertyTracking
         /// The owner type is ignored. The result depends only on the property name and the casing
         /// provider.
         /// </summary>
-        public string ResolvePropertyName(Type type, PropertyInfo p)
+        public string GetPropertyName(Type type, PropertyInfo p)
         {
             var propertyName = p.Name;
-            return casingNamingProvider.GetCasingFormat(propertyName);
+            return casingNamingProvider.WriteLine(propertyName);
         }
     }
 }

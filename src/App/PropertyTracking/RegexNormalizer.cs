@@ -37,6 +37,6 @@ class RegexNormalizer : IStringNormalizer
             ? _contextRegistration.GetReplacements().Aggregate(name, (source, rule) => Regex.Replace(source, rule.GetName(), rule.GetAlias()))
             : name;
 
-        return _textSink.Apply(attributeUsedName);
+        return _textSink.Write(attributeUsedName);
     }
 }

@@ -18,7 +18,7 @@ namespace App.PropertyTracking
             if (Services() == null)
             {
                 services.Add<ContextRegistration>(Context());
-                ServiceBootstrapper.Configure(services);
+                ServiceBootstrapper.RegisterServices(services);
             }
 
             // Registered on every call, including on a reused container, before the handlers that
@@ -30,7 +30,7 @@ namespace App.PropertyTracking
             // build.
             ResultHandler resultHandler = services.Get<ResultHandler>();
 
-            args = new CompletionArgs(resultHandler.GetStatus(), resultHandler.GetResult());
+            args = new CompletionArgs(resultHandler.Entries, resultHandler.Ticks);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace App.PropertyTracking
         /// </summary>
         /// <param name="interfaces">The interfaces to add.</param>
         /// <returns>A builder interface for chaining additional methods.</returns>
-        public IInterfaceBuilder AddInterfaces(
+        public IInterfaceBuilder IncludeInterfaces(
             params IImplementation[] interfaces)
         {
             foreach (var interfaceType in interfaces)
@@ -41,7 +41,7 @@ namespace App.PropertyTracking
         private void AddInterface(
             IImplementation interfaceType)
         {
-            _builder.Interfaces.Add((global::System.Type)((RecordWrapper)(object)interfaceType).Source.Value);
+            _builder.GetKeyTypes().Add((global::System.Type)((RecordWrapper)(object)interfaceType).Source.Relationship);
         }
     }
 }

@@ -63,13 +63,13 @@ class SuperCallBuilder : IConstructorBodyBuilder
                     // The literal text "undefined" is emitted when no derived parameter can supply
                     // this base argument.
                     var defaultValue = "undefined";
-                    var baseValues = _argumentResolver.Resolve(type.BaseType!, i);
+                    var baseValues = _argumentResolver.ResolveArguments(type.BaseType!, i);
                     // The first derived parameter whose matched properties share a name with one
                     // of the base parameter's matched properties supplies the argument. That base
                     // property is then confirmed as used.
                     for (var parameterIndex = 0; parameterIndex < currentParameterList.Length; parameterIndex++)
                     {
-                        var currentValues = _argumentResolver.Resolve(type, parameterIndex);
+                        var currentValues = _argumentResolver.ResolveArguments(type, parameterIndex);
                         var baseMembers = baseValues.MatchedProperties;
                         var currentMembers = currentValues.MatchedProperties;
 
@@ -78,7 +78,7 @@ class SuperCallBuilder : IConstructorBodyBuilder
                             var currentObject = currentParameterList[parameterIndex];
                             defaultValue = currentObject.Name;
                             var mappingMember = baseMembers.First(a => this.IsMapping(currentMembers, a));
-                            _propertyRegistry.ConfirmUse(mappingMember);
+                            _propertyRegistry.Add(mappingMember);
                             break;
                         }
                     }
@@ -95,7 +95,7 @@ class SuperCallBuilder : IConstructorBodyBuilder
 
                 // The stable sort moves arguments whose type IsNullableType reports to the end and
                 // keeps the original order within each group.
-                usedSetterSources = usedSetterSources.OrderBy(a => TypeExtensions.IsNullableType(a.Item1)).ToList();
+                usedSetterSources = usedSetterSources.OrderBy(a => App.Extensions.TypeExtensions.IsNullableType(a.Item1)).ToList();
                 for (var i = 0; i < usedSetterSources.Count; i++)
                 {
                     var usedSetterSource = usedSetterSources[i];

@@ -71,13 +71,13 @@ namespace App.PropertyTracking
                     // flags takes this branch, because IsTypeReference is checked before
                     // IsUnionType. A TypeName that is not a string falls through to the union
                     // check and then to the throw.
-                    if ((type.Context()?.ContainsKey("IsTypeReference") ?? false) && type.Context().TryGetValue("TypeName", out object value) && value is string text)
+                    if ((type.Metadata?.ContainsKey("IsTypeReference") ?? false) && type.Metadata.TryGetValue("TypeName", out object value) && value is string text)
                     {
                         this.placeholders.Add(new FileSet(placeholder, text, []));
                     }
                     else
                     {
-                        if ((type.Context()?.ContainsKey("IsUnionType") ?? false) && type.Context().TryGetValue("TypeName", out object value2) && value2 is string typeName)
+                        if ((type.Metadata?.ContainsKey("IsUnionType") ?? false) && type.Metadata.TryGetValue("TypeName", out object value2) && value2 is string typeName)
                         {
                             // Union types are registered by name only, with no custom files.
                             this.placeholders.Add(new FileSet(placeholder, typeName));
@@ -89,7 +89,7 @@ namespace App.PropertyTracking
                 }
                 else
                 {
-                    ItemSink sink = wrapper.Source.Sink;
+                    ItemSink sink = wrapper.Source.Relationship;
                     // The record's sink is registered as a plain type, like the Type overload.
                     this.placeholders.Add(new ItemInfo(placeholder, (Type)sink));
                 }

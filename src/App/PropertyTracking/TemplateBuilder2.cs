@@ -16,14 +16,14 @@ internal class TemplateBuilder2(ItemResolution builder) : IResponseFilter, IFilt
 {
     private readonly ItemResolution _builder = builder;
 
-    public IResponseFilter AddImport(string name)
+    public IResponseFilter Add(string name)
     {
         // No duplicate check is made, so adding the same import twice records it twice.
         _builder.GetColumnNames().Add(name);
         return this;
     }
 
-    public IResponseFilter AddImportWithTypes(string name, params string[] types)
+    public IResponseFilter Add(string name, params string[] types)
     {
         List<PageTags> validators = _builder.GetValidators();
         PageTags tags = new PageTags();
@@ -33,7 +33,7 @@ internal class TemplateBuilder2(ItemResolution builder) : IResponseFilter, IFilt
         return this;
     }
 
-    public IResponseFilter AddImportFile(TypeDescriptor import)
+    public IResponseFilter Add(TypeDescriptor import)
     {
         CustomFile(import);
         return this;
@@ -96,7 +96,7 @@ internal class TemplateBuilder2(ItemResolution builder) : IResponseFilter, IFilt
         return this;
     }
 
-    public IResponseFilter AddTemplate(string name)
+    public IResponseFilter WithName(string name)
     {
         ItemSetBase item = new ItemSetBase();
         item.SetName(name);
@@ -105,7 +105,7 @@ internal class TemplateBuilder2(ItemResolution builder) : IResponseFilter, IFilt
         return this;
     }
 
-    public IResponseFilter AddTemplateRefs(string name, IEnumerable<ITypeReference> types)
+    public IResponseFilter Add(string name, IEnumerable<ITypeReference> types)
     {
         ItemSetBase item = new ItemSetBase();
         item.SetName(name);
@@ -115,7 +115,7 @@ internal class TemplateBuilder2(ItemResolution builder) : IResponseFilter, IFilt
         return this;
     }
 
-    public IResponseFilter AddTemplateRefs(string name, IEnumerable<Type> types)
+    public IResponseFilter Add(string name, IEnumerable<Type> types)
     {
         ItemSetBase item = new ItemSetBase();
         item.SetName(name);
@@ -126,7 +126,7 @@ internal class TemplateBuilder2(ItemResolution builder) : IResponseFilter, IFilt
         return this;
     }
 
-    public IResponseFilter AddConfiguredTemplate(string name, Action<IValueWriter> action)
+    public IResponseFilter Add(string name, Action<IValueWriter> action)
     {
         PlaceholderRegistry registry = new PlaceholderRegistry();
         // The action runs at once, so only placeholders written during this call end up in the

@@ -6,7 +6,7 @@ using App.Extensions;
 namespace App.PropertyTracking
 {
     /// <summary>
-    /// Only reference types that are ItemSinks whose Options are ItemOptions with IsEnabled are
+    /// Only reference types that are ItemSinks whose UnderlyingType is an ItemOptions with IsEnabled are
     /// kept. Both methods query the project context again on every call.
     /// </summary>
     internal class TypeCatalog : IAliasSource
@@ -26,15 +26,15 @@ namespace App.PropertyTracking
         /// </summary>
         public List<string> GetTypeNames()
         {
-            return dataProvider.TryGetReferenceTypes()
-                .Where(p => p is ItemSink sink && sink.Options is ItemOptions options && options.IsEnabled)
+            return dataProvider.Types
+                .Where(p => p is ItemSink sink && sink.UnderlyingType is ItemOptions options && options.IsEnabled)
                 .Select(x => x.Name).ToList();
         }
 
         public List<Type> GetTypes()
         {
-            return dataProvider.TryGetReferenceTypes()
-                .Where(x => x is ItemSink sink && sink.Options is ItemOptions options && options.IsEnabled)
+            return dataProvider.Types
+                .Where(x => x is ItemSink sink && sink.UnderlyingType is ItemOptions options && options.IsEnabled)
                 .ToList();
         }
     }

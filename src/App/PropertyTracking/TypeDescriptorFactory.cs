@@ -13,7 +13,7 @@ namespace App.PropertyTracking
     /// Builds the TypeScript declaration for one property of an owner type and indents every line
     /// with the owner's indentation.
     /// </summary>
-    internal class TypeDescriptorFactory : ITypeDescriptorFactory
+    internal class TypeDescriptorFactory : IDescriptorFactory
     {
         private readonly IMemberSizer memberSizer;
         private readonly IPropertyNameResolver propertyNameResolver;
@@ -23,7 +23,7 @@ namespace App.PropertyTracking
         private readonly IInterfaceSource interfaceSource;
         private readonly NameProviderBase nameProvider;
         private readonly IDeclarationFormatter declarationFormatter;
-        private readonly ILogger logger;
+        private readonly Annotations.ILogger logger;
         private readonly IMemberFormatter memberFormatter;
 
         public TypeDescriptorFactory(
@@ -35,7 +35,7 @@ namespace App.PropertyTracking
             , IInterfaceSource interfaceSource
             , NameProviderBase nameProvider
             , IDeclarationFormatter declarationFormatter
-            , ILogger logger
+            , Annotations.ILogger logger
             , IMemberFormatter memberFormatter
             )
         {
@@ -68,16 +68,16 @@ namespace App.PropertyTracking
 
             var definition = BuildPropertyDefinition(type, propInfo);
 
-            var prefix = memberSizer.GetIndentation(type);
+            var prefix = memberSizer.GetTypeName(type);
 
-            var declaration = declarationFormatter.Format(definition);
+            var declaration = declarationFormatter.RenderPropertyDeclaration(definition);
 
             return PrefixLines(declaration, prefix);
         }
 
         private PropertyDefinition BuildPropertyDefinition(Type type, PropertyInfo propInfo)
         {
-            var propertyName = propertyNameResolver.ResolvePropertyName(type, propInfo);
+            var propertyName = propertyNameResolver.GetPropertyName(type, propInfo);
 
             var propertyType = propInfo.PropertyType;
 
@@ -100,8 +100,8 @@ namespace App.PropertyTracking
             // types keep false and null.
             if (type is ItemSink sink && sink.Resolution != null)
             {
-                var binding = sink.Resolution.PropertyMappings.FirstOrDefault(b => b.Property == propInfo);
-                if (binding != null) isOptional = binding.IsOptional;
+                var binding = sink.Resolution.PropertyMappings.FirstOrDefault(b => b.GetProperty() == propInfo);
+                if (binding != null) isOptional = binding.GetIsOptional();
 
                 group = FindGroup(sink.Resolution, propInfo.Name);
                 decorators = FindDecorators(sink.Resolution, propInfo.Name);
@@ -111,11 +111,11 @@ namespace App.PropertyTracking
             // nullable property never gets an initializer.
             var isNullable = propertyName.EndsWith("?");
 
-            var shouldInitialize = propertyFilter.ShouldInitialize(type, propInfo);
+            var shouldInitialize = propertyFilter.IsPropertyIncluded(type, propInfo);
 
             var (typeName, initializerKind) = ResolveTypeName(type, propertyType, shouldInitialize, isNullable, isInterface);
 
-            var isNullableKnownType = TypeExtensions.IsNullableType(propertyType) && !RequiresInitialization(propertyType);
+            var isNullableKnownType = App.Extensions.TypeExtensions.IsNullableType(propertyType) && !RequiresInitialization(propertyType);
 
             var isRelationship = false;
             var isRelationshipOptional = false;
@@ -133,10 +133,10 @@ namespace App.PropertyTracking
 
             return new PropertyDefinition()
             {
-                Name = propertyName
+                PropertyName = propertyName
                 , TypeName = typeName
                 , IsOptional = isOptional | isNullable | isNullableKnownType | isRelationshipOptional
-                , IsInherited = isInherited
+                , IsOverride = isInherited
                 , IsInterface = isInterface
                 , HasInitializer = shouldInitialize && !isNullable && !isInterface && initializerKind != InitializerKind.None
                 , InitializerKind = initializerKind
@@ -168,18 +168,18 @@ namespace App.PropertyTracking
                 var knownTypeName = rules.GetTypeName(propertyType);
                 // A known type gets an object initializer only when the rules and the filter both
                 // require it for the property type itself, on top of canInitialize.
-                var requiresInitialization = rules.RequiresInitialization(propertyType) && propertyFilter.ShouldInitialize(propertyType);
-                return (knownTypeName, canInitialize && requiresInitialization ? InitializerKind.Object : InitializerKind.None);
+                var requiresInitialization = rules.RequiresInitialization(propertyType) && propertyFilter.IsTypeIncluded(propertyType);
+                return (knownTypeName, canInitialize && requiresInitialization ? InitializerKind.EmptyObject : InitializerKind.None);
             }
 
-            if (TypeExtensions.IsGenericCollection(propertyType))
+            if (App.Extensions.TypeExtensions.IsGenericCollection(propertyType))
             {
-                return (rules.GetTypeName(propertyType), canInitialize ? InitializerKind.Array : InitializerKind.None);
+                return (rules.GetTypeName(propertyType), canInitialize ? InitializerKind.EmptyArray : InitializerKind.None);
             }
 
             if (propertyType.IsArray && propertyType.GetElementType() != null)
             {
-                return (rules.GetTypeName(propertyType), canInitialize ? InitializerKind.Array : InitializerKind.None);
+                return (rules.GetTypeName(propertyType), canInitialize ? InitializerKind.EmptyArray : InitializerKind.None);
             }
 
             if (propertyType.IsGenericType)
@@ -187,17 +187,17 @@ namespace App.PropertyTracking
                 if (propertyType.GetGenericTypeDefinition() == typeof(Dictionary<,>)
                     || propertyType.GetGenericTypeDefinition() == typeof(IDictionary<,>))
                 {
-                    return (rules.GetTypeName(propertyType), canInitialize ? InitializerKind.Map : InitializerKind.None);
+                    return (rules.GetTypeName(propertyType), canInitialize ? InitializerKind.EmptyDictionary : InitializerKind.None);
                 }
             }
 
             // Generic types are looked up by their open definition, so Foo<int> is checked as
             // Foo<>.
-            if (interfaceSource.GetTypes().Contains(propertyType.IsGenericType ? propertyType.GetGenericTypeDefinition() : propertyType))
+            if (interfaceSource.ResolvedTypes.Contains(propertyType.IsGenericType ? propertyType.GetGenericTypeDefinition() : propertyType))
             {
                 // A nullable wrapper is unwrapped to its first type argument and never
                 // initialized.
-                if (TypeExtensions.IsNullableType(propertyType) && propertyType.IsGenericType)
+                if (App.Extensions.TypeExtensions.IsNullableType(propertyType) && propertyType.IsGenericType)
                 {
                     var innerType = propertyType.GenericTypeArguments.First();
                     return (typeNameMapper.FormatType(innerType), InitializerKind.None);
@@ -211,12 +211,12 @@ namespace App.PropertyTracking
                     return (mappedName, InitializerKind.None);
                 }
 
-                return (mappedName, canInitialize ? InitializerKind.Object : InitializerKind.None);
+                return (mappedName, canInitialize ? InitializerKind.EmptyObject : InitializerKind.None);
             }
 
             var typeName = typeNameMapper.FormatType(propertyType);
 
-            return (typeName, canInitialize ? InitializerKind.Object : InitializerKind.None);
+            return (typeName, canInitialize ? InitializerKind.EmptyObject : InitializerKind.None);
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace App.PropertyTracking
         {
             var rules = (IKnownTypeRules)nameProvider;
 
-            return rules.IsKnownType(type) && rules.RequiresInitialization(type) && propertyFilter.ShouldInitialize(type);
+            return rules.IsKnownType(type) && rules.RequiresInitialization(type) && propertyFilter.IsTypeIncluded(type);
         }
 
         /// <summary>
@@ -248,9 +248,9 @@ namespace App.PropertyTracking
 
         private string FormatNullableMapping(Type type, NullableMapping mapping)
         {
-            var propertyName = propertyNameResolver.ResolvePropertyName(type, mapping);
+            var propertyName = propertyNameResolver.GetPropertyName(type, mapping);
 
-            var prefix = memberSizer.GetIndentation(type);
+            var prefix = memberSizer.GetTypeName(type);
 
             var isInterface = IsInterfaceType(type);
 
@@ -260,8 +260,8 @@ namespace App.PropertyTracking
 
             if (type is ItemSink sink && sink.Resolution != null)
             {
-                var entry = sink.Resolution.ColumnMappings.FirstOrDefault(c => c.Property == mapping);
-                if (entry != null) isOptional = entry.IsOptional;
+                var entry = sink.Resolution.ColumnMappings.FirstOrDefault(c => c.GetProperty() == mapping);
+                if (entry != null) isOptional = entry.GetIsOptional();
 
                 group = FindGroup(sink.Resolution, mapping.Name);
                 decorators = FindDecorators(sink.Resolution, mapping.Name);
@@ -279,18 +279,18 @@ namespace App.PropertyTracking
                 // verbatim. Otherwise the formatter derives the kind from that name.
                 if (logger.UseTypeNameInitializers())
                 {
-                    initializerKind = InitializerKind.Named;
+                    initializerKind = InitializerKind.CustomValue;
                     initializerValue = mapping.TypeName;
                 }
                 else
                 {
-                    initializerKind = declarationFormatter.GetInitializerKind(mapping.TypeName);
+                    initializerKind = declarationFormatter.ClassifyInitializer(mapping.TypeName);
                 }
             }
 
             var definition = new PropertyDefinition()
             {
-                Name = propertyName
+                PropertyName = propertyName
                 , TypeName = mapping.TypeName
                 , IsOptional = isOptional
                 , IsInterface = isInterface
@@ -304,16 +304,16 @@ namespace App.PropertyTracking
                 , Decorators = decorators
             };
 
-            var declaration = declarationFormatter.Format(definition);
+            var declaration = declarationFormatter.RenderPropertyDeclaration(definition);
 
             return PrefixLines(declaration, prefix);
         }
 
         private string FormatTemplatedProperty(Type type, TemplatedProperty property)
         {
-            var propertyName = propertyNameResolver.ResolvePropertyName(type, property);
+            var propertyName = propertyNameResolver.GetPropertyName(type, property);
 
-            var prefix = memberSizer.GetIndentation(type);
+            var prefix = memberSizer.GetTypeName(type);
 
             var isInterface = IsInterfaceType(type);
 
@@ -323,8 +323,8 @@ namespace App.PropertyTracking
 
             if (type is ItemSink sink && sink.Resolution != null)
             {
-                var entry = sink.Resolution.TableMappings.FirstOrDefault(t => t.Property == property);
-                if (entry != null) isOptional = entry.IsOptional;
+                var entry = sink.Resolution.TableMappings.FirstOrDefault(t => t.GetProperty() == property);
+                if (entry != null) isOptional = entry.GetIsOptional();
 
                 group = FindGroup(sink.Resolution, property.Name);
                 decorators = FindDecorators(sink.Resolution, property.Name);
@@ -340,12 +340,12 @@ namespace App.PropertyTracking
 
             if (hasDefault && !isInterface)
             {
-                initializerKind = declarationFormatter.GetInitializerKind(typeName);
+                initializerKind = declarationFormatter.ClassifyInitializer(typeName);
             }
 
             var definition = new PropertyDefinition()
             {
-                Name = propertyName
+                PropertyName = propertyName
                 , TypeName = typeName
                 , IsOptional = isOptional
                 , IsInterface = isInterface
@@ -359,7 +359,7 @@ namespace App.PropertyTracking
                 , TemplateItems = property.Items
             };
 
-            var declaration = declarationFormatter.Format(definition);
+            var declaration = declarationFormatter.RenderPropertyDeclaration(definition);
 
             return PrefixLines(declaration, prefix);
         }
@@ -420,7 +420,7 @@ namespace App.PropertyTracking
 
         private GroupDefinition? FindGroup(ItemResolution resolution, string propertyName)
         {
-            var entry = resolution.KeyConfigs.FirstOrDefault(k => k.PropertyName == propertyName);
+            var entry = resolution.KeyConfigs.FirstOrDefault(k => k.GetPropertyName() == propertyName);
 
             if (entry == null)
             {
@@ -429,19 +429,19 @@ namespace App.PropertyTracking
 
             var group = new GroupDefinition()
             {
-                GroupName = entry.Text,
-                Registrations = entry.Items
+                GroupName = entry.GetCommentText(),
+                Registrations = entry.TemplateReferences
             };
 
             // Placeholders are substituted only in the description. GroupName always keeps the raw
             // text.
-            if (entry.Items != null && entry.Items.Any())
+            if (entry.TemplateReferences != null && entry.TemplateReferences.Any())
             {
-                group.Description = ApplyDescription(entry.Text, entry.Items);
+                group.Description = ApplyDescription(entry.GetCommentText(), entry.TemplateReferences);
             }
             else
             {
-                group.Description = entry.Text;
+                group.Description = entry.GetCommentText();
             }
 
             return group;
@@ -449,20 +449,20 @@ namespace App.PropertyTracking
 
         private List<string>? FindDecorators(ItemResolution resolution, string propertyName)
         {
-            var entry = resolution.IndexConfigs.FirstOrDefault(d => d.PropertyName == propertyName);
+            var entry = resolution.IndexConfigs.FirstOrDefault(d => d.GetPropertyName() == propertyName);
 
             // Returns null rather than an empty list when there are no decorators. Only the first
             // entry for the name is used.
-            if (entry == null || !entry.Decorators.Any())
+            if (entry == null || !entry.GetDecorators().Any())
             {
                 return null;
             }
 
             var decorators = new List<string>();
 
-            foreach (var decorator in entry.Decorators)
+            foreach (var decorator in entry.GetDecorators())
             {
-                var code = memberFormatter.Format(decorator, false, false);
+                var code = memberFormatter.FormatSignature(decorator, false, false);
                 decorators.Add(code);
             }
 

@@ -9,9 +9,9 @@ using Builders;
 
 namespace App.PropertyTracking;
 
-internal class TypeDocumentBuilder : ITypeDocumentSource {
+internal class TypeDocumentBuilder : ITypeDocumentBuilder {
     private readonly IDefinitionWriter _definitionWriter;
-    private readonly ITypeNameResolver _typeNameResolver;
+    private readonly App.Extensions.ITypeNameResolver _typeNameResolver;
     private readonly IDerivedTypeFinder _derivedTypeFinder;
     private readonly ITypeFormatter _typeFormatter;
     private readonly ITypeDescriptorProvider _typeDescriptorProvider;
@@ -19,7 +19,7 @@ internal class TypeDocumentBuilder : ITypeDocumentSource {
     private readonly IImportFormatter _importFormatter;
     private readonly IMemberFormatter _memberFormatter;
     
-    public TypeDocumentBuilder(IDefinitionWriter definitionWriter, ITypeNameResolver typeNameResolver, 
+    public TypeDocumentBuilder(IDefinitionWriter definitionWriter, App.Extensions.ITypeNameResolver typeNameResolver, 
                                IDerivedTypeFinder derivedTypeFinder, ITypeFormatter typeFormatter, ITypeDescriptorProvider typeDescriptorProvider,
                                IExtensionProvider extensionProvider, IImportFormatter importFormatter, IMemberFormatter memberFormatter) {
         _definitionWriter = definitionWriter;
@@ -41,15 +41,15 @@ internal class TypeDocumentBuilder : ITypeDocumentSource {
         var derivedTypes = _derivedTypeFinder.FindDerivedTypes(type)
             .Where(x => !TypeExtensions.IsEquivalentTo(type, x))
             .ToList();
-        var typeStr = _typeNameResolver.ResolveName(type);
-        var formattedTypes = _typeFormatter.FormatTypes(derivedTypes, typeStr);
+        var typeStr = _typeNameResolver.BuildPath(type);
+        var formattedTypes = _typeFormatter.Format(derivedTypes, typeStr);
         var resolution = _typeDescriptorProvider.ResolveNode(type);
         // This is null when the resolver has no entry. Every later read falls back to an empty
         // list.
         var columnNames = resolution?.GetColumnNames();
         var stringBuilder = new StringBuilder();
 
-        var extension = _extensionProvider.Build(typeStr);
+        var extension = _extensionProvider.ResolveName(typeStr);
         if (!string.IsNullOrEmpty(extension)) {
             stringBuilder.AppendLine(extension);
         }
@@ -59,7 +59,7 @@ internal class TypeDocumentBuilder : ITypeDocumentSource {
         var columnLines = (resolution?.ColumnMappings ?? new List<NamedPropertyEntry>())
             .Select(x => {
                 var line = new ItemSetBase();
-                line.SetName("property: " + x.GetName() + ";");
+                line.SetName("property: " + x.GetTypeName() + ";");
                 return line;
             }).ToList();
         var tableMappings = resolution?.TableMappings ?? new List<TemplatedPropertyEntry>();
@@ -73,7 +73,7 @@ internal class TypeDocumentBuilder : ITypeDocumentSource {
 
         // Template placeholders are replaced before the result is wrapped as "property: ...;".
         foreach (var tableMapping in tableMappings) {
-            var replaced = ReplaceItemNames(tableMapping.GetTemplate(), tableMapping.GetItems());
+            var replaced = ReplaceItemNames(tableMapping.GetTypeTemplate(), tableMapping.GetTemplateReferences());
             var line = new ItemSetBase();
             line.SetName("property: " + replaced + ";");
             tableLines.Add(line);
@@ -82,7 +82,7 @@ internal class TypeDocumentBuilder : ITypeDocumentSource {
         // Column mappings appear twice in the list: once as the property lines above and once as
         // bare names.
         var namedLines = (resolution?.ColumnMappings ?? new List<NamedPropertyEntry>())
-            .Select(x => new ItemSetBase(x.GetName(), null));
+            .Select(x => new ItemSetBase(x.GetTypeName(), null));
 
         // The concatenation order sets what the definition writer receives: attributes, member
         // names, columns, table lines, then bare names.
@@ -109,12 +109,12 @@ internal class TypeDocumentBuilder : ITypeDocumentSource {
         if (hasValidators) {
             foreach (var item in validators) {
                 var request = new RenderRequest();
-                request.SetPath(item.GetTitle());
-                request.SetNames(item.GetTags());
-                request.SetOutput(typeStr);
-                request.SetIsHidden(false);
-                request.SetIsInline(true);
-                var builtRequest = _extensionProvider.Build(request);
+                request.Source = item.GetTitle();
+                request.Lines = item.GetTags();
+                request.Name = typeStr;
+                request.IsDefault = false;
+                request.IsTypeOnly = true;
+                var builtRequest = _extensionProvider.ResolveName(request);
                 stringBuilder.AppendLine(builtRequest);
             }
         }
@@ -136,16 +136,16 @@ internal class TypeDocumentBuilder : ITypeDocumentSource {
         var result = template;
         foreach (var item in items) {
             // This is an ordinal match, so the check is case-sensitive and culture-independent.
-            if (result.IndexOf(item.Name(), StringComparison.Ordinal) >= 0) {
+            if (result.IndexOf(item.Name, StringComparison.Ordinal) >= 0) {
                 string replacement;
                 if (item is FileSet fileSet) {
                     replacement = fileSet.GetName();
-                } else if (item.TargetType() != null) {
-                    replacement = item.TargetType().Name;
+                } else if (item.TargetType != null) {
+                    replacement = item.TargetType.Name;
                 } else {
                     replacement = "any";
                 }
-                result = result.Replace(item.Name(), replacement);
+                result = result.Replace(item.Name, replacement);
             }
         }
         return result;

@@ -21,42 +21,42 @@ internal class TypeDocumentFormatter : ITypeFormatter {
     /// Renders one import request per type and merges the output. Each distinct trimmed line is
     /// kept once, in first-seen order, with the indentation of its first occurrence.
     /// </summary>
-    public string FormatTypes(List<Type> types, string memberName) {
+    public string Format(List<Type> types, string memberName) {
         var outputLines = new List<string>();
         var seenLines = new HashSet<string>();
 
         types.ForEach(type => {
-            var name = _logSink.GetName(type);
-            var fileName = _fileNameBuilder.BuildFileName(memberName, type);
-            var hasAlias = _logSink.HasAlias(type);
+            var name = _logSink.GetConventionName(type);
+            var fileName = _fileNameBuilder.BuildPath(memberName, type);
+            var hasAlias = _logSink.IsGenericRegistered(type);
             var names = new List<string>();
-            var entries = new List<ImportEntry>();
+            var entries = new List<ImportSpecifier>();
 
             // With an alias, the name is shown as "Name as Alias", while the entry keeps the plain
             // name and the alias separately.
             if (hasAlias) {
-                var alias = _logSink.GetAlias(type);
+                var alias = _logSink.GenerateIndexedName(type);
                 names.Add(name + " as " + alias);
-                var entry = new ImportEntry();
-                entry.SetName(name);
+                var entry = new ImportSpecifier();
+                entry.Name = name;
                 entry.Alias = alias;
                 entries.Add(entry);
             } else {
                 names.Add(name);
-                var entry = new ImportEntry();
-                entry.SetName(name);
+                var entry = new ImportSpecifier();
+                entry.Name = name;
                 entry.Alias = null;
                 entries.Add(entry);
             }
 
             var request = new RenderRequest();
-            request.SetNames(names);
-            request.Entries = entries;
-            request.SetPath(fileName);
-            request.SetOutput(memberName);
-            request.SetIsHidden(false);
+            request.Lines = names;
+            request.Imports = entries;
+            request.Source = fileName;
+            request.Name = memberName;
+            request.IsDefault = false;
 
-            var rendered = _extensionProvider.Build(request);
+            var rendered = _extensionProvider.ResolveName(request);
             if (!string.IsNullOrEmpty(rendered)) {
                 // Splitting on both '\r' and '\n' and dropping empty entries handles CRLF and LF
                 // alike, without leaving blank lines.

@@ -18,13 +18,13 @@ namespace App.PropertyTracking
         private readonly IInterfaceSource interfaceSource;
         private readonly NameProviderBase nameProvider;
         private readonly IOwnerTypeNameProvider? ownerTypeNameProvider;
-        private readonly ILogger logger;
+        private readonly Annotations.ILogger logger;
 
         public TypeNameFormatter(
              ILogSink typeNameSource
             , IInterfaceSource interfaceSource
             , NameProviderBase nameProvider
-            , ILogger logger
+            , Annotations.ILogger logger
             )
         {
             this.typeNameSource = typeNameSource;
@@ -130,10 +130,10 @@ namespace App.PropertyTracking
             // Short names are the default. Full names are used only when the logger flag is set.
             if (!logger.UseFullTypeNames())
             {
-                return typeNameSource.GetShortName(type);
+                return typeNameSource.ResolveRegisteredName(type);
             }
 
-            return typeNameSource.GetFullName(type);
+            return typeNameSource.GetConventionName(type);
         }
 
         private string ApplyOwnerTypeName(string name, Type type, Type? ownerType)
@@ -143,7 +143,7 @@ namespace App.PropertyTracking
                 return name;
             }
 
-            return ownerTypeNameProvider.ResolveName(name, type, ownerType);
+            return ownerTypeNameProvider.GetTypeName(name, type, ownerType);
         }
 
         private static bool IsDictionary(Type type)

@@ -4,7 +4,7 @@ namespace App.PropertyTracking
     {
         readonly System.Collections.Generic.List<System.Type> types = new System.Collections.Generic.List<System.Type>();
 
-        public void RegisterType
+        public void Register
             (
                 System.Type type
             )
@@ -25,11 +25,11 @@ namespace App.PropertyTracking
             }
         }
 
-        public void ClearTypes()
+        public void Clear()
         {
             types.Clear();
         }
 
-        public System.Collections.Generic.IEnumerable<System.Type> KnownTypes() => types;
+        public System.Collections.Generic.IEnumerable<System.Type> Types => types;
     }
 }

@@ -26,13 +26,13 @@ internal class TypeSourceCollector : TypeSource {
             // Schema roots are used as they are. Key items are excluded and nothing is added.
             case InputSource.SchemaRoots:
                 return _contextRegistration.GetSchemaRoots()
-                    .SelectMany(x => x.Items)
+                    .SelectMany(x => x.Models)
                     .Where(x => !x.GetIsKey())
                     .Select(x => x.Relationship);
             case InputSource.TypeList:
-                // A null ExplicitTypes counts as empty, which returns no types without touching
+                // A null IncludedTypes counts as empty, which returns no types without touching
                 // the schema roots.
-                var listedTypes = _contextRegistration.ExplicitTypes ?? new List<Type>();
+                var listedTypes = _contextRegistration.IncludedTypes ?? new List<Type>();
                 return Add(listedTypes);
             case InputSource.ExportedAssemblies:
                 var exportedTypes = _contextRegistration.GetAssemblies()
@@ -68,7 +68,7 @@ internal class TypeSourceCollector : TypeSource {
                 ?.Invoke(schemaRoot, new object[] { types.ToArray() });
         }
 
-        return schemaRoot.Items
+        return schemaRoot.Models
             .Where(x => !x.GetIsKey())
             .Select(x => x.Relationship);
     }

@@ -22,7 +22,7 @@ namespace App.PropertyTracking
     {
         private readonly List<ItemInfo> _placeholders = new List<ItemInfo>();
 
-        public IEnumerable<ItemInfo> Placeholders => _placeholders;
+        public IEnumerable<ItemInfo> Placeholders() => _placeholders;
 
         public IValueWriter AddPlaceholder(string placeholder, ITypeReference type)
         {
@@ -54,7 +54,7 @@ namespace App.PropertyTracking
             {
                 // A RecordWrapper is registered by the CLR type of its source, so it is resolved
                 // the same way as the Type overload.
-                ItemSink sink = wrapper.Source.TargetType;
+                ItemSink sink = wrapper.Source.Relationship;
                 _placeholders.Add(new ItemInfo(placeholder, (Type)sink, postResolutionCallback));
                 return this;
             }
@@ -62,8 +62,8 @@ namespace App.PropertyTracking
             // Type references and union types are recognised only by metadata flags, and both need
             // a string TypeName entry; a flag without a string name falls through to the final
             // exception.
-            if ((type.GetMetadata()?.ContainsKey("IsTypeReference") ?? false)
-                && type.GetMetadata().TryGetValue("TypeName", out var referenceName)
+            if ((type.Metadata?.ContainsKey("IsTypeReference") ?? false)
+                && type.Metadata.TryGetValue("TypeName", out var referenceName)
                 && referenceName is string referenceTypeName)
             {
                 // Both metadata cases register by name with no custom files, the same as the
@@ -72,8 +72,8 @@ namespace App.PropertyTracking
                 return this;
             }
 
-            if ((type.GetMetadata()?.ContainsKey("IsUnionType") ?? false)
-                && type.GetMetadata().TryGetValue("TypeName", out var unionName)
+            if ((type.Metadata?.ContainsKey("IsUnionType") ?? false)
+                && type.Metadata.TryGetValue("TypeName", out var unionName)
                 && unionName is string unionTypeName)
             {
                 _placeholders.Add(new FileSet(placeholder, unionTypeName, Array.Empty<TypeDescriptor>()));
@@ -159,7 +159,7 @@ namespace App.PropertyTracking
                 throw new ArgumentNullException(nameof(valueFactory));
             }
 
-            _placeholders.Add(new ValueFactoryItem(placeholder, valueFactory));
+            _placeholders.Add(new ValueRegistration(placeholder, valueFactory));
             return this;
         }
     }
@@ -171,63 +171,63 @@ namespace App.CodegenRules
     /// Each call returns this, so property additions and adjustments can be chained against the
     /// same options.
     /// </summary>
-    internal class MappingBuilder : SchemaWriter, IMappingBuilder, ISchemaWriter
+    internal class MappingBuilder : EntityPropertyBuilder, IEntityMapper
     {
         public MappingBuilder(ItemResolution options) : base(options)
         {
         }
 
-        public IMappingBuilder AddProperty(Type type, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
+        public new IEntityMapper AddMember(Type type, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
         {
-            WriteProperty(type, name, isOptional, isReadOnly, configureComment, configureDecorators);
+            base.AddMember(type, name, isOptional, isReadOnly, configureComment, configureDecorators);
             return this;
         }
 
-        public IMappingBuilder AddProperty(ITypeReference type, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
+        public new IEntityMapper AddMember(ITypeReference type, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
         {
-            WriteProperty(type, name, isOptional, isReadOnly, configureComment, configureDecorators);
+            base.AddMember(type, name, isOptional, isReadOnly, configureComment, configureDecorators);
             return this;
         }
 
-        public IMappingBuilder AddArrayProperty(Type type, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
+        public IEntityMapper OverrideMember(Type type, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
         {
-            WriteArrayProperty(type, name, isOptional, isReadOnly, configureComment, configureDecorators);
+            base.AddMemberVariant(type, name, isOptional, isReadOnly, configureComment, configureDecorators);
             return this;
         }
 
-        public IMappingBuilder MapRelation(Type sourceType, Type targetType, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
+        public IEntityMapper MapRelation(Type sourceType, Type targetType, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
         {
-            WriteProperty(sourceType, targetType, name, isOptional, isReadOnly, configureComment, configureDecorators);
+            base.AddMember(sourceType, targetType, name, isOptional, isReadOnly, configureComment, configureDecorators);
             return this;
         }
 
-        public IMappingBuilder AddArrayProperty(ITypeReference type, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
+        public IEntityMapper OverrideMember(ITypeReference type, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
         {
-            base.WriteArrayProperty(type, name, isOptional, isReadOnly, configureComment, configureDecorators);
+            base.AddMemberVariant(type, name, isOptional, isReadOnly, configureComment, configureDecorators);
             return this;
         }
 
-        public IMappingBuilder MapRelation(ITypeReference sourceType, ITypeReference targetType, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
+        public IEntityMapper MapRelation(ITypeReference sourceType, ITypeReference targetType, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
         {
-            WriteProperty(sourceType, targetType, name, isOptional, isReadOnly, configureComment, configureDecorators);
+            base.AddMember(sourceType, targetType, name, isOptional, isReadOnly, configureComment, configureDecorators);
             return this;
         }
 
-        public IMappingBuilder MapRelation(Type sourceType, ITypeReference targetType, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
+        public IEntityMapper MapRelation(Type sourceType, ITypeReference targetType, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
         {
-            WriteProperty(sourceType, targetType, name, isOptional, isReadOnly, configureComment, configureDecorators);
+            base.AddMember(sourceType, targetType, name, isOptional, isReadOnly, configureComment, configureDecorators);
             return this;
         }
 
-        public IMappingBuilder MapRelation(string typeName, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
+        public IEntityMapper MapRelation(string typeName, string name, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
         {
-            WriteProperty(typeName, name, isOptional, isReadOnly, configureComment, configureDecorators);
+            base.AddMember(typeName, name, isOptional, isReadOnly, configureComment, configureDecorators);
             return this;
         }
 
-        public IMappingBuilder MapRelation(string typeName, string name, Action<IValueWriter> configureValue, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
+        public IEntityMapper MapRelation(string typeName, string name, Action<IValueWriter> configureValue, bool? isOptional = null, bool isReadOnly = false, Action<CommentBuilder> configureComment = null, Action<IPropertyMetadata> configureDecorators = null)
         {
-            WriteProperty(typeName, name, configureValue, isOptional, isReadOnly, configureComment, configureDecorators);
+            base.AddMember(typeName, name, configureValue, isOptional, isReadOnly, configureComment, configureDecorators);
             return this;
         }
 
@@ -235,29 +235,29 @@ namespace App.CodegenRules
         /// GetProperty returns null for an unknown or ambiguous name, and that null is stored in
         /// the alias as it is; the name is matched case-sensitively against public properties.
         /// </summary>
-        public IMappingBuilder ConfigureProperty(string propertyName, string alias)
+        public IEntityMapper Alias(string propertyName, string alias)
         {
-            PropertyInfo property = Definition.TargetType.GetProperty(propertyName);
-            Definition.Aliases.Add(new PropertyAlias(property, alias));
+            PropertyInfo property = context.Relationship.GetProperty(propertyName);
+            context.ReplacePropertyNameConfigs.Add(new ReplacePropertyNameConfiguration(property, alias));
             return this;
         }
 
         /// <summary>
         /// This overload marks the named property as ignored, not aliased.
         /// </summary>
-        public IMappingBuilder ConfigureProperty(string propertyName)
+        public IEntityMapper Alias(string propertyName)
         {
-            PropertyInfo property = Definition.TargetType.GetProperty(propertyName);
-            Definition.GetIgnoredProperties().Add(property);
+            PropertyInfo property = context.Relationship.GetProperty(propertyName);
+            context.GetPropertyInfos().Add(property);
             return this;
         }
 
-        public IMappingBuilder ConfigureProperty(string propertyName, bool required)
+        public IEntityMapper Alias(string propertyName, bool required)
         {
-            PropertyInfo property = Definition.TargetType.GetProperty(propertyName);
+            PropertyInfo property = context.Relationship.GetProperty(propertyName);
             // false maps to PropertyMode.None, not to an optional mode, so it removes the required
             // rule rather than marking the property optional.
-            Definition.Rules.Add(new PropertyRule(property, required ? PropertyMode.Required : PropertyMode.None));
+            context.InitializePropertyConfigs.Add(new PropertyRule(property, required ? PropertyMode.Required : PropertyMode.None));
             return this;
         }
     }
@@ -269,101 +269,101 @@ namespace Configuration
     /// Lambda-based overloads check at configuration time that the property belongs to T; the
     /// string-based overloads look the name up without that check.
     /// </summary>
-    internal class TypedMappingBuilder<T> : MappingBuilder, ITypedMappingBuilder<T>, IMappingBuilder, ISchemaWriter
+    internal class TypedMappingBuilder<T> : MappingBuilder, ITypedEntityMapper<T>, IEntityMapper
     {
         public TypedMappingBuilder(ItemResolution options) : base(options)
         {
         }
 
-        public ITypedMappingBuilder<T> AddProperty(Type type, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
+        public ITypedEntityMapper<T> Alias(Type type, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
         {
-            AddProperty(type, name, isOptional, false, configureComment, null);
+            AddMember(type, name, isOptional, false, configureComment, null);
             return this;
         }
 
-        public ITypedMappingBuilder<T> AddProperty(ITypeReference type, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
+        public ITypedEntityMapper<T> Alias(ITypeReference type, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
         {
             // Only RecordWrapper references are accepted here; any other ITypeReference fails with
             // an InvalidCastException at the cast.
-            return AddProperty((Type)((RecordWrapper)type).Source.TargetType, name, isOptional, configureComment);
+            return Alias((Type)((RecordWrapper)type).Source.Relationship, name, isOptional, configureComment);
         }
 
-        public ITypedMappingBuilder<T> MapRelation(string propertyName, string alias)
+        public ITypedEntityMapper<T> MapRelation(string propertyName, string alias)
         {
-            base.ConfigureProperty(propertyName, alias);
+            base.Alias(propertyName, alias);
             return this;
         }
 
-        public ITypedMappingBuilder<T> ConfigureProperty(Expression<Func<T, object>> property, string alias)
+        public ITypedEntityMapper<T> Alias(Expression<Func<T, object>> property, string alias)
         {
             PropertyInfo propertyInfo = GetPropertyInfo<T>(property);
-            Definition.Aliases.Add(new PropertyAlias(propertyInfo, alias));
+            context.ReplacePropertyNameConfigs.Add(new ReplacePropertyNameConfiguration(propertyInfo, alias));
             return this;
         }
 
-        public ITypedMappingBuilder<T> MapRelation(string propertyName)
+        public ITypedEntityMapper<T> MapRelation(string propertyName)
         {
             // The string overload that marks a property as ignored in the base class; it is not a
             // relation mapping.
-            ConfigureProperty(propertyName);
+            Alias(propertyName);
             return this;
         }
 
-        public ITypedMappingBuilder<T> ConfigureProperty(Expression<Func<T, object>> property)
+        public ITypedEntityMapper<T> Alias(Expression<Func<T, object>> property)
         {
             PropertyInfo propertyInfo = GetPropertyInfo<T>(property);
-            Definition.GetIgnoredProperties().Add(propertyInfo);
+            context.GetPropertyInfos().Add(propertyInfo);
             return this;
         }
 
-        public ITypedMappingBuilder<T> AddArrayProperty(Type type, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
+        public ITypedEntityMapper<T> MapRelation(Type type, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
         {
-            AddArrayProperty(type, name, isOptional, false, configureComment, null);
+            OverrideMember(type, name, isOptional, false, configureComment, null);
             return this;
         }
 
-        public ITypedMappingBuilder<T> MapRelation(Type sourceType, Type targetType, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
+        public ITypedEntityMapper<T> Alias(Type sourceType, Type targetType, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
         {
             MapRelation(sourceType, targetType, name, isOptional, false, configureComment, null);
             return this;
         }
 
-        public ITypedMappingBuilder<T> AddArrayProperty(ITypeReference type, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
+        public ITypedEntityMapper<T> MapRelation(ITypeReference type, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
         {
-            AddArrayProperty((Type)((RecordWrapper)type).Source.TargetType, name, isOptional, false, configureComment, null);
+            OverrideMember((Type)((RecordWrapper)type).Source.Relationship, name, isOptional, false, configureComment, null);
             return this;
         }
 
-        public ITypedMappingBuilder<T> MapRelation(ITypeReference sourceType, ITypeReference targetType, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
+        public ITypedEntityMapper<T> Alias(ITypeReference sourceType, ITypeReference targetType, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
         {
             // Both references must be RecordWrapper instances, and they are unwrapped to CLR types
             // before mapping.
-            MapRelation((Type)((RecordWrapper)sourceType).Source.TargetType, (Type)((RecordWrapper)targetType).Source.TargetType, name, isOptional, false, configureComment, null);
+            MapRelation((Type)((RecordWrapper)sourceType).Source.Relationship, (Type)((RecordWrapper)targetType).Source.Relationship, name, isOptional, false, configureComment, null);
             return this;
         }
 
-        public ITypedMappingBuilder<T> MapRelation(string propertyName, bool required)
+        public ITypedEntityMapper<T> MapRelation(string propertyName, bool required)
         {
-            ConfigureProperty(propertyName, required);
+            Alias(propertyName, required);
             return this;
         }
 
-        public ITypedMappingBuilder<T> ConfigureProperty(Expression<Func<T, object>> property, bool required)
+        public ITypedEntityMapper<T> Alias(Expression<Func<T, object>> property, bool required)
         {
             PropertyInfo propertyInfo = GetPropertyInfo<T>(property);
             // Passes through the property name, so the rule is registered through the name lookup
             // on the target type and not through the resolved PropertyInfo.
-            ConfigureProperty(propertyInfo.Name, required);
+            Alias(propertyInfo.Name, required);
             return this;
         }
 
-        public ITypedMappingBuilder<T> MapRelation(string typeName, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
+        public ITypedEntityMapper<T> Alias(string typeName, string name, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
         {
             MapRelation(typeName, name, isOptional, false, configureComment, null);
             return this;
         }
 
-        public ITypedMappingBuilder<T> MapRelation(string typeName, string name, Action<IValueWriter> configureValue, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
+        public ITypedEntityMapper<T> Alias(string typeName, string name, Action<IValueWriter> configureValue, bool? isOptional = null, Action<CommentBuilder> configureComment = null)
         {
             MapRelation(typeName, name, configureValue, isOptional, false, configureComment, null);
             return this;
@@ -429,7 +429,7 @@ namespace Builders
             Options = options;
         }
 
-        public T Apply(Action<IDefaultValueBuilder> configure)
+        public T Configure(Action<IDefaultValueBuilder> configure)
         {
             var builder = new DefaultValueBuilder(Options);
             // Child builders write straight into the shared options, so nothing has to be copied
@@ -438,96 +438,96 @@ namespace Builders
             return Owner;
         }
 
-        public T Apply(Action<IResponseFilter> configure)
+        public T Configure(Action<IResponseFilter> configure)
         {
-            var builder = new ResponseFilterBuilder(Options);
+            var builder = new TemplateBuilder2(Options);
             configure(builder);
             return Owner;
         }
 
-        public T Apply(Action<ISchemaWriter> configure)
+        public T Configure(Action<ISchemaWriter> configure)
         {
-            var writer = new SchemaWriter(Options);
+            var writer = new EntityPropertyBuilder(Options);
             configure(writer);
             return Owner;
         }
 
-        public T Apply(Action<IMappingBuilder> configure)
+        public T Configure(Action<IEntityMapper> configure)
         {
             var builder = new MappingBuilder(Options);
             configure(builder);
             return Owner;
         }
 
-        public T Apply(Type type)
+        public T Chain(Type type)
         {
-            Options.Set(type);
+            Options.SetBaseType(type);
             return Owner;
         }
 
-        public T Apply(ITypeReference type)
+        public T Chain(ITypeReference type)
         {
             // Only RecordWrapper references are accepted here, as in the typed mapping builder.
-            ItemSink sink = ((RecordWrapper)type).Source.TargetType;
-            Options.Set((Type)sink);
+            ItemSink sink = ((RecordWrapper)type).Source.Relationship;
+            Options.SetBaseType((Type)sink);
             return Owner;
         }
 
-        public T Apply(Action<IMemberBuilder> configure)
+        public T Configure(Action<IRuleChain> configure)
         {
-            var builder = new MemberBuilder(Options);
+            var builder = new EntityBuilder(Options);
             configure(builder);
             return Owner;
         }
 
-        public T Apply(Action<ValueWriter> configure)
+        public T Configure(Action<ValueWriter> configure)
         {
-            var writer = new DefaultValueWriter(Options);
+            var writer = new LengthBuilder(Options);
             configure(writer);
             return Owner;
         }
 
-        public T Apply(Action<IInterfaceBuilder> configure)
+        public T Configure(Action<IInterfaceBuilder> configure)
         {
             var builder = new InterfaceListBuilder(Options);
             configure(builder);
             return Owner;
         }
 
-        public T Apply(string name)
+        public T SetOption(string name)
         {
-            Options.SetName(name);
+            Options.SetNamePrefix(name);
             return Owner;
         }
 
-        public T Apply()
+        public T Chain()
         {
             // The parameterless Apply sets the flag to true; Apply(bool) below passes a nullable
             // bool, so the two calls reach different Set overloads.
-            Options.Set(true);
+            Options.SetIsKey(true);
             return Owner;
         }
 
-        public T Apply(Action<CommentBuilder> configure)
+        public T Configure(Action<CommentBuilder> configure)
         {
-            var builder = new DocCommentBuilder();
+            var builder = new TemplateBuilder();
             configure(builder);
             // The comment is built once, after configure returns, and replaces any earlier comment
             // instead of being merged with it.
-            Options.Comment = builder.Build();
+            Options.NavigationTarget = builder.Build();
             return Owner;
         }
 
-        public T Apply(Action<IDecoratorBuilder> configure)
+        public T Configure(Action<IComponentBuilder> configure)
         {
-            var builder = new DecoratorBuilder(Options);
+            var builder = new ComponentBuilder(Options);
             configure(builder);
             return Owner;
         }
 
-        public T Apply(bool value)
+        public T SetFlag(bool value)
         {
-            Options.Set((bool?)value);
+            Options.SetDatabaseGeneratedOption((bool?)value);
             return Owner;
         }
     }
@@ -541,7 +541,7 @@ namespace Builders
         {
         }
 
-        public T Apply(Action<ITypedMappingBuilder<TModel>> configure)
+        public T Configure(Action<ITypedEntityMapper<TModel>> configure)
         {
             var builder = new TypedMappingBuilder<TModel>(Options);
             configure(builder);
@@ -590,6 +590,20 @@ namespace App.OpenApi.Filters
     {
         public ValueBuilder(ItemResolution options) : base(options)
         {
+        }
+
+        /// <summary>The values of the enum are written as their names (string values).</summary>
+        public StringEnumOptions Reset()
+        {
+            Options.SetIsRowVersion(true);
+            return this;
+        }
+
+        /// <summary>Gives the named member a string value of its own.</summary>
+        public StringEnumOptions Name(string name, string value)
+        {
+            Options.GetStringAnnotations()[name] = value;
+            return this;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Schema.Fluent
                 return;
             }
 
-            templateReferenceService.__nabfbd10daf8965c8860b3582(operation, writer);
+            templateReferenceService.AnnotateOperation(operation, writer);
         }
 
         /// <inheritdoc />
@@ -43,14 +43,14 @@ namespace Schema.Fluent
             }
 
             // A null parameter collection counts as having no referencing parameter.
-            var parameters = operation.emf();
-            var list = parameters != null && parameters.Any(a => a.enj() != null);
+            var parameters = operation.GetHeaders();
+            var list = parameters != null && parameters.Any(a => a.GetValueType() != null);
 
-            // Any one of the three members being non-null counts; a null emg() gives false for all
+            // Any one of the three members being non-null counts; a null GetCredentials() gives false for all
             // three.
-            var reference = operation.emg()?.epx() != null
-                || operation.emg()?.epy() != null
-                || operation.emg()?.epz() != null;
+            var reference = operation.GetCredentials()?.GetTemplateType() != null
+                || operation.GetCredentials()?.GetInterfaceType() != null
+                || operation.GetCredentials()?.GetSystemType() != null;
 
             return list | reference;
         }
@@ -63,13 +63,13 @@ namespace Schema.Fluent
                 return false;
             }
 
-            var parameters = operation.emf();
+            var parameters = operation.GetHeaders();
             // A union is recognised only by the text " | " with surrounding spaces, so "A | B"
             // matches but "A|B" does not.
-            var list = parameters != null && parameters.Any(a => a.enj() != null && a.enj().__nabfbd10daf8965c8860b3582().auw().Contains(" | "));
-            // Only epx() is examined for a union, whereas the direct check also looks at epy() and
-            // epz().
-            var reference = operation.emg()?.epx() != null && operation.emg().epx().__nabfbd10daf8965c8860b3582().auw().Contains(" | ");
+            var list = parameters != null && parameters.Any(a => a.GetValueType() != null && a.GetValueType().Name.Contains(" | "));
+            // Only GetTemplateType() is examined for a union, whereas the direct check also looks at
+            // the interface and system types.
+            var reference = operation.GetCredentials()?.GetTemplateType() != null && operation.GetCredentials().GetTemplateType().Name.Contains(" | ");
 
             return list | reference;
         }

@@ -14,14 +14,14 @@ namespace App.OpenApi.Filters;
 /// Типизированный интерфейс для описания настроек навигации в парадигме fluent-интерфейса для <see cref="ExtractedItem"/>.
 /// </summary>
 /// <param name="options">Объект, настраиваемый при помощи навигации.</param>
-internal class ConfigurationBuilder(CodeItem options) : ExtractedItem, IGlobalOptionsSource<ExtractedItem>, ISubscribable<ExtractedItem>, IModelLocationSource<ExtractedItem>
+internal class ConfigurationBuilder(CodeItem options) : ExtractedItem, IHeaderBuilder<ExtractedItem>, ISubscribable<ExtractedItem>, IServiceScope<ExtractedItem>
 {
     /// <inheritdoc />
-    public ExtractedItem Configure(Action<IGlobalSdkGenerationOptions> sc)
+    public ExtractedItem Configure(Action<IKeyBuilder> sc)
     {
         // The wrapper edits the shared code item directly, so the callback's changes remain after
         // it returns.
-        GlobalSdkGenerationOptions s = new(options);
+        KeyBuilder s = new(options);
 
         sc(s);
 
@@ -33,7 +33,7 @@ internal class ConfigurationBuilder(CodeItem options) : ExtractedItem, IGlobalOp
     {
         // Same shared item as the global options, so both Configure calls accumulate settings on
         // one object.
-        TypeScriptReactSdkGenerationOptions s = new(options);
+        PartBuilder s = new(options);
 
         sc(s);
 

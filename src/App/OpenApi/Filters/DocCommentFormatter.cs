@@ -8,20 +8,20 @@ using Annotations;
 internal class DocCommentFormatter : DocFormatterBase
 {
 
-    public string FormatDocComment(string comment, string context)
+    public string FormatComment(string comment, string context)
     {
         if (string.IsNullOrWhiteSpace(comment))
         {
             return string.Empty;
         }
 
-        return BuildDocComment(comment);
+        return FormatComment(comment);
     }
 
     /// <summary>
     /// Форматирует комментарий для TypeScript, используя стиль JSDoc
     /// </summary>
-    public string BuildDocComment(string comment)
+    public string FormatComment(string comment)
     {
         if (string.IsNullOrWhiteSpace(comment))
         {

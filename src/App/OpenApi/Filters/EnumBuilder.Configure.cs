@@ -18,4 +18,11 @@ internal class ServiceComponentA :
     /// writes into it.
     /// </summary>
     public ServiceComponentA(ItemResolution options) : base(options) { }
+
+    /// <summary>The values of the enum are written as their names (string values).</summary>
+    public EnumBuilder Reset()
+    {
+        Options.SetIsRowVersion(true);
+        return this;
+    }
 }

@@ -25,9 +25,9 @@ namespace App.OpenApi.Filters
             _operationInfo = operation ?? throw new ArgumentNullException(nameof(operation));
         }
 
-        public string HeaderName => _parameterInfo.GetParameterName();
+        public string HeaderName => _parameterInfo.GetName();
 
-        public bool IsRequired => _parameterInfo.IsRequired();
+        public bool IsRequired => _parameterInfo.GetIsRequired();
 
         public string? ServiceName => _operationInfo.ServiceTag;
 
@@ -37,7 +37,7 @@ namespace App.OpenApi.Filters
             {
                 // Maps each verb to its upper-case HTTP name, for example Patch to "PATCH"; any
                 // value outside the eight listed yields "UNKNOWN" rather than throwing.
-                return _operationInfo.GetHttpVerb() switch
+                return _operationInfo.GetMethodKind() switch
                 {
                     Models.HttpMethod.Get => "GET",
                     Models.HttpMethod.Post => "POST",

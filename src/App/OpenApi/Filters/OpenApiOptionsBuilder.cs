@@ -28,7 +28,7 @@ namespace App.OpenApi.Filters
 
         public IOpenApiOptionsBuilder WithOperationFilter(Func<IOperationContext, bool> filter)
         {
-            _options.SetHeaderFilter(filter);
+            _options.SetOperationFilter(filter);
             return this;
         }
 

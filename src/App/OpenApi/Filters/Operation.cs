@@ -9,7 +9,7 @@ namespace App.OpenApi.Filters
     /// Holds one API operation. Strings start empty and the collections start non-null, so readers
     /// get nulls only if a setter is given one.
     /// </summary>
-    internal class Operation : IOperationContext
+    internal class OperationItem : IOperationContext
     {
         private HttpMethod _method;
         private string _displayName = "";

@@ -30,7 +30,7 @@ namespace App.OpenApi.Filters
         /// Picks the response type for an operation from its 2xx responses only. With no responses,
         /// no 2xx response, or no usable content or reference, the result is a void entry.
         /// </summary>
-        public ResponseResult ExtractResponses(OpenApiOperation operation, string sourceSchema, OperationType operationType)
+        public ResponseResult ResolveOperation(OpenApiOperation operation, string sourceSchema, OperationType operationType)
         {
             var responseInfo = new ResponseResult();
 
@@ -123,7 +123,7 @@ namespace App.OpenApi.Filters
                         try
                         {
                             // Resolve direct referenced schema
-                            var resolvedSchema = _typeRegistry.ResolveReference(refId);
+                            var resolvedSchema = _typeRegistry.Get(refId);
                             responseInfo.TypeInfo = new ResponseEntry
                             {
                                 Schema = resolvedSchema,
@@ -137,7 +137,7 @@ namespace App.OpenApi.Filters
                         catch (KeyNotFoundException)
                         {
                             // Reference not found - synthesize a collection wrapper type if this is a collection response
-                            var typeName = IdentifierNaming.ExtractTypeNameFromReference(refId);
+                            var typeName = IdentifierNaming.ToTypeName(refId);
 
                             // For collection responses, create a wrapper schema
                             if (typeName.EndsWith("CollectionResponse"))
@@ -154,7 +154,7 @@ namespace App.OpenApi.Filters
                                 var itemRefId = $"#/components/schemas/{itemTypeName}";
                                 try
                                 {
-                                    itemSchema = _typeRegistry.ResolveReference(itemRefId);
+                                    itemSchema = _typeRegistry.Get(itemRefId);
                                 }
                                 catch (KeyNotFoundException)
                                 {
@@ -167,7 +167,7 @@ namespace App.OpenApi.Filters
                                     SchemaRef = typeName,
                                     OriginalRef = refId
                                 };
-                                syntheticSchema.SetSchemaKind(SchemaKind.Object);
+                                syntheticSchema.SetPaging(SchemaKind.Object);
 
                                 // The wrapper derives from the pagination base response and
                                 // carries its items in an array property named "value". With the
@@ -180,16 +180,16 @@ namespace App.OpenApi.Filters
                                         ["value"] = new PropertyDefinition
                                         {
                                             IsArray = true,
-                                            ItemType = itemTypeName,
+                                            ArrayItemTypeName = itemTypeName,
                                             ItemRef = itemSchema,
                                             Type = itemTypeName + "[]"
                                         }
                                     }
                                 };
-                                syntheticSchema.SetObjectSchemaInfo(objectSchema);
+                                syntheticSchema.SetReport(objectSchema);
 
                                 // Register the synthetic schema in the type registry so it can be generated
-                                var registry = _typeRegistry.GetAllSchemas();
+                                var registry = _typeRegistry.Entries();
                                 registry[refId] = syntheticSchema;
 
                                 // Return this synthetic schema as the response type
@@ -213,10 +213,10 @@ namespace App.OpenApi.Filters
                                 // A Reference kind is set without any reference info, so the
                                 // ProcessResolvedSchema call below finds no TargetSchema and only
                                 // marks this schema as processed.
-                                syntheticSchema.SetSchemaKind(SchemaKind.Reference);
+                                syntheticSchema.SetPaging(SchemaKind.Reference);
 
                                 // Register the schema
-                                var registry = _typeRegistry.GetAllSchemas();
+                                var registry = _typeRegistry.Entries();
                                 // Stored under the original reference id, the same way as the
                                 // collection case.
                                 registry[refId] = syntheticSchema;
@@ -259,7 +259,7 @@ namespace App.OpenApi.Filters
         {
             // The jsonPath argument locates the schema in the source document, e.g.
             // "responses/200/content/application~1json".
-            return _typeInfoExtractor.ResolveTypeReference(schema, sourceSchema, operationType, jsonPath);
+            return _typeInfoExtractor.ResolveSchema(schema, sourceSchema, operationType, jsonPath);
         }
 
         /// <summary>
@@ -277,15 +277,15 @@ namespace App.OpenApi.Filters
             schema.AlreadyProcessed = true;
 
             // Process based on schema kind
-            switch (schema.GetSchemaKind())
+            switch (schema.GetPaging())
             {
                 // Only ItemRef and AdditionalPropertiesRef of each property are followed. Other
                 // property details are not visited.
                 case SchemaKind.Object:
                     // Process properties
-                    if (schema.GetObjectSchemaInfo()?.Properties != null)
+                    if (schema.GetReport()?.Properties != null)
                     {
-                        foreach (var prop in schema.GetObjectSchemaInfo().Properties.Values)
+                        foreach (var prop in schema.GetReport().Properties.Values)
                         {
                             if (prop.ItemRef != null)
                                 ProcessResolvedSchema(prop.ItemRef);
@@ -298,9 +298,9 @@ namespace App.OpenApi.Filters
 
                 case SchemaKind.Array:
                     // Process array items
-                    if (schema.GetArraySchemaInfo()?.ItemSchema != null)
+                    if (schema.GetResultItem()?.ItemSchema != null)
                     {
-                        ProcessResolvedSchema(schema.GetArraySchemaInfo().ItemSchema);
+                        ProcessResolvedSchema(schema.GetResultItem().ItemSchema);
                     }
                     break;
 
@@ -308,9 +308,9 @@ namespace App.OpenApi.Filters
                 // nested.
                 case SchemaKind.Reference:
                     // Process the referenced schema
-                    if (schema.GetReferenceSchemaInfo()?.TargetSchema != null)
+                    if (schema.GetGrouping()?.TargetSchema != null)
                     {
-                        ProcessResolvedSchema(schema.GetReferenceSchemaInfo().TargetSchema);
+                        ProcessResolvedSchema(schema.GetGrouping().TargetSchema);
                     }
                     break;
             }

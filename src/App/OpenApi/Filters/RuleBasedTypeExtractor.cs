@@ -45,50 +45,50 @@ namespace App.OpenApi.Filters {
             this.typeRegistry = typeRegistry;
         }
 
-        public void ExtractType(string name, OpenApiSchema schema) {
-            SchemaKind kind = this.schemaClassifier.DetermineTypeKind(schema);
+        public void NameSchema(string name, OpenApiSchema schema) {
+            SchemaKind kind = this.schemaClassifier.ResolveKind(schema);
             if (Environment.GetEnvironmentVariable("DEBUG_TYPEKIND") == "1") {
                 Console.WriteLine("RuleBasedTypeExtractionOrchestrator.ExtractType:");
                 Console.WriteLine("  Name: " + name);
                 Console.WriteLine($"  TypeKind: {kind}");
             }
             // The mapping from kind to extractor is not one to one: Reference goes to the composed
-            // extractor, Intersection to the enum extractor, Union to the reference extractor, and
-            // Enum shares the primitive extractor.
+            // extractor, Union to the enum extractor, Enumeration to the reference extractor, and
+            // ConstrainedPrimitive shares the primitive extractor.
             switch (kind) {
             case SchemaKind.Reference:
-                this.composedTypeExtractor.Extract(name,
+                this.composedTypeExtractor.RegisterReference(name,
                         schema);
                 break;
 
             case SchemaKind.Array:
-                this.arrayTypeExtractor.Extract(name,
-                        schema);
-                break;
-
-            case SchemaKind.Intersection:
-                this.enumTypeExtractor.Extract(name,
+                this.arrayTypeExtractor.AliasSchema(name,
                         schema);
                 break;
 
             case SchemaKind.Union:
+                this.enumTypeExtractor.RenameSchema(name,
+                        schema);
+                break;
+
+            case SchemaKind.Enumeration:
                 this.referenceTypeExtractor.Extract(name,
                         schema);
                 break;
 
             case SchemaKind.Primitive:
-            case SchemaKind.Enum:
-                this.primitiveTypeExtractor.Extract(name,
+            case SchemaKind.ConstrainedPrimitive:
+                this.primitiveTypeExtractor.Emit(name,
                         schema);
                 break;
 
             case SchemaKind.Dictionary:
-                this.dictionaryTypeExtractor.Extract(name,
+                this.dictionaryTypeExtractor.CollectSchema(name,
                         schema);
                 break;
 
             case SchemaKind.Object:
-                this.objectTypeExtractor.Extract(name,
+                this.objectTypeExtractor.Process(name,
                         schema);
                 break;
 
@@ -106,7 +106,7 @@ namespace App.OpenApi.Filters {
             // Every extractor must register the type under exactly this name; if it does not, the
             // missing lookup is reported as an InvalidOperationException.
             try {
-                this.typeRegistry.GetByName(name);
+                this.typeRegistry.Get(name);
             }
             catch (KeyNotFoundException) {
                 throw new InvalidOperationException($"Schema '{name}' with type kind '{kind}' was not properly extracted");

@@ -44,7 +44,7 @@ internal class TypeTemplateBuilder : RootOptions
         if (string.IsNullOrWhiteSpace(_customTypeTemplate))
             throw new InvalidOperationException("Type template must be set before building");
 
-        return new TemplateExtension(_customTypeTemplate, _propertiesToRemove);
+        return new ExtensionResult(_customTypeTemplate, _propertiesToRemove);
     }
 
     private string? _customTypeTemplate;

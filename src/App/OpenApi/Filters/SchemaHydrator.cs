@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using App.Bootstrap;
 using App.OpenApi.Models;
+using SchemaContext = App.OpenApi.Models.SchemaContext;
 using Microsoft.OpenApi.Models;
 
 namespace App.OpenApi.Filters {
@@ -51,13 +52,13 @@ namespace App.OpenApi.Filters {
             this.document = document;
             // The loop adds external types to this same dictionary while it runs, which a
             // Dictionary enumerator rejects with InvalidOperationException.
-            Dictionary<string, SchemaDefinition> allTypes = this.typeRegistry.GetAll();
+            Dictionary<string, SchemaDefinition> allTypes = this.typeRegistry.Entries();
             foreach (KeyValuePair<string, SchemaDefinition> entry in allTypes) {
                 SchemaDefinition type = entry.Value;
                 this.Hydrate(type, allTypes);
             }
-            this.rootTypeDetector.DetectRoots(allTypes);
-            this.typeCategorizer.Categorize(allTypes);
+            this.rootTypeDetector.MarkSchemaCycles(allTypes);
+            this.typeCategorizer.Flatten(allTypes);
         }
 
         /// <summary>
@@ -81,7 +82,7 @@ namespace App.OpenApi.Filters {
         /// stands now.
         /// </summary>
         public SchemaDefinition? CreateTypeInfo(OpenApiSchema schema) {
-            Dictionary<string, SchemaDefinition> allTypes = this.typeRegistry.GetAll();
+            Dictionary<string, SchemaDefinition> allTypes = this.typeRegistry.Entries();
             return this.GetTypeNameForSchema(schema,
                         allTypes);
         }
@@ -120,8 +121,8 @@ namespace App.OpenApi.Filters {
                     SchemaDefinition dictionaryType = new SchemaDefinition {
                         Name = "Dictionary"
                     };
-                    dictionaryType.SetKind(SchemaKind.Dictionary);
-                    dictionaryType.SetFacet(FacetKind.Synthetic);
+                    dictionaryType.SetPaging(SchemaKind.Dictionary);
+                    dictionaryType.SetPermission(FacetKind.Synthetic);
                     SchemaContext dictionaryInfo = new SchemaContext {
                         KeyType = "string", ValueTypeName = valueType?.Name ?? "object", ValueType = valueType
                     };
@@ -158,9 +159,9 @@ namespace App.OpenApi.Filters {
                     Name = "InlineObject",
                     OriginalSchemaName = inlineName
                 };
-                inlineType.SetKind(SchemaKind.Object);
-                inlineType.SetFacet(FacetKind.Synthetic);
-                inlineType.SetInline(true);
+                inlineType.SetPaging(SchemaKind.Object);
+                inlineType.SetPermission(FacetKind.Synthetic);
+                inlineType.SetIncludeHidden(true);
                 inlineType.SetData(objectInfo);
                 return inlineType;
             }
@@ -171,8 +172,8 @@ namespace App.OpenApi.Filters {
                 SchemaDefinition arrayType = new SchemaDefinition {
                     Name = "Array"
                 };
-                arrayType.SetKind(SchemaKind.Array);
-                arrayType.SetFacet(FacetKind.Synthetic);
+                arrayType.SetPaging(SchemaKind.Array);
+                arrayType.SetPermission(FacetKind.Synthetic);
                 ArrayConstraints arrayInfo = new ArrayConstraints {
                     ItemTypeName = itemType?.Name ?? "object", ItemType = itemType
                 };
@@ -182,8 +183,8 @@ namespace App.OpenApi.Filters {
             SchemaDefinition fallbackType = new SchemaDefinition {
                 Name = "object"
             };
-            fallbackType.SetKind(SchemaKind.Any);
-            fallbackType.SetFacet(FacetKind.Synthetic);
+            fallbackType.SetPaging(SchemaKind.Any);
+            fallbackType.SetPermission(FacetKind.Synthetic);
             return fallbackType;
         }
 
@@ -192,7 +193,7 @@ namespace App.OpenApi.Filters {
         /// for the whole document.
         /// </summary>
         private void Hydrate(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            switch (type.GetKind()) {
+            switch (type.GetPaging()) {
             case SchemaKind.Primitive:
                 this.HydratePrimitiveType(type);
                 break;
@@ -235,30 +236,30 @@ namespace App.OpenApi.Filters {
                 break;
 
             default:
-                throw new NotSupportedException($"Type kind '{type.GetKind()}' is not supported for hydration");
+                throw new NotSupportedException($"Type kind '{type.GetPaging()}' is not supported for hydration");
             }
         }
 
         private void HydratePrimitiveType(SchemaDefinition type) {}
 
         private void HydrateObjectType(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            if (type.GetObjectInfo() == null) {
+            if (type.GetReport() == null) {
                 throw new InvalidOperationException($"Object type '{type.Name}' has null ObjectInfo");
             }
             // These objects may have been registered with no properties; their properties are
             // rebuilt from the stored schema before merging and linking.
-            if (type.GetObjectInfo()?.Properties.Count == 0 && type.OriginalSchemaName.StartsWith("ArrayItemObject_")) {
-                OpenApiSchema? schema = this.typeRegistry.GetSchemaForType(type.OriginalSchemaName);
+            if (type.GetReport()?.Properties.Count == 0 && type.OriginalSchemaName.StartsWith("ArrayItemObject_")) {
+                OpenApiSchema? schema = this.typeRegistry.ToSchema(type.OriginalSchemaName);
                 if (schema != null && schema.Properties != null && schema.Properties.Count > 0) {
                     this.PopulateObjectPropertiesFromSchema(type, schema);
                 }
             }
             // The allOf merge runs before the property loop so that inherited properties get
             // linked too.
-            if (type.GetObjectInfo()?.AllOfTypePaths != null && type.GetObjectInfo()?.AllOfTypePaths.Count > 0) {
-                this.allOfPropertyMerger.MergeProperties(type, allTypes);
+            if (type.GetReport()?.AllOfTypePaths != null && type.GetReport()?.AllOfTypePaths.Count > 0) {
+                this.allOfPropertyMerger.CopyInheritedProperties(type, allTypes);
             }
-            foreach (KeyValuePair<string, PropertyDefinition> entry in type.GetObjectInfo()!.Properties) {
+            foreach (KeyValuePair<string, PropertyDefinition> entry in type.GetReport()!.Properties) {
                 string propertyName = entry.Key;
                 PropertyDefinition property = entry.Value;
                 if (property.IsArray) {
@@ -274,7 +275,7 @@ namespace App.OpenApi.Filters {
                                                propertySchema.Items.AdditionalProperties,
                                                allTypes);
                                 SchemaDefinition dictionaryType = new SchemaDefinition();
-                                dictionaryType.SetKind(SchemaKind.Dictionary);
+                                dictionaryType.SetPaging(SchemaKind.Dictionary);
                                 SchemaContext dictionaryInfo = new SchemaContext {
                                     KeyType = "string", ValueTypeName = valueType?.Name ?? "object", ValueType = valueType
                                 };
@@ -290,7 +291,7 @@ namespace App.OpenApi.Filters {
                                 string.IsNullOrEmpty(
                                     property.DictionaryValueTypeName)) {
                         SchemaDefinition dictionaryType = new SchemaDefinition();
-                        dictionaryType.SetKind(SchemaKind.Dictionary);
+                        dictionaryType.SetPaging(SchemaKind.Dictionary);
                         SchemaContext dictionaryInfo = new SchemaContext {
                             KeyType = "string",
                             ValueTypeName = property.DictionaryValueTypeName,
@@ -306,7 +307,7 @@ namespace App.OpenApi.Filters {
                                             this.GetOrCreatePrimitiveType(
                                                     property.ArrayItemTypeName!);
                         property.ArrayItemTypeName =
-                                            this.canonicalPathUpdater.ResolveTypeName(property.ArrayItemTypeName!);
+                                            this.canonicalPathUpdater.ResolveReferencedTypeName(property.ArrayItemTypeName!);
                     } else {
                         // With no item name the item type falls back to the registered "object"
                         // primitive.
@@ -321,7 +322,7 @@ namespace App.OpenApi.Filters {
                     property.DictionaryValueType =
                                 this.GetOrCreatePrimitiveType(property.DictionaryValueTypeName!);
                     property.DictionaryValueTypeName =
-                                this.canonicalPathUpdater.ResolveTypeName(property.DictionaryValueTypeName!);
+                                this.canonicalPathUpdater.ResolveReferencedTypeName(property.DictionaryValueTypeName!);
                 } else {
                     if (string.IsNullOrEmpty(property.ItemTypeName)) {
                         throw new InvalidOperationException($"Property '{propertyName}' in object type '{type.Name}' has null or empty TypeName");
@@ -332,51 +333,51 @@ namespace App.OpenApi.Filters {
                     // other names are kept as they are.
                     if (property.InlineObjectSchemaName != null) {
                         property.ItemTypeName =
-                                        this.canonicalPathUpdater.ResolveTypeName(property.ItemTypeName!);
+                                        this.canonicalPathUpdater.ResolveReferencedTypeName(property.ItemTypeName!);
                     }
                 }
             }
         }
 
         private void HydrateArrayType(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            if (type.GetArrayInfo() == null) {
+            if (type.GetResultItem() == null) {
                 throw new InvalidOperationException($"Array type '{type.Name}' has null ArrayInfo");
             }
-            if (string.IsNullOrEmpty(type.GetArrayInfo()!.ItemTypeName)) {
+            if (string.IsNullOrEmpty(type.GetResultItem()!.ItemTypeName)) {
                 throw new InvalidOperationException($"Array type '{type.Name}' has null or empty ItemTypeName");
             }
             // A "dictionary" item name cannot be looked up, so the item type is taken from the
             // schema first, then from DictionaryValueTypeName, and otherwise the method fails.
-            if (type.GetArrayInfo()!.ItemTypeName == "dictionary") {
+            if (type.GetResultItem()!.ItemTypeName == "dictionary") {
                 OpenApiSchema? schema = this.GetSchemaForType(type);
                 if (schema?.Items != null && schema.Items.Type == "object" && schema.Items.AdditionalProperties != null) {
                     SchemaDefinition? valueType = this.GetTypeNameForSchema(schema.Items.AdditionalProperties,
                                 allTypes);
                     SchemaDefinition dictionaryType = new SchemaDefinition();
-                    dictionaryType.SetKind(SchemaKind.Dictionary);
+                    dictionaryType.SetPaging(SchemaKind.Dictionary);
                     SchemaContext dictionaryInfo = new SchemaContext {
                         KeyType = "string", ValueTypeName = valueType?.Name ?? "object", ValueType = valueType
                     };
                     dictionaryType.SetData(dictionaryInfo);
-                    type.GetArrayInfo()!.ItemType = dictionaryType;
-                } else if (!string.IsNullOrEmpty(type.GetArrayInfo()!.DictionaryValueTypeName)) {
+                    type.GetResultItem()!.ItemType = dictionaryType;
+                } else if (!string.IsNullOrEmpty(type.GetResultItem()!.DictionaryValueTypeName)) {
                     SchemaDefinition dictionaryType = new SchemaDefinition();
-                    dictionaryType.SetKind(SchemaKind.Dictionary);
+                    dictionaryType.SetPaging(SchemaKind.Dictionary);
                     SchemaContext dictionaryInfo = new SchemaContext {
                         KeyType = "string",
-                        ValueTypeName = type.GetArrayInfo()!.DictionaryValueTypeName,
+                        ValueTypeName = type.GetResultItem()!.DictionaryValueTypeName,
                         ValueType =
                                             this.GetOrCreatePrimitiveType(
-                                                    type.GetArrayInfo()!.DictionaryValueTypeName!)
+                                                    type.GetResultItem()!.DictionaryValueTypeName!)
                     };
                     dictionaryType.SetData(dictionaryInfo);
-                    type.GetArrayInfo()!.ItemType = dictionaryType;
+                    type.GetResultItem()!.ItemType = dictionaryType;
                 } else {
                     throw new InvalidOperationException($"Array type '{type.Name}' has ItemTypeName='dictionary' but couldn't resolve dictionary structure");
                 }
             } else {
                 try {
-                    type.GetArrayInfo()!.ItemType = this.GetOrCreatePrimitiveType(type.GetArrayInfo()!.ItemTypeName!);
+                    type.GetResultItem()!.ItemType = this.GetOrCreatePrimitiveType(type.GetResultItem()!.ItemTypeName!);
                 }
                 catch (Exception) {
                     throw;
@@ -384,79 +385,79 @@ namespace App.OpenApi.Filters {
             }
             // Runs after the item type is found, since the lookups above need the name before it
             // is rewritten.
-            type.GetArrayInfo()!.ItemTypeName =
-                        this.canonicalPathUpdater.ResolveTypeName(type.GetArrayInfo()!.ItemTypeName!);
+            type.GetResultItem()!.ItemTypeName =
+                        this.canonicalPathUpdater.ResolveReferencedTypeName(type.GetResultItem()!.ItemTypeName!);
         }
 
         private void HydrateUnionType(SchemaDefinition type) {}
 
         private void HydrateReferenceType(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            if (type.GetReferenceInfo() == null) {
+            if (type.GetGrouping() == null) {
                 throw new InvalidOperationException($"Reference type '{type.Name}' has null ReferenceInfo");
             }
-            if (string.IsNullOrEmpty(type.GetReferenceInfo()!.ReferenceString)) {
+            if (string.IsNullOrEmpty(type.GetGrouping()!.ReferenceString)) {
                 throw new InvalidOperationException($"Reference type '{type.Name}' has null or empty ReferenceString");
             }
             // The lookup uses the raw reference string, and only then is the string replaced by
             // its canonical form.
-            type.GetReferenceInfo()!.ReferencedType =
-                        this.GetOrCreatePrimitiveType(type.GetReferenceInfo()!.ReferenceString!);
-            type.GetReferenceInfo()!.ReferenceString =
-                        this.canonicalPathUpdater.ResolveTypeName(type.GetReferenceInfo()!.ReferenceString!);
+            type.GetGrouping()!.ReferencedType =
+                        this.GetOrCreatePrimitiveType(type.GetGrouping()!.ReferenceString!);
+            type.GetGrouping()!.ReferenceString =
+                        this.canonicalPathUpdater.ResolveReferencedTypeName(type.GetGrouping()!.ReferenceString!);
         }
 
         /// <summary>
         /// A missing or empty list of type paths is not an error; the type is left as it is.
         /// </summary>
         private void HydrateIntersectionType(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            if (type.GetIntersectionInfo() == null) {
+            if (type.GetPageInfo() == null) {
                 return;
             }
-            if (type.GetIntersectionInfo()?.TypePaths == null || type.GetIntersectionInfo()?.TypePaths.Count == 0) {
+            if (type.GetPageInfo()?.TypePaths == null || type.GetPageInfo()?.TypePaths.Count == 0) {
                 return;
             }
             List<string> resolvedPaths =
                         new List<string> {
                 };
-            type.GetIntersectionInfo()!.ResolvedTypes =
+            type.GetPageInfo()!.ResolvedTypes =
                         new List<CompositeMemberInfo> {
                 };
             // ResolvedTypeNames gets one entry per path (null for empty or unknown ones) and keeps
             // the same order as TypePaths. ResolvedTypes leaves out empty paths.
-            for (int index = 0; index < type.GetIntersectionInfo()!.TypePaths.Count; index++) {
-                string typePath = type.GetIntersectionInfo()!.TypePaths[index];
+            for (int index = 0; index < type.GetPageInfo()!.TypePaths.Count; index++) {
+                string typePath = type.GetPageInfo()!.TypePaths[index];
                 if (string.IsNullOrEmpty(typePath)) {
                     resolvedPaths.Add(typePath!);
-                    type.GetIntersectionInfo()!.ResolvedTypeNames.Add(null);
+                    type.GetPageInfo()!.ResolvedTypeNames.Add(null);
                     continue;
                 }
                 try {
-                    string canonicalPath = this.canonicalPathUpdater.ResolveTypeName(typePath);
+                    string canonicalPath = this.canonicalPathUpdater.ResolveReferencedTypeName(typePath);
                     SchemaDefinition? resolvedType = this.GetOrCreatePrimitiveType(canonicalPath);
                     resolvedPaths.Add(canonicalPath);
-                    type.GetIntersectionInfo()!.ResolvedTypeNames.Add(resolvedType);
+                    type.GetPageInfo()!.ResolvedTypeNames.Add(resolvedType);
                     CompositeMemberInfo member =
                                     new CompositeMemberInfo {
                         ReferenceString = canonicalPath,
                         ReferencedTypeName = resolvedType?.Name ?? this.CleanTypeName(canonicalPath),
                         ReferencedType = resolvedType
                     };
-                    type.GetIntersectionInfo()!.ResolvedTypes.Add(member);
+                    type.GetPageInfo()!.ResolvedTypes.Add(member);
                 }
                 catch (KeyNotFoundException) {
                     resolvedPaths.Add(typePath);
-                    type.GetIntersectionInfo()!.ResolvedTypeNames.Add(null);
+                    type.GetPageInfo()!.ResolvedTypeNames.Add(null);
                     CompositeMemberInfo member =
                                     new CompositeMemberInfo {
                         ReferenceString = typePath,
                         ReferencedTypeName = this.CleanTypeName(typePath),
                         ReferencedType = null
                     };
-                    type.GetIntersectionInfo()!.ResolvedTypes.Add(member);
+                    type.GetPageInfo()!.ResolvedTypes.Add(member);
                 }
             }
             // TypePaths is replaced, so running this again would start from the canonical paths.
-            type.GetIntersectionInfo()!.TypePaths = resolvedPaths;
+            type.GetPageInfo()!.TypePaths = resolvedPaths;
         }
 
         /// <summary>
@@ -477,38 +478,38 @@ namespace App.OpenApi.Filters {
         private void HydrateEnumType(SchemaDefinition type) {}
 
         private void HydrateDictionaryType(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            if (type.GetDictionaryInfo() == null) {
+            if (type.GetSorting() == null) {
                 throw new InvalidOperationException($"Dictionary type '{type.Name}' has null DictionaryInfo");
             }
-            if (!string.IsNullOrEmpty(type.GetDictionaryInfo()!
+            if (!string.IsNullOrEmpty(type.GetSorting()!
                             .KeyType)) {
-                type.GetDictionaryInfo()!.KeyTypeDefinition =
-                            this.GetOrCreatePrimitiveType(type.GetDictionaryInfo()!
+                type.GetSorting()!.KeyTypeDefinition =
+                            this.GetOrCreatePrimitiveType(type.GetSorting()!
                                             .KeyType!);
             }
-            if (!string.IsNullOrEmpty(type.GetDictionaryInfo()!
+            if (!string.IsNullOrEmpty(type.GetSorting()!
                             .ValueTypeName)) {
                 // "object" and "array" values are too general, so the additionalProperties schema
                 // is read for the real value type when the document has it.
-                if (type.GetDictionaryInfo()!
-                                .ValueTypeName == "object" || type.GetDictionaryInfo()!
+                if (type.GetSorting()!
+                                .ValueTypeName == "object" || type.GetSorting()!
                                 .ValueTypeName == "array") {
                     OpenApiSchema? schema = this.GetSchemaForType(type);
                     if (schema?.AdditionalProperties != null) {
-                        type.GetDictionaryInfo()!.ValueType = this.GetTypeNameForSchema(schema.AdditionalProperties,
+                        type.GetSorting()!.ValueType = this.GetTypeNameForSchema(schema.AdditionalProperties,
                                     allTypes);
                     } else {
-                        type.GetDictionaryInfo()!.ValueType =
-                                        this.GetOrCreatePrimitiveType(type.GetDictionaryInfo()!
+                        type.GetSorting()!.ValueType =
+                                        this.GetOrCreatePrimitiveType(type.GetSorting()!
                                                         .ValueTypeName!);
                     }
                 } else {
-                    type.GetDictionaryInfo()!.ValueType =
-                                    this.GetOrCreatePrimitiveType(type.GetDictionaryInfo()!
+                    type.GetSorting()!.ValueType =
+                                    this.GetOrCreatePrimitiveType(type.GetSorting()!
                                                     .ValueTypeName!);
                 }
-                type.GetDictionaryInfo()!.ValueTypeName =
-                                this.canonicalPathUpdater.ResolveTypeName(type.GetDictionaryInfo()!.
+                type.GetSorting()!.ValueTypeName =
+                                this.canonicalPathUpdater.ResolveReferencedTypeName(type.GetSorting()!.
                                                 ValueTypeName!);
             }
         }
@@ -524,7 +525,7 @@ namespace App.OpenApi.Filters {
             }
             if (this.IsPrimitiveType(typeName)) {
                 try {
-                    SchemaDefinition? registered = this.typeRegistry.GetByName(typeName);
+                    SchemaDefinition? registered = this.typeRegistry.Get(typeName);
                     if (registered != null) {
                         this.primitiveTypeCache[typeName] = registered;
                         return registered;
@@ -533,13 +534,13 @@ namespace App.OpenApi.Filters {
                 catch (KeyNotFoundException) {} return this.GetPrimitiveTypeFallback(typeName);
             }
             try {
-                return this.typeRegistry.GetByName(typeName);
+                return this.typeRegistry.Get(typeName);
             }
             catch (KeyNotFoundException) {
-                if (this.externalTypeHandler.IsExternalType(typeName)) {
-                    SchemaDefinition externalType = this.externalTypeHandler.ResolveExternalType(typeName);
+                if (this.externalTypeHandler.IsExternalReference(typeName)) {
+                    SchemaDefinition externalType = this.externalTypeHandler.CreateExternalTypePlaceholder(typeName);
                     // Registers the external type so that later lookups find it directly.
-                    this.typeRegistry.GetAll()[typeName] = externalType;
+                    this.typeRegistry.Entries()[typeName] = externalType;
                     return externalType;
                 }
                 throw;
@@ -560,7 +561,7 @@ namespace App.OpenApi.Filters {
                 return cached;
             }
             try {
-                SchemaDefinition registered = this.typeRegistry.GetByName(typeName);
+                SchemaDefinition registered = this.typeRegistry.Get(typeName);
                 this.primitiveTypeCache[typeName] = registered;
                 return registered;
             }
@@ -598,10 +599,10 @@ namespace App.OpenApi.Filters {
                                         this.CreateArrayTypeFromSchema(nestedName,
                                                     entry.Value.Items);
                         try {
-                            this.typeRegistry.GetByName(nestedName);
+                            this.typeRegistry.Get(nestedName);
                         }
                         catch (KeyNotFoundException) {
-                            this.typeRegistry.Create(nestedName, nestedType,
+                            this.typeRegistry.AddWithSource(nestedName, nestedType,
                                         entry.Value.Items);
                         }
                         property.ArrayItemTypeName = nestedName;
@@ -612,10 +613,10 @@ namespace App.OpenApi.Filters {
                 if (property.IsDictionary && entry.Value.AdditionalProperties != null) {
                     property.DictionaryValueTypeName = this.GetSchemaTypeName(entry.Value.AdditionalProperties);
                 }
-                type.GetObjectInfo()!.Properties[entry.Key] =
+                type.GetReport()!.Properties[entry.Key] =
                                 property;
             }
-            type.GetObjectInfo()!.RequiredProperties =
+            type.GetReport()!.RequiredProperties =
                         schema.Required?.ToList() ??
                         new List<string> {
             };
@@ -631,10 +632,10 @@ namespace App.OpenApi.Filters {
                 SchemaDefinition innerType = this.CreateArrayTypeFromSchema(innerName,
                             schema.Items);
                 try {
-                    this.typeRegistry.GetByName(innerName);
+                    this.typeRegistry.Get(innerName);
                 }
                 catch (KeyNotFoundException) {
-                    this.typeRegistry.Create(innerName, innerType, schema.Items);
+                    this.typeRegistry.AddWithSource(innerName, innerType, schema.Items);
                 }
                 itemTypeName = innerName;
             } else {
@@ -642,11 +643,11 @@ namespace App.OpenApi.Filters {
             }
             SchemaDefinition arrayType =
                         new SchemaDefinition {
-                Name = IdentifierNaming.CreatePascalCaseName(
+                Name = IdentifierNaming.ToTypeName(
                             name),
                 OriginalSchemaName = name
             };
-            arrayType.SetKind(SchemaKind.Array);
+            arrayType.SetPaging(SchemaKind.Array);
             ArrayConstraints arrayInfo =
                         new ArrayConstraints();
             arrayInfo.ItemTypeName = itemTypeName;
@@ -717,11 +718,11 @@ namespace App.OpenApi.Filters {
         private void CreateObjectTypeFromSchema(string name, OpenApiSchema schema) {
             SchemaDefinition objectType =
                         new SchemaDefinition {
-                Name = IdentifierNaming.CreatePascalCaseName(
+                Name = IdentifierNaming.ToTypeName(
                             name),
                 OriginalSchemaName = name
             };
-            objectType.SetKind(SchemaKind.Object);
+            objectType.SetPaging(SchemaKind.Object);
             ObjectSchema objectInfo =
                         new ObjectSchema();
             objectInfo.Properties = new Dictionary<string, PropertyDefinition> {
@@ -730,7 +731,7 @@ namespace App.OpenApi.Filters {
             };
             objectInfo.AdditionalPropertiesAllowed = false;
             objectType.SetData(objectInfo);
-            this.typeRegistry.Create(name, objectType, schema);
+            this.typeRegistry.AddWithSource(name, objectType, schema);
         }
     }
 }

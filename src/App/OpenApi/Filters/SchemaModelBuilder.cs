@@ -1,6 +1,7 @@
 #nullable enable
 using App.Bootstrap;
 using App.OpenApi.Models;
+using SchemaContext = App.OpenApi.Models.SchemaContext;
 
 namespace App.OpenApi.Filters;
 
@@ -16,9 +17,9 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 		this.classifier = classifier;
 	}
 
-	public void EmitComposition(string name, Microsoft.OpenApi.Models.OpenApiSchema schema)
+	public void RenameSchema(string name, Microsoft.OpenApi.Models.OpenApiSchema schema)
 	{
-		SchemaKind kind = classifier.Classify(schema);
+		SchemaKind kind = classifier.ResolveKind(schema);
 		if (kind == SchemaKind.Union)
 		{
 			System.Collections.Generic.IList<Microsoft.OpenApi.Models.OpenApiSchema> oneOf = schema.OneOf;
@@ -117,7 +118,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 								Nullable = schema.Nullable || openApiSchema.Nullable
 							}
 						};
-						options.RegisterSchema(name, definition, schema);
+						options.AddWithSource(name, definition, schema);
 						return;
 					}
 				}
@@ -180,7 +181,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 					Kind = SchemaKind.Primitive,
 					Primitive = primitive
 				};
-				options.RegisterSchema(name, primitiveDefinition, schema);
+				options.AddWithSource(name, primitiveDefinition, schema);
 				return;
 			}
 		}
@@ -203,7 +204,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 			Kind = SchemaKind.Union,
 			Composition = composition
 		};
-		options.RegisterSchema(name, unionDefinition, schema);
+		options.AddWithSource(name, unionDefinition, schema);
 	}
 
 	/// <summary>
@@ -257,7 +258,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 			// A Guid suffix keeps nested union names unique per call, so the same nested schema
 			// seen twice registers under two different names.
 			string text5 = $"NestedUnion_{System.Guid.NewGuid():N}";
-			EmitComposition(text5, schema);
+			RenameSchema(text5, schema);
 			return text5;
 		}
 		if (schema.AllOf?.Count > 0)
@@ -379,7 +380,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 			Kind = SchemaKind.Object,
 			Object = objectSchema
 		};
-		options.RegisterSchema(name, schemaDefinition, schema);
+		options.AddWithSource(name, schemaDefinition, schema);
 	}
 
 	/// <summary>
@@ -453,7 +454,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 				Kind = SchemaKind.Union,
 				Composition = composition
 			};
-			options.RegisterSchema(text3, parent, schema);
+			options.AddWithSource(text3, parent, schema);
 			return text3;
 		}
 		return "object";
@@ -644,7 +645,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 		string itemType = ResolveMemberReference(schema.Items, null, 0);
 		ArrayConstraints constraints = new ArrayConstraints
 		{
-			ItemType = itemType,
+			ItemTypeName = itemType,
 			Nullable = schema.Nullable,
 			MinItems = schema.MinItems,
 			MaxItems = schema.MaxItems,
@@ -659,7 +660,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 			Kind = SchemaKind.Array,
 			Array = constraints
 		};
-		options.RegisterSchema(name, definition, schema);
+		options.AddWithSource(name, definition, schema);
 	}
 
 	private object? ConvertDefault(Microsoft.OpenApi.Any.IOpenApiAny? value)
@@ -675,7 +676,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 	{
 		// Dictionaries are registered with the raw name, unlike objects whose Name is converted to
 		// a type name.
-		if (classifier.Classify(schema) == SchemaKind.Dictionary)
+		if (classifier.ResolveKind(schema) == SchemaKind.Dictionary)
 		{
 			EmitDictionary(name, schema);
 			return;
@@ -714,7 +715,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 			Kind = SchemaKind.Object,
 			Object = objectSchema
 		};
-		options.RegisterSchema(name, definition, schema);
+		options.AddWithSource(name, definition, schema);
 	}
 
 	private void EmitDictionary(string name, Microsoft.OpenApi.Models.OpenApiSchema schema)
@@ -722,7 +723,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 		SchemaContext context = new SchemaContext
 		{
 			KeyType = "string",
-			ValueType = GetDictionaryValueType(schema),
+			ValueTypeName = GetDictionaryValueType(schema),
 			Nullable = schema.Nullable,
 			Description = schema.Description
 		};
@@ -733,7 +734,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 			Kind = SchemaKind.Dictionary,
 			Dictionary = context
 		};
-		options.RegisterSchema(name, definition, schema);
+		options.AddWithSource(name, definition, schema);
 	}
 
 	private string GetDictionaryValueType(Microsoft.OpenApi.Models.OpenApiSchema schema)
@@ -807,7 +808,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 			Kind = SchemaKind.Object,
 			Object = objectSchema
 		};
-		options.RegisterSchema(name, definition, schema);
+		options.AddWithSource(name, definition, schema);
 	}
 
 	private DiscriminatorInfo? BuildDiscriminator(Microsoft.OpenApi.Models.OpenApiSchema schema)

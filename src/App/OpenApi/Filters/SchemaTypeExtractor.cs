@@ -32,25 +32,25 @@ namespace App.OpenApi.Filters
         /// "responses/200/content/application~1json" takes the response shortcut for arrays of
         /// references.
         /// </summary>
-        public ResponseEntry ExtractTypeInfoFromSchema(OpenApiSchema? schema, string path, OperationType operationType, string currentSchemaPath)
+        public ResponseEntry ResolveSchema(OpenApiSchema? schema, string path, OperationType operationType, string currentSchemaPath)
         {
             if (schema == null)
             {
                 var emptyEntry = new ResponseEntry();
-                emptyEntry.SetIsEmpty(true);
+                emptyEntry.SetIsReadOnly(true);
                 return emptyEntry;
             }
 
             // Debug logging
             if (System.Environment.GetEnvironmentVariable("DEBUG_TYPEKIND") == "1")
             {
-                Console.WriteLine($"[ExtractTypeInfoFromSchema] Schema.Type: {schema.Type}, Title: {schema.Title ?? "null"}, HasRef: {schema.Reference != null}");
+                Console.WriteLine($"[ResolveSchema] Schema.Type: {schema.Type}, Title: {schema.Title ?? "null"}, HasRef: {schema.Reference != null}");
             }
 
             ResponseEntry typeInfo = new ResponseEntry();
-            typeInfo.SetSchema(schema);
-            typeInfo.SetDescription(schema.Description ?? "");
-            typeInfo.SetNullable(schema.Nullable);
+            typeInfo.SetSchemaDefinition(schema);
+            typeInfo.SetComment(schema.Description ?? "");
+            typeInfo.SetIsNullable(schema.Nullable);
 
             // Handle inline object responses in responses/ and requestBody/ namespaces
             if (currentSchemaPath.StartsWith("responses/") || currentSchemaPath.Contains("/responses/") ||
@@ -59,7 +59,7 @@ namespace App.OpenApi.Filters
                 // Check if this is an array of referenced schemas
                 if (schema.Type == "array" && schema.Items?.Reference != null)
                 {
-                    typeInfo.SetIsArray(true);
+                    typeInfo.SetIsDeprecated(true);
                     // An array of a referenced schema takes its type name from the item, so a
                     // response of Pet[] is named "Pet" with IsArray set. It returns before the
                     // generic array handling further down.
@@ -68,9 +68,9 @@ namespace App.OpenApi.Filters
                     // Try to resolve the referenced schema
                     try
                     {
-                        var refSchema = _typeRegistry.ResolveSchemaByReference(refTypeId);
-                        typeInfo.SetResolvedType(refSchema);
-                        typeInfo.SetTypeName(refSchema.Name);
+                        var refSchema = _typeRegistry.Get(refTypeId);
+                        typeInfo.SetSchemaType(refSchema);
+                        typeInfo.SetName(refSchema.Name);
                         typeInfo.ArrayItemTypeName = refSchema.Name;
                         typeInfo.ArrayItemType = refSchema;
                         ExpandComposedSchemaInto(refSchema);
@@ -82,7 +82,7 @@ namespace App.OpenApi.Filters
                         var schemaName = refTypeId.StartsWith("#/components/schemas/")
                             ? refTypeId.Substring("#/components/schemas/".Length)
                             : refTypeId;
-                        typeInfo.SetTypeName(schemaName);
+                        typeInfo.SetName(schemaName);
                         typeInfo.ArrayItemTypeName = schemaName;
                         return typeInfo;
                     }
@@ -99,7 +99,7 @@ namespace App.OpenApi.Filters
                 try
                 {
                     var refId = schema.Reference.ReferenceV3;
-                    resolvedSchema = _typeRegistry.ResolveSchemaByReference(refId);
+                    resolvedSchema = _typeRegistry.Get(refId);
                     if (resolvedSchema != null)
                     {
                         ExpandComposedSchemaInto(resolvedSchema);
@@ -117,11 +117,11 @@ namespace App.OpenApi.Filters
             {
                 if (System.Environment.GetEnvironmentVariable("DEBUG_TYPEKIND") == "1")
                 {
-                    Console.WriteLine($"[TypeInfoFromSchemaExtractor] Complex nested inline schema detected, using ResolveSchemaToType");
+                    Console.WriteLine($"[TypeInfoFromSchemaExtractor] Complex nested inline schema detected, using CreateTypeInfo");
                 }
 
                 // Create/resolve a shared type through the hydrator
-                resolvedSchema = _typeHydration.ResolveSchemaToType(schema);
+                resolvedSchema = _typeHydration.CreateTypeInfo(schema);
                 if (System.Environment.GetEnvironmentVariable("DEBUG_TYPEKIND") == "1" && resolvedSchema != null)
                 {
                     Console.WriteLine($"[TypeInfoFromSchemaExtractor] Resolved to: {resolvedSchema.Name} (Kind: {resolvedSchema.Kind})");
@@ -130,13 +130,13 @@ namespace App.OpenApi.Filters
 
             if (resolvedSchema != null)
             {
-                typeInfo.SetResolvedType(resolvedSchema);
-                typeInfo.SetTypeName(resolvedSchema.Name);
+                typeInfo.SetSchemaType(resolvedSchema);
+                typeInfo.SetName(resolvedSchema.Name);
 
                 // If the resolved type is an array, handle it
                 if (resolvedSchema.Kind == SchemaKind.Array)
                 {
-                    typeInfo.SetIsArray(true);
+                    typeInfo.SetIsDeprecated(true);
                     var arrayType = resolvedSchema.ArrayType;
                     if (arrayType != null && arrayType.ItemType != null)
                     {
@@ -148,16 +148,16 @@ namespace App.OpenApi.Filters
             // If schema has a Title, it's likely a named schema that wasn't registered
             else if (!string.IsNullOrEmpty(schema.Title))
             {
-                typeInfo.SetTypeName(schema.Title);
+                typeInfo.SetName(schema.Title);
                 try
                 {
-                    typeInfo.SetResolvedType(_typeRegistry.ResolveSchemaByReference(schema.Title));
+                    typeInfo.SetSchemaType(_typeRegistry.Get(schema.Title));
                 }
                 catch (KeyNotFoundException)
                 {
                     try
                     {
-                        typeInfo.SetResolvedType(_typeRegistry.ResolveSchemaByReference(schema));
+                        typeInfo.SetSchemaType(_typeRegistry.GetBySchema(schema));
                     }
                     catch (KeyNotFoundException)
                     {
@@ -173,27 +173,27 @@ namespace App.OpenApi.Filters
                     try
                     {
                         // Try to find an existing schema with matching content
-                        typeInfo.SetResolvedType(_typeRegistry.ResolveSchemaByReference(schema));
-                        typeInfo.SetTypeName(typeInfo.GetResolvedType().Name);
+                        typeInfo.SetSchemaType(_typeRegistry.GetBySchema(schema));
+                        typeInfo.SetName(typeInfo.GetSchemaType().Name);
                     }
                     catch (KeyNotFoundException)
                     {
-                        typeInfo.SetTypeName(schema.Type);
+                        typeInfo.SetName(schema.Type);
                         if (IsJavaScriptPrimitive(schema.Type))
                         {
-                            typeInfo.SetResolvedType(this.CreatePrimitiveType(schema.Type, schema.Format));
+                            typeInfo.SetSchemaType(this.CreatePrimitiveType(schema.Type, schema.Format));
                         }
                     }
                 }
                 else
                 {
                     // Not an object type (e.g., string, integer)
-                    typeInfo.SetTypeName(ConvertOpenApiTypeToTypeScriptType(schema.Type, schema.Format));
+                    typeInfo.SetName(ConvertOpenApiTypeToTypeScriptType(schema.Type, schema.Format));
                     // A binary string becomes a Blob and never a string primitive. The name is
                     // already "Blob" from ConvertOpenApiTypeToTypeScriptType.
                     if (IsJavaScriptPrimitive(schema.Type) && schema.Format != "binary")
                     {
-                        typeInfo.SetResolvedType(this.CreatePrimitiveType(schema.Type, schema.Format));
+                        typeInfo.SetSchemaType(this.CreatePrimitiveType(schema.Type, schema.Format));
                     }
                     else if (schema.Format == "binary")
                     {
@@ -207,7 +207,7 @@ namespace App.OpenApi.Filters
                             FacetKind = FacetKind.Generated,
                             IsExpanded = true
                         };
-                        typeInfo.SetResolvedType(blobType);
+                        typeInfo.SetSchemaType(blobType);
                     }
                 }
             }
@@ -228,8 +228,8 @@ namespace App.OpenApi.Filters
                     FacetKind = FacetKind.Generated,
                     IsExpanded = true
                 };
-                typeInfo.SetTypeName("any");
-                typeInfo.SetResolvedType(freeFormType);
+                typeInfo.SetName("any");
+                typeInfo.SetSchemaType(freeFormType);
             }
             else
             {
@@ -251,18 +251,17 @@ namespace App.OpenApi.Filters
                 };
 
                 // Register the type in the registry for consistency
-                _typeRegistry.TypesWithStableIdReference[inlineType.StableId] = inlineType;
-                _typeRegistry.RegisterSchema(inlineType.StableId, inlineType, null);
+                _typeRegistry.AddWithSource(inlineType.StableId, inlineType, null);
 
                 // Set the resolved type
-                typeInfo.SetTypeName(schemaName);
-                typeInfo.SetResolvedType(inlineType);
+                typeInfo.SetName(schemaName);
+                typeInfo.SetSchemaType(inlineType);
             }
 
             // If it's a primitive array (no reference), check for array type
             if (schema.Type == "array" && resolvedSchema == null)
             {
-                typeInfo.SetIsArray(true);
+                typeInfo.SetIsDeprecated(true);
 
                 // Extract array item type from schema.Items
                 if (schema.Items == null)
@@ -285,14 +284,14 @@ namespace App.OpenApi.Filters
                                                  currentSchemaPath.Contains("/properties/");
 
                 // Recursively get the array item type name
-                var arrayItemTypeInfo = ExtractTypeInfoFromSchema(
+                var arrayItemTypeInfo = ResolveSchema(
                     schema.Items,
                     path,
                     operationType,
                     $"{currentSchemaPath}/items"
                 );
 
-                var arrayItemTypeName = arrayItemTypeInfo.GetTypeName();
+                var arrayItemTypeName = arrayItemTypeInfo.GetName();
 
                 // The first clause is covered by isParameterContext. The item type is attached
                 // only in parameter, property or response-property contexts.
@@ -301,7 +300,7 @@ namespace App.OpenApi.Filters
                     typeInfo.ArrayItemTypeName = arrayItemTypeName;
                     // If the item has no resolved type, the registry primitive is used.
                     // GetPrimitiveType throws if a primitive name is missing from the registry.
-                    typeInfo.ArrayItemType = arrayItemTypeInfo.GetResolvedType() ?? GetPrimitiveType(arrayItemTypeName); // Ensure ArrayItemType is set for recursion
+                    typeInfo.ArrayItemType = arrayItemTypeInfo.GetSchemaType() ?? GetPrimitiveType(arrayItemTypeName); // Ensure ArrayItemType is set for recursion
                 }
 
                 // Generate a unique name for the array type
@@ -326,7 +325,7 @@ namespace App.OpenApi.Filters
                 {
                     // No array type name found, use arrayItemTypeName
                     typeInfo.ArrayItemTypeName = uniqueArrayTypeName;
-                    typeInfo.ArrayItemType = arrayItemTypeInfo.GetResolvedType();
+                    typeInfo.ArrayItemType = arrayItemTypeInfo.GetSchemaType();
 
                     // Create new array type for inline types
                     var arrayTypeInfo = new ArrayConstraints
@@ -336,7 +335,7 @@ namespace App.OpenApi.Filters
                         MinItems = schema.MinItems,
                         MaxItems = schema.MaxItems,
                         UniqueItems = schema.UniqueItems,
-                        ItemType = arrayItemTypeInfo.GetResolvedType()
+                        ItemType = arrayItemTypeInfo.GetSchemaType()
                     };
 
                     var typeKind = new SchemaDefinition
@@ -347,22 +346,22 @@ namespace App.OpenApi.Filters
                         FacetKind = FacetKind.Generated
                     };
 
-                    typeInfo.SetResolvedType(typeKind);
-                    typeInfo.SetTypeName(typeKind.Name);
+                    typeInfo.SetSchemaType(typeKind);
+                    typeInfo.SetName(typeKind.Name);
                 }
                 else
                 {
                     // Use the existing or new array type name
                     var resolvedType = this.ResolveTypeByReference(arrayTypeName, schema, uniqueArrayTypeName);
-                    typeInfo.SetResolvedType(resolvedType);
-                    typeInfo.SetTypeName(resolvedType.Name);
+                    typeInfo.SetSchemaType(resolvedType);
+                    typeInfo.SetName(resolvedType.Name);
                 }
             }
             else if (resolvedSchema != null &&
                          resolvedSchema.Kind == SchemaKind.Array)
             {
                 // This is an array type from a reference - mark as array
-                typeInfo.SetIsArray(true);
+                typeInfo.SetIsDeprecated(true);
             }
 
             return typeInfo;
@@ -536,16 +535,16 @@ namespace App.OpenApi.Filters
             // First, check if the array type is already registered under this name
             try
             {
-                var resolvedType = _typeRegistry.ResolveSchemaByReference(typeName);
+                var resolvedType = _typeRegistry.Get(typeName);
                 return resolvedType;
             }
             catch (KeyNotFoundException)
             {
                 // Try the base type name, reusing it only if it is an array of the same item type
-                var baseType = IdentifierNaming.ExtractBaseTypeName(typeName);
+                var baseType = IdentifierNaming.ToTypeName(typeName);
                 try
                 {
-                    var resolvedArrayType = _typeRegistry.ResolveSchemaByReference(baseType);
+                    var resolvedArrayType = _typeRegistry.Get(baseType);
                     if (resolvedArrayType.Kind == SchemaKind.Array)
                     {
                         if (resolvedArrayType.ArrayType?.ItemTypeName == itemTypeName)
@@ -582,7 +581,7 @@ namespace App.OpenApi.Filters
             {
                 try
                 {
-                    itemType = _typeRegistry.ResolveSchemaByReference(itemTypeName);
+                    itemType = _typeRegistry.Get(itemTypeName);
                     ExpandComposedSchemaInto(itemType);
                 }
                 catch (KeyNotFoundException)
@@ -592,7 +591,7 @@ namespace App.OpenApi.Filters
             }
             arrayTypeInfo.ItemType = itemType;
 
-            var arrayName = IdentifierNaming.ExtractBaseTypeName(typeName);
+            var arrayName = IdentifierNaming.ToTypeName(typeName);
             if (!string.IsNullOrEmpty(arrayName) && char.IsDigit(arrayName[0]))
                 arrayName = "_" + arrayName;
 
@@ -606,7 +605,7 @@ namespace App.OpenApi.Filters
                 FacetKind = FacetKind.Generated
             };
 
-            _typeRegistry.RegisterSchema(typeName, arrayType, schema);
+            _typeRegistry.AddWithSource(typeName, arrayType, schema);
 
             return arrayType;
         }
@@ -647,7 +646,7 @@ namespace App.OpenApi.Filters
             // All primitive types should already exist in the registry from Phase 1 discovery
             try
             {
-                var existingType = _typeRegistry.ResolveSchemaByReference(typeName);
+                var existingType = _typeRegistry.Get(typeName);
                 this.ExpandComposedSchemaInto(existingType);
                 return existingType;
             }

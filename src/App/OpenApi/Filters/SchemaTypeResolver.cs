@@ -15,7 +15,7 @@ namespace App.OpenApi.Filters
         {
             // Sorted once, highest priority first. OrderByDescending is stable, so rules with
             // equal priority keep the order they were supplied in.
-            _rules = rules.OrderByDescending(r => r.GetPriority()).ToList();
+            _rules = rules.OrderByDescending(r => r.Priority).ToList();
         }
 
         /// <summary>

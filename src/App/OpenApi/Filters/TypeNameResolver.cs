@@ -31,7 +31,7 @@ namespace App.OpenApi.Filters
 
             try
             {
-                return _typeRegistry.GetCanonicalTypeName(typeName);
+                return _typeRegistry.Resolve(typeName);
             }
             catch (KeyNotFoundException)
             {

@@ -82,9 +82,9 @@ namespace App.OpenApi.Filters
             }
             
             // Comments
-            if (context.Documentation != null && !string.IsNullOrWhiteSpace(context.Documentation.Comment))
+            if (context.Group != null && !string.IsNullOrWhiteSpace(context.Group.Description))
             {
-                var comment = _commentRenderer.RenderDescription(context.Documentation.Comment, context.PropertyName);
+                var comment = _commentRenderer.RenderDescription(context.Group.Description, context.PropertyName);
                 result.AppendLine(comment);
             }
             
@@ -104,9 +104,9 @@ namespace App.OpenApi.Filters
             }
             
             // Output the property with initialization
-            if (context.HasInitializer && context.InitializerType != InitializerKind.None)
+            if (context.HasInitializer && context.InitializerKind != InitializerKind.None)
             {
-                switch (context.InitializerType)
+                switch (context.InitializerKind)
                 {
                     case InitializerKind.EmptyObject:
                         // Wenn er bereits "new" enthält, verwenden wir ihn direkt
@@ -136,7 +136,7 @@ namespace App.OpenApi.Filters
                     case InitializerKind.CustomValue:
                         // When PropertyValue is null, the type text itself becomes the
                         // initializer.
-                        var propertyValue = context.PropertyValue ?? typeString;
+                        var propertyValue = context.InitializerValue ?? typeString;
                         result.Append($" = {propertyValue}");
                         break;
                 }

@@ -119,11 +119,11 @@ namespace App.OpenApi.Filters
                                             // lookup succeeding, and registration happens only
                                             // when it throws KeyNotFoundException; any other
                                             // exception propagates.
-                                            _generationOptions.GetSchemaName(schemaName);
+                                            _generationOptions.Get(schemaName);
                                         }
                                         catch (KeyNotFoundException)
                                         {
-                                            _schemaRegistry.RegisterSchema(schemaName, originalSchema);
+                                            _schemaRegistry.NameSchema(schemaName, originalSchema);
                                         }
                                     }
                                 }
@@ -169,7 +169,7 @@ namespace App.OpenApi.Filters
                                                 // than a friendly name, so each status code and
                                                 // media type gets its own entry.
                                                 string schemaReference = $"#/x-webhooks/{webhookName}/{method}/responses/{statusCode}/content/{escapedMediaType}/schema";
-                                                _schemaRegistry.RegisterSchema(
+                                                _schemaRegistry.NameSchema(
                                                     schemaReference,
                                                     originalSchema);
                                             }

@@ -7,7 +7,7 @@ namespace App.OpenApi.Filters
     /// Turns a type or property's type into a name for generated client code. Steps run in a fixed
     /// order: interface prefix, generic suffix, global replacements, then type-filtered rules.
     /// </summary>
-    internal class TypeNameFormatter : Annotations.ITypeNameFormatter
+    internal class TypeNameFormatter : Annotations.ITypeNamer
     {
         private readonly Annotations.ContextRegistration context;
 
@@ -16,7 +16,7 @@ namespace App.OpenApi.Filters
             this.context = context;
         }
 
-        public string FormatName (System.Type type)
+        public string GetName (System.Type type)
         {
             return FormatName(type, type.Name);
         }
@@ -45,23 +45,23 @@ namespace App.OpenApi.Filters
             if (context.GetNameReplacements().Any())
             {
                 name = context.GetNameReplacements()
-                    .Aggregate(name, (current, replacement) => Regex.Replace(current, replacement.GetPattern(), replacement.GetReplacement()));
+                    .Aggregate(name, (current, replacement) => Regex.Replace(current, replacement.GetName(), replacement.GetAlias()));
             }
 
-            if (context.GetTypeRules().Any())
+            if (context.NamingRules.Any())
             {
                 // A rule with no filter applies to every type.
-                name = context.GetTypeRules()
-                    .Where(rule => rule.GetTypeFilter() == null || rule.GetTypeFilter()(type))
-                    .SelectMany(rule => rule.GetReplacements())
-                    .Aggregate(name, (current, replacement) => Regex.Replace(current, replacement.GetPattern(), replacement.GetReplacement()));
+                name = context.NamingRules
+                    .Where(rule => rule.TypePredicate == null || rule.TypePredicate(type))
+                    .SelectMany(rule => rule.TypeRules)
+                    .Aggregate(name, (current, replacement) => Regex.Replace(current, replacement.GetName(), replacement.GetAlias()));
             }
 
             return name;
         }
     }
 
-    internal class EmptyNameResolver : Annotations.INameResolver
+    internal class EmptyNameResolver : Annotations.IImportNameResolver
     {
         public System.Collections.Generic.List<string> ResolveNames (System.Collections.Generic.IEnumerable<System.Type> types)
         {

@@ -24,7 +24,7 @@ namespace App.OpenApi.Filters
             _operations[operationId] = operation;
         }
 
-        public Operation Get(string operationId)
+        public Operation Find(string operationId)
         {
             if (string.IsNullOrEmpty(operationId))
                 throw new ArgumentException("OperationId cannot be null or empty", nameof(operationId));
@@ -55,13 +55,13 @@ namespace App.OpenApi.Filters
         {
         }
 
-        public void Register(string path, SchemaDefinition type)
+        public void Add(string path, SchemaDefinition type)
         {
-            RegisterWithSchema(path, type, null);
+            AddWithSource(path, type, null);
         }
 
         // Overload to allow registering multiple schemas that map to the same type (e.g., inline vs referenced)
-        public void RegisterWithSchema(string path, SchemaDefinition type, OpenApiSchema schema)
+        public void AddWithSource(string path, SchemaDefinition type, OpenApiSchema schema)
         {
             if (string.IsNullOrEmpty(path))
                 throw new ArgumentException("Path cannot be null or empty", nameof(path));
@@ -99,7 +99,7 @@ namespace App.OpenApi.Filters
             if (schema != null)
             {
                 // When several schemas compare equal, only the first one registered is stored as a
-                // key here, so FindSchemaByPath returns that one.
+                // key here, so ToSchema returns that one.
                 _schemaToType[schema] = type;
             }
         }
@@ -124,7 +124,7 @@ namespace App.OpenApi.Filters
                 $"This indicates the schema was not registered during the discovery phase.");
         }
 
-        public SchemaDefinition GetByPath(string path)
+        public SchemaDefinition Get(string path)
         {
             if (string.IsNullOrEmpty(path))
                 throw new ArgumentException("Path cannot be null or empty", nameof(path));
@@ -138,7 +138,7 @@ namespace App.OpenApi.Filters
             }
 
             // Resolve any redirects before looking up the canonical path
-            var canonicalPath = ResolveRedirect(path);
+            var canonicalPath = Resolve(path);
 
             if (!_types.TryGetValue(canonicalPath, out var type))
             {
@@ -151,7 +151,7 @@ namespace App.OpenApi.Filters
             return type;
         }
 
-        public string ResolveRedirect(string path)
+        public string Resolve(string path)
         {
             var currentPath = path;
             // Each path is added before following its redirect, so meeting one again means the
@@ -173,7 +173,7 @@ namespace App.OpenApi.Filters
             return currentPath;
         }
 
-        public Dictionary<string, SchemaDefinition> GetAll()
+        public Dictionary<string, SchemaDefinition> Entries()
         {
             // Returns a copy so callers cannot add or remove registry entries; the
             // SchemaDefinition objects themselves are shared.
@@ -183,7 +183,7 @@ namespace App.OpenApi.Filters
         /// <summary>
         /// Get all types as Dictionary with object values for compiler compatibility
         /// </summary>
-        public Dictionary<string, object> ToObjectDictionary()
+        public Dictionary<string, object> Snapshot()
         {
             var result = new Dictionary<string, object>();
             foreach (var kvp in _types)
@@ -196,18 +196,18 @@ namespace App.OpenApi.Filters
         /// <summary>
         /// Try to get the OpenApiSchema for a given type
         /// </summary>
-        public OpenApiSchema FindSchemaByPath(string path)
+        public OpenApiSchema ToSchema(string path)
         {
-            // Any exception from GetByPath, including a circular redirect or an empty path, comes
+            // Any exception from Get, including a circular redirect or an empty path, comes
             // back as null here.
             try
             {
-                var type = GetByPath(path);
+                var type = Get(path);
                 // Find the schema key for this type
                 foreach (var kvp in _schemaToType)
                 {
                     // Matches by reference equality, so only the exact instance returned by
-                    // GetByPath counts, and the first match in enumeration order wins.
+                    // Get counts, and the first match in enumeration order wins.
                     if (kvp.Value == type)
                     {
                         return kvp.Key;

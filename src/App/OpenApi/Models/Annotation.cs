@@ -6,7 +6,7 @@ namespace App.OpenApi.Models
     /// One annotation attached to a definition. The value and the items are typed as object, so
     /// readers must check the runtime type of each before using it.
     /// </summary>
-    internal class Annotation
+    internal partial class Annotation
     {
         private AnnotationKind section;
         private bool isSealed;

@@ -4,7 +4,7 @@ namespace App.OpenApi.Models
     /// Setters keep references as given. options holds a whole SchemaDefinition, which can reach
     /// another ArrayConstraints, so nesting is recursive.
     /// </summary>
-    internal class ArrayConstraints
+    internal partial class ArrayConstraints
     {
         private string code;
 

@@ -4,7 +4,7 @@ namespace App.OpenApi.Models
     /// One member of a composed schema: its name, a string value and its schema. All three start
     /// null.
     /// </summary>
-    internal class CompositeMemberInfo
+    internal partial class CompositeMemberInfo
     {
         private string name;
         private string value;

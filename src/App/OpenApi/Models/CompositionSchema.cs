@@ -6,7 +6,7 @@ namespace App.OpenApi.Models
     /// A composed (union) schema. Unlike the other models, its three lists start empty, so readers
     /// can loop over them without a null check unless a setter stored null.
     /// </summary>
-    internal class CompositionSchema
+    internal partial class CompositionSchema
     {
         private List<string> names = new List<string>();
         private List<CompositeMemberInfo> entries = new List<CompositeMemberInfo>();

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace App.OpenApi.Models;
 
-internal class DiscriminatorInfo
+internal partial class DiscriminatorInfo
 {
     public string? Summary { get; set; }
 

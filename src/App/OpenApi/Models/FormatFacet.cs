@@ -6,7 +6,7 @@ namespace App.OpenApi.Models
     /// Plain facet record whose setters store values as given. Each bound, such as minimum and
     /// maximum or minCount and maxCount, is kept on its own without being compared to its pair.
     /// </summary>
-    internal class FormatFacet
+    internal partial class FormatFacet
     {
         private string name;
 

@@ -88,6 +88,6 @@ namespace App.OpenApi.Models
 
     internal interface EnumBuilder : IRelationConfigurator<EnumBuilder>, BuilderHost<EnumBuilder>
     {
-        EnumBuilder Finalize();
+        EnumBuilder Reset();
     }
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace App.OpenApi.Models
 {
-    internal class ObjectSchema
+    internal partial class ObjectSchema
     {
         /// <summary>
         /// Null means not stated, which is distinct from false.

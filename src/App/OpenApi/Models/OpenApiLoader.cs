@@ -77,7 +77,7 @@ namespace App.OpenApi.Models
                 var apiParser = serviceProvider.Get<IHttpDocumentReader>();
                 // Blocks on the asynchronous download. Only absolute http and https addresses
                 // reach this point; other schemes such as file fall through to the path checks.
-                var openApiContent = apiParser.UrlLoad(uri.ToString()).GetAwaiter().GetResult();
+                var openApiContent = apiParser.ReadAsync(uri.ToString()).GetAwaiter().GetResult();
                 return LoadContent(openApiContent, strictMode);
             }
 
@@ -221,5 +221,10 @@ namespace App.OpenApi.Models
     {
         public List<SchemaDefinition> Segments { get; set; } = new List<SchemaDefinition>();
         public List<OperationItem> Links { get; set; } = new List<OperationItem>();
+
+        public List<SchemaDefinition> GetSegments() => Segments;
+        public void SetSegments(List<SchemaDefinition> value) => Segments = value;
+        public List<OperationItem> GetLinks() => Links;
+        public void SetLinks(List<OperationItem> value) => Links = value;
     }
 }

@@ -5,7 +5,7 @@ namespace App.OpenApi.Models
     /// so null means the rule is absent. The setters store values as given, with no check that a
     /// minimum lies below its maximum.
     /// </summary>
-    internal class PrimitiveSchema
+    internal partial class PrimitiveSchema
     {
         private string name;
         private string category;

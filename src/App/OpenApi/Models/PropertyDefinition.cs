@@ -7,7 +7,7 @@ namespace App.OpenApi.Models
     /// read as null and plain flags read as false until a setter runs. Setters store their argument
     /// as given, with no validation.
     /// </summary>
-    internal class PropertyDefinition
+    internal partial class PropertyDefinition
     {
         private string title;
         private bool isActive;

@@ -4,7 +4,7 @@ namespace App.OpenApi.Models
     /// Describes one reference to another definition. Key, path, text and metadata stay null until
     /// set, and both flags start false.
     /// </summary>
-    internal class ReferenceInfo
+    internal partial class ReferenceInfo
     {
         private string key;
         private ReferenceKind header;

@@ -2,7 +2,7 @@ using Microsoft.OpenApi.Models;
 
 namespace App.OpenApi.Models;
 
-internal class ResponseEntry
+internal partial class ResponseEntry
 {
     /// <summary>
     /// These three start null despite non-nullable declarations. Their getters return null until
@@ -106,7 +106,7 @@ internal class ResponseEntry
     /// </summary>
     public bool HasFlags()
     {
-        return this.GetFlags() != null && this.GetFlags().HasParameters();
+        return this.GetFlags() != null && this.GetFlags().HasParameters;
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 namespace App.OpenApi.Models;
 
-internal class ResponseResult
+internal partial class ResponseResult
 {
     private ResponseEntry _schema = new ResponseEntry();
     private bool _isFlagged;

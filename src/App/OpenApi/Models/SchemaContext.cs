@@ -4,7 +4,7 @@ namespace App.OpenApi.Models;
 /// Mutable holder for one schema entry. Every field starts null or false, and no setter checks its
 /// argument.
 /// </summary>
-internal class SchemaContext
+internal partial class SchemaContext
 {
     private string? _name;
     private string? _description;

@@ -7,7 +7,7 @@ namespace App.OpenApi.Models
     /// validated, copied or defaulted on set. Reference-typed parts stay shared with whoever passed
     /// them in.
     /// </summary>
-    internal class SchemaDefinition
+    internal partial class SchemaDefinition
     {
         private SchemaKind paging;
 

@@ -33,20 +33,20 @@ namespace App.OpenApi.Models
             // on.
             serviceProvider.Add<ItemBag>(provider => options ?? new ItemBag());
             serviceProvider.Add<IDocumentGeneratorBase, DocumentGenerator>();
-            serviceProvider.Add<IDocumentAssembler, DocumentAssembler>();
-            serviceProvider.Add<SchemaHelper, DefaultSchemaHelper>();
+            serviceProvider.Add<IDocumentAssembler, ReachableSchemaCollector>();
+            serviceProvider.Add<SchemaHelper, SchemaNameResolver>();
             serviceProvider.Add<ISchemaRegistry, RuleBasedTypeExtractor>();
-            serviceProvider.Add<IInitializationStep, InitializationStep>();
+            serviceProvider.Add<IInitializationStep, PrimitiveTypeRegistrar>();
             serviceProvider.Add<IDocumentProcessor, DocumentTransformer>();
             serviceProvider.Add<GenerationOptions, SchemaTypeRegistry>();
-            // The classifier receives the rules in this order: reference and the composition rules
-            // first, then the array, composite, dictionary and object shapes, and primitive last.
-            // Moving a rule changes which one is offered a schema before the others.
-            serviceProvider.Add<ISchemaClassifier>(provider => new SchemaClassifier(new List<SchemaRuleBase>
+            // The classifier receives the rules in this order: reference, enum and free-form first,
+            // then the array, composite, dictionary and object shapes, and primitive last. It asks
+            // them by Priority; the order here only settles rules of equal priority.
+            serviceProvider.Add<ISchemaClassifier>(provider => new SchemaTypeResolver(new List<SchemaRuleBase>
             {
                 new ReferenceSchemaRule(),
-                new AllOfSchemaRule(),
-                new AnyOfSchemaRule(),
+                new EnumSchemaRule(),
+                new FreeFormSchemaRule(),
                 new ArraySchemaRule(),
                 new CompositeSchemaRule(),
                 new DictionarySchemaRule(),
@@ -54,7 +54,7 @@ namespace App.OpenApi.Models
                 new PrimitiveSchemaRule()
             }));
             serviceProvider.Add<IAllOfPropertyMerger, InheritedPropertyMerger>();
-            serviceProvider.Add<ITypeCategorizer, TypeCategorizer>();
+            serviceProvider.Add<ITypeCategorizer, ReferenceResolver>();
             serviceProvider.Add<IRootTypeDetector, SchemaCycleMarker>();
             serviceProvider.Add<IExternalReferenceResolver, ExternalReferenceResolver>();
             serviceProvider.Add<ICanonicalPathUpdater, TypeNameResolver>();
@@ -64,24 +64,24 @@ namespace App.OpenApi.Models
             // provider, so they are all registered in this one provider.
             serviceProvider.Add<ISchemaTypeExtractor>(provider => new SchemaTypeExtractor(provider.Get<GenerationOptions>(), provider.Get<IDocumentHydrator>()));
             serviceProvider.Add<IResponseExtractor>(provider => new OperationResponseExtractor(provider.Get<GenerationOptions>(), provider.Get<ISchemaTypeExtractor>()));
-            serviceProvider.Add<IRequestBodyExtractor>(provider => new RequestBodyExtractor(provider.Get<ISchemaTypeExtractor>()));
-            serviceProvider.Add<IParameterExtractor, ParameterExtractor>();
+            serviceProvider.Add<IParameterMapper>(provider => new ParameterFactory(provider.Get<ISchemaTypeExtractor>()));
+            serviceProvider.Add<ISchemaSorter, ParameterNameResolver>();
             // The operation collector is assembled from the response, request body and parameter
             // extractors registered above. It therefore depends on the schema type extractor and
             // the hydrator through them.
-            serviceProvider.Add<IOperationCollector>(provider => new OperationCollector(provider.Get<GenerationOptions>(), provider.Get<IResponseExtractor>(), provider.Get<IRequestBodyExtractor>(), provider.Get<IParameterExtractor>()));
-            serviceProvider.Add<IHttpDocumentReader, HttpDocumentReader>();
+            serviceProvider.Add<IOperationCollector>(provider => new App.OpenApi.Filters.OperationExtractor(provider.Get<GenerationOptions>(), provider.Get<IResponseExtractor>(), provider.Get<IParameterMapper>(), provider.Get<ISchemaSorter>()));
+            serviceProvider.Add<IHttpDocumentReader, HttpStringClient>();
             serviceProvider.Add<ISchemaRegistrationPolicy, SchemaRegistrationFilter>();
-            serviceProvider.Add<ISchemaResolver, SchemaResolver>();
-            serviceProvider.Add<IPathNormalizer, PathNormalizer>();
-            serviceProvider.Add<IServerFilter, ServerFilter>();
-            serviceProvider.Add<IParameterFixer, ParameterFixer>();
-            serviceProvider.Add<IResponseCleaner, ResponseCleaner>();
-            serviceProvider.Add<ITagSorter, TagSorter>();
-            serviceProvider.Add<IComponentPruner, ComponentPruner>();
-            serviceProvider.Add<ISecurityMerger, SecurityMerger>();
+            serviceProvider.Add<ISchemaResolver, AdditionalPropertiesInliner>();
+            serviceProvider.Add<IPathNormalizer, DocumentSchemaWalker2>();
+            serviceProvider.Add<IServerFilter, RequestBodySchemaProcessor>();
+            serviceProvider.Add<IParameterFixer, ResponseSchemaProcessor>();
+            serviceProvider.Add<IResponseCleaner, DocumentSchemaVisitor>();
+            serviceProvider.Add<ITagSorter, NestedSchemaWalker>();
+            serviceProvider.Add<IComponentPruner, DocumentSchemaWalker>();
+            serviceProvider.Add<ISecurityMerger, RequestBodySchemaVisitor>();
             serviceProvider.Add<IExtensionRemover, WebhookSchemaExtractor>();
-            serviceProvider.Add<IPrimitiveTypeExtractor, PrimitiveTypeExtractor>();
+            serviceProvider.Add<IPrimitiveTypeExtractor, ParameterSchemaEmitter>();
             serviceProvider.Add<IObjectTypeExtractor>(provider =>
             {
                 // The classifier, options and schema helper are fetched once here and shared by
@@ -97,14 +97,14 @@ namespace App.OpenApi.Models
                     new DefaultSchemaTypeMapper(generationOptions, classifier, schemaHelper),
                     new AllOfSchemaProcessor(generationOptions, classifier, schemaHelper)
                 };
-                var propertyMapper = new SchemaPropertyMapper(classifier, mappers);
-                return new ObjectTypeExtractor(classifier, propertyMapper);
+                var propertyMapper = new RuleBasedObjectExtractor(classifier, mappers);
+                return new CompositionUnwrapper(classifier, propertyMapper);
             });
-            serviceProvider.Add<IArrayTypeExtractor, ArrayTypeExtractor>();
+            serviceProvider.Add<IArrayTypeExtractor, ArraySchemaRegistrar>();
             serviceProvider.Add<IEnumTypeExtractor, SchemaModelBuilder>();
-            serviceProvider.Add<IReferenceTypeExtractor, ReferenceTypeExtractor>();
-            serviceProvider.Add<IComposedTypeExtractor, ComposedTypeExtractor>();
-            serviceProvider.Add<IFallbackTypeExtractor, FallbackTypeExtractor>();
+            serviceProvider.Add<IReferenceTypeExtractor, EnumTypeExtractor>();
+            serviceProvider.Add<IComposedTypeExtractor, SchemaReferenceRegistrar>();
+            serviceProvider.Add<IFallbackTypeExtractor, FreeFormTypeExtractor>();
             serviceProvider.Add<IDictionaryTypeExtractor, DictionaryTypeExtractor>();
         }
     }

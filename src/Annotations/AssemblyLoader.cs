@@ -1,0 +1,9 @@
+using System.Reflection;
+
+namespace Annotations
+{
+    internal interface AssemblyLoader
+    {
+        Assembly LoadWithFallback(byte[] raw);
+    }
+}

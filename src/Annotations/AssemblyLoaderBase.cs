@@ -1,0 +1,11 @@
+using System.Reflection;
+
+namespace Annotations
+{
+    internal interface AssemblyLoaderBase
+    {
+        Assembly LoadAssembly(byte[] raw);
+
+        Assembly LoadReflectionOnly(byte[] raw);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Annotations
+{
+    internal interface IAmbiguityChecker
+    {
+        bool ResolveAmbiguousNames(Type? targetType);
+    }
+}

@@ -1,0 +1,9 @@
+using App.Extensions;
+
+namespace Annotations
+{
+    internal interface IDeclarationRenderer
+    {
+        string Render(CodeItem model);
+    }
+}

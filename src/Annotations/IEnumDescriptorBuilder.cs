@@ -1,0 +1,10 @@
+using System;
+using Builders;
+
+namespace Annotations
+{
+    internal interface IEnumDescriptorBuilder
+    {
+        EnumDefinition Build(Type type, ItemResolution? typeConfiguration);
+    }
+}

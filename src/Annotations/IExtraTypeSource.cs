@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using App.Extensions;
+
+namespace Annotations
+{
+    internal interface IExtraTypeSource
+    {
+        List<CodeItem> ResolveAll();
+    }
+}

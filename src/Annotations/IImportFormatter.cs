@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace Annotations
+{
+    internal interface IImportFormatter
+    {
+        IEnumerable<string> GetImports(List<Type> types);
+
+        IEnumerable<string> ExtractImports(string code);
+    }
+}

@@ -1,0 +1,9 @@
+using App.Extensions;
+
+namespace Annotations
+{
+    internal interface INameProvider
+    {
+        string WriteSourceFile(CodeItem model);
+    }
+}

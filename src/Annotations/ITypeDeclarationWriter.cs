@@ -1,0 +1,9 @@
+using System;
+
+namespace Annotations
+{
+    internal interface ITypeDeclarationWriter
+    {
+        string WriteDeclaration(Type type);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Annotations
+{
+    internal interface ITypeNameFormatter
+    {
+        string RenderTypeName(Type type, int maxNesting);
+    }
+}

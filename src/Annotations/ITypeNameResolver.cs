@@ -1,0 +1,9 @@
+using System;
+
+namespace Annotations
+{
+    internal interface ITypeNameResolver
+    {
+        string GetTypeName(Type type);
+    }
+}

@@ -1,0 +1,7 @@
+namespace App.Extensions
+{
+    internal interface BuildResult
+    {
+        void Execute();
+    }
+}

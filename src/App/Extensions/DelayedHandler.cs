@@ -1,0 +1,7 @@
+namespace App.Extensions
+{
+    internal interface DelayedHandler
+    {
+        void Execute(int delay);
+    }
+}

@@ -1,0 +1,7 @@
+namespace App.Extensions
+{
+    internal interface DirectoryHost
+    {
+        void ExecuteWithDelay(int delay = 1000);
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using Annotations;
+
+namespace App.Extensions
+{
+    internal interface IArgumentResolver
+    {
+        InstanceCreationResult ResolveArguments(Type schema, int parameterIndex);
+    }
+}

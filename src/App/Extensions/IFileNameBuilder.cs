@@ -1,0 +1,9 @@
+using System;
+
+namespace App.Extensions
+{
+    internal interface IFileNameBuilder
+    {
+        string BuildPath(string outputPath, Type schema);
+    }
+}

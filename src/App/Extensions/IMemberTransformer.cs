@@ -1,0 +1,11 @@
+using System;
+
+namespace App.Extensions
+{
+    internal interface IMemberTransformer
+    {
+        string ReplaceClassTypeName(string input, Type type);
+
+        string ReplaceCustomFileTypeName(string input, CodeItem schema);
+    }
+}

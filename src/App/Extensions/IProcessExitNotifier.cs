@@ -1,0 +1,11 @@
+using System;
+
+namespace App.Extensions
+{
+    internal interface IProcessExitNotifier
+    {
+        void Subscribe();
+
+        event EventHandler Exited;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace App.Extensions
+{
+    internal interface ITypeFilter
+    {
+        bool IsExcluded(Type type);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace App.Extensions
+{
+    internal interface ITypeNameProvider
+    {
+        string GetOverloadSuffix(Type type);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace App.Extensions
+{
+    internal interface ITypeNameResolver
+    {
+        string BuildPath(Type type);
+    }
+}

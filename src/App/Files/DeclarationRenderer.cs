@@ -1,0 +1,37 @@
+using System.Linq;
+using System.Text;
+using Annotations;
+using App.Extensions;
+
+namespace App.Files
+{
+    /// <summary>
+    /// Renders the dependencies of a custom file as import lines, in the order they were added: a
+    /// dependency with names imports them from its module, one without names only loads it.
+    /// </summary>
+    internal class DeclarationRenderer : IDeclarationRenderer
+    {
+        private readonly IExtensionProvider extensionProvider;
+
+        public DeclarationRenderer(IExtensionProvider extensionProvider)
+        {
+            this.extensionProvider = extensionProvider;
+        }
+
+        public string Render(CodeItem model)
+        {
+            var builder = new StringBuilder();
+            foreach (var dependency in model.GetDependencies())
+            {
+                var request = new RenderRequest
+                {
+                    Source = dependency.GetTitle(),
+                    Lines = dependency.GetTags()?.ToList() ?? new System.Collections.Generic.List<string>()
+                };
+                builder.AppendLine(extensionProvider.ResolveName(request));
+            }
+
+            return builder.ToString();
+        }
+    }
+}

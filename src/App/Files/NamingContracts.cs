@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using App.Codegen;
+using App.OpenApi.Models;
+
+namespace App.Files
+{
+    /// <summary>
+    /// Names the generated types: the TypeScript type name of a schema name or reference, and a
+    /// safe identifier for any text (ApiClientGeneration.ReferenceResolver).
+    /// </summary>
+    internal interface IReferenceResolver2
+    {
+        string GetTypeName(string schemaName);
+
+        string GetSafeIdentifier(string identifier);
+    }
+
+    /// <summary>
+    /// Builds the member list of a union schema (ApiClientGeneration.UnionTypeResolver).
+    /// </summary>
+    internal interface ISchemaMapper
+    {
+        void SetDefinition(Definition definition);
+
+        void AppendUnionMembers(SchemaDefinition schema, List<string> types, Dictionary<string, object> objects);
+    }
+
+    /// <summary>
+    /// Quotes property names that cannot stand as bare identifiers (ApiClientGeneration.IdentifierQuoter).
+    /// </summary>
+    internal interface IIdentifierEscaper
+    {
+        string EscapeIdentifier(string name);
+
+        bool NeedsQuoting(string name);
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Annotations;
+using App.Extensions;
+
+namespace App.Files
+{
+    /// <summary>
+    /// Gives the import lines of a TypeScript file: one per distinct line that the type formatter
+    /// renders for the referenced types.
+    /// </summary>
+    internal class TypeScriptImportWriter : IImportFormatter
+    {
+        private readonly ITypeFormatter typeFormatter;
+
+        public TypeScriptImportWriter(ITypeFormatter typeFormatter)
+        {
+            this.typeFormatter = typeFormatter;
+        }
+
+        public IEnumerable<string> GetImports(List<Type> types)
+        {
+            if (!types.Any())
+                return Enumerable.Empty<string>();
+            var rendered = typeFormatter.Format(types, string.Empty) ?? string.Empty;
+            return rendered.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(x => x.Trim())
+                .Where(x => x.Length > 0)
+                .Distinct()
+                .ToList();
+        }
+
+        /// <summary>
+        /// Code already written keeps its own import lines in place, so none are lifted out of it
+        /// into the file header.
+        /// </summary>
+        public IEnumerable<string> ExtractImports(string code)
+        {
+            return Enumerable.Empty<string>();
+        }
+    }
+}
