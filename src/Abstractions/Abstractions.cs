@@ -361,6 +361,7 @@ namespace Abstractions
             provider.Add<SymbolResolver, SchemaTypeMapper>();
             provider.Add<IReferenceTypeBuilder, ReferenceTypeBuilder>();
             provider.Add<ISchemaMapper, UnionTypeResolver>();
+            provider.Add<App.Files.ISchemaTypeMapper, UnionTypeMapper>();
             provider.Add<OperationGrouper>();
             provider.Add<App.Files.IOperationRegistry>();
             provider.Add<IPathParser, PathParser>();

@@ -22,8 +22,6 @@ class PropertyDefinition {
 	
 	public object? InitializerValue { get; set; }
 	
-	public bool IsNullableKnownType { get; set; }
-	
 	public bool IsRelationship { get; set; }
 	
 	/// <summary>
@@ -62,6 +60,10 @@ class ConstantMember {
 	public int Order { get; set; }
 	
 	public bool IsReadonly { get; set; }
+
+	public bool IsLast { get; set; }
+
+	public bool IsStringEnum { get; set; }
 }
 
 class SuperArgument {

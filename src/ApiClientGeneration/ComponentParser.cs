@@ -54,23 +54,23 @@ internal class ComponentParser(ContextStore ctx, IReferenceTypeBuilder container
 
             // The first lookup that hits wins. A hit in A records the name in resolvedNames, a hit
             // in B records it in namesToSkip, and both add the descriptor to exclude.
-            if (!string.IsNullOrEmpty(member.GetName()) && ctx.unionMembersA.TryGetValue(member.GetName(), out var primary))
+            if (!string.IsNullOrEmpty(member.GetValue()) && ctx.unionMembersA.TryGetValue(member.GetValue(), out var primary))
             {
                 exclude.Add(primary.Item2);
                 name = primary.Item1;
                 resolvedNames.Add(primary.Item1);
             }
-            else if (!string.IsNullOrEmpty(member.GetName()) && ctx.unionMembersB.TryGetValue(member.GetName(), out var secondary))
+            else if (!string.IsNullOrEmpty(member.GetValue()) && ctx.unionMembersB.TryGetValue(member.GetValue(), out var secondary))
             {
                 exclude.Add(secondary.Item2);
                 name = secondary.Item1;
                 namesToSkip.Add(secondary.Item1);
             }
-            else if (!string.IsNullOrEmpty(member.GetName()) && ctx.typeByName.TryGetValue(member.GetName(), out var knownType))
+            else if (!string.IsNullOrEmpty(member.GetValue()) && ctx.typeByName.TryGetValue(member.GetValue(), out var knownType))
             {
                 interfaceType = knownType;
 
-                if (ctx.schemaByName.TryGetValue(member.GetName(), out var knownSchema))
+                if (ctx.schemaByName.TryGetValue(member.GetValue(), out var knownSchema))
                 {
                     name = knownSchema.SourceName;
                 }
@@ -78,9 +78,9 @@ internal class ComponentParser(ContextStore ctx, IReferenceTypeBuilder container
 
             // Used only when nothing resolved. A generated "UnionMember" name that mentions Object
             // or Array becomes "unknown" before case conversion.
-            if (string.IsNullOrEmpty(name) && interfaceType == null && !string.IsNullOrEmpty(member.GetValue()))
+            if (string.IsNullOrEmpty(name) && interfaceType == null && !string.IsNullOrEmpty(member.GetName()))
             {
-                name = member.GetValue();
+                name = member.GetName();
 
                 if (name.Contains("UnionMember"))
                 {

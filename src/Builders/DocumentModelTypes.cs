@@ -128,10 +128,18 @@ namespace Builders
         public override string? FullName => bundle.GetName();
 
         public override string? Namespace => null;
+
+        public override bool Equals(object? o) => ReferenceEquals(this, o);
+
+        public override bool Equals(Type? o) => ReferenceEquals(this, o);
+
+        public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
     }
 
-    // The option interfaces that the per-entry builders implement; their members come from the
-    // builder interfaces they extend.
+    // The names under which the per-entry builders (BuilderBase and the *.Configure.cs components)
+    // list the builder interfaces of BuilderInterfaces.cs: each stands for the interface it extends,
+    // the one whose member BuilderBase implements (Configure for the delegates, Chain for a base
+    // type, SetOption for a name, SetFlag for a flag). The option interfaces below gather them.
     internal interface ICommentable<T> : BuilderHost<T> { }
     internal interface IExtendable<T> : IChainBuilder<T> { }
     internal interface IDecoratable<T> : IFieldConfigurator<T> { }

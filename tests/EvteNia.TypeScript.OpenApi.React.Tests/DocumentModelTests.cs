@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Annotations;
 using App.Codegen;
 using App.Extensions;
 using App.OpenApi.Filters;
@@ -121,6 +122,23 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
             Assert.Equal("api", file.GetPath());
             Assert.Equal(new[] { "export const petApi = {", "};" }, file.Items.Select(i => i.GetName()));
             Assert.Same(root.Paths[0], Assert.Single(file.GetCustomFiles()));
+        }
+
+        [Fact]
+        public void CustomType_FromATemplate_NamesItselfByTheTemplate_AndKeepsItsPlaceholders()
+        {
+            var (definition, _) = NewDocument();
+
+            definition.Build(options => options.Configure("Record<string, $value>", writer => writer.AddPlaceholder("$value", typeof(int))), out ExtensionResult result);
+
+            Assert.Equal("Record<string, $value>", result.Name);
+            ItemInfo placeholder = Assert.Single(result.GetBundle().GetItems());
+            Assert.Equal(("$value", typeof(int)), (placeholder.Name, placeholder.TargetType));
+            // Two custom types stay apart even with one template: the engine's lists of types must
+            // not merge them.
+            definition.Build(options => options.Configure("Record<string, $value>", writer => writer.AddPlaceholder("$value", typeof(string))), out ExtensionResult other);
+            Assert.NotEqual<Type>(result, other);
+            Assert.Throws<ArgumentNullException>(() => definition.Build(null!, out ExtensionResult _));
         }
 
         [Fact]

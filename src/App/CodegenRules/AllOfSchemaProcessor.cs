@@ -87,7 +87,7 @@ namespace App.CodegenRules
             // generated type.
             objectSchema.AllOf = baseTypes;
             var entry = objectSchema;
-            var definition = new SchemaDefinition { SchemaRef = schemaRef, Name = identifier };
+            var definition = new SchemaDefinition { SourceName = schemaRef, DisplayName = identifier };
             definition.SetPaging(SchemaKind.Object);
             definition.SetReport(entry);
             // Registered under the schema's own identifier with the object kind, whatever kind the

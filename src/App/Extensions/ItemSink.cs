@@ -34,6 +34,17 @@ namespace App.Extensions
         /// </summary>
         public override string? Namespace => Resolution?.HasTableName() == true ? Resolution.GetTableName()?.Trim('/').Replace('/', '.') : UnderlyingType.Namespace;
 
+        /// <summary>A collection entry (List of an entry) answers as the generic type it wraps.</summary>
+        public override bool IsGenericType => UnderlyingType.IsGenericType;
+
+        public override bool IsGenericTypeDefinition => UnderlyingType.IsGenericTypeDefinition;
+
+        public override bool IsConstructedGenericType => UnderlyingType.IsConstructedGenericType;
+
+        public override Type GetGenericTypeDefinition() => UnderlyingType.GetGenericTypeDefinition();
+
+        public override Type[] GetGenericArguments() => UnderlyingType.GetGenericArguments();
+
         public override bool Equals(object? o) => ReferenceEquals(this, o);
 
         public override bool Equals(Type? o) => ReferenceEquals(this, o);
@@ -64,11 +75,21 @@ namespace App.Extensions
         /// <summary>The base type set on the entry, else the wrapped type's.</summary>
         public override Type? BaseType => Resolution?.GetBaseType() ?? (IsSynthetic && IsEnum ? typeof(Enum) : UnderlyingType.BaseType);
 
-        /// <summary>The properties mapped on the entry, then the wrapped type's own.</summary>
+        /// <summary>
+        /// The properties declared on the entry (typed ones, then those given by a type name, then
+        /// those given by a template), then the wrapped type's own.
+        /// </summary>
         public override PropertyInfo[] GetProperties(BindingFlags bindingAttr)
         {
-            var mapped = Resolution?.PropertyMappings.Select(b => b.GetProperty()) ?? Enumerable.Empty<PropertyInfo>();
-            return mapped.Concat(UnderlyingType.GetProperties(bindingAttr)).ToArray();
+            if (Resolution == null)
+            {
+                return UnderlyingType.GetProperties(bindingAttr);
+            }
+            return Resolution.PropertyMappings.Select(b => b.GetProperty())
+                .Concat(Resolution.ColumnMappings.Select(c => c.GetProperty()))
+                .Concat(Resolution.TableMappings.Select(t => t.GetProperty()))
+                .Concat(UnderlyingType.GetProperties(bindingAttr))
+                .ToArray();
         }
 
         /// <summary>The interfaces added to the entry, then the wrapped type's own.</summary>

@@ -43,7 +43,7 @@ namespace App.Files
             // A missing path becomes empty, so CalcMethodName returns only the file name or a
             // separator plus file name.
             string urlPath = openApiOperations.GetPath() ?? string.Empty;
-            string operationType = openApiOperations.GetName();
+            string operationType = openApiOperations.GetFileName();
 
             // With an output directory set, the request name is that directory's full path followed
             // by a separator-led path; otherwise it is the bare relative path.

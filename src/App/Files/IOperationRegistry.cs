@@ -30,12 +30,12 @@ namespace App.Files {
 		/// </summary>
 		private readonly Dictionary<string, ExtensionResult> extensionResults;
 		
-		private readonly IPathParser typeMapper;
+		private readonly ISchemaTypeMapper typeMapper;
 		
 		/// <summary>
 		/// Initializes a new instance of the IOperationRegistry class
 		/// </summary>
-		public IOperationRegistry(ContextStore contextStore, IPathParser typeMapper, IEmitOptionsProvider emitOptions, IFileGenerator fileGenerator) {
+		public IOperationRegistry(ContextStore contextStore, ISchemaTypeMapper typeMapper, IEmitOptionsProvider emitOptions, IFileGenerator fileGenerator) {
 			this.contextStore = contextStore;
 			this.emitOptions = emitOptions;
 			this.fileGenerator = fileGenerator;
@@ -129,7 +129,7 @@ namespace App.Files {
 			string typeName = ToPascalCase(extractedType.SourceName);
 			System.Action<IValueWriter> writeValue;
 			string typeExpression;
-			typeExpression = this.typeMapper.ResolveDataTypeName(definition, extractedType, out writeValue);
+			typeExpression = this.typeMapper.MapType(definition, extractedType, out writeValue);
 			// Both the expression and the writer are needed; otherwise a string-to-object
 			// dictionary alias is emitted instead.
 			if (typeExpression != null && writeValue != null) {
@@ -151,7 +151,7 @@ namespace App.Files {
 		/// <param name="definition">TypeScript definition</param>
 		/// <param name="extractedType">Extracted type</param>
 		private void AddExtractedType(Definition definition, SchemaDefinition extractedType) {
-			string typeExpression = this.typeMapper.ResolveDataTypeName(definition, extractedType, out var writeValue);
+			string typeExpression = this.typeMapper.MapType(definition, extractedType, out var writeValue);
 			// When mapping fails, nothing is registered and no node or extension result is
 			// created.
 			if (typeExpression != null && writeValue != null) {

@@ -46,14 +46,14 @@ namespace App.Files
             opts.SetTableName(api.GetPath());
             this.operationProcessor.Configure(method, opts);
 
-            // The name falls back to the item's own name when the naming rules give no file name.
+            // The file name falls back to the item's own name when the naming rules give none.
             if (!string.IsNullOrEmpty(opts.GetFullName()))
             {
-                api.SetName(opts.GetFullName());
+                api.SetFileName(opts.GetFullName());
             }
             else
             {
-                api.SetName(api.GetName());
+                api.SetFileName(api.GetName());
             }
 
             // A configured path wins. Otherwise the normalized file name is used. If both are empty,

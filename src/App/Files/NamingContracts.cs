@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using App.Codegen;
 using App.OpenApi.Models;
+using Builders;
 
 namespace App.Files
 {
@@ -33,5 +35,14 @@ namespace App.Files
         string EscapeIdentifier(string name);
 
         bool NeedsQuoting(string name);
+    }
+
+    /// <summary>
+    /// The type expression of a union or alias schema, with the writer that binds its
+    /// placeholders; null when the schema maps to nothing (ApiClientGeneration.UnionTypeMapper).
+    /// </summary>
+    internal interface ISchemaTypeMapper
+    {
+        string MapType(Definition definition, SchemaDefinition schema, out Action<IValueWriter> writeValue);
     }
 }

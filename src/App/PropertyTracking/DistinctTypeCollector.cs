@@ -16,11 +16,11 @@ internal class DistinctTypeCollector : ITypeListSource {
     }
 
     /// <summary>
-    /// Keeps only the project types that the known-type rules accept, with one type per
-    /// TypeEqualityComparer match, in first-seen order.
+    /// Keeps only the project types that the known-type rules do not map, the ones a file imports,
+    /// with one type per TypeEqualityComparer match, in first-seen order.
     /// </summary>
     public List<Type> GetDistinctTypes() {
-        var result = _projectContext.Types.Where(x => _knownTypeRules.IsKnownType(x)).Distinct(new TypeEqualityComparer()).ToList();
+        var result = _projectContext.Types.Where(x => !_knownTypeRules.IsKnownType(x)).Distinct(new TypeEqualityComparer()).ToList();
         return result;
     }
 }

@@ -187,8 +187,9 @@ namespace App.PropertyTracking
         {
             // Name-and-template properties go to ColumnMappings, unlike typed properties in
             // PropertyMappings and placeholder templates in TableMappings. isOptional is given to
-            // the mapping as well as deciding the rule below.
-            PropertyInfo propertyInfo = new NullableMapping(context.Relationship, name, typeTemplate, isOptional);
+            // the mapping as well as deciding the rule below. As in ISchemaWriter, the first argument
+            // (name) is the type and the second (typeTemplate) the property name.
+            PropertyInfo propertyInfo = new NullableMapping(context.Relationship, typeTemplate, name, isOptional);
             context.ColumnMappings.Add(new NamedPropertyEntry(propertyInfo, name, isRequired));
 
             if (isOptional.HasValue)

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Annotations;
-using App.Extensions;
 
 namespace App.PropertyTracking
 {
     /// <summary>
     /// Maps the CLR types that have a TypeScript counterpart. Nullable types are read as their
-    /// underlying type; collections and dictionaries are written with Array and Record.
+    /// underlying type; collections and dictionaries are written with Array and Record brackets.
     /// </summary>
     internal class KnownTypeRules : IKnownTypeRules
     {
@@ -36,15 +34,7 @@ namespace App.PropertyTracking
             var actual = Unwrap(type);
             if (Names.TryGetValue(actual, out var name))
                 return name;
-            if (NumericTypes.Contains(actual))
-                return "number";
-            if (actual.IsArray && actual.GetElementType() != null)
-                return "Array<" + GetTypeName(actual.GetElementType()!) + ">";
-            if (actual.IsGenericType && (actual.GetGenericTypeDefinition() == typeof(Dictionary<,>) || actual.GetGenericTypeDefinition() == typeof(IDictionary<,>)))
-                return "Record<" + string.Join(", ", actual.GetGenericArguments().Select(GetTypeName)) + ">";
-            if (TypeExtensions.IsGenericCollection(actual))
-                return "Array<" + GetTypeName(actual.GetGenericArguments().First()) + ">";
-            return actual.Name;
+            return NumericTypes.Contains(actual) ? "number" : actual.Name;
         }
 
         /// <summary>

@@ -140,7 +140,7 @@ namespace App.PropertyTracking
                 , IsInterface = isInterface
                 , HasInitializer = shouldInitialize && !isNullable && !isInterface && initializerKind != InitializerKind.None
                 , InitializerKind = initializerKind
-                , IsNullableKnownType = isNullableKnownType
+                , IsNullable = isNullableKnownType
                 , TypeNameFormatter = FormatTypeName
                 , PropertyType = propertyType
                 , OwnerType = type
@@ -174,12 +174,12 @@ namespace App.PropertyTracking
 
             if (App.Extensions.TypeExtensions.IsGenericCollection(propertyType))
             {
-                return (rules.GetTypeName(propertyType), canInitialize ? InitializerKind.EmptyArray : InitializerKind.None);
+                return (typeNameMapper.FormatType(propertyType), canInitialize ? InitializerKind.EmptyArray : InitializerKind.None);
             }
 
             if (propertyType.IsArray && propertyType.GetElementType() != null)
             {
-                return (rules.GetTypeName(propertyType), canInitialize ? InitializerKind.EmptyArray : InitializerKind.None);
+                return (typeNameMapper.FormatType(propertyType), canInitialize ? InitializerKind.EmptyArray : InitializerKind.None);
             }
 
             if (propertyType.IsGenericType)
@@ -187,7 +187,7 @@ namespace App.PropertyTracking
                 if (propertyType.GetGenericTypeDefinition() == typeof(Dictionary<,>)
                     || propertyType.GetGenericTypeDefinition() == typeof(IDictionary<,>))
                 {
-                    return (rules.GetTypeName(propertyType), canInitialize ? InitializerKind.EmptyDictionary : InitializerKind.None);
+                    return (typeNameMapper.FormatType(propertyType), canInitialize ? InitializerKind.EmptyDictionary : InitializerKind.None);
                 }
             }
 

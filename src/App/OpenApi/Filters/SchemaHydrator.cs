@@ -198,7 +198,7 @@ namespace App.OpenApi.Filters {
                 this.HydratePrimitiveType(type);
                 break;
 
-            case SchemaKind.Enum:
+            case SchemaKind.ConstrainedPrimitive:
                 this.HydrateEnumType(type);
                 break;
 
@@ -212,7 +212,7 @@ namespace App.OpenApi.Filters {
                         allTypes);
                 break;
 
-            case SchemaKind.Union:
+            case SchemaKind.Enumeration:
                 this.HydrateUnionType(type);
                 break;
 
@@ -221,7 +221,7 @@ namespace App.OpenApi.Filters {
                         allTypes);
                 break;
 
-            case SchemaKind.Intersection:
+            case SchemaKind.Union:
                 this.HydrateIntersectionType(type,
                         allTypes);
                 break;

@@ -84,7 +84,7 @@ namespace App.OpenApi.Filters
             // Comments
             if (context.Group != null && !string.IsNullOrWhiteSpace(context.Group.Description))
             {
-                var comment = _commentRenderer.RenderDescription(context.Group.Description, context.PropertyName);
+                var comment = _commentRenderer.FormatComment(context.Group.Description, context.PropertyName);
                 result.AppendLine(comment);
             }
             
@@ -97,10 +97,10 @@ namespace App.OpenApi.Filters
             // Type
             var typeString = context.TypeName;
             // Collection types are re-rendered as Array<...> or Record<...>. This needs both
-            // PropertyType and GenericArguments; otherwise TypeName is used unchanged.
-            if (context.PropertyType != null && context.GenericArguments != null && TypeNameFormatter.IsCollectionType(context.PropertyType))
+            // PropertyType and TypeNameFormatter; otherwise TypeName is used unchanged.
+            if (context.PropertyType != null && context.TypeNameFormatter != null && Annotations.TypeNameFormatter.IsCollectionType(context.PropertyType))
             {
-                typeString = TypeNameFormatter.FormatCollectionType(context.PropertyType, context.GenericArguments, ("Array<", ">"), ("Record<", ">"), null, ", ");
+                typeString = Annotations.TypeNameFormatter.Format(context.PropertyType, context.TypeNameFormatter, ("Array<", ">"), ("Record<", ">"), null, ", ");
             }
             
             // Output the property with initialization
@@ -134,7 +134,7 @@ namespace App.OpenApi.Filters
                         result.Append($": {typeString} = {{}}");
                         break;
                     case InitializerKind.CustomValue:
-                        // When PropertyValue is null, the type text itself becomes the
+                        // When InitializerValue is null, the type text itself becomes the
                         // initializer.
                         var propertyValue = context.InitializerValue ?? typeString;
                         result.Append($" = {propertyValue}");
@@ -170,14 +170,14 @@ namespace App.OpenApi.Filters
         {
             // A null or empty list yields an empty string, so callers can append the result
             // unconditionally.
-            if (context.TypeParameter == null || !context.TypeParameter.Any())
+            if (context.Names == null || !context.Names.Any())
                 return string.Empty;
 
             var result = new StringBuilder("<");
             // For ["T", "U"] with the constraint T: "Base", this produces "<T extends Base, U>".
-            for (int i = 0; i < context.TypeParameter.Count; i++)
+            for (int i = 0; i < context.Names.Count; i++)
             {
-                var param = context.TypeParameter[i];
+                var param = context.Names[i];
                 result.Append(param);
 
                 if (context.Constraints != null && context.Constraints.TryGetValue(param, out var constraint))
@@ -185,7 +185,7 @@ namespace App.OpenApi.Filters
                     result.Append($" extends {constraint}");
                 }
 
-                if (i < context.TypeParameter.Count - 1)
+                if (i < context.Names.Count - 1)
                     result.Append(", ");
             }
             result.Append(">");
@@ -245,7 +245,7 @@ namespace App.OpenApi.Filters
 
         public string RenderConstantMember(ConstantMember context)
         {
-            var name = FormatPropertyName(context.PropertyName);
+            var name = FormatPropertyName(context.Name);
             var separator = context.IsLast ? string.Empty : ",";
             string value;
 
@@ -253,13 +253,13 @@ namespace App.OpenApi.Filters
             // O'Neil becomes 'O\'Neil'. If there is no value, the member name is used instead.
             if (context.IsStringEnum)
             {
-                var enumValue = context.EnumValue?.ToString() ?? context.PropertyName;
+                var enumValue = context.Value?.ToString() ?? context.Name;
                 value = $"'{enumValue.Replace("'", "\\'")}'";
             }
             else
             {
                 // Numeric members without a value are written as 0.
-                value = context.EnumValue?.ToString() ?? "0";
+                value = context.Value?.ToString() ?? "0";
             }
 
             return $"{name} = {value}{separator}";
@@ -268,14 +268,14 @@ namespace App.OpenApi.Filters
         public string RenderEnumBody(EnumDefinition context)
         {
             var result = new StringBuilder();
-            // IndentationSpaces is a level count, not a space count: 2 gives four spaces.
-            var indent = new string(' ', context.IndentationSpaces * 2);
+            // Indentation is a level count, not a space count: 2 gives four spaces.
+            var indent = new string(' ', context.Indentation * 2);
             
             result.AppendLine(" {");
             
-            for (int i = 0; i < context.Members.Count; i++)
+            for (int i = 0; i < context.Entries.Count; i++)
             {
-                var member = context.Members[i];
+                var member = context.Entries[i];
                 var name = FormatPropertyName(member.Name);
                 var separator = member.IsLast ? string.Empty : ",";
                 string value;

@@ -3,7 +3,7 @@ using System.Text;
 namespace App.OpenApi.Models
 {
     /// <summary>
-    /// Turns a registry key into a type name: a components key keeps only its last segment
+    /// Turns a registry key into a type name: a components key drops its section prefix
     /// ("#/components/schemas/pet_store" gives "PetStore"); any other key joins all its segments
     /// ("#/paths/~1pets/get/requestBody" gives "PetsGetRequestBody"). Characters other than letters
     /// and digits split words, each word gets an upper-case first letter, and a leading digit gets
@@ -19,8 +19,9 @@ namespace App.OpenApi.Models
             string text = key.Replace("~1", "/").Replace("~0", "~");
             if (text.StartsWith("#/components/"))
             {
-                int lastSlash = text.LastIndexOf('/');
-                text = text.Substring(lastSlash + 1);
+                // Drops "#/components/<section>/", so "#/components/schemas/Pet" gives "Pet".
+                int sectionEnd = text.IndexOf('/', "#/components/".Length);
+                text = sectionEnd < 0 ? "" : text.Substring(sectionEnd + 1);
             }
             else if (text.StartsWith("#/"))
             {
