@@ -18,7 +18,7 @@ namespace Annotations
   {
     /// <summary>
     /// Its type is InputSource, whose members start at 1, so a value left at default is 0 and
-    /// matches no named level.
+    /// matches no named source.
     /// </summary>
     InputSource GetInputSource();
 
@@ -57,8 +57,7 @@ namespace Annotations
     List<ISchemaRoot> GetSchemaRoots();
 
     /// <summary>
-    /// This list has no setter, so callers can only change it in place, unlike the other lists
-    /// here.
+    /// Like the other lists here it has no setter, so callers can only change it in place.
     /// </summary>
     List<string> ExcludedTypeNames { get; }
 

@@ -18,11 +18,11 @@ internal class ItemResolver(
 
     public PlanResult Resolve(List<SchemaDefinition> schemas) {
         var result = new PlanResult();
-        // Only object schemas that are not response nodes become named types; schemas whose
+        // Only union and intersection schemas that are not response nodes become named types; schemas whose
         // provided name is empty are dropped, and the rest are grouped by that name so duplicates
         // share one entry.
         var groups = schemas
-            .Where(schema => schema.Kind == SchemaKind.Object)
+            .Where(schema => schema.Kind == SchemaKind.Union || schema.Kind == SchemaKind.Intersection)
             .Where(schema => !SchemaTypeHelpers.IsResponseSchemaNode(schema))
             .ToList()
             .Select(ToNamedUnion)
