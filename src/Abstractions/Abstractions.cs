@@ -186,7 +186,7 @@ namespace Abstractions
             // Both null and the empty string are rejected here, before any file or network access.
             if (string.IsNullOrEmpty(openApiSource))
             {
-                throw new ArgumentNullException("openApiSource");
+                throw new ArgumentException("OpenAPI source cannot be null or empty", "openApiSource");
             }
 
             // Both branches require openApiOptions to be non-null, so a null options object always

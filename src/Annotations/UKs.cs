@@ -94,7 +94,9 @@ namespace Annotations
   internal enum InputSource
   {
     Quiet = 1, Minimal = 2, Normal = 3, Detailed = 4,
-    File = 5, Assemblies = 6, SchemaRoots = 7, TypeList = 8, ExportedAssemblies = 9
+    File = 5, Assemblies = 6, SchemaRoots = 7, TypeList = 8,
+    // An assembly read from a file is taken by its exported types.
+    ExportedAssemblies = File
   }
 
   /// <summary>
@@ -125,21 +127,21 @@ namespace Annotations
 
     bool BlankLineAfterHeader();
 
-    bool BlankLineAfterImports();
+    bool DeclarationFirst();
 
-    bool SkipConstructor();
+    bool BlankLineAfterImports();
 
     bool EmitConstructors();
 
-    bool DeclarationFirst();
+    bool UseTypeNameInitializers();
+
+    bool SkipConstructor();
 
     bool BlankLineAfterDeclaration();
 
     bool AllowDuplicateProperties();
 
     bool UseFullTypeNames();
-
-    bool UseTypeNameInitializers();
   }
 
   internal interface TextSink

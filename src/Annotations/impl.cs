@@ -22,6 +22,8 @@ class PropertyDefinition {
 	
 	public object? InitializerValue { get; set; }
 	
+	public bool IsNullableKnownType { get; set; }
+	
 	public bool IsRelationship { get; set; }
 	
 	/// <summary>

@@ -6,7 +6,7 @@ namespace ApiClientGeneration;
 
 /// <summary>
 /// Reports whether a schema can reach its own reference id again through compositions, array items,
-/// "not" or object properties.
+/// dictionary values or object properties.
 /// </summary>
 internal class CycleDetector : ICycleDetector {
     public bool HasCycle(SchemaDefinition? schema) {
@@ -43,7 +43,7 @@ internal class CycleDetector : ICycleDetector {
         if (schema.GetResultItem()?.GetOptions() != null && HasCycleCore(schema.GetResultItem().GetOptions(), exploring)) {
             return true;
         }
-        if (schema.GetGrouping()?.GetMetadata() != null && HasCycleCore(schema.GetGrouping().GetMetadata(), exploring)) {
+        if (schema.GetSorting()?.GetSchema() != null && HasCycleCore(schema.GetSorting().GetSchema(), exploring)) {
             return true;
         }
         if (schema.GetReport()?.ColumnFormats != null) {

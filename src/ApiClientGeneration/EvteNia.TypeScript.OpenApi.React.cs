@@ -205,8 +205,8 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
         }
         else {
             // Handle array properties with an item type name
-            if (!string.IsNullOrEmpty(propertyInfo.ItemTypeName)) {
-                object? itemType = _nameResolver.ResolveType(propertyInfo.ItemTypeName);
+            if (!string.IsNullOrEmpty(propertyInfo.ArrayItemTypeName)) {
+                object? itemType = _nameResolver.ResolveType(propertyInfo.ArrayItemTypeName);
                 if (itemType is Type itemSystemType) {
                     _propertyHelper.AddInstance(parentClass, propertyName, itemSystemType, propertyInfo.IsNullable, isRequired, schemaExtraAction);
                     return;

@@ -65,7 +65,7 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
 
             var files = Written();
             Assert.Contains("export interface Pet", files["types/pet.ts"]);
-            Assert.Contains("status: PetStatus;", files["types/pet.ts"]);
+            Assert.Contains("status?: PetStatus;", files["types/pet.ts"]);
             Assert.Contains("sold = 'sold'", files["types/pet-status.ts"]);
             // The custom file is named by the naming rules, and its type-name token is replaced.
             Assert.Contains("export const petsApi = {", files["api/pets.api.ts"]);

@@ -128,10 +128,7 @@ namespace App.Bootstrap
         ReturnNull,
         ReturnError,
     }
-}
 
-namespace App.Bootstrap
-{
     /// <summary>
     /// One step of SchemaHandlerPipeline: the handlers with the highest Priority run first, each
     /// on the contexts it can apply to.

@@ -101,8 +101,9 @@ namespace App.Extensions
   }
 
   /// <summary>
-  /// Global is 0, so a write mode left unset is Global, which writes like Always. WhenChanged
-  /// rewrites a file whose code changed, and OnlyWhenNew writes only files that do not exist.
+  /// Global is 0, so a write mode left unset is Global, which writes like Always, as does
+  /// ModulePerPath, the default of the folder-writing hosts. WhenChanged rewrites a file whose code
+  /// changed, and OnlyWhenNew writes only files that do not exist.
   /// </summary>
   internal enum DefaultValue
   {

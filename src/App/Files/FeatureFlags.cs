@@ -6,7 +6,8 @@ namespace App.Files
     {
         /// <summary>
         /// These switches are fixed constants that cannot be changed at run time. Only OptionThree
-        /// and OptionFour are on: a blank line follows the imports, and constructors are skipped.
+        /// and OptionFour are on: the declaration comes before the imports, which leave out what it
+        /// already imports, and a blank line follows the imports.
         /// </summary>
         public bool OptionOne                          => false;
         public bool OptionTwo                          => false;
@@ -20,11 +21,11 @@ namespace App.Files
 
         public bool EmitHeader() => OptionOne;
         public bool BlankLineAfterHeader() => OptionTwo;
-        public bool BlankLineAfterImports() => OptionThree;
-        public bool SkipConstructor() => OptionFour;
+        public bool DeclarationFirst() => OptionThree;
+        public bool BlankLineAfterImports() => OptionFour;
         public bool EmitConstructors() => OptionFive;
         public bool UseTypeNameInitializers() => OptionFive;
-        public bool DeclarationFirst() => OptionSix;
+        public bool SkipConstructor() => OptionSix;
         public bool BlankLineAfterDeclaration() => OptionSeven;
         public bool AllowDuplicateProperties() => OptionEight;
         public bool UseFullTypeNames() => OptionNine;

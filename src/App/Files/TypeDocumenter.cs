@@ -246,13 +246,14 @@ namespace App.Files
                 HashSet<string> imports;
                 {
                     // The HashSet merges the four import sources, so an import produced by several
-                    // of them is written once.
+                    // of them is written once. The type being written is never imported into its
+                    // own file.
                     HashSet<string> collected = new HashSet<string>();
                     foreach (string import in declarationFormatter.GetBaseTypeNames(options))
                         collected.Add(import);
                     foreach (string import in declarationFormatter.GetImports())
                         collected.Add(import);
-                    List<Type> types = typeListSource.GetDistinctTypes();
+                    List<Type> types = typeListSource.GetDistinctTypes().Where(x => !App.Extensions.TypeExtensions.IsEquivalentTo(x, type)).ToList();
                     foreach (string import in importFormatter.GetImports(types))
                         collected.Add(import);
                     foreach (string import in importFormatter.ExtractImports(code))
@@ -283,7 +284,7 @@ namespace App.Files
                         collected.Add(import);
                     foreach (string import in declarationFormatter.GetImports())
                         collected.Add(import);
-                    List<Type> types = typeListSource.GetDistinctTypes();
+                    List<Type> types = typeListSource.GetDistinctTypes().Where(x => !App.Extensions.TypeExtensions.IsEquivalentTo(x, type)).ToList();
                     foreach (string import in importFormatter.GetImports(types))
                         collected.Add(import);
                     foreach (string import in importFormatter.ExtractImports(code))

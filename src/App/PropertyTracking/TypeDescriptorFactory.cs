@@ -140,7 +140,7 @@ namespace App.PropertyTracking
                 , IsInterface = isInterface
                 , HasInitializer = shouldInitialize && !isNullable && !isInterface && initializerKind != InitializerKind.None
                 , InitializerKind = initializerKind
-                , IsNullable = isNullableKnownType
+                , IsNullableKnownType = isNullableKnownType
                 , TypeNameFormatter = FormatTypeName
                 , PropertyType = propertyType
                 , OwnerType = type

@@ -144,11 +144,11 @@ namespace App.OpenApi.Filters
             else
             {
                 // Standard handling for non-initialized properties
-                if (context.IsNullable)
+                if (context.IsOptional)
                 {
                     result.Append("?");
                 }
-                else if (!context.IsOptional)  // Only add ! if not nullable AND not optional
+                else if (!context.IsInterface)  // Only add ! to a required member of a class
                 {
                     result.Append("!");
                 }

@@ -1,0 +1,98 @@
+using System.Linq;
+using Annotations;
+using Xunit;
+
+namespace EvteNia.TypeScript.OpenApi.React.Tests
+{
+    /// <summary>Models, enums, unions and aliases written into the document, and the operations (issue 5).</summary>
+    public class ModelEmitterTests
+    {
+        private const string Yaml = @"openapi: 3.0.1
+info: {title: Pets, version: '1'}
+paths:
+  /pets:
+    get:
+      operationId: listPets
+      tags: [pets]
+      parameters:
+        - {name: limit, in: query, schema: {type: integer}}
+      responses:
+        '200':
+          description: ok
+          content: {application/json: {schema: {type: array, items: {$ref: '#/components/schemas/Pet'}}}}
+    post:
+      operationId: addPet
+      tags: [pets]
+      requestBody:
+        content: {application/json: {schema: {$ref: '#/components/schemas/Pet'}}}
+      responses:
+        '200':
+          description: ok
+          content: {application/json: {schema: {$ref: '#/components/schemas/PetOrError'}}}
+components:
+  schemas:
+    Status: {type: string, enum: [available, sold]}
+    Pet:
+      type: object
+      required: [name]
+      properties:
+        name: {type: string}
+        status: {$ref: '#/components/schemas/Status'}
+        labels: {type: object, additionalProperties: {type: string}}
+    Error: {type: object, properties: {message: {type: string}}}
+    PetOrError:
+      oneOf: [{$ref: '#/components/schemas/Pet'}, {$ref: '#/components/schemas/Error'}]
+    Dog:
+      allOf:
+        - {$ref: '#/components/schemas/Pet'}
+        - {type: object, properties: {bark: {type: boolean}}}
+";
+
+        [Fact]
+        public void Document_HoldsTheInterfaceTheEnumTheUnionAndTheDictionary()
+        {
+            string text = ((App.Files.SourceTextGenerator)OpenApiReactGeneration.SetupDebug(Yaml)).BuildText();
+
+            Assert.Contains("export interface Pet", text);
+            Assert.Contains("name: string", text);
+            Assert.Contains("export enum Status", text);
+            Assert.Contains("available", text);
+            Assert.Contains("= Pet | Error", text);
+            Assert.Contains("interface Dog extends Pet", text);
+            Assert.Contains("Record<string, string>", text);
+        }
+
+        [Fact]
+        public void EnumKeys_ThatClashAfterSanitisingGetNumberedAndKeepTheirValues()
+        {
+            const string yaml = @"openapi: 3.0.1
+info: {title: Stock, version: '1'}
+paths: {}
+components:
+  schemas:
+    Stock: {type: string, enum: [in-stock, in_stock]}
+";
+            string text = ((App.Files.SourceTextGenerator)OpenApiReactGeneration.SetupDebug(yaml)).BuildText();
+
+            Assert.Contains("in_stock = 'in-stock'", text);
+            Assert.Contains("in_stock_1 = 'in_stock'", text);
+        }
+
+        [Fact]
+        public void Operations_BecomeModelsWithTheirParametersBodyAndResult()
+        {
+            var module = new ItemGroupingModule();
+            module.Load(Yaml);
+
+            var list = module.GetItems().Single(o => o.GetBaseUrl() == "listPets");
+            Assert.Equal("GET", list.GetHttpMethod());
+            Assert.Contains("limit", list.GetHeaders().Select(p => p.GetName()));
+            Assert.Null(list.Body);
+
+            var add = module.GetItems().Single(o => o.GetBaseUrl() == "addPet");
+            Assert.Equal("POST", add.GetHttpMethod());
+            Assert.NotNull(add.Body);
+            Assert.NotEqual("void", add.GetCredentials().TypeName);
+        }
+    }
+}
