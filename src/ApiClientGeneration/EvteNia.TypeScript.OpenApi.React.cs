@@ -208,7 +208,7 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
             if (!string.IsNullOrEmpty(propertyInfo.ArrayItemTypeName)) {
                 object? itemType = _nameResolver.ResolveType(propertyInfo.ArrayItemTypeName);
                 if (itemType is Type itemSystemType) {
-                    _propertyHelper.AddInstance(parentClass, propertyName, itemSystemType, propertyInfo.IsNullable, isRequired, schemaExtraAction);
+                    _propertyHelper.AddArrayInstance(parentClass, propertyName, itemSystemType, propertyInfo.IsNullable, isRequired, schemaExtraAction);
                     return;
                 }
                 if (itemType is string itemTypeName) {

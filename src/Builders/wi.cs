@@ -264,7 +264,7 @@ namespace App.OpenApi.Models
     
     AnyOfReference = Reference,
     
-    Alias = Reference,
+    Alias = ConstrainedPrimitive,
     
     Map = Dictionary,
     

@@ -39,6 +39,8 @@ components:
         name: {type: string}
         status: {$ref: '#/components/schemas/Status'}
         labels: {type: object, additionalProperties: {type: string}}
+        nick: {$ref: '#/components/schemas/Nick'}
+    Nick: {type: string, format: email}
     Error: {type: object, properties: {message: {type: string}}}
     PetOrError:
       oneOf: [{$ref: '#/components/schemas/Pet'}, {$ref: '#/components/schemas/Error'}]
@@ -49,7 +51,7 @@ components:
 ";
 
         [Fact]
-        public void Document_HoldsTheInterfaceTheEnumTheUnionAndTheDictionary()
+        public void Document_HoldsTheInterfaceTheEnumTheUnionTheAliasAndTheDictionary()
         {
             string text = ((App.Files.SourceTextGenerator)OpenApiReactGeneration.SetupDebug(Yaml)).BuildText();
 
@@ -60,6 +62,8 @@ components:
             Assert.Contains("= Pet | Error", text);
             Assert.Contains("interface Dog extends Pet", text);
             Assert.Contains("Record<string, string>", text);
+            Assert.Contains("export type Nick = string", text);
+            Assert.Contains("nick?: Nick", text);
         }
 
         [Fact]

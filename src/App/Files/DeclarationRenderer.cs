@@ -7,15 +7,18 @@ namespace App.Files
 {
     /// <summary>
     /// Renders the dependencies of a custom file as import lines, in the order they were added: a
-    /// dependency with names imports them from its module, one without names only loads it.
+    /// dependency with names imports them from its module, one without names only loads it. Then the
+    /// custom files it imports, with the names of theirs that its parts use.
     /// </summary>
     internal class DeclarationRenderer : IDeclarationRenderer
     {
         private readonly IExtensionProvider extensionProvider;
+        private readonly IDefinitionWriter definitionWriter;
 
-        public DeclarationRenderer(IExtensionProvider extensionProvider)
+        public DeclarationRenderer(IExtensionProvider extensionProvider, IDefinitionWriter definitionWriter)
         {
             this.extensionProvider = extensionProvider;
+            this.definitionWriter = definitionWriter;
         }
 
         public string Render(CodeItem model)
@@ -31,6 +34,7 @@ namespace App.Files
                 builder.AppendLine(extensionProvider.ResolveName(request));
             }
 
+            builder.Append(definitionWriter.WriteDefinition(model.GetPath() ?? string.Empty, model.Items, model.GetCustomFiles()));
             return builder.ToString();
         }
     }

@@ -34,6 +34,9 @@ namespace App.Files
         {
             _entrySource.ClearColumns();
             var types = _interfaceSource.ResolveTypes();
+            // Custom files get their folders and file names before any type is written, so a type that
+            // imports one of them sees its final path.
+            var customFiles = _extraTypeSource.ResolveAll();
             var items = types.Select(_typeDescriptorFactory.Create).ToList();
 
             if (_contextRegistration.InterfaceGeneration == GenerationSettings.Resolve)
@@ -53,7 +56,7 @@ namespace App.Files
                 }
             }
 
-            var customItems = _extraTypeSource.ResolveAll().Select(_itemFactory.CreateItem);
+            var customItems = customFiles.Select(_itemFactory.CreateItem);
             items.AddRange(customItems);
             return items;
         }
