@@ -10,7 +10,7 @@ using Xunit;
 
 namespace EvteNia.TypeScript.OpenApi.React.Tests
 {
-    /// <summary>One test per job of the library, through Setup or SetupDebug.</summary>
+    /// <summary>One test per job of the library, through Setup or SetupDebug; ReactClientTests holds job 4's.</summary>
     public class JobTests : IDisposable
     {
         private static readonly string Example = Path.Combine(AppContext.BaseDirectory, "petstore.yaml");
@@ -76,24 +76,6 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
             // OpenAPI 3.1 syntax: a numeric exclusiveMinimum, where 3.0 has a boolean.
             var v31 = File.ReadAllText(Example).Replace("          type: integer\n          format: int64\n        name:", "          type: integer\n          format: int64\n          exclusiveMinimum: 0\n        name:");
             Assert.Throws<NotSupportedException>(() => Text(v31));
-        }
-
-        [Fact]
-        public void Job4_ReactOptionsShapeTheModules()
-        {
-            var text = Text(Example, o => o.WithReactOptions(r => r
-                .WithTanStackQuery()
-                .WithDocumentation()
-                .WithBaseUrlEnvVar("VITE_API_URL")
-                .WithResponseDateTransformation()));
-            Assert.Contains("useQuery", text);
-            Assert.Contains("useMutation", text);
-            Assert.Contains("useCreatePetMutation", text);
-            Assert.Contains("/**", text);
-            Assert.Contains("import.meta.env.VITE_API_URL", text);
-            Assert.Contains("transformDates", text);
-            var named = Text(Example, o => o.WithReactOptions(r => r.WithMethodNames(ctx => "op" + ctx.DefaultMethodName)));
-            Assert.Contains("oplistPets", named, StringComparison.OrdinalIgnoreCase);
         }
 
         [Fact]

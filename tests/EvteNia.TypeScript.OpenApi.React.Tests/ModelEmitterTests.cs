@@ -40,6 +40,7 @@ components:
         status: {$ref: '#/components/schemas/Status'}
         labels: {type: object, additionalProperties: {type: string}}
         nick: {$ref: '#/components/schemas/Nick'}
+        tags: {type: array, items: {type: string}}
     Nick: {type: string, format: email}
     Error: {type: object, properties: {message: {type: string}}}
     PetOrError:
@@ -64,6 +65,7 @@ components:
             Assert.Contains("Record<string, string>", text);
             Assert.Contains("export type Nick = string", text);
             Assert.Contains("nick?: Nick", text);
+            Assert.Contains("tags?: Array<string>", text);
         }
 
         [Fact]
