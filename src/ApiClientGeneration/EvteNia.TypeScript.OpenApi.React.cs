@@ -206,6 +206,13 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
         else {
             // Handle array properties with an item type name
             if (!string.IsNullOrEmpty(propertyInfo.ArrayItemTypeName)) {
+                // The hydrator leaves a $ref item's name in its canonical form, the key of the
+                // emitted type, so a referenced item is found there before the name resolver runs.
+                if (_typeResolver.typeByName.TryGetValue(propertyInfo.ArrayItemTypeName, out var itemReference)) {
+                    ((IArrayResolver<Definition>)_code).CreateArray(itemReference, out ArrayReference referencedArray);
+                    parentClass.AddMember(referencedArray, propertyName, null, isRequired, schemaExtraAction, null);
+                    return;
+                }
                 object? itemType = _nameResolver.ResolveType(propertyInfo.ArrayItemTypeName);
                 if (itemType is Type itemSystemType) {
                     _propertyHelper.AddArrayInstance(parentClass, propertyName, itemSystemType, propertyInfo.IsNullable, isRequired, schemaExtraAction);

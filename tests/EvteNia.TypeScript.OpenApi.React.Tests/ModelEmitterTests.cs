@@ -85,6 +85,38 @@ components:
         }
 
         [Fact]
+        public void ArrayOfReferencedItems_IsTypedWithTheItemModel()
+        {
+            const string yaml = @"openapi: 3.0.1
+info: {title: Tags, version: '1'}
+paths: {}
+components:
+  schemas:
+    Tag: {type: object, properties: {name: {type: string}}}
+    Post: {type: object, properties: {tags: {type: array, items: {$ref: '#/components/schemas/Tag'}}}}
+";
+            string text = ((App.Files.SourceTextGenerator)OpenApiReactGeneration.SetupDebug(yaml)).BuildText();
+
+            Assert.Contains("tags?: Array<Tag>", text);
+        }
+
+        [Fact]
+        public void IntegerEnum_KeepsItsValues()
+        {
+            const string yaml = @"openapi: 3.0.1
+info: {title: Levels, version: '1'}
+paths: {}
+components:
+  schemas:
+    Level: {type: integer, enum: [1, 2, 3]}
+";
+            string text = ((App.Files.SourceTextGenerator)OpenApiReactGeneration.SetupDebug(yaml)).BuildText();
+
+            Assert.Contains("Value0 = 1", text);
+            Assert.Contains("Value2 = 3", text);
+        }
+
+        [Fact]
         public void Operations_BecomeModelsWithTheirParametersBodyAndResult()
         {
             var module = new ItemGroupingModule();

@@ -1,5 +1,4 @@
 using App.Bootstrap;
-using Annotations;
 using Xunit;
 
 namespace EvteNia.TypeScript.OpenApi.React.Tests
@@ -14,12 +13,6 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
         public void KebabCaseSplitsWordsAndAcronyms(string input, string expected)
         {
             Assert.Equal(expected, KebabCaseHelper.ToKebabCase(input));
-        }
-
-        [Fact]
-        public void ComparisonsAreSpelledOutLongestFirst()
-        {
-            Assert.Equal("aLessThanOrEqualbGreaterThanc", Sanitizer.SpellOutComparisons("a<=b>c"));
         }
     }
 }

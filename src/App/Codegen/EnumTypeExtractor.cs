@@ -115,7 +115,7 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
             DisplayName = name
         };
         registeredSchema.SetPaging(SchemaKind.Enumeration);
-        registeredSchema.SetRange(SchemaValueType.Number);
+        registeredSchema.SetRange(SchemaValueType.Integer);
         registeredSchema.Tags = enumValues;
         registeredSchema.SetIsEnabled(schema.Nullable);
 
