@@ -86,6 +86,7 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
                 .WithHeaderFilter(ctx => false)));
             Assert.Contains("listPets", text);
             Assert.DoesNotContain("getOrder", text);
+            Assert.DoesNotContain("export interface Order", text);
             Assert.DoesNotContain("X-Request-Id", text);
             var broken = File.ReadAllText(Example).Replace("  /pets:\n", "  pets:\n");
             Assert.ThrowsAny<Exception>(() => Text(broken, o => o.WithOpenApiOptions(b => b.WithStrictValidation())));
