@@ -75,15 +75,11 @@ namespace Abstractions
     }
 
     /// <summary>
-    /// Adds named types, enums, classes and files to the document (App.Codegen.SchemaTypeRegistrar).
+    /// Adds named types and files to the document (App.Codegen.SchemaTypeRegistrar).
     /// </summary>
     internal interface IFileGenerator
     {
         void AddNamedType(Definition definition, string typeName, AngularOptions options, Action<Endpoint> builder, out IImplementation implementation);
-
-        void AddEnumType(Definition definition, Type valueType, AngularOptions options, Action<EnumBuilder> builder, out EnumDefinitionResult enumDeclaration);
-
-        void AddClassType(Definition definition, Type valueType, AngularOptions options, Action<ClassBuilder> builder, out ClassDefinitionResult classDeclaration);
 
         void AddFile(Definition definition, string fileName, string outputPath, AngularOptions options, Action<ExtractedItem> builder, out TypeDescriptor fileDeclaration);
     }
@@ -98,13 +94,9 @@ namespace Abstractions
 
         string WriteAliasDeclaration(string typeName, string baseType);
 
-        string WriteDictionaryDeclaration(string typeName, string keyType, string valueType);
-
         string AppendNullable(string typeExpression, bool isNullable, bool isOptional = false);
 
         string BuildInlineUnion(List<string> memberPlaceholders);
-
-        string GetFileExtension();
 
         string GetUnionTypesFeatureName();
 

@@ -41,13 +41,7 @@ namespace Abstractions
     {
         bool IsBuiltInTypeName(string name);
 
-        Type GetClrType(string name);
-
         string GetTypeAlias(string name);
-
-        bool IsDictionaryType(string name);
-
-        string GetDeclarationPrefix(string name);
     }
 
     /// <summary>

@@ -9,9 +9,6 @@ namespace ApiClientGeneration
     /// </summary>
     internal interface IAliasPropertyHandler
     {
-        bool IsAliasProperty(PropertyDefinition schema);
-
-        void WriteAliasProperty(ISchemaWriter builder, string propertyName, PropertyDefinition schema, IDictionary<string, (string, TypeDescriptor)> aliasTypes, IDictionary<string, ITypeReference> aliasTypeReferences, HashSet<string> aliasTypeReferencesSet);
     }
 
     /// <summary>
@@ -19,9 +16,6 @@ namespace ApiClientGeneration
     /// </summary>
     internal interface IExpandablePropertyWriter
     {
-        bool IsExpandableProperty(PropertyDefinition property);
-
-        void WriteExpandableProperty(ISchemaWriter tsInterface, string propertyName, PropertyDefinition property, IDictionary<string, ITypeReference> extractedTypes, IDictionary<string, (string Item1, TypeDescriptor Item2)> unionTypes, IDictionary<string, (string Item1, TypeDescriptor Item2)> aliasTypes, IDictionary<string, ITypeReference> typeReferences, HashSet<string> usedTypeNames);
     }
 
     /// <summary>
@@ -29,9 +23,6 @@ namespace ApiClientGeneration
     /// </summary>
     internal interface PropertyConventionBase
     {
-        bool IsPrimitiveProperty(PropertyDefinition property);
-
-        void ConfigurePrimitiveProperty(ISchemaWriter writer, string propertyName, PropertyDefinition property);
     }
 
     /// <summary>
@@ -39,9 +30,6 @@ namespace ApiClientGeneration
     /// </summary>
     internal interface IUnionWriter
     {
-        bool IsUnionProperty(PropertyDefinition property);
-
-        void WriteUnionProperty(ISchemaWriter writer, string propertyName, PropertyDefinition property, IDictionary<string, ITypeReference> typeReferences, IDictionary<string, (string, TypeDescriptor)> unionTypes, IDictionary<string, ITypeReference> unionReferences, HashSet<string> writtenUnions);
     }
 
     /// <summary>
@@ -49,8 +37,5 @@ namespace ApiClientGeneration
     /// </summary>
     internal interface IPropertyEmitter
     {
-        bool IsNullableProperty(PropertyDefinition propertyProperty);
-
-        void EmitDictionaryProperty(ISchemaWriter builder, string propertyName, PropertyDefinition propertyProperty, IDictionary<string, ITypeReference> typeReferences, IDictionary<string, (string, TypeDescriptor)> unionTypes, IDictionary<string, (string, TypeDescriptor)> aliasTypes, IReferenceResolver referenceResolver, HashSet<string> processedUnionTypes, HashSet<string> processedAliasTypes, HashSet<string> processedDictionaryTypes);
     }
 }

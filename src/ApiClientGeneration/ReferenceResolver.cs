@@ -8,7 +8,7 @@ namespace ApiClientGeneration
 {
     /// <summary>
     /// Type names from schema names: the last segment of a reference such as
-    /// "#/components/schemas/pet_status" is split at every character that cannot stand in an
+    /// "#/components/schemas/pet-status" is split at every character that cannot stand in an
     /// identifier and joined in PascalCase ("PetStatus"); a leading digit gets "_" in front, and
     /// TypeScript keywords get "_" appended.
     /// </summary>

@@ -12,8 +12,6 @@ namespace ApiClientGeneration
     /// </summary>
     internal interface INullablePropertyHelper
     {
-        string RenderText(string type, bool isArray);
-
         void AddInstance(ISchemaWriter writer, string name, string type, bool autoImport, bool isOptional = false, Action<CommentBuilder> configureComment = null);
 
         void AddInstance(ISchemaWriter writer, string name, Builders.ITypeReference schema, bool autoImport, bool isOptional = false, Action<CommentBuilder> configureComment = null);
@@ -47,8 +45,6 @@ namespace ApiClientGeneration
     internal interface NameResolver
     {
         object ResolveType(string typeName);
-
-        Type ResolvePrimitiveType(string typeName);
 
         bool IsKnownType(string typeName);
 

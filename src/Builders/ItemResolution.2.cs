@@ -29,15 +29,11 @@ internal partial class ItemResolution
 
     public void FullTypeName(bool value) => isFullTypeName = value;
 
-    public bool IsFullTypeName() => isFullTypeName;
-
     public void IsEnumerable(bool value) => isEnumerable = value;
 
     public bool GetIsEnumerable() => isEnumerable;
 
     public void IsMap(bool value) => isMap = value;
-
-    public bool GetIsMap() => isMap;
 
     public void IsNullable(bool value) => isNullable = value;
 

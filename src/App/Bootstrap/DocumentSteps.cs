@@ -99,15 +99,9 @@ namespace App.Bootstrap
     /// </summary>
     internal interface SchemaHelper
     {
-        string LastSegment(string reference);
-
         string MapToJsonType(string type, string? format = null);
 
         string BuildReference(ReferenceType? type, string? reference);
-
-        string GetComponentFolder(ReferenceType type);
-
-        bool CanBeNamedType(OpenApiSchema schema);
 
         string ToSafeIdentifier(string name);
 

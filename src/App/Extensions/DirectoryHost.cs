@@ -2,6 +2,5 @@ namespace App.Extensions
 {
     internal interface DirectoryHost
     {
-        void ExecuteWithDelay(int delay = 1000);
     }
 }

@@ -5,6 +5,5 @@ namespace App.Extensions
 {
     internal interface ICommandRunner
     {
-        void RunWithTimeout(Action<CompletionArgs> onResult, int eventTimeoutMs = 1000);
     }
 }

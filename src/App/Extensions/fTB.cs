@@ -126,7 +126,7 @@ namespace App.Extensions
   }
 
   /// <summary>
-  /// The generation strategy chosen through WithGenerationMode; the host stores it, and its callers
+  /// The generation strategy chosen through WithGenerationStrategy; the host stores it, and its callers
   /// name no member.
   /// </summary>
   internal enum GenerationOption

@@ -33,8 +33,6 @@ namespace App.Files
     internal interface IIdentifierEscaper
     {
         string EscapeIdentifier(string name);
-
-        bool NeedsQuoting(string name);
     }
 
     /// <summary>

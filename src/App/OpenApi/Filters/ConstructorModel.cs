@@ -3,13 +3,10 @@ using System.Collections.Generic;
 namespace App.OpenApi.Filters;
 
 /// <summary>
-/// Writes a constructor from its model; GetEmptyOutput gives the text for a type without one.
+/// Writes a constructor from its model (TypeScriptConstructorWriter).
 /// </summary>
 internal interface IConstructorWriter
 {
-    string WriteConstructor(ConstructorModel model);
-
-    string GetEmptyOutput(ConstructorModel model);
 }
 
 /// <summary>

@@ -5,7 +5,7 @@ namespace App.OpenApi.Models
     /// <summary>
     /// Turns a registry key into a type name: a components key drops its section prefix
     /// ("#/components/schemas/pet_store" gives "PetStore"); any other key joins all its segments
-    /// ("#/paths/~1pets/get/requestBody" gives "PetsGetRequestBody"). Characters other than letters
+    /// ("#/paths/~1pets/get/requestBody" gives "PathsPetsGetRequestBody"). Characters other than letters
     /// and digits split words, each word gets an upper-case first letter, and a leading digit gets
     /// a "_" prefix.
     /// </summary>

@@ -184,7 +184,6 @@ namespace App.OpenApi.Models
         public bool IsVoid { get => _isReadOnly; set => _isReadOnly = value; }
         public string? ArrayItemTypeName { get => Example; set => Example = value; }
         public SchemaDefinition? ArrayItemType { get => ItemType; set => ItemType = value; }
-        public Microsoft.OpenApi.Models.OpenApiSchema OriginalSchema { get => _schemaDefinition; set => _schemaDefinition = value; }
     }
 
     internal partial class ResponseResult
