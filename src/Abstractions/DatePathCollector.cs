@@ -55,6 +55,7 @@ namespace Abstractions
 					}
 				}
 				// Array schemas return here, so Object handling below never runs for them.
+				visitedTypes.Remove(typeId);
 				return dependencies;
 			}
 
@@ -118,6 +119,7 @@ namespace Abstractions
 				}
 			}
 
+			visitedTypes.Remove(typeId);
 			return dependencies;
 		}
 		
