@@ -68,9 +68,9 @@ namespace Abstractions
 				case "string":
 					return typeof(string);
 				case "number":
+					return typeof(double);
 				case "integer":
-					// Both number and integer map to int, so fractional numbers lose their
-					// fraction in the CLR type.
+					// Integer maps to int; number maps to double so fractional values are kept.
 					return typeof(int);
 				case "boolean":
 				case "bool":
