@@ -27,8 +27,8 @@ internal class CycleDetector : ICycleDetector {
             return false;
         }
 
-        // The set is never cleared on the way back up, so a schema reached twice through sibling
-        // branches also counts as a cycle, not only a true back-reference.
+        // The set holds only the schemas on the current path; each is removed on the way back up,
+        // so only a true back-reference counts as a cycle.
         if (!exploring.Add(schema.ReferenceId)) {
             return true;
         }
@@ -53,6 +53,7 @@ internal class CycleDetector : ICycleDetector {
                 }
             }
         }
+        exploring.Remove(schema.ReferenceId);
         return false;
     }
 }
