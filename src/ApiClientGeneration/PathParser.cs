@@ -70,11 +70,12 @@ namespace ApiClientGeneration
                 var primitiveType = _modelResolver.ConvertSchemaType(type);
                 if (primitiveType != null)
                 {
-                    // The config writes nothing because the returned text is the literal
-                    // lower-cased CLR name. For example, String gives "string", Boolean gives
-                    // "boolean" and Int32 gives "int32".
-                    templateConfig = tc => { };
-                    return primitiveType.Name.ToLower();
+                    // The config writes the mapped type into the "$type" placeholder, so the
+                    // writer emits the correct type text for it.
+                    templateConfig = tc => {
+                        tc.AddPlaceholder("$type", primitiveType);
+                    };
+                    return "$type";
                 }
             }
 
