@@ -78,7 +78,7 @@ namespace ApiClientGeneration
             context.SetTag(definition.GetTitle() ?? string.Empty);
             context.DefaultValue = defaultValue;
             context.SetMetadata(definition);
-            context.SetIsNullable(!isNullable);
+            context.SetIsNullable(isNullable);
             context.SetIsKey(isNullable);
             context.SetIsStored(definition.GetIsVisible());
             context.ConfigureCallback = CreateDescriptionWriter(definition);
