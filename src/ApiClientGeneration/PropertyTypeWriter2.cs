@@ -165,8 +165,8 @@ namespace ApiClientGeneration
                 // Array of primitives
                 if (openApiType.GetArrayItemSchema().SelectSchemaType() == SchemaKind.Primitive)
                 {
-                    // If getPrimitiveType returns null, control falls out of the method without
-                    // adding any property and without throwing.
+                    // If getPrimitiveType returns null, control falls through to the exception
+                    // below.
                     var primitiveType = getPrimitiveType(openApiType.GetArrayItemSchema());
                     if (primitiveType != null)
                     {
@@ -174,6 +174,8 @@ namespace ApiClientGeneration
                         return;
                     }
                 }
+
+                throw new InvalidOperationException($"Array property '{propertyName}' has an item schema that could not be mapped to a type.");
             }
             else
             {
