@@ -129,9 +129,7 @@ namespace ApiClientGeneration {
                             && (symbol.GetOptions() == null) 
                             && (symbol.GetPayloadType() == null) 
                             && string.IsNullOrEmpty(symbol.GetKey())))) {
-                result.TargetType = typeof(object);
-                result.Kind = Abstractions.TypeReferenceKind.ClrType;
-                return result;
+                symbol = null;
             }
             if ((symbol != null)) {
                 // The first part that is present wins, in this order: resolver, key, options,
