@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using App.Bootstrap;
 using App.OpenApi.Models;
 using Microsoft.OpenApi.Any;
@@ -132,11 +133,11 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
             // Both double and float values are accepted, matching IsFloatEnum.
             if (enumValue is OpenApiDouble doubleValue)
             {
-                enumValues.Add(doubleValue.Value.ToString());
+                enumValues.Add(doubleValue.Value.ToString(CultureInfo.InvariantCulture));
             }
             else if (enumValue is OpenApiFloat floatValue)
             {
-                enumValues.Add(floatValue.Value.ToString());
+                enumValues.Add(floatValue.Value.ToString(CultureInfo.InvariantCulture));
             }
         }
 
@@ -203,11 +204,11 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
             }
             else if (enumValue is OpenApiDouble doubleValue)
             {
-                enumValues.Add(doubleValue.Value.ToString());
+                enumValues.Add(doubleValue.Value.ToString(CultureInfo.InvariantCulture));
             }
             else if (enumValue is OpenApiFloat floatValue)
             {
-                enumValues.Add(floatValue.Value.ToString());
+                enumValues.Add(floatValue.Value.ToString(CultureInfo.InvariantCulture));
             }
             else if (enumValue is OpenApiBoolean booleanValue)
             {
