@@ -34,10 +34,10 @@ namespace App.Codegen
                 return false;
             }
             
-            // An explicit but empty oneOf or anyOf list also rejects the schema. The check above
-            // only catches non-empty lists.
-            if (schema.OneOf != null && schema.OneOf.Count == 0 ||
-                schema.AnyOf != null && schema.AnyOf.Count == 0)
+            // An explicit but empty oneOf or anyOf list counts as absent; only lists with entries
+            // reject the schema, as in the check above.
+            if (schema.OneOf != null && schema.OneOf.Count > 0 ||
+                schema.AnyOf != null && schema.AnyOf.Count > 0)
             {
                 return false;
             }
@@ -51,15 +51,15 @@ namespace App.Codegen
         }
         
         /// <summary>
-        /// True when the properties map is null, the type is empty or "object", and none of the
+        /// True when the properties map is null or empty, the type is empty or "object", and none of the
         /// constraints listed below are set. A properties map that is present but empty
-        /// disqualifies the schema, unlike the Count checks elsewhere. For type "object",
+        /// counts as absent, like the Count checks elsewhere. For type "object",
         /// additionalProperties, required, property-count bounds or a discriminator also disqualify
         /// it.
         /// </summary>
         private bool IsDictionarySchema(Microsoft.OpenApi.Models.OpenApiSchema schema)
         {
-            if (schema.Properties != null)
+            if (schema.Properties?.Count > 0)
             {
                 return false;
             }
