@@ -136,7 +136,7 @@ internal class FreeFormTypeExtractor : IFallbackTypeExtractor
     bool IsObjectFreeForm(OpenApiSchema schema)
     {
         // Must not have defined properties
-        if (schema.Properties != null)
+        if (schema.Properties?.Count > 0)
             return false;
 
         // Should be an object type (even if type is not explicitly set)
