@@ -175,7 +175,7 @@ namespace App.Codegen
         }
 
         /// <summary>
-        /// Unwraps string, integer, double, float and boolean any-values to their CLR values. Any
+        /// Unwraps string, integer, long, double, float, boolean, date and date-time any-values to their CLR values. Any
         /// other kind, such as an array or object, falls back to ToString(). Null stays null.
         /// </summary>
         private object GetAnyValueAsString(IOpenApiAny value)
@@ -201,6 +201,18 @@ namespace App.Codegen
             else if (value is OpenApiBoolean)
             {
                 return (value as OpenApiBoolean).Value;
+            }
+            else if (value is OpenApiLong)
+            {
+                return (value as OpenApiLong).Value;
+            }
+            else if (value is OpenApiDate)
+            {
+                return (value as OpenApiDate).Value;
+            }
+            else if (value is OpenApiDateTime)
+            {
+                return (value as OpenApiDateTime).Value;
             }
             return value.ToString();
         }
