@@ -75,7 +75,7 @@ namespace App.Codegen
                         case "int32":
                             return "number";
                         default:
-                            return "integer";
+                            return "number";
                     }
                 
                 case "number":
