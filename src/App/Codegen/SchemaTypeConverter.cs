@@ -865,7 +865,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         {
             return IdentifierNaming.ToTypeName("#/components/schemas/" + schema.Title);
         }
-        if (schema.AdditionalPropertiesAllowed || schema.AdditionalProperties != null)
+        if (schema.AdditionalProperties != null)
         {
             if (schema.AdditionalProperties != null)
             {
