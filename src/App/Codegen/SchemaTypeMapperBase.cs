@@ -615,8 +615,7 @@ namespace App.Codegen
                 || schema.AllOf?.Count > 0)
             {
                 return ResolveUnionType(
-                    schema,
-                    "NestedMember");
+                    schema);
             }
             // A schema with no type, reference, properties or composition is "object"; anything
             // left unmatched is "any".
@@ -700,7 +699,7 @@ namespace App.Codegen
             {
                 return IdentifierNaming.ToTypeName("#/components/schemas/" + schema.Title);
             }
-            if (schema.AdditionalPropertiesAllowed || schema.AdditionalProperties != null)
+            if (schema.AdditionalProperties != null)
             {
                 if (schema.AdditionalProperties != null)
                 {
@@ -882,6 +881,10 @@ namespace App.Codegen
             {
                 return o;
             }
+            if (value is Microsoft.OpenApi.Any.IOpenApiPrimitive)
+            {
+                return value.GetType().GetProperty("Value")?.GetValue(value)?.ToString();
+            }
             return value?.ToString();
         }
 
@@ -895,6 +898,10 @@ namespace App.Codegen
             if (value is Microsoft.OpenApi.Any.OpenApiObject o)
             {
                 return o;
+            }
+            if (value is Microsoft.OpenApi.Any.IOpenApiPrimitive)
+            {
+                return value.GetType().GetProperty("Value")?.GetValue(value)?.ToString();
             }
             return value.ToString();
         }
