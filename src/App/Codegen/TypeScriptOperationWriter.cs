@@ -95,7 +95,7 @@ namespace App.Codegen
             }
 
             // Headers
-            var headerParams = this.parameterHandlingService.GetPropertiesInContext(operation, (AngularOptions)options);
+            var headerParams = this.parameterHandlingService.GetPropertiesInContext(operation, options);
             if (headerParams.Any())
             {
                 body.AppendLine("      headers: {");
