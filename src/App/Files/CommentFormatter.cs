@@ -15,7 +15,7 @@ namespace App.Files
             // Blank or whitespace-only input yields an empty string, not a bare "// ".
             if (string.IsNullOrWhiteSpace(unsanitizedComment)) return string.Empty;
             unsanitizedComment = unsanitizedComment.Replace("/*", "/\\*").Replace("*/", "*\\/");
-            return "// " + unsanitizedComment;
+            return "// " + unsanitizedComment.Replace("\n", "\n// ");
         }
     }
 }
