@@ -23,6 +23,8 @@ namespace App.Files
                 Watcher.Filter = name;
                 // Created is handled as well as Changed, so a file that appears after Watch also
                 // raises Changed.
+                Watcher.Created -= OnFileChanged;
+                Watcher.Changed -= OnFileChanged;
                 Watcher.Created += OnFileChanged;
                 Watcher.Changed += OnFileChanged;
                 Watcher.EnableRaisingEvents = true;
@@ -36,10 +38,10 @@ namespace App.Files
         }
 
         /// <summary>
-        /// One watcher is shared by all instances. Each Watch call repoints it and adds the
-        /// handlers again, so OnFileChanged runs once per subscription.
+        /// Each instance has its own watcher. Each Watch call repoints it and keeps a single
+        /// subscription to the handlers, so OnFileChanged runs once per event.
         /// </summary>
-        private static readonly System.IO.FileSystemWatcher Watcher = new System.IO.FileSystemWatcher();
+        private readonly System.IO.FileSystemWatcher Watcher = new System.IO.FileSystemWatcher();
     }
 
 }
