@@ -29,14 +29,14 @@ namespace App.Files
         }
 
         /// <summary>
-        /// Picks the first class in any loaded assembly that is assignable to schema. The choice
+        /// Picks the first non-abstract class in any loaded assembly that is assignable to schema. The choice
         /// depends on assembly and type order, and null here makes the caller return null.
         /// </summary>
         private static System.Type GetConcreteType(System.Type schema)
         {
             return AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(x => x.GetTypes())
-                .FirstOrDefault(type => type.IsClass && schema.IsAssignableFrom(type));
+                .FirstOrDefault(type => type.IsClass && !type.IsAbstract && schema.IsAssignableFrom(type));
         }
     }
 }
