@@ -62,7 +62,6 @@ namespace App.Files
 				Resolve(_argument, level, i, resolved);
 				if (!arguments.Any())
 				{
-					Resolve(_argument, level, i, resolved);
 					continue;
 				}
 
