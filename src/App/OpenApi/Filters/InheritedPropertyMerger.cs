@@ -41,6 +41,7 @@ namespace App.OpenApi.Filters
 
                     if (baseSchema.ObjectType.Required != null)
                     {
+                        schema.ObjectType.Required ??= new();
                         foreach (var requiredName in baseSchema.ObjectType.Required)
                         {
                             if (!schema.ObjectType.Required.Contains(requiredName))
@@ -62,6 +63,18 @@ namespace App.OpenApi.Filters
                             if (!schema.ObjectType.Properties.ContainsKey(kvp.Key))
                             {
                                 schema.ObjectType.Properties[kvp.Key] = CloneProperty(kvp.Value);
+                            }
+                        }
+
+                        if (baseSchema.ObjectType.Required != null)
+                        {
+                            schema.ObjectType.Required ??= new();
+                            foreach (var requiredName in baseSchema.ObjectType.Required)
+                            {
+                                if (!schema.ObjectType.Required.Contains(requiredName))
+                                {
+                                    schema.ObjectType.Required.Add(requiredName);
+                                }
                             }
                         }
                     }
