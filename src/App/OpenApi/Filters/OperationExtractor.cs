@@ -67,12 +67,14 @@ namespace App.OpenApi.Filters {
                     // each mapped entry gets its own "parameters/N" type string. Replaced entries
                     // keep their used index, and the body takes none.
                     var paramIndex = 0;
+                    var paramLocations = new Dictionary<object, ParameterLocation?>();
 
                     // Extract path-level parameters first (if any)
                     if (pathItem.Parameters != null) {
                         foreach (var param in pathItem.Parameters) {
                             var methodParam = _typeInfoExtractor.MapParameter(param, pathValue, operation.Key, paramIndex++);
                             methodInfo.GetParameterList().Add(methodParam);
+                            paramLocations[methodParam] = param.In;
                         }
                     }
 
@@ -80,14 +82,15 @@ namespace App.OpenApi.Filters {
                     if (op.Parameters != null) {
                         for (int i = 0; i < op.Parameters.Count; i++) {
                             var param = op.Parameters[i];
-                            // Check if we already have a parameter with the same name
-                            var existingParam = methodInfo.GetParameterList().FirstOrDefault(p => p.GetName() == param.Name);
+                            // Check if we already have a parameter with the same name and location
+                            var existingParam = methodInfo.GetParameterList().FirstOrDefault(p => p.GetName() == param.Name && paramLocations.TryGetValue(p, out var existingIn) && existingIn == param.In);
                             if (existingParam != null) {
                                 // Replace the existing parameter with the new one
                                 methodInfo.GetParameterList().Remove(existingParam);
                             }
                             var methodParam = _typeInfoExtractor.MapParameter(param, pathValue, operation.Key, paramIndex++);
                             methodInfo.GetParameterList().Add(methodParam);
+                            paramLocations[methodParam] = param.In;
                         }
                     }
 
