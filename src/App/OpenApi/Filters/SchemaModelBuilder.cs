@@ -11,6 +11,8 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 
 	private readonly ISchemaClassifier classifier;
 
+	private readonly System.Collections.Generic.Dictionary<string, int> generatedNameCounts = new System.Collections.Generic.Dictionary<string, int>();
+
 	public SchemaModelBuilder(GenerationOptions options, ISchemaClassifier classifier)
 	{
 		this.options = options;
@@ -65,6 +67,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 		if ((unionType == UnionKind.OneOf || unionType == UnionKind.AnyOf) && schema.Discriminator == null)
 		{
 			System.Collections.Generic.List<Microsoft.OpenApi.Models.OpenApiSchema> list = new System.Collections.Generic.List<Microsoft.OpenApi.Models.OpenApiSchema>();
+			bool droppedNullable = false;
 			foreach (Microsoft.OpenApi.Models.OpenApiSchema item in oneOf)
 			{
 				bool flag = false;
@@ -88,6 +91,10 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 				{
 					list.Add(item);
 				}
+				else if (item.Nullable)
+				{
+					droppedNullable = true;
+				}
 			}
 			// Filtering applies only when something was dropped and something remains; if every
 			// member matched a placeholder pattern, the original list is kept so the union is
@@ -95,7 +102,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 			if (list.Count < oneOf.Count && list.Count > 0)
 			{
 				// A single surviving reference collapses the union into a plain reference, and the
-				// nullability of the wrapper or the member carries over to it. Example: oneOf
+				// nullability of the wrapper, the member or a dropped null branch carries over to it. Example: oneOf
 				// [$ref Pet, {nullable object}] registers as a nullable reference to Pet.
 				if (list.Count == 1 && schema.Discriminator == null)
 				{
@@ -115,7 +122,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 								Path = text,
 								TargetName = openApiSchema.Reference.Id,
 								Kind = ReferenceKind.Schema,
-								Nullable = schema.Nullable || openApiSchema.Nullable
+								Nullable = schema.Nullable || openApiSchema.Nullable || droppedNullable
 							}
 						};
 						options.AddWithSource(name, definition, schema);
@@ -398,13 +405,13 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 		{
 			if (schema.Type == "array" && schema.Items != null)
 			{
-				string propertyName = GenerateArrayName(schema, "UnionProperty");
+				string propertyName = UniqueName(GenerateArrayName(schema, "UnionProperty"));
 				EmitArray(propertyName, schema);
 				return propertyName;
 			}
 			if (schema.Type == "object")
 			{
-				string text = GenerateObjectName(schema, "UnionProperty");
+				string text = UniqueName(GenerateObjectName(schema, "UnionProperty"));
 				EmitObject(text, schema);
 				return text;
 			}
@@ -473,6 +480,17 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 	/// Example: items of type "integer" with context "UnionProperty" give
 	/// "UnionPropertyIntegerArray"; items without type or reference give "...AnyArray".
 	/// </summary>
+	/// <summary>
+	/// A generated name met again gets the next number, e.g. "UnionPropertyStringArray_1", so two
+	/// different inline schemas never register under one name.
+	/// </summary>
+	private string UniqueName(string name)
+	{
+		generatedNameCounts.TryGetValue(name, out int count);
+		generatedNameCounts[name] = count + 1;
+		return count == 0 ? name : name + "_" + count;
+	}
+
 	private string GenerateArrayName(Microsoft.OpenApi.Models.OpenApiSchema schema, string? context = null)
 	{
 		if (string.IsNullOrEmpty(context))
@@ -744,13 +762,17 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 		if (schema.AdditionalProperties != null)
 		{
 			Microsoft.OpenApi.Models.OpenApiSchema additionalProperties = schema.AdditionalProperties;
-			if (!string.IsNullOrEmpty(additionalProperties.Type))
-			{
-				return additionalProperties.Type;
-			}
 			if (additionalProperties.Reference != null)
 			{
 				return additionalProperties.Reference.ReferenceV3 ?? "#/components/schemas/" + additionalProperties.Reference.Id;
+			}
+			if (additionalProperties.Type == "array" && additionalProperties.Items != null)
+			{
+				return ResolvePropertyType(additionalProperties);
+			}
+			if (!string.IsNullOrEmpty(additionalProperties.Type))
+			{
+				return additionalProperties.Type;
 			}
 		}
 		return "object";
