@@ -372,7 +372,8 @@ namespace App.OpenApi.Filters
             }
             
             // Arrays
-            if (typeName.Contains("Array<") || typeName.EndsWith("[]"))
+            if ((typeName.Contains("Array<") || typeName.EndsWith("[]")) &&
+                !typeName.StartsWith("Record<") && !typeName.StartsWith("Map<"))
             {
                 return InitializerKind.EmptyArray;
             }
