@@ -187,9 +187,13 @@ namespace App.OpenApi.Filters
         {
             try
             {
-                // This relies on ToString producing the JSON text of the object, since the result
-                // is spliced directly into the wrapper below.
-                string json = openApiObject.ToString();
+                // The object is written out as JSON text, since the result is spliced directly
+                // into the wrapper below.
+                System.IO.StringWriter stringWriter = new System.IO.StringWriter();
+                Microsoft.OpenApi.Writers.OpenApiJsonWriter jsonWriter = new Microsoft.OpenApi.Writers.OpenApiJsonWriter(stringWriter);
+                openApiObject.Write(jsonWriter, Microsoft.OpenApi.OpenApiSpecVersion.OpenApi3_0);
+                jsonWriter.Flush();
+                string json = stringWriter.ToString();
 
                 // Use OpenApiStringReader to parse the schema
                 Microsoft.OpenApi.Readers.OpenApiStringReader reader = new Microsoft.OpenApi.Readers.OpenApiStringReader();
