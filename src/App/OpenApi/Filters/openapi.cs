@@ -71,14 +71,21 @@ namespace App.OpenApi.Filters
                 throw new ArgumentException($"Type must have FullReference set. Type with path '{path}' has empty FullReference.", nameof(type));
 
             // A schema seen before, under an equal schema per SchemaEqualityComparer, keeps its
-            // first type: the new type is not stored in _types, and only its FullReference is
-            // redirected to the existing one.
+            // first type: the new type is not stored in _types; its FullReference is redirected
+            // to the existing one and its simple name is still recorded.
             if (schema != null && _schemaToType.TryGetValue(schema, out var existing))
             {
                 // Schema already registered under another type - redirect this type's reference to it
                 if (type.FullReference != existing.FullReference)
                 {
                     _pathRedirects[type.FullReference] = existing.FullReference;
+                }
+                if (!string.IsNullOrEmpty(type.FullReferenceOriginal) &&
+                    !type.FullReferenceOriginal.StartsWith("#/") &&
+                    !type.FullReferenceOriginal.Contains("/") &&
+                    type.FullReferenceOriginal != type.FullReference)
+                {
+                    _simplePathLookup[type.FullReferenceOriginal] = type.FullReference;
                 }
                 return;
             }
