@@ -65,7 +65,7 @@ namespace App.PropertyTracking
                     .Concat(additonalTemplates)
                     .ToList();
 
-                additonalTemplates.AddRange(enabled);
+                additonalTemplates = enabled;
             }
 
             if (!isAnyDefaultsEnabled)
