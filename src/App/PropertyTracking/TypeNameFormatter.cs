@@ -101,7 +101,7 @@ namespace App.PropertyTracking
 
                 for (var i = 0; i < arguments.Count; i++)
                 {
-                    AppendType(arguments[i], builder, ownerType);
+                    AppendType(Nullable.GetUnderlyingType(arguments[i]) ?? arguments[i], builder, ownerType);
                     if (i < arguments.Count - 1)
                     {
                         builder.Append(", ");
