@@ -21,7 +21,7 @@ internal class TypeSourceCollector : TypeSource {
         switch (_contextRegistration.GetInputSource()) {
             case InputSource.Assemblies:
                 var registeredTypes = _contextRegistration.GetAssemblies()
-                    .SelectMany(x => x.ExportedTypes).ToList();
+                    .SelectMany(x => x.GetTypes()).ToList();
                 return Add(registeredTypes);
             // Schema roots are used as they are. Key items are excluded and nothing is added.
             case InputSource.SchemaRoots:
