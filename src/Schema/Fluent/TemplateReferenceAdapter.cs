@@ -84,7 +84,18 @@ namespace Schema.Fluent
         /// <inheritdoc />
         public bool HasOnlyUnionReference(OperationModel operation)
         {
-            return HasUnionReference(operation) && !HasDirectReference(operation);
+            if (operation == null)
+            {
+                return false;
+            }
+
+            var parameters = operation.GetHeaders();
+            var list = parameters != null && parameters.Any(a => a.GetValueType() != null && !a.GetValueType().Name.Contains(" | "));
+            var reference = (operation.GetCredentials()?.GetTemplateType() != null && !operation.GetCredentials().GetTemplateType().Name.Contains(" | "))
+                || operation.GetCredentials()?.GetInterfaceType() != null
+                || operation.GetCredentials()?.GetSystemType() != null;
+
+            return HasUnionReference(operation) && !(list | reference);
         }
 
         /// <inheritdoc />
