@@ -544,7 +544,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         typeMetadata.SetLayout(unionKind);
         typeMetadata.SetIsClosed(unionSchema.Nullable);
         typeMetadata.Caption = unionSchema.Description;
-        typeMetadata.Extra = unionSchema.Default?.ToString();
+        typeMetadata.Extra = ConvertDefault(unionSchema.Default)?.ToString();
         var result = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(typeName), DisplayName = typeName };
         result.SetPaging(SchemaKind.Union);
         result.SetPageInfo(typeMetadata);
@@ -763,8 +763,8 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         return null;
     }
     /// <summary>
-    /// Object defaults are kept as the OpenApiObject itself; every other default, arrays included,
-    /// is reduced to its ToString() text.
+    /// Object defaults are kept as the OpenApiObject itself, primitives become the text of their
+    /// value, and every other default, arrays included, is reduced to its ToString() text.
     /// </summary>
     object? ConvertDefault(Microsoft.OpenApi.Any.IOpenApiAny? defaultAny)
     {
@@ -775,6 +775,10 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         if (defaultAny is Microsoft.OpenApi.Any.OpenApiObject defaultObject)
         {
             return defaultObject;
+        }
+        if (defaultAny is Microsoft.OpenApi.Any.IOpenApiPrimitive)
+        {
+            return defaultAny.GetType().GetProperty("Value")?.GetValue(defaultAny)?.ToString();
         }
         return defaultAny?.ToString();
     }

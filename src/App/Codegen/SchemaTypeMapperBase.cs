@@ -505,7 +505,7 @@ namespace App.Codegen
 		CompositionType = kind,
 		IsNullable = schema.Nullable,
 		Description = schema.Description,
-		Default = schema.Default?.ToString()
+		Default = ToAnyValue(schema.Default)?.ToString()
 	    };
             SchemaDefinition definition = new SchemaDefinition
 	{

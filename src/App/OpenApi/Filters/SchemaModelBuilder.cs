@@ -200,7 +200,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 			Kind = unionType,
 			Nullable = schema.Nullable,
 			Description = schema.Description,
-			Default = schema.Default?.ToString(),
+			Default = ConvertDefault(schema.Default)?.ToString(),
 			Discriminator = BuildDiscriminator(schema)
 		};
 		string text5 = IdentifierNaming.ToTypeName(name);
@@ -340,7 +340,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 						Nullable = property.Value.Nullable,
 						Description = property.Value.Description,
 						Format = property.Value.Format,
-						Default = property.Value.Default?.ToString()
+						Default = ConvertDefault(property.Value.Default)?.ToString()
 					};
 					// The first member that declares a property wins its definition, while the
 					// required list still gains the key if any later member requires it.
@@ -374,7 +374,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 			Properties = dictionary,
 			Required = list,
 			Nullable = nullable,
-			Default = schema.Default?.ToString(),
+			Default = ConvertDefault(schema.Default)?.ToString(),
 			AdditionalPropertiesAllowed = schema.AdditionalPropertiesAllowed,
 			AdditionalPropertiesType = ResolveAdditionalPropertiesType(schema.AdditionalProperties),
 			MinProperties = schema.MinProperties,
@@ -687,6 +687,10 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 		{
 			return null;
 		}
+		if (value is Microsoft.OpenApi.Any.IOpenApiPrimitive)
+		{
+			return value.GetType().GetProperty("Value")?.GetValue(value)?.ToString();
+		}
 		return value.ToString();
 	}
 
@@ -721,7 +725,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 					Nullable = property.Value.Nullable,
 					Description = property.Value.Description,
 					Format = property.Value.Format,
-					Default = property.Value.Default?.ToString()
+					Default = ConvertDefault(property.Value.Default)?.ToString()
 				};
 				objectSchema.Properties[property.Key] = value;
 			}
@@ -807,7 +811,7 @@ internal class SchemaModelBuilder : IEnumTypeExtractor
 						Nullable = property.Value.Nullable,
 						Description = property.Value.Description,
 						Format = property.Value.Format,
-						Default = property.Value.Default?.ToString()
+						Default = ConvertDefault(property.Value.Default)?.ToString()
 					};
 					if (part.Required?.Contains(property.Key) ?? false)
 					{
