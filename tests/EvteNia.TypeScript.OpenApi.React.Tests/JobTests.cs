@@ -37,6 +37,37 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
             Assert.Contains(files, f => f.Key.StartsWith("api/") && f.Key.EndsWith(".api.ts") && f.Value.Contains("Api = {"));
             Assert.Contains(files, f => f.Key.Contains("http-utils"));
             Assert.Contains(files, f => f.Key.Contains("api-config"));
+
+            // A path parameter and a query parameter of one name both stay; two different inline
+            // objects that get one generated name stay two types.
+            var text = Text("""
+                openapi: 3.0.3
+                info: {title: Cases, version: '1'}
+                paths:
+                  /orders/{id}:
+                    parameters:
+                      - {name: id, in: path, required: true, schema: {type: integer}}
+                    get:
+                      tags: [Orders]
+                      operationId: getOrder
+                      parameters:
+                        - {name: id, in: query, schema: {type: string}}
+                      responses:
+                        '200':
+                          description: ok
+                          content:
+                            application/json:
+                              schema: {$ref: '#/components/schemas/Choice'}
+                components:
+                  schemas:
+                    Choice:
+                      oneOf:
+                        - {type: object, properties: {z: {type: object, properties: {q: {type: string}}}}}
+                        - {type: object, properties: {w: {type: object, properties: {q: {type: integer}}}}}
+                """);
+            Assert.Contains("`/orders/${id}`", text);
+            Assert.Contains("q?: string;", text);
+            Assert.Contains("q?: number;", text);
         }
 
         [Fact]

@@ -94,8 +94,8 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
                       format: date-time
             """;
 
-        private static string Text(Action<IReactOptionsBuilder>? react = null)
-            => ((App.Files.SourceTextGenerator)OpenApiReactGeneration.SetupDebug(Document, o => { if (react != null) o.WithReactOptions(react); })).BuildText();
+        private static string Text(Action<IReactOptionsBuilder>? react = null, string document = Document)
+            => ((App.Files.SourceTextGenerator)OpenApiReactGeneration.SetupDebug(document, o => { if (react != null) o.WithReactOptions(react); })).BuildText();
 
         /// <summary>The written file whose text holds the marker.</summary>
         private static string File(string text, string marker)
@@ -168,6 +168,13 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
             Assert.Contains("export function transformDates", File(text, "export { baseUrl }"));
             Assert.Contains("'bornAt'", File(text, "ordersApi = {"));
             Assert.DoesNotContain("transformDates", Text());
+
+            // A schema that two properties reach gives the date paths of both.
+            var visit = Document.Replace("            $ref: '#/components/schemas/Pet'\ncomponents:", "            $ref: '#/components/schemas/Visit'\ncomponents:")
+                + "\n    Visit:\n      type: object\n      properties:\n        first:\n          $ref: '#/components/schemas/Pet'\n        second:\n          $ref: '#/components/schemas/Pet'\n";
+            var orders = File(Text(r => r.WithResponseDateTransformation(), visit), "ordersApi = {");
+            Assert.Contains("'first.bornAt'", orders);
+            Assert.Contains("'second.bornAt'", orders);
         }
         private static ParameterModel Parameter(string name, ParameterLocation location, bool required, string type)
         {
