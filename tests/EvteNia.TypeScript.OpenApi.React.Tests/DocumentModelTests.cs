@@ -15,7 +15,7 @@ using Xunit;
 namespace EvteNia.TypeScript.OpenApi.React.Tests
 {
     /// <summary>
-    /// The document model (issue 3): what the generators register through DocumentFactory's document
+    /// The document model: what the generators register through DocumentFactory's document
     /// lands in the schema root that the engine reads (its Models and Paths).
     /// </summary>
     public class DocumentModelTests

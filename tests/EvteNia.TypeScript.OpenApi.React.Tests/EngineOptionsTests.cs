@@ -13,7 +13,7 @@ using Xunit;
 namespace EvteNia.TypeScript.OpenApi.React.Tests
 {
     /// <summary>
-    /// The engine that writes a document out as files (issue 7), as ServiceCollectionExtensions and
+    /// The engine that writes a document out as files, as ServiceCollectionExtensions and
     /// HostFactory build it: default naming, the naming rules, file management and diagnostics.
     /// </summary>
     public class EngineOptionsTests : IDisposable

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace EvteNia.TypeScript.OpenApi.React.Tests
 {
-    /// <summary>Models, enums, unions and aliases written into the document, and the operations (issue 5).</summary>
+    /// <summary>Models, enums, unions and aliases written into the document, and the operations.</summary>
     public class ModelEmitterTests
     {
         private const string Yaml = @"openapi: 3.0.1

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace EvteNia.TypeScript.OpenApi.React.Tests
 {
-    /// <summary>Reading the OpenAPI document into schemas and operations (issue 4).</summary>
+    /// <summary>Reading the OpenAPI document into schemas and operations.</summary>
     public class OpenApiReadingTests : IDisposable
     {
         private const string Yaml = @"openapi: 3.0.1

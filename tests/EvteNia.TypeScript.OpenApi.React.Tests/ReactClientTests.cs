@@ -12,7 +12,7 @@ using Xunit;
 namespace EvteNia.TypeScript.OpenApi.React.Tests
 {
     /// <summary>
-    /// The React client (issue 6): ReactClientGenerator as the module's container builds it, reached
+    /// The React client: ReactClientGenerator as the module's container builds it, reached
     /// through SetupDebug; each React option shows in the written text.
     /// </summary>
     public class ReactClientTests
