@@ -84,19 +84,19 @@ internal class OperationConverter
         var operationModel = new OperationModel();
         // With no OperationId the name is derived from verb and path. For example, GET /users/{id}
         // gives "get" + ToUpperCamel("users") + "By" + ToUpperCamel("id").
-        operationModel.SetBaseUrl(operation.OperationId ?? GetMethodName(operation));
+        operationModel.SetName(operation.OperationId ?? GetMethodName(operation));
         operationModel.SetHttpMethod(GetHttpMethodString(operation.GetMethodKind()).ToUpperInvariant());
         operationModel.SetAccept(TrimTrailingQuotes(operation.Path));
         operationModel.Url = operation.GetDisplayName() ?? string.Empty;
         operationModel.Path = operation.GetGroupName() ?? string.Empty;
         // An empty or null converted tag falls back to "Default". Line 95 repeats this expression
         // and must stay the same.
-        operationModel.SetUserAgent(caseConverter.ToPascalName(operation.ServiceTag) ?? "Default");
-        operationModel.SetHeaders(ConvertParameters(operation.GetParameterList(), typeImports));
+        operationModel.SetServiceName(caseConverter.ToPascalName(operation.ServiceTag) ?? "Default");
+        operationModel.SetParameters(ConvertParameters(operation.GetParameterList(), typeImports));
         operationModel.Body = ConvertRequestBody(operation, typeImports);
         // Must run before SetOptions. The union and alias sets it fills are copied by ToList
         // there, and later additions would not appear.
-        operationModel.SetCredentials(ConvertReturnType(operation.GetRequestBody(), typeImports, unionTypeImports, aliasTypeImports));
+        operationModel.SetReturnType(ConvertReturnType(operation.GetRequestBody(), typeImports, unionTypeImports, aliasTypeImports));
         operationModel.SetOptions(new Dictionary<string, object>
         {
             ["ServiceName"] = caseConverter.ToPascalName(operation.ServiceTag) ?? "Default",
@@ -116,7 +116,7 @@ internal class OperationConverter
 
         // Runs last because the parameter, body and return conversions above all add to
         // typeImports. Calling it earlier would miss their imports.
-        operationModel.SetHeaders(typeImports.ToList());
+        operationModel.SetPayloadItems(typeImports.ToList());
 
         return operationModel;
     }

@@ -10,23 +10,23 @@ namespace Abstractions
     /// </summary>
     internal class OperationModel
     {
-        private string baseUrl = string.Empty;
+        private string name = string.Empty;
         private string httpMethod = string.Empty;
         private string accept = string.Empty;
-        private string userAgent = string.Empty;
-        private List<ParameterModel> headers = new List<ParameterModel>();
-        private ResponseModel credentials = new ResponseModel();
+        private string serviceName = string.Empty;
+        private List<ParameterModel> parameters = new List<ParameterModel>();
+        private ResponseModel returnType = new ResponseModel();
         private Dictionary<string, object> options = new Dictionary<string, object>();
         private bool isStreaming;
         private List<TypeDescriptor> payloadItems = new List<TypeDescriptor>();
 
-        public string GetBaseUrl()
+        public string GetName()
         {
-            return baseUrl;
+            return name;
         }
-        public void SetBaseUrl(string newValue)
+        public void SetName(string newValue)
         {
-            baseUrl = newValue;
+            name = newValue;
         }
         public string GetHttpMethod()
         {
@@ -44,32 +44,32 @@ namespace Abstractions
         {
             accept = newValue;
         }
-        public string GetUserAgent()
+        public string GetServiceName()
         {
-            return userAgent;
+            return serviceName;
         }
-        public void SetUserAgent(string newValue)
+        public void SetServiceName(string newValue)
         {
-            userAgent = newValue;
+            serviceName = newValue;
         }
-        public List<ParameterModel> GetHeaders()
+        public List<ParameterModel> GetParameters()
         {
-            return headers;
+            return parameters;
         }
-        public void SetHeaders(List<ParameterModel> newValue)
+        public void SetParameters(List<ParameterModel> newValue)
         {
-            headers = newValue;
+            parameters = newValue;
         }
         /// <summary>
-        /// Credentials are held as a ResponseModel, and start as a new instance rather than null.
+        /// The return type is held as a ResponseModel, and starts as a new instance rather than null.
         /// </summary>
-        public ResponseModel GetCredentials()
+        public ResponseModel GetReturnType()
         {
-            return credentials;
+            return returnType;
         }
-        public void SetCredentials(ResponseModel newValue)
+        public void SetReturnType(ResponseModel newValue)
         {
-            credentials = newValue;
+            returnType = newValue;
         }
         public PropertyModel Body { get; set; }
         public Dictionary<string, object> GetOptions()
@@ -95,11 +95,7 @@ namespace Abstractions
         {
             return payloadItems;
         }
-        /// <summary>
-        /// This overload replaces the list returned by GetPayloadItems, not the headers; the
-        /// ParameterModel overload sets the headers.
-        /// </summary>
-        public void SetHeaders(List<TypeDescriptor> newValue)
+        public void SetPayloadItems(List<TypeDescriptor> newValue)
         {
             payloadItems = newValue;
         }

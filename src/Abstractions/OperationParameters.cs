@@ -11,12 +11,12 @@ namespace Abstractions
     {
         private string name = "";
         private List<TypeBinding> parameters = new List<TypeBinding>();
-        private bool isEnabled;
+        private bool hasUnionParameters;
         private bool isCached;
-        private int maxRetries;
-        private int timeoutSeconds;
-        private bool isAsync;
-        private List<ParameterModel> headers = new List<ParameterModel>();
+        private int requiredCount;
+        private int optionalCount;
+        private bool isGrouped;
+        private List<ParameterModel> groupedParameters = new List<ParameterModel>();
 
         public string GetName()
         {
@@ -31,21 +31,17 @@ namespace Abstractions
         {
             return parameters;
         }
-        /// <summary>
-        /// This overload replaces the list returned by GetParameters, not the headers. The overload
-        /// taking ParameterModel items sets the headers.
-        /// </summary>
-        public void SetHeaders(List<TypeBinding> newValue)
+        public void SetParameters(List<TypeBinding> newValue)
         {
             parameters = newValue;
         }
-        public bool GetIsEnabled()
+        public bool GetHasUnionParameters()
         {
-            return isEnabled;
+            return hasUnionParameters;
         }
-        public void SetIsEnabled(bool newValue)
+        public void SetHasUnionParameters(bool newValue)
         {
-            isEnabled = newValue;
+            hasUnionParameters = newValue;
         }
         public bool GetIsCached()
         {
@@ -55,41 +51,41 @@ namespace Abstractions
         {
             isCached = newValue;
         }
-        public int GetMaxRetries()
+        public int GetRequiredCount()
         {
-            return maxRetries;
+            return requiredCount;
         }
-        public void SetMaxRetries(int newValue)
+        public void SetRequiredCount(int newValue)
         {
-            maxRetries = newValue;
+            requiredCount = newValue;
         }
-        public int GetTimeoutSeconds()
+        public int GetOptionalCount()
         {
-            return timeoutSeconds;
+            return optionalCount;
         }
-        public void SetTimeoutSeconds(int newValue)
+        public void SetOptionalCount(int newValue)
         {
-            timeoutSeconds = newValue;
+            optionalCount = newValue;
         }
-        public bool GetIsAsync()
+        public bool GetIsGrouped()
         {
-            return isAsync;
+            return isGrouped;
         }
-        public void SetIsAsync(bool newValue)
+        public void SetIsGrouped(bool newValue)
         {
-            isAsync = newValue;
+            isGrouped = newValue;
         }
-        public string Route { get; set; }
-        public List<ParameterModel> GetHeaders()
+        public string InputType { get; set; }
+        public List<ParameterModel> GetGroupedParameters()
         {
-            return headers;
+            return groupedParameters;
         }
         /// <summary>
-        /// Replaces the header list. Passing null makes GetHeaders return null.
+        /// Replaces the grouped parameter list. Passing null makes GetGroupedParameters return null.
         /// </summary>
-        public void SetHeaders(List<ParameterModel> newValue)
+        public void SetGroupedParameters(List<ParameterModel> newValue)
         {
-            headers = newValue;
+            groupedParameters = newValue;
         }
     }
 }

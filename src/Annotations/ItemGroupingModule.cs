@@ -76,9 +76,9 @@ namespace Annotations
                 return;
 
             ClientGeneratorBase fragmentBuilder = Services.Get<ClientGeneratorBase>();
-            // Operations whose GetUserAgent returns null share the "Default" group, so each
+            // Operations whose GetServiceName returns null share the "Default" group, so each
             // dictionary key below is unique and maps to one client.
-            var reactGroups = items.GroupBy(x => x.GetUserAgent() ?? "Default");
+            var reactGroups = items.GroupBy(x => x.GetServiceName() ?? "Default");
 
             // result is only set in OnExtracted, so generation is skipped if that step has
             // not run.

@@ -154,7 +154,7 @@ namespace ApiClientGeneration
                     }
 
                     string baseTypeName = optionsProvider.WriteAliasDeclaration(typeName, "$baseType");
-                    if (baseSchema.GetIsRequired())
+                    if (baseSchema.GetIsNullable())
                     {
                         ((IFilterSink<IEmitArgs>)args).Add(baseTypeName, writer =>
                         {

@@ -122,15 +122,15 @@ components:
             var module = new ItemGroupingModule();
             module.Load(Yaml);
 
-            var list = module.GetItems().Single(o => o.GetBaseUrl() == "listPets");
+            var list = module.GetItems().Single(o => o.GetName() == "listPets");
             Assert.Equal("GET", list.GetHttpMethod());
-            Assert.Contains("limit", list.GetHeaders().Select(p => p.GetName()));
+            Assert.Contains("limit", list.GetParameters().Select(p => p.GetName()));
             Assert.Null(list.Body);
 
-            var add = module.GetItems().Single(o => o.GetBaseUrl() == "addPet");
+            var add = module.GetItems().Single(o => o.GetName() == "addPet");
             Assert.Equal("POST", add.GetHttpMethod());
             Assert.NotNull(add.Body);
-            Assert.NotEqual("void", add.GetCredentials().TypeName);
+            Assert.NotEqual("void", add.GetReturnType().TypeName);
         }
     }
 }

@@ -189,10 +189,10 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
         private static OperationModel Operation(string id, params ParameterModel[] parameters)
         {
             var operation = new OperationModel();
-            operation.SetBaseUrl(id);
+            operation.SetName(id);
             operation.SetHttpMethod("GET");
             operation.SetAccept("/pets");
-            operation.SetHeaders(parameters.ToList());
+            operation.SetParameters(parameters.ToList());
             return operation;
         }
 

@@ -14,15 +14,15 @@ internal static class OptionsAccessHelper
     /// </summary>
     public static bool HasRequiredOptions(OperationParameters parameters)
     {
-        if (parameters == null || !parameters.GetIsAsync())
+        if (parameters == null || !parameters.GetIsGrouped())
             return false;
 
-        if (parameters.GetMaxRetries() > 0)
+        if (parameters.GetRequiredCount() > 0)
             return true;
 
-        if (parameters.GetHeaders() != null)
+        if (parameters.GetGroupedParameters() != null)
         {
-            if (parameters.GetHeaders().Any(p => p.GetIsRequired()))
+            if (parameters.GetGroupedParameters().Any(p => p.GetIsRequired()))
                 return true;
         }
 

@@ -31,7 +31,7 @@ internal class JsDocGenerator : IDocumentationGenerator
         stringBuilder.AppendLine("/**");
         object obj = BuildSummary(operation);
         stringBuilder.AppendLine(" * " + obj);
-        List<ParameterModel> list = operation.GetHeaders();
+        List<ParameterModel> list = operation.GetParameters();
         bool flag;
         if (list != null)
         {
@@ -48,13 +48,13 @@ internal class JsDocGenerator : IDocumentationGenerator
             stringBuilder.AppendLine(" *");
             // Async groups document parameters as fields of a single options object taken from
             // methodParameterGroup, not from the operation's own headers.
-            if (methodParameterGroup.GetIsAsync())
+            if (methodParameterGroup.GetIsGrouped())
             {
                 AppendOptionsParameters(stringBuilder, methodParameterGroup);
             }
             else
             {
-                foreach (ParameterModel item in operation.GetHeaders())
+                foreach (ParameterModel item in operation.GetParameters())
                 {
                     object obj2 = BuildParameterComment(item);
                     stringBuilder.AppendLine(" * " + obj2);
@@ -151,7 +151,7 @@ internal class JsDocGenerator : IDocumentationGenerator
     public virtual string BuildReturnsComment(OperationModel operation, AngularOptions configuration)
     {
         string returnTypeWrapper = configuration.ReturnTypeWrapper;
-        if (operation?.GetCredentials() == null)
+        if (operation?.GetReturnType() == null)
         {
             if (string.IsNullOrWhiteSpace(returnTypeWrapper))
             {
@@ -159,7 +159,7 @@ internal class JsDocGenerator : IDocumentationGenerator
             }
             return "@returns {" + returnTypeWrapper + "<any>} " + returnTypeWrapper + " with the API response";
         }
-        string text = GetReturnType(operation.GetCredentials());
+        string text = GetReturnType(operation.GetReturnType());
         string text2 = GetReturnTypeDescription(operation, returnTypeWrapper);
         if (!string.IsNullOrWhiteSpace(returnTypeWrapper))
         {
@@ -171,7 +171,7 @@ internal class JsDocGenerator : IDocumentationGenerator
     protected virtual void AppendOptionsParameters(StringBuilder sb, OperationParameters methodParameterGroup)
     {
         sb.AppendLine(" * @param {object} options (optional) Query parameters");
-        foreach (ParameterModel parameter in methodParameterGroup.GetHeaders())
+        foreach (ParameterModel parameter in methodParameterGroup.GetGroupedParameters())
         {
             object item = GetJsType(parameter);
             object item2 = GetParameterDescription(parameter);

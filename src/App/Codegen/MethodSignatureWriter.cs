@@ -30,7 +30,7 @@ namespace App.Codegen
             if (options == null) throw new ArgumentNullException(nameof(options));
 
             // A missing name falls back to "method".
-            var methodName = operation.GetBaseUrl() ?? "method";
+            var methodName = operation.GetName() ?? "method";
             var parameters = this.BuildParameterList(operation, options);
 
             var returnType = this.returnTypeGenerator.GetReturnTypeName(operation);

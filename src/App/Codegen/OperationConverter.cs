@@ -35,12 +35,12 @@ namespace App.Codegen
 
             // For a grouped signature, the query parameters come from parametersResult rather
             // than from the operation, and IsArray is set.
-            if (parametersResult.GetIsAsync())
+            if (parametersResult.GetIsGrouped())
             {
-                if (parametersResult.GetHeaders().Any(p => p.GetValidator() == ParameterLocation.Query))
+                if (parametersResult.GetGroupedParameters().Any(p => p.GetValidator() == ParameterLocation.Query))
                 {
                     result.IsArray(true);
-                    result.RequiredParameters(parametersResult.GetHeaders().Where(p => p.GetValidator() == ParameterLocation.Query).ToList());
+                    result.RequiredParameters(parametersResult.GetGroupedParameters().Where(p => p.GetValidator() == ParameterLocation.Query).ToList());
                     return result;
                 }
             }
@@ -61,8 +61,8 @@ namespace App.Codegen
         public List<ParameterModel> GetProperties(OperationModel operation)
         {
             // A null operation or a null parameter list yields an empty list, never null.
-            if (operation?.GetHeaders() is null) { return new List<ParameterModel>(); }
-            return operation.GetHeaders().Where(p => p.GetValidator() == ParameterLocation.Query).ToList();
+            if (operation?.GetParameters() is null) { return new List<ParameterModel>(); }
+            return operation.GetParameters().Where(p => p.GetValidator() == ParameterLocation.Query).ToList();
         }
 
         /// <summary>
@@ -70,8 +70,8 @@ namespace App.Codegen
         /// </summary>
         public List<ParameterModel> GetPropertiesInContext(OperationModel operation, AngularOptions options)
         {
-            if (operation?.GetHeaders() is null) { return new List<ParameterModel>(); }
-            return operation.GetHeaders().Where(p => p.GetValidator() == ParameterLocation.Header).ToList();
+            if (operation?.GetParameters() is null) { return new List<ParameterModel>(); }
+            return operation.GetParameters().Where(p => p.GetValidator() == ParameterLocation.Header).ToList();
         }
 
         /// <summary>
@@ -114,13 +114,13 @@ namespace App.Codegen
             List<TypeBinding> localTypeParameters = new List<TypeBinding>();
 
             // With no parameters the signature is empty and no template action is returned.
-            if (operation.GetHeaders() is null || !operation.GetHeaders().Any())
+            if (operation.GetParameters() is null || !operation.GetParameters().Any())
             {
                 parameterDescriptions.SetName("");
                 return ("", null, parameterDescriptions);
             }
 
-            List<ParameterModel> parameters = operation.GetHeaders().ToList();
+            List<ParameterModel> parameters = operation.GetParameters().ToList();
 
             Action<IValueWriter>? addParameterTemplate = null;
 
@@ -131,7 +131,7 @@ namespace App.Codegen
             {
                 // Then group required and optional parameters together in one:
                 // 'input: { a: number, b?: string }'
-                string inputType = GetInputParameterType(operation.GetBaseUrl(), parameters, localTypeParameters);
+                string inputType = GetInputParameterType(operation.GetName(), parameters, localTypeParameters);
                 bool hasRequiredParameters = parameters.Any(p => p.GetIsRequired());
                 // The options object is marked optional only when none of its members is required,
                 // so a single required member makes the whole argument required.
@@ -141,20 +141,20 @@ namespace App.Codegen
                 if (hasRequiredParameters)
                 {
                     // The grouped signature has exactly one entry, counted as required here
-                    // (MaxRetries 1, TimeoutSeconds 0) or as optional in the other branch.
-                    parameterDescriptions.SetMaxRetries(1);
-                    parameterDescriptions.SetTimeoutSeconds(0);
+                    // (RequiredCount 1, OptionalCount 0) or as optional in the other branch.
+                    parameterDescriptions.SetRequiredCount(1);
+                    parameterDescriptions.SetOptionalCount(0);
                 }
                 else
                 {
-                    parameterDescriptions.SetMaxRetries(0);
-                    parameterDescriptions.SetTimeoutSeconds(1);
+                    parameterDescriptions.SetRequiredCount(0);
+                    parameterDescriptions.SetOptionalCount(1);
                 }
 
                 // AnalyzeType reads this flag to recognise a grouped signature.
-                parameterDescriptions.SetIsAsync(true);
-                parameterDescriptions.Route = inputType;
-                parameterDescriptions.SetHeaders(parameters);
+                parameterDescriptions.SetIsGrouped(true);
+                parameterDescriptions.InputType = inputType;
+                parameterDescriptions.SetGroupedParameters(parameters);
             }
             else
             {
@@ -173,7 +173,7 @@ namespace App.Codegen
 
                     typeString = GetParameterString(param, false, localTypeParameters);
                     resultList.Add(typeString);
-                    parameterDescriptions.SetMaxRetries(parameterDescriptions.GetMaxRetries() + 1);
+                    parameterDescriptions.SetRequiredCount(parameterDescriptions.GetRequiredCount() + 1);
                 }
 
                 foreach (ParameterModel param in elementsOptional)
@@ -182,15 +182,15 @@ namespace App.Codegen
 
                     typeString = GetParameterString(param, true, localTypeParameters);
                     resultList.Add(typeString);
-                    parameterDescriptions.SetTimeoutSeconds(parameterDescriptions.GetTimeoutSeconds() + 1);
+                    parameterDescriptions.SetOptionalCount(parameterDescriptions.GetOptionalCount() + 1);
                 }
             }
 
             // This holds for union-typed parameters, meaning their written type contains " | ". It
             // checks every parameter of the operation in both the grouped and the ungrouped case.
-            parameterDescriptions.SetIsEnabled(operation.GetHeaders().Any(p => p.GetValueType() != null && p.GetValueType().Name.Contains(" | ")));
+            parameterDescriptions.SetHasUnionParameters(operation.GetParameters().Any(p => p.GetValueType() != null && p.GetValueType().Name.Contains(" | ")));
             parameterDescriptions.SetName(string.Join(", ", resultList));
-            parameterDescriptions.SetHeaders(localTypeParameters);
+            parameterDescriptions.SetParameters(localTypeParameters);
 
             // The action stays null when no local types were created, and callers must tolerate a
             // null template action.

@@ -23,7 +23,7 @@ internal class OperationInfoAdapter : IOperationInfo
         if (operation == null)
             throw new ArgumentNullException(nameof(operation));
 
-        OperationId = operation.GetBaseUrl() ?? string.Empty;
+        OperationId = operation.GetName() ?? string.Empty;
         HttpMethod = MapOperationTypeToHttpMethod(operation.GetHttpMethod());
         Summary = operation.Url ?? string.Empty;
         Description = operation.Path ?? string.Empty;

@@ -10,11 +10,11 @@ namespace App.Codegen
     {
         /// <summary>
         /// "?" for an optional options object, otherwise empty. OperationSignatureBuilder counts
-        /// the required grouped entry in MaxRetries.
+        /// the required grouped entry in RequiredCount.
         /// </summary>
         public static string GetOptionsSuffix(OperationParameters parameters)
         {
-            return parameters.GetIsAsync() && parameters.GetMaxRetries() == 0 ? "?" : "";
+            return parameters.GetIsGrouped() && parameters.GetRequiredCount() == 0 ? "?" : "";
         }
 
         /// <summary>

@@ -151,7 +151,7 @@ namespace App.Codegen
             var i = new PrimitiveSchema();
             i.SetName(schema.Type);
             i.SetCategory(schema.Format);
-            i.SetIsRequired(schema.Nullable);
+            i.SetIsNullable(schema.Nullable);
             i.SetIsEnabled(schema.MinLength);
             i.SetIsVisible(schema.MaxLength);
             i.SetPattern(schema.Pattern);

@@ -42,18 +42,18 @@ internal class ParameterTypeNamer : App.Bootstrap.ITypeNamer
 
     public void NameOperationTypes(OperationModel operation, IValueWriter unionTypes)
     {
-        foreach (var param in operation.GetHeaders())
+        foreach (var param in operation.GetParameters())
         {
             param.SetFormat(GetParameterTypeName(param));
             CollectFromParameter(param, unionTypes);
         }
 
-        CollectFromResponse(operation.GetCredentials(), unionTypes);
+        CollectFromResponse(operation.GetReturnType(), unionTypes);
     }
 
     public void NameParameterTypes(OperationModel operation)
     {
-        foreach (var param in operation.GetHeaders())
+        foreach (var param in operation.GetParameters())
             param.SetFormat(GetParameterTypeName(param));
     }
 

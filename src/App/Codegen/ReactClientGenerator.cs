@@ -83,9 +83,9 @@ internal class ReactClientGenerator : ClientGeneratorBase
         {
             foreach (var endpoint in group)
             {
-                if (endpoint.GetHeaders() != null)
+                if (endpoint.GetParameters() != null)
                 {
-                    foreach (var parameter in endpoint.GetHeaders())
+                    foreach (var parameter in endpoint.GetParameters())
                     {
                         parameterNamer.ApplyNaming(parameter);
                     }
@@ -248,19 +248,19 @@ internal class ReactClientGenerator : ClientGeneratorBase
                     extraWriter?.Invoke(builder);
                     // The first type found wins, in this order: template, interface, then system
                     // type.
-                    if (metadataItem.GetCredentials()?.GetTemplateType() != null)
+                    if (metadataItem.GetReturnType()?.GetTemplateType() != null)
                     {
-                        builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetTemplateType());
+                        builder.AddPlaceholder("$returnType", metadataItem.GetReturnType().GetTemplateType());
                         return;
                     }
-                    if (metadataItem.GetCredentials()?.GetInterfaceType() != null)
+                    if (metadataItem.GetReturnType()?.GetInterfaceType() != null)
                     {
-                        builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetInterfaceType());
+                        builder.AddPlaceholder("$returnType", metadataItem.GetReturnType().GetInterfaceType());
                         return;
                     }
-                    if (metadataItem.GetCredentials()?.GetSystemType() != null)
+                    if (metadataItem.GetReturnType()?.GetSystemType() != null)
                     {
-                        builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetSystemType());
+                        builder.AddPlaceholder("$returnType", metadataItem.GetReturnType().GetSystemType());
                     }
                 });
             }
@@ -287,19 +287,19 @@ internal class ReactClientGenerator : ClientGeneratorBase
             code.Add(methodBuilder.ToString().TrimEnd(), builder =>
             {
                 extraWriter?.Invoke(builder);
-                if (metadataItem.GetCredentials()?.GetTemplateType() != null)
+                if (metadataItem.GetReturnType()?.GetTemplateType() != null)
                 {
-                    builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetTemplateType());
+                    builder.AddPlaceholder("$returnType", metadataItem.GetReturnType().GetTemplateType());
                     return;
                 }
-                if (metadataItem.GetCredentials()?.GetInterfaceType() != null)
+                if (metadataItem.GetReturnType()?.GetInterfaceType() != null)
                 {
-                    builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetInterfaceType());
+                    builder.AddPlaceholder("$returnType", metadataItem.GetReturnType().GetInterfaceType());
                     return;
                 }
-                if (metadataItem.GetCredentials()?.GetSystemType() != null)
+                if (metadataItem.GetReturnType()?.GetSystemType() != null)
                 {
-                    builder.AddPlaceholder("$returnType", metadataItem.GetCredentials().GetSystemType());
+                    builder.AddPlaceholder("$returnType", metadataItem.GetReturnType().GetSystemType());
                 }
             });
         }
@@ -339,7 +339,7 @@ internal class ReactClientGenerator : ClientGeneratorBase
             var hookName = $"use{PascalCase(methodName)}{hookSuffix}";
 
             // Check if we need to use an options object for mutations with multiple operation parameters
-            var operationParameterCount = metadataItem.GetHeaders()?.Count ?? 0;
+            var operationParameterCount = metadataItem.GetParameters()?.Count ?? 0;
             // Only header parameters are counted here.
             var needsParameterIgnoring = !isGetMethod && operationParameterCount >= 2;
 
@@ -394,7 +394,7 @@ internal class ReactClientGenerator : ClientGeneratorBase
                 codeBuilder.AppendLine($"  return useMutation({{");
 
                 // Check if we should use destructured parameters
-                if (hookParameters.GetIsAsync() && !hookOriginalParameters.GetIsAsync())
+                if (hookParameters.GetIsGrouped() && !hookOriginalParameters.GetIsGrouped())
                 {
                     // Create destructured version for Hook call calling
                     var destructuredCalling = parameterList;
@@ -425,7 +425,7 @@ internal class ReactClientGenerator : ClientGeneratorBase
     private string GenerateFunctionParameterList(string signature, OperationParameters originalParameters)
     {
         // For options-only mode, never try to parse destructured parameters
-        if (originalParameters.GetIsAsync())
+        if (originalParameters.GetIsGrouped())
         {
             // In this mode the base function takes a single object, so its name is the only
             // argument.
@@ -496,13 +496,13 @@ internal class ReactClientGenerator : ClientGeneratorBase
                 }
 
                 // Check for void return type
-                if (endpoint.GetCredentials() == null)
+                if (endpoint.GetReturnType() == null)
                 {
                     usage.IncludeClients(true);
                 }
                 else
                 {
-                    var typeName = endpoint.GetCredentials().TypeName;
+                    var typeName = endpoint.GetReturnType().TypeName;
 
                     // Check for Blob response
                     if (typeName == "Blob" || typeName == "File" || typeName == "ArrayBuffer")
@@ -510,9 +510,9 @@ internal class ReactClientGenerator : ClientGeneratorBase
                         usage.IncludeServices(true);
                     }
                     // Check for object types
-                    else if (endpoint.GetCredentials().GetTemplateType() != null
-                        || endpoint.GetCredentials().GetInterfaceType() != null
-                        || endpoint.GetCredentials().GetSystemType() != null)
+                    else if (endpoint.GetReturnType().GetTemplateType() != null
+                        || endpoint.GetReturnType().GetInterfaceType() != null
+                        || endpoint.GetReturnType().GetSystemType() != null)
                     {
                         usage.IncludeModels(true);
                     }

@@ -17,31 +17,31 @@ internal class ReturnTypeNameProvider : IReturnTypeResolver
     public string GetReturnTypeName(OperationModel operation)
     {
         // A missing return type yields "void" and is never made nullable.
-        if (operation.GetCredentials() == null)
+        if (operation.GetReturnType() == null)
         {
             return "void";
         }
 
         // If explicit return type is set, return it directly
-        if (operation.GetCredentials()!.GetTemplateType() != null)
+        if (operation.GetReturnType()!.GetTemplateType() != null)
         {
             // The placeholder text "$returnType" is emitted as is, to be filled later by the
             // template.
             string returnType = "$returnType";
-            if (operation.GetCredentials().GetIsOptional() == true)
+            if (operation.GetReturnType().GetIsOptional() == true)
                 return returnType + " | null";
             else
                 return returnType;
         }
 
         // If return types are present from multiple content types, generate union
-        if (operation.GetCredentials().Parameters != null && operation.GetCredentials().Parameters!.Any())
+        if (operation.GetReturnType().Parameters != null && operation.GetReturnType().Parameters!.Any())
         {
             // Primitive, typed and additional-properties entries each get their own numbered
             // placeholder, so indexes count only those entries.
             var types = new System.Collections.Generic.List<string>();
             int returnUnionIndex = 0;
-            foreach (var returnType in operation.GetCredentials().Parameters!)
+            foreach (var returnType in operation.GetReturnType().Parameters!)
             {
                 if (returnType.GetSystemType() != null)
                 {
@@ -71,7 +71,7 @@ internal class ReturnTypeNameProvider : IReturnTypeResolver
             if (distinctTypes.Any())
             {
                 string returnTypeString = string.Join(" | ", distinctTypes);
-                if (operation.GetCredentials().GetIsOptional() == true)
+                if (operation.GetReturnType().GetIsOptional() == true)
                     return returnTypeString + " | null";
                 else
                     return returnTypeString;
@@ -79,21 +79,21 @@ internal class ReturnTypeNameProvider : IReturnTypeResolver
         }
 
         // List and dictionary results also use the "$returnType" placeholder.
-        if (operation.GetCredentials().GetInterfaceType() != null || operation.GetCredentials().GetSystemType() != null)
+        if (operation.GetReturnType().GetInterfaceType() != null || operation.GetReturnType().GetSystemType() != null)
         {
-            if (operation.GetCredentials().GetIsOptional() == true)
+            if (operation.GetReturnType().GetIsOptional() == true)
                 return "$returnType" + " | null";
             else
                 return "$returnType";
         }
 
-        string returnTypeName = operation.GetCredentials().TypeName ?? "void";
+        string returnTypeName = operation.GetReturnType().TypeName ?? "void";
         // A literal "void" is never made nullable.
         if (returnTypeName == "void")
         {
             return returnTypeName;
         }
-        if (operation.GetCredentials().GetIsOptional() == true)
+        if (operation.GetReturnType().GetIsOptional() == true)
             return returnTypeName + " | null";
         else
             return returnTypeName;

@@ -46,7 +46,7 @@ namespace App.Codegen
         
         public string GenerateNameForNode(OperationModel operation, string serviceName, AngularOptions options)
         {
-            string actionName = GenerateNameForText(operation.GetBaseUrl(), serviceName, options);
+            string actionName = GenerateNameForText(operation.GetName(), serviceName, options);
             string camelName = ToCamelCase(actionName);
             return SanitizeIdentifier(camelName);
         }

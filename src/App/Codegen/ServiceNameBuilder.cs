@@ -29,13 +29,13 @@ internal class ServiceNameBuilder : IServiceNaming
     {
         if (operation == null)
             throw new System.ArgumentNullException("operation");
-        if (string.IsNullOrWhiteSpace(operation.GetBaseUrl()))
+        if (string.IsNullOrWhiteSpace(operation.GetName()))
             return GetFallbackMethodName(operation);
         // Any non-null BaseUrlVariable value keeps the raw id. This check only tests for null and
         // never reads the value itself.
         if (config?.BaseUrlVariable() != null)
-            return operation.GetBaseUrl();
-        var methodName = ToCamelCase(operation.GetBaseUrl());
+            return operation.GetName();
+        var methodName = ToCamelCase(operation.GetName());
         // Method names that would start with a digit get a leading underscore. "2faVerify" becomes
         // "_2faVerify".
         if (!string.IsNullOrEmpty(methodName) && char.IsDigit(methodName[0]))
@@ -59,7 +59,7 @@ internal class ServiceNameBuilder : IServiceNaming
         }
         // The service is named after the first operation's tag only. Any other tags appear only in
         // Tags.
-        var firstTag = System.Linq.Enumerable.First(operationList).GetUserAgent() ?? "Unknown";
+        var firstTag = System.Linq.Enumerable.First(operationList).GetServiceName() ?? "Unknown";
         var description = new ServiceDescription();
         description.SetRootNamespace(firstTag);
         description.SetOutputFolder(GenerateSampleDescription(operationList));
@@ -188,7 +188,7 @@ internal class ServiceNameBuilder : IServiceNaming
     {
         var uniqueMethods = System.Linq.Enumerable.Count(
             System.Linq.Enumerable.Distinct(System.Linq.Enumerable.Select(operations, op => op.GetHttpMethod())));
-        var firstTag = System.Linq.Enumerable.First(operations).GetUserAgent() ?? "Unknown";
+        var firstTag = System.Linq.Enumerable.First(operations).GetServiceName() ?? "Unknown";
         return string.Format("Service for {0} operations with {1} methods using {2} HTTP verbs", firstTag, operations.Count,
             uniqueMethods);
     }
@@ -200,9 +200,9 @@ internal class ServiceNameBuilder : IServiceNaming
 
     private bool HasUnionTypes(OperationModel operation)
     {
-        if (System.Linq.Enumerable.Any(operation.GetHeaders(), param => HasUnionTypeInParameter(param)))
+        if (System.Linq.Enumerable.Any(operation.GetParameters(), param => HasUnionTypeInParameter(param)))
             return true;
-        if (HasUnionTypeInResponse(operation.GetCredentials()))
+        if (HasUnionTypeInResponse(operation.GetReturnType()))
             return true;
         if (operation.Body != null && HasUnionTypeInRequestBody(operation.Body))
             return true;
@@ -256,14 +256,14 @@ internal class ServiceNameBuilder : IServiceNaming
 
     private bool HasHeaderParameters(OperationModel operation)
     {
-        return System.Linq.Enumerable.Any(operation.GetHeaders(), param => param.GetValidator() == ParameterLocation.Header);
+        return System.Linq.Enumerable.Any(operation.GetParameters(), param => param.GetValidator() == ParameterLocation.Header);
     }
 
     private string[] CollectTags(List<OperationModel> operations)
     {
         return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Distinct(System.Linq.Enumerable.Select(
-            System.Linq.Enumerable.Where(operations, op => !string.IsNullOrEmpty(op.GetUserAgent())),
-            op => op.GetUserAgent())));
+            System.Linq.Enumerable.Where(operations, op => !string.IsNullOrEmpty(op.GetServiceName())),
+            op => op.GetServiceName())));
     }
 
     private bool NeedsAuthentication(List<OperationModel> operations)
@@ -290,7 +290,7 @@ internal class ServiceNameBuilder : IServiceNaming
 
     private bool HasAuthParameters(OperationModel operation)
     {
-        return System.Linq.Enumerable.Any(operation.GetHeaders(), param => HasAuthParameter(param));
+        return System.Linq.Enumerable.Any(operation.GetParameters(), param => HasAuthParameter(param));
     }
 
     private bool HasAuthParameter(ParameterModel param)
@@ -305,7 +305,7 @@ internal class ServiceNameBuilder : IServiceNaming
 
     private bool HasFileParameters(OperationModel operation)
     {
-        return System.Linq.Enumerable.Any(operation.GetHeaders(), param => HasFileProperty(param));
+        return System.Linq.Enumerable.Any(operation.GetParameters(), param => HasFileProperty(param));
     }
 
     private bool HasFileProperty(ParameterModel param)

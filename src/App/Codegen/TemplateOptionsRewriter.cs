@@ -44,11 +44,11 @@ namespace App.Codegen
 
             // Determine if we should use options?.param (with question mark) or options.param
             bool useOptionalChaining = false;
-            if (operationParameters.GetIsAsync())
+            if (operationParameters.GetIsGrouped())
             {
                 // All returns true for an empty parameter list, so an async operation with no
                 // parameters still gets "options?.". A null list gives false.
-                var allParams = operation.GetHeaders()?.All(p => !p.GetIsRequired()) ?? false;
+                var allParams = operation.GetParameters()?.All(p => !p.GetIsRequired()) ?? false;
                 if (allParams)
                 {
                     useOptionalChaining = true;
@@ -58,11 +58,11 @@ namespace App.Codegen
             string result = path;
 
             // Replace path parameter placeholders: {id} -> ${options.id}
-            if (operation.GetHeaders() != null)
+            if (operation.GetParameters() != null)
             {
                 // Only path parameters are used here. Naming defaults are applied before the name
                 // is read, and Label is used when GetName returns null.
-                foreach (var p in operation.GetHeaders().Where(p => p.GetValidator() == ParameterLocation.Path))
+                foreach (var p in operation.GetParameters().Where(p => p.GetValidator() == ParameterLocation.Path))
                 {
                     ParameterNamer.ApplyNamingDefaults(p, _namingService);
                     var paramName = p.GetName() ?? p.Label;
@@ -73,27 +73,27 @@ namespace App.Codegen
                     // needs a colon and the optional form a "?", so no segment matches two of the
                     // three patterns.
                     result = System.Text.RegularExpressions.Regex.Replace(
-                        result, constrainedPattern, "${" + (operationParameters.GetIsAsync() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}", RegexOptions.IgnoreCase);
+                        result, constrainedPattern, "${" + (operationParameters.GetIsGrouped() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}", RegexOptions.IgnoreCase);
 
                     // Replace {paramName?} (optional form without constraints)
                     var optionalPattern = "{" + paramName + "\\?}";
                     result = System.Text.RegularExpressions.Regex.Replace(
-                        result, optionalPattern, "${" + (operationParameters.GetIsAsync() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}", RegexOptions.IgnoreCase);
+                        result, optionalPattern, "${" + (operationParameters.GetIsGrouped() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}", RegexOptions.IgnoreCase);
 
                     // Replace {paramName} (plain form)
                     var plainPattern = "{" + paramName + "}";
                     result = System.Text.RegularExpressions.Regex.Replace(
-                        result, plainPattern, "${" + (operationParameters.GetIsAsync() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}", RegexOptions.IgnoreCase);
+                        result, plainPattern, "${" + (operationParameters.GetIsGrouped() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}", RegexOptions.IgnoreCase);
                 }
             }
 
             // This loop runs over every parameter, not only path ones. A path parameter's "{id}"
             // was already replaced above, so the brace form below only catches non-path
             // parameters.
-            if (operation.GetHeaders() != null)
+            if (operation.GetParameters() != null)
             {
                 // Also handle OData key syntax: paramName='@paramName', paramName=@paramName or paramName={paramName}
-                foreach (var p in operation.GetHeaders())
+                foreach (var p in operation.GetParameters())
                 {
                     ParameterNamer.ApplyNamingDefaults(p, _namingService);
                     var paramName = p.GetName() ?? p.Label;
@@ -106,21 +106,21 @@ namespace App.Codegen
                     result = System.Text.RegularExpressions.Regex.Replace(
                         result,
                         escapedParamName + "='@" + escapedParamName + "'",
-                        paramName + "='${" + (operationParameters.GetIsAsync() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}'",
+                        paramName + "='${" + (operationParameters.GetIsGrouped() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}'",
                         RegexOptions.IgnoreCase);
 
                     // Then handle OData key syntax without quotes: paramName=@paramName
                     result = System.Text.RegularExpressions.Regex.Replace(
                         result,
                         escapedParamName + "=@" + escapedParamName,
-                        paramName + "=${" + (operationParameters.GetIsAsync() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}",
+                        paramName + "=${" + (operationParameters.GetIsGrouped() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}",
                         RegexOptions.IgnoreCase);
 
                     // OData syntax with plain brace encoding: paramName={paramName}
                     result = System.Text.RegularExpressions.Regex.Replace(
                         result,
                         escapedParamName + "={" + escapedParamName + "}",
-                        paramName + "=${" + (operationParameters.GetIsAsync() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}",
+                        paramName + "=${" + (operationParameters.GetIsGrouped() ? (useOptionalChaining ? "options?." : "options.") + p.Placeholder : p.Placeholder) + "}",
                         RegexOptions.IgnoreCase);
                 }
             }

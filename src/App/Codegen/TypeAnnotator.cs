@@ -66,9 +66,9 @@ internal class TypeAnnotator : ITemplateReferenceService
     {
         if (endpoint == null) return;
 
-        if (endpoint.GetHeaders() != null)
+        if (endpoint.GetParameters() != null)
         {
-            foreach (var parameter in endpoint.GetHeaders())
+            foreach (var parameter in endpoint.GetParameters())
             {
                 parameter.SetFormat(GetParameterTypeAnnotation(parameter));
             }
@@ -82,9 +82,9 @@ internal class TypeAnnotator : ITemplateReferenceService
     {
         if (endpoint == null || writer == null) return;
 
-        if (endpoint.GetHeaders() != null)
+        if (endpoint.GetParameters() != null)
         {
-            foreach (var parameter in endpoint.GetHeaders())
+            foreach (var parameter in endpoint.GetParameters())
             {
                 // The format must be set first, because BindParameterType reads GetFormat.
                 parameter.SetFormat(GetParameterTypeAnnotation(parameter));
@@ -92,9 +92,9 @@ internal class TypeAnnotator : ITemplateReferenceService
             }
         }
 
-        if (endpoint.GetCredentials() != null)
+        if (endpoint.GetReturnType() != null)
         {
-            BindReturnType(endpoint.GetCredentials(), writer);
+            BindReturnType(endpoint.GetReturnType(), writer);
         }
     }
 

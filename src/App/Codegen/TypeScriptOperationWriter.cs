@@ -35,13 +35,13 @@ namespace App.Codegen
             var body = new StringBuilder();
             var urlTemplate = this.urlTemplateGenerator.RewriteTemplate(operation, options, parameters);
             // Only the first parameter located in the body is sent; any later ones are ignored.
-            var bodyParam = operation.GetHeaders()?.Any(p => p.GetValidator() == ParameterLocation.Body) == true
-                ? operation.GetHeaders().First(p => p.GetValidator() == ParameterLocation.Body)
+            var bodyParam = operation.GetParameters()?.Any(p => p.GetValidator() == ParameterLocation.Body) == true
+                ? operation.GetParameters().First(p => p.GetValidator() == ParameterLocation.Body)
                 : null;
 
             var returnType = this.returnTypeGenerator.GetReturnTypeName(operation);
             bool isVoidReturn = returnType == "void";
-            bool isFileDownload = operation.GetCredentials()?.GetIsNullableRef() == true;
+            bool isFileDownload = operation.GetReturnType()?.GetIsNullableRef() == true;
 
             // Void takes precedence over a file response, so a void file operation still uses
             // apiCallVoid.
@@ -67,7 +67,7 @@ namespace App.Codegen
             if (parameterResult.RequiredParameters().Any())
             {
                 body.AppendLine("      params: {");
-                if (parameters.GetIsAsync())
+                if (parameters.GetIsGrouped())
                 {
                     var optionsSuffix = ParameterPathFormatter.GetOptionsSuffix(parameters);
                     var paramLines = parameterResult.RequiredParameters().Select(p =>
@@ -100,7 +100,7 @@ namespace App.Codegen
             {
                 body.AppendLine("      headers: {");
                 
-                if (parameters.GetIsAsync())
+                if (parameters.GetIsGrouped())
                 {
                     var optionsAccessor = ParameterPathFormatter.GetOptionsSuffix(parameters);
                     // Headers are always conditional and wrapped in String() so that numbers and
@@ -121,7 +121,7 @@ namespace App.Codegen
             // Body
             if (bodyParam != null && bodyParam != null)
             {
-                var bodyExpression = parameters.GetIsAsync()
+                var bodyExpression = parameters.GetIsGrouped()
                     ? ParameterPathFormatter.FormatAccessor(bodyParam.Hint, parameters)
                     : bodyParam.Placeholder;
                 

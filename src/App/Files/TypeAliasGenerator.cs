@@ -149,7 +149,7 @@ namespace App.Files
             };
 
             string result = baseType;
-            if (schema.GetIsRequired())
+            if (schema.GetIsNullable())
                 result += " | null";
             return result;
         }

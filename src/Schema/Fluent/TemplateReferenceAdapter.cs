@@ -43,14 +43,14 @@ namespace Schema.Fluent
             }
 
             // A null parameter collection counts as having no referencing parameter.
-            var parameters = operation.GetHeaders();
+            var parameters = operation.GetParameters();
             var list = parameters != null && parameters.Any(a => a.GetValueType() != null);
 
-            // Any one of the three members being non-null counts; a null GetCredentials() gives false for all
+            // Any one of the three members being non-null counts; a null GetReturnType() gives false for all
             // three.
-            var reference = operation.GetCredentials()?.GetTemplateType() != null
-                || operation.GetCredentials()?.GetInterfaceType() != null
-                || operation.GetCredentials()?.GetSystemType() != null;
+            var reference = operation.GetReturnType()?.GetTemplateType() != null
+                || operation.GetReturnType()?.GetInterfaceType() != null
+                || operation.GetReturnType()?.GetSystemType() != null;
 
             return list | reference;
         }
@@ -63,13 +63,13 @@ namespace Schema.Fluent
                 return false;
             }
 
-            var parameters = operation.GetHeaders();
+            var parameters = operation.GetParameters();
             // A union is recognised only by the text " | " with surrounding spaces, so "A | B"
             // matches but "A|B" does not.
             var list = parameters != null && parameters.Any(a => a.GetValueType() != null && a.GetValueType().Name.Contains(" | "));
             // Only GetTemplateType() is examined for a union, whereas the direct check also looks at
             // the interface and system types.
-            var reference = operation.GetCredentials()?.GetTemplateType() != null && operation.GetCredentials().GetTemplateType().Name.Contains(" | ");
+            var reference = operation.GetReturnType()?.GetTemplateType() != null && operation.GetReturnType().GetTemplateType().Name.Contains(" | ");
 
             return list | reference;
         }
@@ -89,11 +89,11 @@ namespace Schema.Fluent
                 return false;
             }
 
-            var parameters = operation.GetHeaders();
+            var parameters = operation.GetParameters();
             var list = parameters != null && parameters.Any(a => a.GetValueType() != null && !a.GetValueType().Name.Contains(" | "));
-            var reference = (operation.GetCredentials()?.GetTemplateType() != null && !operation.GetCredentials().GetTemplateType().Name.Contains(" | "))
-                || operation.GetCredentials()?.GetInterfaceType() != null
-                || operation.GetCredentials()?.GetSystemType() != null;
+            var reference = (operation.GetReturnType()?.GetTemplateType() != null && !operation.GetReturnType().GetTemplateType().Name.Contains(" | "))
+                || operation.GetReturnType()?.GetInterfaceType() != null
+                || operation.GetReturnType()?.GetSystemType() != null;
 
             return HasUnionReference(operation) && !(list | reference);
         }

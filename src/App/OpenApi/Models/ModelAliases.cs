@@ -99,7 +99,7 @@ namespace App.OpenApi.Models
     internal partial class PrimitiveSchema
     {
         public string Type { get => name; set => name = value; }
-        public bool Nullable { get => isRequired; set => isRequired = value; }
+        public bool Nullable { get => isNullable; set => isNullable = value; }
         public string Description { get => format; set => format = value; }
     }
 

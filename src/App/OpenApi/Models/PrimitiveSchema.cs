@@ -12,7 +12,7 @@ namespace App.OpenApi.Models
         /// <summary>
         /// A plain bool, so it reads false until set, unlike the three-state flags below.
         /// </summary>
-        private bool isRequired;
+        private bool isNullable;
         private int? minLength;
         private int? maxLength;
         /// <summary>
@@ -54,14 +54,14 @@ namespace App.OpenApi.Models
             category = value;
         }
 
-        public bool GetIsRequired()
+        public bool GetIsNullable()
         {
-            return isRequired;
+            return isNullable;
         }
 
-        public void SetIsRequired(bool value)
+        public void SetIsNullable(bool value)
         {
-            isRequired = value;
+            isNullable = value;
         }
 
         public int? GetMinLength()
