@@ -33,9 +33,9 @@ namespace Abstractions
 			visitedTypes.Add(typeId);
 
 			// If this is an array type with items
-			if (type.Kind == SchemaKind.Array && type.GetResultItem() != null)
+			if (type.Kind == SchemaKind.Array && type.GetArrayType() != null)
 			{
-				var itemType = type.GetResultItem().GetOptions();
+				var itemType = type.GetArrayType().GetOptions();
 				if (itemType != null)
 				{
 					// An array whose items are themselves arrays gets a "[]." prefix per nested
@@ -62,9 +62,9 @@ namespace Abstractions
 			// If this is an object with properties
 			if (type.Kind == SchemaKind.Object)
 			{
-				if (type.GetReport()?.Properties != null)
+				if (type.GetObjectType()?.Properties != null)
 				{
-					foreach (System.Collections.Generic.KeyValuePair<string, PropertyDefinition> property in type.GetReport().Properties)
+					foreach (System.Collections.Generic.KeyValuePair<string, PropertyDefinition> property in type.GetObjectType().Properties)
 					{
 						string propName = property.Key;
 						PropertyDefinition propType = property.Value;
@@ -86,10 +86,10 @@ namespace Abstractions
 								string arrayNotation = propName + "[]";
 
 								// Check for nested arrays - handle [][] and deeper nesting
-								while ((itemType.Kind == SchemaKind.Array || itemType.GetResultItem() != null) && itemType.GetResultItem()?.GetOptions() != null)
+								while ((itemType.Kind == SchemaKind.Array || itemType.GetArrayType() != null) && itemType.GetArrayType()?.GetOptions() != null)
 								{
 									arrayNotation += "[]";
-									itemType = itemType.GetResultItem().GetOptions();
+									itemType = itemType.GetArrayType().GetOptions();
 								}
 
 								// Get date paths from the base item type

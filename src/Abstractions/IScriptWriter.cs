@@ -108,9 +108,9 @@ namespace Abstractions
         }
         public SchemaKind GetStatus()
         {
-            // Status is read from the record's GetPaging result, and is Unknown when no record is
+            // Status is read from the record's GetKind result, and is Unknown when no record is
             // set.
-            return Record?.GetPaging() ?? SchemaKind.Unknown;
+            return Record?.GetKind() ?? SchemaKind.Unknown;
         }
         /// <summary>
         /// Each status check calls GetStatus afresh instead of caching it.

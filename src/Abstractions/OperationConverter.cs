@@ -193,7 +193,7 @@ internal class OperationConverter
                     // mirrors what IsReferenceType yields on the normal path.
                     fallbackModel.SetIsDeprecated(systemType == null && schemaRef != null);
                     fallbackModel.SetIsNullable(parameter.GetSchemaInfo()?.GetIsDeprecated()
-                        ?? (parameter.GetSchemaInfo()?.GetSchemaType()?.GetPaging() == SchemaKind.Array));
+                        ?? (parameter.GetSchemaInfo()?.GetSchemaType()?.GetKind() == SchemaKind.Array));
                     return fallbackModel;
                 }
 
@@ -208,7 +208,7 @@ internal class OperationConverter
                 parameterModel.SetIsHidden(parameter.GetSchemaInfo()?.GetIsReadOnly() ?? false);
                 parameterModel.SetIsDeprecated(isReference);
                 parameterModel.SetIsNullable(parameter.GetSchemaInfo()?.GetIsDeprecated()
-                    ?? (parameter.GetSchemaInfo()?.GetSchemaType()?.GetPaging() == SchemaKind.Array));
+                    ?? (parameter.GetSchemaInfo()?.GetSchemaType()?.GetKind() == SchemaKind.Array));
                 return parameterModel;
             }).ToList();
     }
@@ -222,9 +222,9 @@ internal class OperationConverter
         if (schemaInfo?.GetSchemaType() != null)
         {
             var schemaType = schemaInfo.GetSchemaType();
-            if (schemaType.GetPaging() == SchemaKind.Array
-                || schemaType.GetPaging() == SchemaKind.Dictionary
-                || schemaType.GetResultItem() != null
+            if (schemaType.GetKind() == SchemaKind.Array
+                || schemaType.GetKind() == SchemaKind.Dictionary
+                || schemaType.GetArrayType() != null
                 || schemaInfo.GetIsDeprecated())
             {
                 try
@@ -232,7 +232,7 @@ internal class OperationConverter
                     // A GetIsDeprecated schema that is not of array kind but has an ItemType is
                     // built as an array of the item's resolver. It falls through when the item has
                     // no resolver.
-                    if (schemaInfo.GetIsDeprecated() && schemaType.GetPaging() != SchemaKind.Array && schemaInfo.ItemType != null)
+                    if (schemaInfo.GetIsDeprecated() && schemaType.GetKind() != SchemaKind.Array && schemaInfo.ItemType != null)
                     {
                         var itemWriter = contextStore.GetOrAddNode(schemaInfo.ItemType);
                         if (itemWriter?.GetResolver() != null)
@@ -324,24 +324,24 @@ internal class OperationConverter
         var isFile = isBinaryContent || isBinaryFormat && !isJson;
 
         var schemaInfo = bodyParameter.GetSchemaInfo();
-        var isDate = schemaInfo?.GetSchemaType()?.GetPaging() == SchemaKind.Date;
-        var isUnion = schemaInfo?.GetSchemaType()?.GetPaging() == SchemaKind.Union;
+        var isDate = schemaInfo?.GetSchemaType()?.GetKind() == SchemaKind.Date;
+        var isUnion = schemaInfo?.GetSchemaType()?.GetKind() == SchemaKind.Union;
         // A GetIsDeprecated schema counts as an array even when its kind is not Array.
-        var isArray = (schemaInfo?.GetIsDeprecated() ?? false) || schemaInfo?.GetSchemaType()?.GetPaging() == SchemaKind.Array;
+        var isArray = (schemaInfo?.GetIsDeprecated() ?? false) || schemaInfo?.GetSchemaType()?.GetKind() == SchemaKind.Array;
 
         var isObjectArray = false;
         if (isArray)
         {
             // The item schema is taken from the result item first, then from ItemType. With
             // neither, isObjectArray stays false.
-            var itemSchema = schemaInfo?.GetSchemaType()?.GetResultItem()?.GetOptions() ?? schemaInfo?.ItemType;
+            var itemSchema = schemaInfo?.GetSchemaType()?.GetArrayType()?.GetOptions() ?? schemaInfo?.ItemType;
             if (itemSchema != null)
             {
-                isObjectArray = itemSchema.GetPaging() == SchemaKind.Object;
+                isObjectArray = itemSchema.GetKind() == SchemaKind.Object;
             }
         }
 
-        var isPrimitive = schemaInfo?.GetSchemaType()?.GetPaging() == SchemaKind.Primitive || IsPrimitiveEnum(schemaInfo?.GetSchemaType());
+        var isPrimitive = schemaInfo?.GetSchemaType()?.GetKind() == SchemaKind.Primitive || IsPrimitiveEnum(schemaInfo?.GetSchemaType());
         var content = GetBodyTypeName(bodyParameter, isPrimitive);
 
         ExtensionResult bodyType = null;
@@ -386,14 +386,14 @@ internal class OperationConverter
         if (schemaInfo?.GetSchemaType() != null)
         {
             var schemaType = schemaInfo.GetSchemaType();
-            if (schemaType.GetPaging() == SchemaKind.Array
-                || schemaType.GetPaging() == SchemaKind.Dictionary
-                || schemaType.GetResultItem() != null
+            if (schemaType.GetKind() == SchemaKind.Array
+                || schemaType.GetKind() == SchemaKind.Dictionary
+                || schemaType.GetArrayType() != null
                 || schemaInfo.GetIsDeprecated())
             {
                 try
                 {
-                    if (schemaInfo.GetIsDeprecated() && schemaType.GetPaging() != SchemaKind.Array && schemaInfo.ItemType != null)
+                    if (schemaInfo.GetIsDeprecated() && schemaType.GetKind() != SchemaKind.Array && schemaInfo.ItemType != null)
                     {
                         var itemWriter = contextStore.GetOrAddNode(schemaInfo.ItemType);
                         if (itemWriter?.GetResolver() != null)
@@ -465,14 +465,14 @@ internal class OperationConverter
         HashSet<string> aliasTypeImports)
     {
         var isBinaryResponse = IsBinaryResponse(openApiReturnType);
-        var isDateResponse = openApiReturnType?.GetSchema()?.GetSchemaType()?.GetPaging() == SchemaKind.Date;
+        var isDateResponse = openApiReturnType?.GetSchema()?.GetSchemaType()?.GetKind() == SchemaKind.Date;
 
         if (openApiReturnType?.GetSchema()?.GetSchemaType() != null)
         {
             var schemaType = openApiReturnType.GetSchema().GetSchemaType();
-            if (schemaType.GetPaging() == SchemaKind.Array
-                || schemaType.GetPaging() == SchemaKind.Dictionary
-                || schemaType.GetResultItem() != null
+            if (schemaType.GetKind() == SchemaKind.Array
+                || schemaType.GetKind() == SchemaKind.Dictionary
+                || schemaType.GetArrayType() != null
                 || openApiReturnType.GetSchema().GetIsDeprecated())
             {
                 // Any failure in the array or dictionary branch is rethrown with the source name
@@ -480,7 +480,7 @@ internal class OperationConverter
                 // parameter and body versions swallow errors and fall through.
                 try
                 {
-                    if (openApiReturnType.GetSchema().GetIsDeprecated() && schemaType.GetPaging() != SchemaKind.Array && openApiReturnType.GetSchema().ItemType != null)
+                    if (openApiReturnType.GetSchema().GetIsDeprecated() && schemaType.GetKind() != SchemaKind.Array && openApiReturnType.GetSchema().ItemType != null)
                     {
                         var itemSchema = openApiReturnType.GetSchema().ItemType;
                         var itemWriter = contextStore.GetOrAddNode(itemSchema);
@@ -519,8 +519,8 @@ internal class OperationConverter
                         {
                             itemTypeName = openApiReturnType.GetSchema().Example
                                 ?? openApiReturnType.GetSchema().ItemType?.SourceName
-                                ?? schemaType.GetResultItem()?.GetOptions()?.SourceName
-                                ?? schemaType.GetResultItem()?.GetCode();
+                                ?? schemaType.GetArrayType()?.GetOptions()?.SourceName
+                                ?? schemaType.GetArrayType()?.GetCode();
                         }
 
                         // itemTypeName is only set in the GetIsDeprecated case. So a
@@ -531,7 +531,7 @@ internal class OperationConverter
                         {
                             namedTypeName = itemTypeName ?? "object";
                         }
-                        else if (schemaType.GetPaging() == SchemaKind.Dictionary)
+                        else if (schemaType.GetKind() == SchemaKind.Dictionary)
                         {
                             namedTypeName = "Dictionary";
                         }
@@ -567,8 +567,8 @@ internal class OperationConverter
                     {
                         createdItemTypeName = openApiReturnType.GetSchema().Example
                             ?? openApiReturnType.GetSchema().ItemType?.SourceName
-                            ?? schemaType.GetResultItem()?.GetOptions()?.SourceName
-                            ?? schemaType.GetResultItem()?.GetCode();
+                            ?? schemaType.GetArrayType()?.GetOptions()?.SourceName
+                            ?? schemaType.GetArrayType()?.GetCode();
                     }
 
                     // Same naming rule as the named-type branch above; keep the two in sync.
@@ -577,7 +577,7 @@ internal class OperationConverter
                     {
                         createdTypeName = createdItemTypeName ?? "object";
                     }
-                    else if (schemaType.GetPaging() == SchemaKind.Dictionary)
+                    else if (schemaType.GetKind() == SchemaKind.Dictionary)
                     {
                         createdTypeName = "Dictionary";
                     }
@@ -600,7 +600,7 @@ internal class OperationConverter
                 catch (Exception ex)
                 {
                     throw new InvalidOperationException(
-                        $"Failed to convert nested array/dictionary return type '{schemaType.SourceName}' to ITemplateType. Kind: {schemaType.GetPaging()}, Has ArrayInfo: {schemaType.GetResultItem() != null}",
+                        $"Failed to convert nested array/dictionary return type '{schemaType.SourceName}' to ITemplateType. Kind: {schemaType.GetKind()}, Has ArrayInfo: {schemaType.GetArrayType() != null}",
                         ex);
                 }
             }
@@ -625,7 +625,7 @@ internal class OperationConverter
         var schema = openApiReturnType.GetSchema();
         // A union is used only when its DisplayName is registered in unionMembersA. Item2 goes to
         // the type imports and the Item1 name to the union import list.
-        if (schema?.GetSchemaType()?.GetPaging() == SchemaKind.Union
+        if (schema?.GetSchemaType()?.GetKind() == SchemaKind.Union
             && !string.IsNullOrEmpty(schema.GetSchemaType().DisplayName)
             && contextStore.unionMembersA.TryGetValue(schema.GetSchemaType().DisplayName, out var unionType))
         {
@@ -638,9 +638,9 @@ internal class OperationConverter
             var unionCases = new List<UnionCase>();
             // Cases come from the page info members. With no members the model gets an empty case
             // list, not null.
-            if (schema.GetSchemaType().GetPageInfo()?.GetEntries() != null)
+            if (schema.GetSchemaType().GetComposition()?.GetEntries() != null)
             {
-                foreach (var member in schema.GetSchemaType().GetPageInfo().GetEntries())
+                foreach (var member in schema.GetSchemaType().GetComposition().GetEntries())
                 {
                     var unionCase = new UnionCase();
                     unionCase.SetName(member.GetValue());
@@ -819,7 +819,7 @@ internal class OperationConverter
             schemaType = namedSchema;
         }
 
-        if (schemaType.GetPaging() == SchemaKind.Any)
+        if (schemaType.GetKind() == SchemaKind.Any)
         {
             return (null, null, typeof(object), null);
         }
@@ -838,7 +838,7 @@ internal class OperationConverter
             }
         }
 
-        if (schemaType.GetPaging() == SchemaKind.Primitive)
+        if (schemaType.GetKind() == SchemaKind.Primitive)
         {
             var primitiveType = GetPrimitiveType(schemaType);
             return (null, null, primitiveType, null);
@@ -883,7 +883,7 @@ internal class OperationConverter
     private Type GetPrimitiveType(SchemaDefinition schema)
     {
         // A primitive without a filter gives null, as does any SourceName not listed below.
-        if (schema.GetPaging() != SchemaKind.Primitive || schema.GetFilter() == null)
+        if (schema.GetKind() != SchemaKind.Primitive || schema.GetFormat() == null)
         {
             return null;
         }
@@ -893,8 +893,8 @@ internal class OperationConverter
         return schema.SourceName?.ToLowerInvariant() switch
         {
             "string" => typeof(string),
-            "number" => schema.GetFilter().GetName() == "float" ? typeof(float) : typeof(double),
-            "integer" => schema.GetFilter().GetName() == "int64" ? typeof(long) : typeof(int),
+            "number" => schema.GetFormat().GetName() == "float" ? typeof(float) : typeof(double),
+            "integer" => schema.GetFormat().GetName() == "int64" ? typeof(long) : typeof(int),
             "boolean" => typeof(bool),
             "object" => typeof(object),
             _ => null
@@ -933,26 +933,26 @@ internal class OperationConverter
         {
             return false;
         }
-        if (writer.Record?.GetPaging() == SchemaKind.Primitive)
+        if (writer.Record?.GetKind() == SchemaKind.Primitive)
         {
             return false;
         }
-        if (writer.Record?.GetPaging() == SchemaKind.Enum)
+        if (writer.Record?.GetKind() == SchemaKind.Enum)
         {
             return false;
         }
-        if (writer.Record?.GetPaging() == SchemaKind.Alias)
+        if (writer.Record?.GetKind() == SchemaKind.Alias)
         {
-            if (writer.Record?.GetGrouping()?.GetMetadata()?.GetPaging() == SchemaKind.Enum)
+            if (writer.Record?.GetReference()?.GetMetadata()?.GetKind() == SchemaKind.Enum)
             {
                 return false;
             }
         }
-        if (writer.Record?.GetPaging() == SchemaKind.Date)
+        if (writer.Record?.GetKind() == SchemaKind.Date)
         {
             return false;
         }
-        if (writer.Record?.GetPaging() == SchemaKind.Union)
+        if (writer.Record?.GetKind() == SchemaKind.Union)
         {
             return false;
         }
@@ -1035,9 +1035,9 @@ internal class OperationConverter
         }
 
         var schemaType = response.GetSchema().GetSchemaType();
-        if (schemaType.GetPaging() == SchemaKind.Primitive)
+        if (schemaType.GetKind() == SchemaKind.Primitive)
         {
-            if (schemaType.GetFilter()?.GetName() == "binary")
+            if (schemaType.GetFormat()?.GetName() == "binary")
             {
                 return true;
             }
@@ -1050,13 +1050,13 @@ internal class OperationConverter
     /// </summary>
     private static bool IsPrimitiveEnum(SchemaDefinition schema)
     {
-        if (schema?.GetPaging() != SchemaKind.Enum || schema.GetSchema() == null)
+        if (schema?.GetKind() != SchemaKind.Enum || schema.GetPrimitive() == null)
         {
             return false;
         }
 
         // The type name is compared case-insensitively against the four primitive names.
-        var typeName = schema.GetSchema().GetName()?.ToLowerInvariant();
+        var typeName = schema.GetPrimitive().GetName()?.ToLowerInvariant();
         return typeName == "string" || typeName == "integer" || typeName == "number" || typeName == "boolean";
     }
 

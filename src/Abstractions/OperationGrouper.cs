@@ -24,16 +24,16 @@ namespace Abstractions {
         SchemaDefinition s = schema.Value;
         // Only object schemas with object info can be grouped; anything else is skipped before its
         // base type names are read.
-        if (s.Kind != SchemaKind.Object || s.GetReport() == null) continue;
+        if (s.Kind != SchemaKind.Object || s.GetObjectType() == null) continue;
         // Schemas whose reference points under a path are inline operation schemas and never join
         // a group.
         if (s.DisplayName != null && s.DisplayName.Contains("/paths/")) continue;
-        if (s.GetPermission() == FacetKind.Polymorphic) continue;
+        if (s.GetFacetKind() == FacetKind.Polymorphic) continue;
         // Exactly one base type is required; a null list gives a null count, which also fails this
         // test.
-        if (s.GetReport().ColumnOrder?.Count != 1) continue;
+        if (s.GetObjectType().ColumnOrder?.Count != 1) continue;
 
-        string baseTypeName = s.GetReport().ColumnOrder[0];
+        string baseTypeName = s.GetObjectType().ColumnOrder[0];
         if (!discriminatorGroups.ContainsKey(baseTypeName)) {
           discriminatorGroups[baseTypeName] = new List<SchemaDefinition>();
         }
@@ -58,17 +58,17 @@ namespace Abstractions {
 
     private OperationGroup CreateGroup(SchemaDefinition baseType, List<SchemaDefinition> implementingTypes) {
       // A schema that itself has a base type is not treated as the root of a group.
-      if (baseType.GetReport()?.ColumnOrder?.FirstOrDefault() != null) return null; // This is not a base type
+      if (baseType.GetObjectType()?.ColumnOrder?.FirstOrDefault() != null) return null; // This is not a base type
 
-      HashSet<string> baseProperties = baseType.GetReport()?.ColumnFormats != null
-          ? new HashSet<string>(baseType.GetReport().ColumnFormats.Keys) : new HashSet<string>();
+      HashSet<string> baseProperties = baseType.GetObjectType()?.ColumnFormats != null
+          ? new HashSet<string>(baseType.GetObjectType().ColumnFormats.Keys) : new HashSet<string>();
 
       HashSet<string> discriminatorCandidates = new HashSet<string>();
 
       // A required name the base does not declare as a property is taken as a discriminator
       // candidate, since only derived types supply it.
-      if (baseType.GetReport()?.HiddenColumns != null) {
-        foreach (string b in baseType.GetReport().HiddenColumns) {
+      if (baseType.GetObjectType()?.HiddenColumns != null) {
+        foreach (string b in baseType.GetObjectType().HiddenColumns) {
           if (!baseProperties.Contains(b)) {
             discriminatorCandidates.Add(b);
           }
@@ -78,11 +78,11 @@ namespace Abstractions {
       Dictionary<SchemaDefinition, HashSet<string>> implProperties = new Dictionary<SchemaDefinition, HashSet<string>>();
 
       foreach (SchemaDefinition impl in implementingTypes) {
-        if (impl.GetReport()?.ColumnFormats == null) continue;
+        if (impl.GetObjectType()?.ColumnFormats == null) continue;
 
         HashSet<string> implOwnProps = new HashSet<string>();
 
-        foreach (string prop in impl.GetReport().ColumnFormats.Keys) {
+        foreach (string prop in impl.GetObjectType().ColumnFormats.Keys) {
           // A derived type's own properties are those the base lacks, plus any discriminator
           // candidate even when the base declares it.
           if (!baseProperties.Contains(prop) || discriminatorCandidates.Contains(prop)) {
@@ -124,11 +124,11 @@ namespace Abstractions {
       List<GroupEntry> entries = new List<GroupEntry>();
 
       foreach (SchemaDefinition impl in implementingTypes) {
-        if (impl.GetReport()?.ColumnFormats == null) continue;
+        if (impl.GetObjectType()?.ColumnFormats == null) continue;
 
         // A derived type without the discriminator property is left out of the entries and does
         // not fail the group.
-        if (impl.GetReport().ColumnFormats.TryGetValue(discriminatorProperty, out PropertyDefinition discriminator)) {
+        if (impl.GetObjectType().ColumnFormats.TryGetValue(discriminatorProperty, out PropertyDefinition discriminator)) {
           if (discriminator.Discriminator == null) {
             allDiscriminatorsValid = false;
             break;

@@ -25,7 +25,7 @@ namespace ApiClientGeneration
         public bool IsAliasProperty(PropertyDefinition schema)
         {
             return schema.GetPrimary() != null &&
-                   schema.GetPrimary().GetPaging() == SchemaKind.Alias &&
+                   schema.GetPrimary().GetKind() == SchemaKind.Alias &&
                    !string.IsNullOrEmpty(schema.GetPrimary().ReferenceId);
         }
 

@@ -28,11 +28,11 @@ namespace ApiClientGeneration
                     ((Builders.IBodyWriter<Builders.StringFileOptions>)body).Configure((Builders.IRuleChain rules) => { rules.ForProperty("T", null); });
                 }
 
-                if (schema.GetReport()?.Properties != null)
+                if (schema.GetObjectType()?.Properties != null)
                 {
                     body.Configure((Builders.ISchemaWriter writer) =>
                     {
-                        foreach (var property in schema.GetReport().Properties)
+                        foreach (var property in schema.GetObjectType().Properties)
                         {
                             // The discriminator is left out here. It is either bound through the
                             // rules above or appended below.

@@ -18,21 +18,21 @@ internal class ComponentParser(ContextStore ctx, IReferenceTypeBuilder container
     public ResponseModel? BuildUnion(ResponseResult? schema, HashSet<TypeDescriptor> exclude, HashSet<string> resolvedNames, HashSet<string> namesToSkip)
     {
         // Returns null unless the schema is a Union with a member list.
-        if (schema?.GetSchema()?.Schema?.GetPaging() != SchemaKind.Union || schema.GetSchema().Schema.GetPageInfo()?.GetEntries() == null)
+        if (schema?.GetSchema()?.Schema?.GetKind() != SchemaKind.Union || schema.GetSchema().Schema.GetComposition()?.GetEntries() == null)
         {
             return null;
         }
 
         var cases = new List<UnionCase>();
 
-        foreach (var member in schema.GetSchema().Schema.GetPageInfo().GetEntries())
+        foreach (var member in schema.GetSchema().Schema.GetComposition().GetEntries())
         {
             if (member.GetMetadata() != null)
             {
                 // Array, dictionary and item-bearing members become container cases. A failure is
                 // rethrown with the member name, its kind and whether it has item info, and the
                 // original exception is kept as the inner one.
-                if (member.GetMetadata().GetPaging() == SchemaKind.Array || member.GetMetadata().GetPaging() == SchemaKind.Dictionary || member.GetMetadata().GetResultItem() != null)
+                if (member.GetMetadata().GetKind() == SchemaKind.Array || member.GetMetadata().GetKind() == SchemaKind.Dictionary || member.GetMetadata().GetArrayType() != null)
                 {
                     try
                     {
@@ -44,7 +44,7 @@ internal class ComponentParser(ContextStore ctx, IReferenceTypeBuilder container
                     }
                     catch (Exception ex)
                     {
-                        throw new InvalidOperationException("Failed to convert union member '" + member.GetMetadata().SourceName + "' (array/dictionary) to type string. " + $"Kind: {member.GetMetadata().GetPaging()}, Has ArrayInfo: {member.GetMetadata().GetResultItem() != null}", ex);
+                        throw new InvalidOperationException("Failed to convert union member '" + member.GetMetadata().SourceName + "' (array/dictionary) to type string. " + $"Kind: {member.GetMetadata().GetKind()}, Has ArrayInfo: {member.GetMetadata().GetArrayType() != null}", ex);
                     }
                 }
             }

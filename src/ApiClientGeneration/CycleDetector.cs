@@ -33,21 +33,21 @@ internal class CycleDetector : ICycleDetector {
             return true;
         }
 
-        if (schema.GetPageInfo()?.GetMetadataList() != null) {
-            foreach (var item in schema.GetPageInfo().GetMetadataList()) {
+        if (schema.GetComposition()?.GetMetadataList() != null) {
+            foreach (var item in schema.GetComposition().GetMetadataList()) {
                 if (HasCycleCore(item, exploring)) {
                     return true;
                 }
             }
         }
-        if (schema.GetResultItem()?.GetOptions() != null && HasCycleCore(schema.GetResultItem().GetOptions(), exploring)) {
+        if (schema.GetArrayType()?.GetOptions() != null && HasCycleCore(schema.GetArrayType().GetOptions(), exploring)) {
             return true;
         }
-        if (schema.GetSorting()?.GetSchema() != null && HasCycleCore(schema.GetSorting().GetSchema(), exploring)) {
+        if (schema.GetDictionary()?.GetSchema() != null && HasCycleCore(schema.GetDictionary().GetSchema(), exploring)) {
             return true;
         }
-        if (schema.GetReport()?.ColumnFormats != null) {
-            foreach (var prop in schema.GetReport().ColumnFormats) {
+        if (schema.GetObjectType()?.ColumnFormats != null) {
+            foreach (var prop in schema.GetObjectType().ColumnFormats) {
                 if (prop.Value.GetPrimary() != null && HasCycleCore(prop.Value.GetPrimary(), exploring)) {
                     return true;
                 }

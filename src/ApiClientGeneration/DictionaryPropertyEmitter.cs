@@ -92,7 +92,7 @@ namespace ApiClientGeneration
             var resultTypeInfo = propertyProperty.GetTertiary();
 
             // Open objects become a dictionary of object values
-            if (resultTypeInfo.GetPaging() == SchemaKind.Object)
+            if (resultTypeInfo.GetKind() == SchemaKind.Object)
             {
                 ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), typeof(object), out CodeTypeReference objectReference);
                 builder.AddMember(objectReference, propertyName, null, false, null, null);
@@ -110,7 +110,7 @@ namespace ApiClientGeneration
             }
 
             // Handle union types using TypeDiscoveryProcessor data
-            if (resultTypeInfo.GetPaging() == SchemaKind.Enum
+            if (resultTypeInfo.GetKind() == SchemaKind.Enum
                 && !string.IsNullOrEmpty(resultTypeInfo.TypeName)
                 && unionTypes.ContainsKey(resultTypeInfo.TypeName))
             {
@@ -137,7 +137,7 @@ namespace ApiClientGeneration
             }
 
             // Handle alias types for object references
-            if (resultTypeInfo.GetPaging() == SchemaKind.Reference
+            if (resultTypeInfo.GetKind() == SchemaKind.Reference
                 && !string.IsNullOrEmpty(resultTypeInfo.TypeName)
                 && aliasTypes.ContainsKey(resultTypeInfo.TypeName))
             {
@@ -164,7 +164,7 @@ namespace ApiClientGeneration
             }
 
             // Handle primitive value types
-            if (resultTypeInfo.GetPaging() == SchemaKind.Primitive)
+            if (resultTypeInfo.GetKind() == SchemaKind.Primitive)
             {
                 var primitiveType = _getPrimitiveType(resultTypeInfo);
                 // When the primitive lookup returns null, nothing is added and the method returns
@@ -181,7 +181,7 @@ namespace ApiClientGeneration
                 // Any kind other than object, enum, reference or primitive lands here, as do enums
                 // and references with no registered union or alias. The value type name is built
                 // from Title rather than TypeName, so "order_status" becomes "OrderStatus".
-                var mappedTypeName = ToPascalCase(resultTypeInfo.GetLabel());
+                var mappedTypeName = ToPascalCase(resultTypeInfo.GetOwnerScriptName());
                 ((IDictionaryResolver<Definition>)_definition).ResolveDictionary(typeof(string), mappedTypeName, out CodeTypeReference namedReference);
                 builder.AddMember(namedReference, propertyName, null, false, null, null);
             }

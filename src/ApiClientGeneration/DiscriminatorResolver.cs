@@ -36,7 +36,7 @@ namespace ApiClientGeneration
         {
             // Union members are checked first so they are emitted as the union type rather than
             // wrapped as a combined string/model type.
-            if (s.GetPrimary().GetPaging() == SchemaKind.Reference &&
+            if (s.GetPrimary().GetKind() == SchemaKind.Reference &&
                 !string.IsNullOrEmpty(s.GetPrimary().DisplayName) &&
                 componentProcessor.unionMembersA.ContainsKey(s.GetPrimary().DisplayName))
             {

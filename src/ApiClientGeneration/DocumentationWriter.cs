@@ -36,9 +36,9 @@ internal class DocumentationWriter : IDocumentationWriter
             if (!_contextStore.schemaByName.TryGetValue(refId, out var refSchema))
                 continue;
 
-            if (refSchema.GetReport()?.Properties != null)
+            if (refSchema.GetObjectType()?.Properties != null)
             {
-                foreach (var prop in refSchema.GetReport().Properties)
+                foreach (var prop in refSchema.GetObjectType().Properties)
                 {
                     if (!properties.ContainsKey(prop.Key))
                     {

@@ -38,12 +38,12 @@ internal class EnumEmitter : ParameterCollector
     public Workspace CollectReferences(Endpoint endpoint, SchemaDefinition schema, bool skip, List<string> unresolvedNames)
     {
         var result = new Workspace();
-        if (skip || schema.GetReport()?.AllOf == null || !schema.GetReport().AllOf.Any())
+        if (skip || schema.GetObjectType()?.AllOf == null || !schema.GetObjectType().AllOf.Any())
             return result;
 
         ((ISchemaContextExtensions<Endpoint>)endpoint).Configure(builder =>
         {
-            List<string> allOf = schema.GetReport().AllOf;
+            List<string> allOf = schema.GetObjectType().AllOf;
             _allOfResolver.HasConflictingProperties(allOf);
 
             if (allOf.Count > 1 && !_logger.AllowDuplicateProperties())
@@ -54,9 +54,9 @@ internal class EnumEmitter : ParameterCollector
                         // A reference missing from allSchemas counts as having no complex
                         // properties.
                         var referenced = _contextStore.allSchemas.FirstOrDefault(s => s.DisplayName == referenceName);
-                        if (referenced?.GetReport()?.Properties != null)
+                        if (referenced?.GetObjectType()?.Properties != null)
                         {
-                            return referenced.GetReport().Properties.Values.Any(p =>
+                            return referenced.GetObjectType().Properties.Values.Any(p =>
                                 p.GetIsHidden() ||
                                 !string.IsNullOrEmpty(p.GetComment()) ||
                                 _knownReferenceCheck.IsKnownReference(p));

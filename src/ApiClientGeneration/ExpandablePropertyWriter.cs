@@ -87,7 +87,7 @@ namespace ApiClientGeneration {
 			// SourceName.
 			var primary = property.GetPrimary();
 			// Check if this is a union type with a referenced type
-			if (primary.GetPaging() == SchemaKind.Object && !string.IsNullOrEmpty(primary.DisplayName) && unionTypes.ContainsKey(primary.DisplayName)) {
+			if (primary.GetKind() == SchemaKind.Object && !string.IsNullOrEmpty(primary.DisplayName) && unionTypes.ContainsKey(primary.DisplayName)) {
 				var unionEntry = unionTypes[primary.DisplayName];
 				// A typed reference registered under the union's generated name is bound when one
 				// exists; otherwise the name is bound as plain text.

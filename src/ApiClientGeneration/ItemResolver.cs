@@ -68,8 +68,8 @@ internal class ItemResolver(
     private void CollectReferences(IExtractedType extracted) {
         var schema = extracted.ReadDefinition();
         // Composition schemas take precedence; members are only used when there are no schemas.
-        if (schema.GetPageInfo()?.GetMetadataList()?.Any() == true) {
-            foreach (var part in schema.GetPageInfo().GetMetadataList()) {
+        if (schema.GetComposition()?.GetMetadataList()?.Any() == true) {
+            foreach (var part in schema.GetComposition().GetMetadataList()) {
                 if (part != null) {
                     var reference = _typeReferenceResolver.ToTypeInfo(part);
                     if (reference != null) {
@@ -114,7 +114,7 @@ internal class ItemResolver(
     }
 
     private bool HasPendingDependency(SchemaDefinition schema, List<SchemaDefinition> remaining, HashSet<string> visited) {
-        IEnumerable<SchemaDefinition>? parts = schema.GetPageInfo()?.GetMetadataList();
+        IEnumerable<SchemaDefinition>? parts = schema.GetComposition()?.GetMetadataList();
         return (parts ?? Enumerable.Empty<SchemaDefinition>()).Any(child =>
             child?.Kind == SchemaKind.Object &&
             !visited.Contains(child.ReferenceId) &&
@@ -137,8 +137,8 @@ internal class ItemResolver(
                 if (duplicate.Composition.Members != null) {
                     members.AddRange(duplicate.Composition.Members);
                 }
-                if (duplicate.GetPageInfo().GetMetadataList() != null) {
-                    parts.AddRange(duplicate.GetPageInfo().GetMetadataList());
+                if (duplicate.GetComposition().GetMetadataList() != null) {
+                    parts.AddRange(duplicate.GetComposition().GetMetadataList());
                 }
             }
         }
@@ -151,13 +151,13 @@ internal class ItemResolver(
                 .GroupBy(part => part?.ReferenceId ?? part?.Name ?? Guid.NewGuid().ToString())
                 .Select(group => group.First())
                 .ToList();
-            first.GetPageInfo().SetEntries(distinctParts);
+            first.GetComposition().SetEntries(distinctParts);
         } else if (members.Any()) {
             var distinctMembers = members
                 .GroupBy(member => member?.GetValue() ?? member?.GetName() ?? Guid.NewGuid().ToString())
                 .Select(group => group.First())
                 .ToList();
-            first.GetPageInfo().SetEntries(distinctMembers);
+            first.GetComposition().SetEntries(distinctMembers);
         }
         return first;
     }

@@ -25,13 +25,13 @@ namespace ApiClientGeneration
             // ToDictionary throws ArgumentException if two visible object schemas share a display
             // name. Groups are built only in strict mode; otherwise refList keeps whatever it
             // already holds.
-            var componentSchemas = extractedTypes.Where(candidate => candidate.GetPaging() == App.OpenApi.Models.SchemaKind.Object && !candidate.GetIncludeHidden()).ToDictionary((App.OpenApi.Models.SchemaDefinition candidate) => candidate.DisplayName, (App.OpenApi.Models.SchemaDefinition candidate) => candidate);
+            var componentSchemas = extractedTypes.Where(candidate => candidate.GetKind() == App.OpenApi.Models.SchemaKind.Object && !candidate.GetIncludeHidden()).ToDictionary((App.OpenApi.Models.SchemaDefinition candidate) => candidate.DisplayName, (App.OpenApi.Models.SchemaDefinition candidate) => candidate);
             if (filterSettings.IsStrict)
             {
                 context.refList.AddRange(grouper.GroupOperations(componentSchemas));
             }
 
-            foreach (var schema in extractedTypes.Where(candidate => candidate.GetPaging() == App.OpenApi.Models.SchemaKind.Object && !candidate.GetIncludeHidden()).ToList())
+            foreach (var schema in extractedTypes.Where(candidate => candidate.GetKind() == App.OpenApi.Models.SchemaKind.Object && !candidate.GetIncludeHidden()).ToList())
             {
                 ProcessSchema(definition, schema, angularOptions);
             }

@@ -37,9 +37,9 @@ internal class ModelValidator : ParameterFilter
 
         if (includeAll || includedReferences.Any() || additionalReferences.Any())
         {
-            if (schema.GetReport()?.AllOf != null)
+            if (schema.GetObjectType()?.AllOf != null)
             {
-                foreach (string refId in schema.GetReport().AllOf)
+                foreach (string refId in schema.GetObjectType().AllOf)
                 {
                     // Without includeAll, only references named in one of the two lists are
                     // merged.
@@ -49,9 +49,9 @@ internal class ModelValidator : ParameterFilter
                     if (!_contextStore.schemaByName.TryGetValue(refId, out var refSchema))
                         continue;
 
-                    if (refSchema.GetReport()?.Properties != null)
+                    if (refSchema.GetObjectType()?.Properties != null)
                     {
-                        foreach (var prop in refSchema.GetReport().Properties)
+                        foreach (var prop in refSchema.GetObjectType().Properties)
                         {
                             // The first definition wins. For own {id} and a reference with {id,
                             // name}, only name is added.
@@ -62,9 +62,9 @@ internal class ModelValidator : ParameterFilter
                         }
                     }
 
-                    if (refSchema.GetReport()?.Required != null)
+                    if (refSchema.GetObjectType()?.Required != null)
                     {
-                        foreach (string requiredName in refSchema.GetReport().Required)
+                        foreach (string requiredName in refSchema.GetObjectType().Required)
                         {
                             // Required names of every merged reference are added, even for
                             // properties whose definition came from elsewhere. The set drops

@@ -80,9 +80,9 @@ internal class OperationParameterWriter : IOperationProcessor
         {
             // Parent property names are gathered from every schema in Extends; a parent is looked
             // up by name first, then by scanning all schemas.
-            if (operation.GetReport()?.Extends != null)
+            if (operation.GetObjectType()?.Extends != null)
             {
-                foreach (string targetName in operation.GetReport().Extends)
+                foreach (string targetName in operation.GetObjectType().Extends)
                 {
                     SchemaDefinition parent = null;
                     if (!contextStore.schemaByName.TryGetValue(targetName, out parent))
@@ -92,9 +92,9 @@ internal class OperationParameterWriter : IOperationProcessor
 
                     // Parents that cannot be found or have no properties add nothing, so their
                     // fields stay in place.
-                    if (parent?.GetReport()?.Properties != null)
+                    if (parent?.GetObjectType()?.Properties != null)
                     {
-                        foreach (string key in parent.GetReport().Properties.Keys)
+                        foreach (string key in parent.GetObjectType().Properties.Keys)
                         {
                             inheritedNames.Add(key);
                         }
@@ -105,7 +105,7 @@ internal class OperationParameterWriter : IOperationProcessor
 
         // An operation that is not an object, or has no properties, becomes an empty set, which
         // ends in the early return below.
-        Dictionary<string, PropertyDefinition> allProperties = operation.GetReport()?.Properties;
+        Dictionary<string, PropertyDefinition> allProperties = operation.GetObjectType()?.Properties;
         if (allProperties == null)
         {
             allProperties = new Dictionary<string, PropertyDefinition>();
@@ -124,7 +124,7 @@ internal class OperationParameterWriter : IOperationProcessor
 
         // Required names start from the schema's required list; the filter may replace both the
         // parameters and this set.
-        var requiredNames = new HashSet<string>(operation.GetReport()?.Required ?? new List<string>());
+        var requiredNames = new HashSet<string>(operation.GetObjectType()?.Required ?? new List<string>());
         FilterResult result = parameterFilter.MergeSchemas(operation, parameters, requiredNames, primitiveResponse, collectedNames, names);
         parameters = result.Properties;
         requiredNames = result.RequiredNames;

@@ -46,24 +46,24 @@ namespace ApiClientGeneration
             }
 
             // Handle array schemas - resolve in place
-            if (type.GetPaging() == SchemaKind.Array && type.GetResultItem() != null)
+            if (type.GetKind() == SchemaKind.Array && type.GetArrayType() != null)
             {
                 // The name and config come straight from the recursive call on the item schema.
                 // This overload therefore never wraps the result in an array placeholder itself.
-                return ResolveDataTypeName(builder, type.GetResultItem(), out templateConfig);
+                return ResolveDataTypeName(builder, type.GetArrayType(), out templateConfig);
             }
 
             // Handle dictionary schemas - resolve in place
-            if(type.GetPaging() == SchemaKind.Dictionary && type.GetSorting() != null)
+            if(type.GetKind() == SchemaKind.Dictionary && type.GetDictionary() != null)
             {
                 // The dictionary case likewise passes the sorting schema's result through
                 // unchanged.
-                return ResolveDataTypeName(builder, type.GetSorting(), out templateConfig);
+                return ResolveDataTypeName(builder, type.GetDictionary(), out templateConfig);
             }
 
 
             // Handle primitives - e.g., string, number, boolean
-            if (type.GetPaging() == SchemaKind.Primitive)
+            if (type.GetKind() == SchemaKind.Primitive)
             {
                 // A null result here means the primitive has no mapped type. Control then falls
                 // through to the named-schema lookup below.
@@ -116,9 +116,9 @@ namespace ApiClientGeneration
             var item = schema.GetOptions();
 
             // Recursively resolve nested array items
-            if (item.GetPaging() == SchemaKind.Array 
-                    && item.GetResultItem() != null
-                    && ResolveDataTypeName(builder, item.GetResultItem(), out var c1) != null
+            if (item.GetKind() == SchemaKind.Array 
+                    && item.GetArrayType() != null
+                    && ResolveDataTypeName(builder, item.GetArrayType(), out var c1) != null
                     && c1 != null)
             {
                 // The inner config is replayed into a collector so the value it would write can be
@@ -141,9 +141,9 @@ namespace ApiClientGeneration
                 }
             }
             // Recursively resolve dictionary items
-            if (item.GetPaging() == SchemaKind.Dictionary 
-                && item.GetSorting() != null
-                && ResolveDataTypeName(builder, item.GetSorting(), out var c2) != null
+            if (item.GetKind() == SchemaKind.Dictionary 
+                && item.GetDictionary() != null
+                && ResolveDataTypeName(builder, item.GetDictionary(), out var c2) != null
                 && c2 != null)
             {
                 var config = new ArgumentCollector();
@@ -164,7 +164,7 @@ namespace ApiClientGeneration
 
 
             // Handle primitive item types
-            if (item.GetPaging() == SchemaKind.Primitive)
+            if (item.GetKind() == SchemaKind.Primitive)
             {
                 var primitiveType = _modelResolver.ConvertSchemaType(item);
                 if (primitiveType != null)
@@ -217,9 +217,9 @@ namespace ApiClientGeneration
             var typeRef = additionalProperties.GetItemSchema();
                 
             // Handle array values
-            if (typeRef.GetPaging() == SchemaKind.Array 
-                    && typeRef.GetResultItem() != null
-                    && ResolveDataTypeName(builder, typeRef.GetResultItem(), out var dictT) != null
+            if (typeRef.GetKind() == SchemaKind.Array 
+                    && typeRef.GetArrayType() != null
+                    && ResolveDataTypeName(builder, typeRef.GetArrayType(), out var dictT) != null
                     && dictT != null)
             {
                 var config = new ArgumentCollector();
@@ -238,9 +238,9 @@ namespace ApiClientGeneration
             }
 
             // Handle nested dictionary values
-            if (typeRef.GetPaging() == SchemaKind.Dictionary 
-                    && typeRef.GetSorting() != null
-                    && ResolveDataTypeName(builder, typeRef.GetSorting(), out var nestedT) != null
+            if (typeRef.GetKind() == SchemaKind.Dictionary 
+                    && typeRef.GetDictionary() != null
+                    && ResolveDataTypeName(builder, typeRef.GetDictionary(), out var nestedT) != null
                     && nestedT != null)
             {
                 var config = new ArgumentCollector();
@@ -259,7 +259,7 @@ namespace ApiClientGeneration
             }
                
             // Handle primitive values (e.g., Dictionary<string, string>)
-            if (typeRef.GetPaging() == SchemaKind.Primitive)
+            if (typeRef.GetKind() == SchemaKind.Primitive)
             {
                 var componentType = _modelResolver.ConvertSchemaType(typeRef);
                 if (componentType != null)
@@ -284,7 +284,7 @@ namespace ApiClientGeneration
             }
 
             // Handle object values
-            if (typeRef.GetPaging() == SchemaKind.Object && typeRef.GetReport() != null)
+            if (typeRef.GetKind() == SchemaKind.Object && typeRef.GetObjectType() != null)
             {
                 ((IDictionaryResolver<Definition>)builder).ResolveDictionary(typeof(string), typeof(object), out var objectValueType);
                 templateConfig = tc => {
@@ -362,7 +362,7 @@ namespace ApiClientGeneration
                     var propType = propSchema.GetPrimary();
                     
                     // Primitive with a mapped type
-                    if (propType.GetPaging() == SchemaKind.Primitive)
+                    if (propType.GetKind() == SchemaKind.Primitive)
                     {
                         var primitiveType = _modelResolver.ConvertSchemaType(propType);
                         if (primitiveType != null)
@@ -375,10 +375,10 @@ namespace ApiClientGeneration
                     }
 
                     // Array within property
-                    if (propType.GetPaging() == SchemaKind.Array 
-                            && propType.GetResultItem() != null)
+                    if (propType.GetKind() == SchemaKind.Array 
+                            && propType.GetArrayType() != null)
                     {
-                        var propRef = ResolveDataTypeName(builder, propType.GetResultItem(), out var itemConfig);
+                        var propRef = ResolveDataTypeName(builder, propType.GetArrayType(), out var itemConfig);
                         if (propRef != null)
                         {
                             // Capture the configured values and give each a unique placeholder

@@ -22,7 +22,7 @@ namespace ApiClientGeneration
         /// </summary>
         public bool IsPrimitiveProperty(PropertyDefinition property)
         {
-            var isPrimitive = property.GetPrimary() != null && property.GetPrimary().GetPaging() == SchemaKind.Primitive;
+            var isPrimitive = property.GetPrimary() != null && property.GetPrimary().GetKind() == SchemaKind.Primitive;
 
             return isPrimitive;
         }

@@ -61,7 +61,7 @@ namespace ApiClientGeneration
             {
                 defaultValue = contextStore.typeByName[primary.DisplayName];
             }
-            else if (primary?.GetPaging() == SchemaKind.Primitive)
+            else if (primary?.GetKind() == SchemaKind.Primitive)
             {
                 // A label takes precedence over the schema. A labelled mapping that returns null
                 // leaves the default null here, whereas the body then retries with the unlabelled
@@ -139,7 +139,7 @@ namespace ApiClientGeneration
                     return;
                 }
 
-                SchemaKind kind = primary.GetPaging();
+                SchemaKind kind = primary.GetKind();
                 // A union with no entry in unionMembersA falls through to the final return and
                 // writes nothing.
                 if (kind == SchemaKind.Union)

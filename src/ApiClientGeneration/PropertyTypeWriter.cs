@@ -126,15 +126,15 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
             }
 
             // Handle map types with additional properties
-            if (schema.Kind == SchemaKind.Map && schema.GetSorting() != null) {
+            if (schema.Kind == SchemaKind.Map && schema.GetDictionary() != null) {
                 // Object-kind value schemas that carry Items are treated as arrays here, the same
                 // test used for array properties below.
-                SchemaDefinition? valueSchema = schema.GetSorting().GetSchema();
+                SchemaDefinition? valueSchema = schema.GetDictionary().GetSchema();
 
                 if (valueSchema != null &&
-                    (valueSchema.Kind == SchemaKind.Array || (valueSchema.Kind == SchemaKind.Object && valueSchema.GetResultItem() != null))) {
+                    (valueSchema.Kind == SchemaKind.Array || (valueSchema.Kind == SchemaKind.Object && valueSchema.GetArrayType() != null))) {
 
-                    SchemaDefinition? itemSchema = valueSchema.GetResultItem()?.GetOptions();
+                    SchemaDefinition? itemSchema = valueSchema.GetArrayType()?.GetOptions();
 
                     // Values are arrays of a resolved schema
                     if (itemSchema != null &&
@@ -151,13 +151,13 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
                     }
 
                     // Values are arrays of maps whose values are primitive arrays
-                    if (itemSchema != null && itemSchema.Kind == SchemaKind.Map && itemSchema.GetSorting() != null) {
-                        SchemaDefinition? nestedSchema = itemSchema.GetSorting().GetSchema();
+                    if (itemSchema != null && itemSchema.Kind == SchemaKind.Map && itemSchema.GetDictionary() != null) {
+                        SchemaDefinition? nestedSchema = itemSchema.GetDictionary().GetSchema();
 
                         if (nestedSchema != null &&
-                            (nestedSchema.Kind == SchemaKind.Array || (nestedSchema.Kind == SchemaKind.Object && nestedSchema.GetResultItem() != null))) {
+                            (nestedSchema.Kind == SchemaKind.Array || (nestedSchema.Kind == SchemaKind.Object && nestedSchema.GetArrayType() != null))) {
 
-                            SchemaDefinition? nestedItemSchema = nestedSchema.GetResultItem()?.GetOptions();
+                            SchemaDefinition? nestedItemSchema = nestedSchema.GetArrayType()?.GetOptions();
 
                             if (nestedItemSchema != null && nestedItemSchema.Kind == SchemaKind.Primitive) {
                                 // An unmapped primitive still yields a declaration, typed as
@@ -181,12 +181,12 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
 
                 // Any value shape not matched above falls through here; the true flag wraps the
                 // map in an array.
-                WriteMapProperty(parentClass, propertyName, schema.GetSorting(), isRequired, true, false);
+                WriteMapProperty(parentClass, propertyName, schema.GetDictionary(), isRequired, true, false);
                 return;
             }
 
             // Handle array types
-            if (schema.Kind == SchemaKind.Array || (schema.Kind == SchemaKind.Object && schema.GetResultItem() != null)) {
+            if (schema.Kind == SchemaKind.Array || (schema.Kind == SchemaKind.Object && schema.GetArrayType() != null)) {
                 WriteArrayProperty(parentClass, propertyName, schema, propertyInfo.IsNullable, isRequired);
                 return;
             }
@@ -262,17 +262,17 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
     private ArrayReference? ResolveArrayReference(
         SchemaDefinition? schema) {
 
-        if (schema == null || schema.GetResultItem() == null) {
+        if (schema == null || schema.GetArrayType() == null) {
             return null;
         }
 
-        SchemaDefinition? itemSchema = schema.GetResultItem().GetOptions();
+        SchemaDefinition? itemSchema = schema.GetArrayType().GetOptions();
 
         // 1. Nested array types
         if (itemSchema != null) {
             // Recurses once per nesting level, adding one array wrapper on the way back; an array
             // of arrays of string yields string[][].
-            if (itemSchema.Kind == SchemaKind.Array || (itemSchema.Kind == SchemaKind.Object && itemSchema.GetResultItem() != null)) {
+            if (itemSchema.Kind == SchemaKind.Array || (itemSchema.Kind == SchemaKind.Object && itemSchema.GetArrayType() != null)) {
                 ArrayReference? nestedArray = ResolveArrayReference(itemSchema);
                 if (nestedArray != null) {
                     ((IArrayResolver<Definition>)_code).CreateArray(nestedArray, out ArrayReference nestedResult);
@@ -311,8 +311,8 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
                 }
 
                 // 5. Map types with additional properties
-                if (itemSchema.Kind == SchemaKind.Map && itemSchema.GetSorting() != null) {
-                    SchemaDefinition? valueSchema = itemSchema.GetSorting().GetSchema();
+                if (itemSchema.Kind == SchemaKind.Map && itemSchema.GetDictionary() != null) {
+                    SchemaDefinition? valueSchema = itemSchema.GetDictionary().GetSchema();
 
                     if (valueSchema != null && valueSchema.Kind == SchemaKind.Primitive) {
                         // Example: a map of integers becomes an array of maps from string to the
@@ -340,8 +340,8 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
         }
 
         // 6. Item type names
-        if (!string.IsNullOrEmpty(schema.GetResultItem().GetCode())) {
-            object? resolvedType = _nameResolver.ResolveType(schema.GetResultItem().GetCode());
+        if (!string.IsNullOrEmpty(schema.GetArrayType().GetCode())) {
+            object? resolvedType = _nameResolver.ResolveType(schema.GetArrayType().GetCode());
 
             if (resolvedType is Type type) {
                 ((IArrayResolver<Definition>)_code).CreateArray(type, out ArrayReference typeResult);
@@ -484,7 +484,7 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
         }
 
         // 4. Check array types
-        if (schema.Kind == SchemaKind.Array && schema.GetResultItem() != null) {
+        if (schema.Kind == SchemaKind.Array && schema.GetArrayType() != null) {
             // Unlike array properties, only the Array kind is accepted here; object-kind schemas
             // with Items fall back to object.
             return ResolveArrayReference(schema);

@@ -16,15 +16,15 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
     {
         // Only arrays whose items are dictionaries with value info go on. Any other array fails
         // the dictionary check below too and returns null.
-        if (schema.GetPaging() == SchemaKind.Array)
+        if (schema.GetKind() == SchemaKind.Array)
         {
-            if (schema.GetResultItem()?.GetOptions()?.GetPaging() == SchemaKind.Dictionary && schema.GetResultItem().GetOptions().GetSorting() != null)
+            if (schema.GetArrayType()?.GetOptions()?.GetKind() == SchemaKind.Dictionary && schema.GetArrayType().GetOptions().GetDictionary() != null)
             {
                 return MapArrayOfDictionaries(schema, response);
             }
         }
 
-        if (schema.GetPaging() == SchemaKind.Dictionary && schema.GetSorting() != null)
+        if (schema.GetKind() == SchemaKind.Dictionary && schema.GetDictionary() != null)
         {
             return MapDictionary(schema, response);
         }
@@ -34,17 +34,17 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
 
     private ResponseModel? MapArrayOfDictionaries(SchemaDefinition schema, ResponseResult response)
     {
-        var valueSchema = schema.GetResultItem().GetOptions().GetSorting().GetSchema();
+        var valueSchema = schema.GetArrayType().GetOptions().GetDictionary().GetSchema();
 
         if (valueSchema != null)
         {
             // && binds tighter than ||, so this reads: an Array, or an Object that has result-item
             // info.
-            if (valueSchema.GetPaging() == SchemaKind.Array || valueSchema.GetPaging() == SchemaKind.Object && valueSchema.GetResultItem() != null)
+            if (valueSchema.GetKind() == SchemaKind.Array || valueSchema.GetKind() == SchemaKind.Object && valueSchema.GetArrayType() != null)
             {
                 // An Array with no result-item info gives a null itemSchema, so both branches
                 // below are skipped.
-                var itemSchema = valueSchema.GetResultItem()?.GetOptions();
+                var itemSchema = valueSchema.GetArrayType()?.GetOptions();
 
                 // With a known item type, the result is an array of string-keyed dictionaries
                 // whose values are arrays of that item, registered under "$array".
@@ -69,7 +69,7 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
 
                 // If the item type is not known by name, items that are dictionaries again go one
                 // level deeper.
-                if (itemSchema != null && itemSchema.GetPaging() == SchemaKind.Dictionary && itemSchema.GetSorting() != null)
+                if (itemSchema != null && itemSchema.GetKind() == SchemaKind.Dictionary && itemSchema.GetDictionary() != null)
                 {
                     return MapArrayOfNestedDictionaries(itemSchema, response);
                 }
@@ -85,15 +85,15 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
     /// </summary>
     private ResponseModel? MapArrayOfNestedDictionaries(SchemaDefinition schema, ResponseResult response)
     {
-        var valueSchema = schema.GetSorting().GetSchema();
+        var valueSchema = schema.GetDictionary().GetSchema();
 
         if (valueSchema != null)
         {
-            if (valueSchema.GetPaging() == SchemaKind.Array || valueSchema.GetPaging() == SchemaKind.Object && valueSchema.GetResultItem() != null)
+            if (valueSchema.GetKind() == SchemaKind.Array || valueSchema.GetKind() == SchemaKind.Object && valueSchema.GetArrayType() != null)
             {
-                var itemSchema = valueSchema.GetResultItem()?.GetOptions();
+                var itemSchema = valueSchema.GetArrayType()?.GetOptions();
 
-                if (itemSchema != null && itemSchema.GetPaging() == SchemaKind.Primitive)
+                if (itemSchema != null && itemSchema.GetKind() == SchemaKind.Primitive)
                 {
                     var systemType = modelTools.GetPrimitiveType(itemSchema);
 
@@ -128,13 +128,13 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
     /// </summary>
     private ResponseModel? MapDictionary(SchemaDefinition schema, ResponseResult response)
     {
-        var valueSchema = schema.GetSorting().GetSchema();
+        var valueSchema = schema.GetDictionary().GetSchema();
 
         if (valueSchema != null)
         {
-            if (valueSchema.GetPaging() == SchemaKind.Array || valueSchema.GetPaging() == SchemaKind.Object && valueSchema.GetResultItem() != null)
+            if (valueSchema.GetKind() == SchemaKind.Array || valueSchema.GetKind() == SchemaKind.Object && valueSchema.GetArrayType() != null)
             {
-                var itemSchema = valueSchema.GetResultItem()?.GetOptions();
+                var itemSchema = valueSchema.GetArrayType()?.GetOptions();
 
                 // Once the value is an array or object, a failed item lookup returns null at once,
                 // and none of the later fallbacks are tried.
@@ -197,7 +197,7 @@ internal class RequestBodyParser(ContextStore ctx, Definition objectType, Symbol
                 }
             }
         }
-        else if (valueSchema != null && valueSchema.GetPaging() == SchemaKind.Primitive)
+        else if (valueSchema != null && valueSchema.GetKind() == SchemaKind.Primitive)
         {
             var systemType = modelTools.GetPrimitiveType(valueSchema);
 

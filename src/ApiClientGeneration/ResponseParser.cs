@@ -18,7 +18,7 @@ internal class ResponseParser(ContextStore ctx, SymbolResolver modelTools, Defin
     {
         // Only an empty ColumnOrder stops here. A missing report or missing ColumnOrder makes the
         // comparison null, so it passes.
-        if (schema?.GetSchema()?.Schema?.SourceName?.EndsWith("CollectionResponse") != true || schema.GetSchema().Schema.GetReport()?.ColumnOrder?.Count == 0)
+        if (schema?.GetSchema()?.Schema?.SourceName?.EndsWith("CollectionResponse") != true || schema.GetSchema().Schema.GetObjectType()?.ColumnOrder?.Count == 0)
         {
             return null;
         }
@@ -41,7 +41,7 @@ internal class ResponseParser(ContextStore ctx, SymbolResolver modelTools, Defin
             return null;
         }
 
-        var docProp = property.GetReport()?.ColumnFormats?
+        var docProp = property.GetObjectType()?.ColumnFormats?
             .FirstOrDefault(kvp => kvp.Key == "value");
 
         if (!docProp.HasValue || docProp.Value.Value?.GetIsEnabled() != true)

@@ -42,14 +42,14 @@ namespace ApiClientGeneration {
             Abstractions.IScriptWriter symbol;
             // Object schemas flagged with GetIncludeHidden become an inline literal. This check
             // runs before every other kind.
-            if (schema.GetIncludeHidden() && schema.GetPaging() == App.OpenApi.Models.SchemaKind.Object && schema.GetReport() != null) {
+            if (schema.GetIncludeHidden() && schema.GetKind() == App.OpenApi.Models.SchemaKind.Object && schema.GetObjectType() != null) {
                 System.Collections.Generic.List<string> members = new System.Collections.Generic.List<string>();
-                foreach (System.Collections.Generic.KeyValuePair<string, App.OpenApi.Models.PropertyDefinition> entry in schema.GetReport().Properties) {
+                foreach (System.Collections.Generic.KeyValuePair<string, App.OpenApi.Models.PropertyDefinition> entry in schema.GetObjectType().Properties) {
                     string propertyName = entry.Key;
                     App.OpenApi.Models.PropertyDefinition property = entry.Value;
                     // A property missing from Required gets "?". With Required {id}, properties id
                     // and note become "id" and "note?".
-                    string optionalMark = ((schema.GetReport().Required.Contains(propertyName) == false) ? "?" : "");
+                    string optionalMark = ((schema.GetObjectType().Required.Contains(propertyName) == false) ? "?" : "");
                     if ((property.GetPrimary() != null)) {
                         // This call runs only for its effect on visited: names met inside this
                         // property schema count as repeats for the properties after it.
@@ -74,17 +74,17 @@ namespace ApiClientGeneration {
                 result.Kind = Abstractions.TypeReferenceKind.Literal;
                 return result;
             }
-            if (schema.GetPaging() == App.OpenApi.Models.SchemaKind.Any) {
+            if (schema.GetKind() == App.OpenApi.Models.SchemaKind.Any) {
                 result.TargetType = typeof(object);
                 result.Kind = Abstractions.TypeReferenceKind.ClrType;
                 return result;
             }
-            if ((schema.GetPaging() == App.OpenApi.Models.SchemaKind.Array && schema.GetResultItem() != null)) {
-                if ((schema.GetResultItem().GetOptions() != null)) {
+            if ((schema.GetKind() == App.OpenApi.Models.SchemaKind.Array && schema.GetArrayType() != null)) {
+                if ((schema.GetArrayType().GetOptions() != null)) {
                     // Arrays carry their element type in Parent. A missing item schema gives an
                     // object element.
                     result.IsNullable = true;
-                    result.Parent = this.ToTypeInfo(schema.GetResultItem().GetOptions(), visited);
+                    result.Parent = this.ToTypeInfo(schema.GetArrayType().GetOptions(), visited);
                     result.Kind = Abstractions.TypeReferenceKind.Array;
                     return result;
                 }
@@ -96,7 +96,7 @@ namespace ApiClientGeneration {
                 result.Kind = Abstractions.TypeReferenceKind.Array;
                 return result;
             }
-            if ((schema.GetPaging() == App.OpenApi.Models.SchemaKind.Dictionary && schema.GetSorting() != null)) {
+            if ((schema.GetKind() == App.OpenApi.Models.SchemaKind.Dictionary && schema.GetDictionary() != null)) {
                 // A union entry keyed by DisplayName replaces the whole map with its text, ahead
                 // of the value schema.
                 if ((!string.IsNullOrEmpty(schema.DisplayName) && this.contextStore.unionMembersC.ContainsKey(schema.DisplayName))) {
@@ -105,11 +105,11 @@ namespace ApiClientGeneration {
                     result.Kind = Abstractions.TypeReferenceKind.Literal;
                     return result;
                 }
-                if ((schema.GetSorting().GetSchema() != null)) {
+                if ((schema.GetDictionary().GetSchema() != null)) {
                     // Maps carry their value type in Child. A missing value schema gives an object
                     // value.
                     result.IsOptional = true;
-                    result.Child = this.ToTypeInfo(schema.GetSorting().GetSchema(), visited);
+                    result.Child = this.ToTypeInfo(schema.GetDictionary().GetSchema(), visited);
                     result.Kind = Abstractions.TypeReferenceKind.Dictionary;
                     return result;
                 }
@@ -155,7 +155,7 @@ namespace ApiClientGeneration {
                     return result;
                 }
             }
-            if ((schema.GetPaging() == App.OpenApi.Models.SchemaKind.Primitive)) {
+            if ((schema.GetKind() == App.OpenApi.Models.SchemaKind.Primitive)) {
                 System.Type clrType = Abstractions.SchemaTypeHelpers.ToClrType(schema.SourceName);
                 result.TargetType = clrType;
                 result.Kind = Abstractions.TypeReferenceKind.ClrType;

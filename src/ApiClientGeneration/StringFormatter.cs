@@ -34,10 +34,10 @@ namespace ApiClientGeneration
         /// <returns>CLR type or <c>null</c> if not supported.</returns>
         public Type ConvertSchemaType(SchemaDefinition schema)
         {
-            // Returns null unless the schema is non-null, GetPaging() reports SchemaKind.Primitive
-            // and GetFilter() yields a value. The switch arms below call GetFilter() again and
+            // Returns null unless the schema is non-null, GetKind() reports SchemaKind.Primitive
+            // and GetFormat() yields a value. The switch arms below call GetFormat() again and
             // rely on this check.
-            if (schema == null || schema.GetPaging() != SchemaKind.Primitive || schema.GetFilter() == null)
+            if (schema == null || schema.GetKind() != SchemaKind.Primitive || schema.GetFormat() == null)
                 return null;
 
             // SourceName is matched case-insensitively. A null SourceName reaches the default arm
@@ -49,7 +49,7 @@ namespace ApiClientGeneration
                 case "string":
                     // Formats are matched here with their case unchanged, so "Date-Time" maps to
                     // string. Any other format, including null, also maps to string.
-                    return (schema.GetFilter().GetName()) switch
+                    return (schema.GetFormat().GetName()) switch
                     {
                         "date"      => typeof(DateTime),
                         "date-time" => typeof(DateTime),
@@ -59,7 +59,7 @@ namespace ApiClientGeneration
                     };
                 case "number":
                     // Only "float" narrows the result; an unknown or missing format gives double.
-                    return (schema.GetFilter().GetName()) switch
+                    return (schema.GetFormat().GetName()) switch
                     {
                         "float"  => typeof(float),
                         "double" => typeof(double),
@@ -68,7 +68,7 @@ namespace ApiClientGeneration
                 case "integer":
                     // Only "int64" widens the result to long; any other format, including a
                     // missing one, gives int.
-                    return (schema.GetFilter().GetName()) switch
+                    return (schema.GetFormat().GetName()) switch
                     {
                         "int32"  => typeof(int),
                         "int64"  => typeof(long),

@@ -45,7 +45,7 @@ namespace ApiClientGeneration
                 throw new ArgumentNullException(nameof(extractedTypes));
             }
 
-            List<SchemaDefinition> aliasTypes = extractedTypes.Where(candidate => candidate.GetPaging() == SchemaKind.Alias).ToList();
+            List<SchemaDefinition> aliasTypes = extractedTypes.Where(candidate => candidate.GetKind() == SchemaKind.Alias).ToList();
             TypeDescriptor rootType = null;
             ExtractedItem extractedItem = null;
             if (aliasTypes.Any())
@@ -106,7 +106,7 @@ namespace ApiClientGeneration
             {
                 // An alias without a referenced base schema emits nothing and is not added to the
                 // seen sets.
-                var baseSchema = schema.GetSchema();
+                var baseSchema = schema.GetPrimitive();
                 if (baseSchema == null || string.IsNullOrEmpty(baseSchema.GetName()))
                 {
                     return;

@@ -75,24 +75,24 @@ internal class UnionEmitter : ObjectParameterWriter
 
         // Unions and composites are looked up in separate tables. Item1 holds the name passed on
         // for resolution.
-        if (valueSchema.GetPaging() == SchemaKind.Union && !string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
+        if (valueSchema.GetKind() == SchemaKind.Union && !string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
         {
             WriteResolvedValueType(writer, propertyName, property, optional, _contextStore.unionMembersA[valueSchema.DisplayName].Item1);
             return;
         }
 
-        if (valueSchema.GetPaging() == SchemaKind.Composite && !string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.unionMembersB.ContainsKey(valueSchema.DisplayName))
+        if (valueSchema.GetKind() == SchemaKind.Composite && !string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.unionMembersB.ContainsKey(valueSchema.DisplayName))
         {
             WriteResolvedValueType(writer, propertyName, property, optional, _contextStore.unionMembersB[valueSchema.DisplayName].Item1);
             return;
         }
 
-        if (valueSchema.GetPaging() == SchemaKind.Array)
+        if (valueSchema.GetKind() == SchemaKind.Array)
         {
             // Item type is chosen in this order: a registered display name, then a primitive
             // mapping, then the name resolver on the name from GetArrayItemTypeName. Anything
             // unresolved becomes object, and missing item information gives an array of object.
-            ArrayConstraints arrayConstraints = valueSchema.GetResultItem();
+            ArrayConstraints arrayConstraints = valueSchema.GetArrayType();
             ArrayReference arrayType;
             if (arrayConstraints?.GetOptions() != null)
             {
@@ -101,7 +101,7 @@ internal class UnionEmitter : ObjectParameterWriter
                 {
                     arrayResolver.CreateArray(_contextStore.typeByName[items.DisplayName], out arrayType);
                 }
-                else if (items.GetPaging() == SchemaKind.Primitive)
+                else if (items.GetKind() == SchemaKind.Primitive)
                 {
                     arrayResolver.CreateArray(_typeMapper.ConvertSchemaType(items) ?? typeof(object), out arrayType);
                 }
@@ -130,13 +130,13 @@ internal class UnionEmitter : ObjectParameterWriter
         // With inner value information the result is a nested map, string to (string to inner).
         // The inner value is a mapped primitive, a registered type, or object. Without it the
         // result is string to object.
-        if (valueSchema.GetPaging() == SchemaKind.Map)
+        if (valueSchema.GetKind() == SchemaKind.Map)
         {
-            if (valueSchema.GetSorting() != null)
+            if (valueSchema.GetDictionary() != null)
             {
-                SchemaDefinition innerSchema = valueSchema.GetSorting().GetSchema();
+                SchemaDefinition innerSchema = valueSchema.GetDictionary().GetSchema();
                 CodeTypeReference innerType;
-                if (innerSchema != null && innerSchema.GetPaging() == SchemaKind.Primitive)
+                if (innerSchema != null && innerSchema.GetKind() == SchemaKind.Primitive)
                 {
                     dictionaryResolver.ResolveDictionary(typeof(string), _typeMapper.ConvertSchemaType(innerSchema) ?? typeof(object), out innerType);
                 }
@@ -159,7 +159,7 @@ internal class UnionEmitter : ObjectParameterWriter
             return;
         }
 
-        if (valueSchema.GetPaging() == SchemaKind.Primitive)
+        if (valueSchema.GetKind() == SchemaKind.Primitive)
         {
             // When the mapper returns null, no property is written for this name.
             Type primitiveType = _typeMapper.ConvertSchemaType(valueSchema);
@@ -173,7 +173,7 @@ internal class UnionEmitter : ObjectParameterWriter
         // A union is looked up three ways in turn: by its resolved schema name among the stored
         // Item1 values, then by display name, and finally the resolved schema name is used
         // directly.
-        if (valueSchema.GetPaging() == SchemaKind.Union)
+        if (valueSchema.GetKind() == SchemaKind.Union)
         {
             _referenceResolver.GetTypeName(valueSchema.SourceName);
             if (!_contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
@@ -200,7 +200,7 @@ internal class UnionEmitter : ObjectParameterWriter
         }
 
         // An Any value type is written as string to object.
-        if (valueSchema.GetPaging() == SchemaKind.Any)
+        if (valueSchema.GetKind() == SchemaKind.Any)
         {
             dictionaryResolver.ResolveDictionary(typeof(string), typeof(object), out CodeTypeReference anyDictionaryType);
             writer.AddMember(anyDictionaryType, propertyName, null, optional, null, null);
@@ -241,24 +241,24 @@ internal class UnionEmitter : ObjectParameterWriter
     /// </summary>
     private string? GetArrayItemTypeName(SchemaDefinition schema)
     {
-        if (schema?.GetResultItem() == null)
+        if (schema?.GetArrayType() == null)
             return "object";
 
-        if (schema.GetResultItem().GetOptions() != null)
+        if (schema.GetArrayType().GetOptions() != null)
         {
-            SchemaDefinition items = schema.GetResultItem().GetOptions();
-            if (items.GetPaging() == SchemaKind.Primitive)
+            SchemaDefinition items = schema.GetArrayType().GetOptions();
+            if (items.GetKind() == SchemaKind.Primitive)
                 return items.SourceName;
 
             if (!string.IsNullOrEmpty(items.DisplayName) && _contextStore.typeByName.ContainsKey(items.DisplayName))
                 return _referenceResolver.GetTypeName(items.SourceName);
 
-            if (items.GetPaging() == SchemaKind.Union && !string.IsNullOrEmpty(items.DisplayName) && _contextStore.unionMembersA.ContainsKey(items.DisplayName))
+            if (items.GetKind() == SchemaKind.Union && !string.IsNullOrEmpty(items.DisplayName) && _contextStore.unionMembersA.ContainsKey(items.DisplayName))
                 return _contextStore.unionMembersA[items.DisplayName].Item1;
         }
 
-        if (!string.IsNullOrEmpty(schema.GetResultItem().GetCode()))
-            return schema.GetResultItem().GetCode();
+        if (!string.IsNullOrEmpty(schema.GetArrayType().GetCode()))
+            return schema.GetArrayType().GetCode();
 
         return "object";
     }

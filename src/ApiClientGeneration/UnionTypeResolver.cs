@@ -43,13 +43,13 @@ namespace ApiClientGeneration
         /// </summary>
         public void AppendUnionMembers(SchemaDefinition schema, List<string> types, Dictionary<string, object> objects)
         {
-            if (schema.GetPageInfo()?.GetMetadataList() != null && schema.GetPageInfo().GetMetadataList().Any())
+            if (schema.GetComposition()?.GetMetadataList() != null && schema.GetComposition().GetMetadataList().Any())
             {
-                foreach (var mem in schema.GetPageInfo().GetMetadataList())
+                foreach (var mem in schema.GetComposition().GetMetadataList())
                 {
                     if (mem != null)
                     {
-                        if (mem.GetPaging() == SchemaKind.Primitive)
+                        if (mem.GetKind() == SchemaKind.Primitive)
                         {
                             // "number" maps to int as well as "integer", so both give the same
                             // member type. Unknown or missing names fall back to object.
@@ -69,12 +69,12 @@ namespace ApiClientGeneration
                             types.Add(dis);
                             objects[dis] = t;
                         }
-                        else if (mem.GetPaging() == SchemaKind.Array && mem.GetResultItem() != null)
+                        else if (mem.GetKind() == SchemaKind.Array && mem.GetArrayType() != null)
                         {
                             // The item schema is looked up in order: by full reference, then as a
                             // primitive, then by name with and without the "#/components/schemas/"
                             // prefix.
-                            var of = mem.GetResultItem().GetOptions();
+                            var of = mem.GetArrayType().GetOptions();
                             if (of != null)
                             {
                                 Builders.ITypeReference ofSchema = null;
@@ -85,7 +85,7 @@ namespace ApiClientGeneration
                                     ofSchema = _registry.typeByName[of.DisplayName];
                                 }
                                 // Handle basic types
-                                else if (of.GetPaging() == SchemaKind.Primitive)
+                                else if (of.GetKind() == SchemaKind.Primitive)
                                 {
                                     var itemType = of.SourceName?.ToLowerInvariant() switch
                                     {
@@ -144,7 +144,7 @@ namespace ApiClientGeneration
                                         throw new InvalidOperationException("Definition must be set to generate arrays in circular-safe union types");
                                     }
                                 }
-                                else if (of.GetResultItem() != null && of.GetResultItem().GetOptions() != null)
+                                else if (of.GetArrayType() != null && of.GetArrayType().GetOptions() != null)
                                 {
                                     // Inline array: array of array - create lazy array of object type
                                     if (_definition != null)
@@ -364,7 +364,7 @@ namespace ApiClientGeneration
                                         }
                                     }
                                     // Handle implicit unions (Inline union with Name but no Reference)
-                                    else if (mem.GetPaging() == SchemaKind.Union)
+                                    else if (mem.GetKind() == SchemaKind.Union)
                                     {
                                         // This is an implicit union type reference
                                         // Create proper TypeScript union type reference using Union suffix
@@ -425,10 +425,10 @@ namespace ApiClientGeneration
                     }
                 }
             }
-            else if (schema.GetPageInfo()?.GetEntries() != null)
+            else if (schema.GetComposition()?.GetEntries() != null)
             {
                 // Handle explicit union types - ensure all types are properly defined
-                foreach (var v in schema.GetPageInfo().GetEntries())
+                foreach (var v in schema.GetComposition().GetEntries())
                 {
                     // Entries with an empty GetName() are skipped and add nothing.
                     if (!string.IsNullOrEmpty(v.GetName()))

@@ -33,9 +33,9 @@ namespace App.Codegen
 
         public void Apply(SchemaContext context)
         {
-            if (context.Target.GetReport() == null)
+            if (context.Target.GetObjectType() == null)
             {
-                context.Target.SetReport(new ObjectSchema());
+                context.Target.SetObjectType(new ObjectSchema());
             }
 
             foreach (var subSchema in context.Schema.AllOf)
@@ -46,18 +46,18 @@ namespace App.Codegen
 
                     // If a footer was already set before this rule, even the first reference goes
                     // to Notes.
-                    if (context.Target.GetReport().GetFooter() == null)
+                    if (context.Target.GetObjectType().GetFooter() == null)
                     {
-                        context.Target.GetReport().SetFooter(referenceId);
+                        context.Target.GetObjectType().SetFooter(referenceId);
                     }
                     else
                     {
-                        var objectSchema = context.Target.GetReport();
+                        var objectSchema = context.Target.GetObjectType();
                         if (objectSchema.Notes == null)
                         {
                             objectSchema.Notes = new List<string>();
                         }
-                        context.Target.GetReport()
+                        context.Target.GetObjectType()
                             .Notes.Add(referenceId);
                     }
                 }

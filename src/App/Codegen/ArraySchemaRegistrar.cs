@@ -58,8 +58,8 @@ namespace App.Codegen
             constraints.SetIsVisible(schema.UniqueItems);
             constraints.SetDefaultValue(ConvertDefault(schema.Default));
             var definition = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(key), DisplayName = key };
-            definition.SetPaging(SchemaKind.Array);
-            definition.SetResultItem(constraints);
+            definition.SetKind(SchemaKind.Array);
+            definition.SetArrayType(constraints);
             registry.AddWithSource(key, definition, schema);
         }
 
@@ -77,8 +77,8 @@ namespace App.Codegen
             constraints.SetIsVisible(schema.UniqueItems);
             constraints.SetDefaultValue(ConvertDefault(schema.Default));
             var definition = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(key), DisplayName = key };
-            definition.SetPaging(SchemaKind.Array);
-            definition.SetResultItem(constraints);
+            definition.SetKind(SchemaKind.Array);
+            definition.SetArrayType(constraints);
             registry.AddWithSource(key, definition, schema);
         }
 
@@ -146,12 +146,12 @@ namespace App.Codegen
                 catch (KeyNotFoundException) { }
 
                 var definition = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(itemName), DisplayName = itemName };
-                definition.SetPaging(SchemaKind.Object);
+                definition.SetKind(SchemaKind.Object);
                 // The item type is registered with an empty property map; the item's properties
                 // are not copied here.
                 var objectSchema = new ObjectSchema { ColumnFormats = new Dictionary<string, PropertyDefinition>(), HiddenColumns = new List<string>() };
                 objectSchema.SetIsPublished(false);
-                definition.SetReport(objectSchema);
+                definition.SetObjectType(objectSchema);
 
                 registry.AddWithSource(itemName, definition, items);
                 return itemName;
@@ -175,13 +175,13 @@ namespace App.Codegen
             catch (KeyNotFoundException) { }
 
             var schema = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(arrayKey), DisplayName = arrayKey };
-            schema.SetPaging(SchemaKind.Any);
+            schema.SetKind(SchemaKind.Any);
             var annotation = new Annotation();
             annotation.SetSection(AnnotationKind.Any);
             annotation.SetPrefix("Array item with empty schema (any type allowed)");
             annotation.SetIsEnabled(true);
             annotation.SetIsSealed(false);
-            schema.SetExportFormat(annotation);
+            schema.SetAnnotation(annotation);
 
             registry.AddWithSource(arrayKey, schema, items);
             return arrayKey;

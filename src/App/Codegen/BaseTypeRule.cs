@@ -27,20 +27,20 @@ namespace App.Codegen
         {
             // Set the base TypeScript type
             var schemaType = _typeConverter.ResolveKind(context.Schema);
-            context.Target.SetPaging(schemaType);
+            context.Target.SetKind(schemaType);
 
             switch (schemaType)
             {
                 case SchemaKind.Object:
                     // This replaces any ObjectSchema already present, so rules that fill it must
                     // run after this one.
-                    context.Target.SetReport(new ObjectSchema());
+                    context.Target.SetObjectType(new ObjectSchema());
                     break;
                 case SchemaKind.Array:
-                    context.Target.SetResultItem(new ArrayConstraints());
+                    context.Target.SetArrayType(new ArrayConstraints());
                     break;
                 case SchemaKind.Union:
-                    context.Target.SetPageInfo(new CompositionSchema());
+                    context.Target.SetComposition(new CompositionSchema());
                     break;
             }
 

@@ -55,12 +55,12 @@ internal class DictionaryTypeExtractor : IDictionaryTypeExtractor
                     : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
-        registeredSchema.SetPaging(SchemaKind.Dictionary);
-        registeredSchema.SetSorting(partial);
+        registeredSchema.SetKind(SchemaKind.Dictionary);
+        registeredSchema.SetDictionary(partial);
             
         if (Environment.GetEnvironmentVariable("DEBUG_TYPEKIND") == "1")
         {
-            Console.WriteLine($"  Registering as: {registeredSchema.SourceName} (Kind: {registeredSchema.GetPaging()})");
+            Console.WriteLine($"  Registering as: {registeredSchema.SourceName} (Kind: {registeredSchema.GetKind()})");
         }
 
         _schemaRegistry.AddWithSource(name, registeredSchema, schema);

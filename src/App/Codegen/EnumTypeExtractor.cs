@@ -85,7 +85,7 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
                 : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
-        registeredSchema.SetPaging(SchemaKind.Enumeration);
+        registeredSchema.SetKind(SchemaKind.Enumeration);
         registeredSchema.SetRange(SchemaValueType.String);
         registeredSchema.Tags = enumValues;
         // The schema's nullable flag is what SetIsEnabled receives.
@@ -115,7 +115,7 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
                 : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
-        registeredSchema.SetPaging(SchemaKind.Enumeration);
+        registeredSchema.SetKind(SchemaKind.Enumeration);
         registeredSchema.SetRange(SchemaValueType.Integer);
         registeredSchema.Tags = enumValues;
         registeredSchema.SetIsEnabled(schema.Nullable);
@@ -148,7 +148,7 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
                 : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
-        registeredSchema.SetPaging(SchemaKind.Enumeration);
+        registeredSchema.SetKind(SchemaKind.Enumeration);
         registeredSchema.SetRange(SchemaValueType.Number);
         registeredSchema.Tags = enumValues;
         registeredSchema.SetIsEnabled(schema.Nullable);
@@ -177,7 +177,7 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
                 : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
-        registeredSchema.SetPaging(SchemaKind.Enumeration);
+        registeredSchema.SetKind(SchemaKind.Enumeration);
         registeredSchema.SetRange(SchemaValueType.Boolean);
         registeredSchema.Tags = enumValues;
         registeredSchema.SetIsEnabled(schema.Nullable);
@@ -228,7 +228,7 @@ internal class EnumTypeExtractor : IReferenceTypeExtractor
                 : IdentifierNaming.ToTypeName($"#/components/schemas/{schema.Title}"),
             DisplayName = name
         };
-        registeredSchema.SetPaging(SchemaKind.Enumeration);
+        registeredSchema.SetKind(SchemaKind.Enumeration);
         registeredSchema.SetRange(SchemaValueType.Object);
         registeredSchema.Tags = enumValues;
         registeredSchema.SetIsEnabled(schema.Nullable);

@@ -82,8 +82,8 @@ internal class FreeFormTypeExtractor : IFallbackTypeExtractor
             SourceName = IdentifierNaming.ToTypeName(name),
             DisplayName = name
         };
-        registeredSchema.SetPaging(SchemaKind.FreeFormType);
-        registeredSchema.SetExportFormat(partial);
+        registeredSchema.SetKind(SchemaKind.FreeFormType);
+        registeredSchema.SetAnnotation(partial);
 
         // Registered under the raw name. SourceName is the identifier derived from that name.
         _schemaRegistry.AddWithSource(name, registeredSchema, schema);
@@ -105,8 +105,8 @@ internal class FreeFormTypeExtractor : IFallbackTypeExtractor
             SourceName = IdentifierNaming.ToTypeName(name),
             DisplayName = name
         };
-        registeredSchema.SetPaging(SchemaKind.FreeFormType);
-        registeredSchema.SetExportFormat(partial);
+        registeredSchema.SetKind(SchemaKind.FreeFormType);
+        registeredSchema.SetAnnotation(partial);
 
         _schemaRegistry.AddWithSource(name, registeredSchema, schema);
     }
@@ -127,8 +127,8 @@ internal class FreeFormTypeExtractor : IFallbackTypeExtractor
             SourceName = IdentifierNaming.ToTypeName(name),
             DisplayName = name
         };
-        registeredSchema.SetPaging(SchemaKind.FreeFormType);
-        registeredSchema.SetExportFormat(partial);
+        registeredSchema.SetKind(SchemaKind.FreeFormType);
+        registeredSchema.SetAnnotation(partial);
 
         _schemaRegistry.AddWithSource(name, registeredSchema, schema);
     }

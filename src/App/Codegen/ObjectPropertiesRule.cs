@@ -23,7 +23,7 @@ namespace App.Codegen
         public bool CanApply(SchemaContext context)
         {
             // Also applies when the kind is not Object but the schema still declares properties.
-            return (context.Target.GetPaging() == SchemaKind.Object
+            return (context.Target.GetKind() == SchemaKind.Object
                     || context.Schema.Properties?.Count > 0)
                 && !context.AppliedRules.Contains("ObjectProperties");
         }
@@ -32,9 +32,9 @@ namespace App.Codegen
         {
             // Creates the ObjectSchema when no earlier rule did, for example when properties exist
             // on a non-object kind.
-            if (context.Target.GetReport() == null)
+            if (context.Target.GetObjectType() == null)
             {
-                context.Target.SetReport(new ObjectSchema());
+                context.Target.SetObjectType(new ObjectSchema());
             }
 
             if (context.Schema.Properties != null)
@@ -52,7 +52,7 @@ namespace App.Codegen
                     inlineConstraint.SetPayload(property.Value.Default);
 
                     // The indexer overwrites an entry with the same key instead of throwing.
-                    context.Target.GetReport()
+                    context.Target.GetObjectType()
                         .ColumnFormats[property.Key] = inlineConstraint;
                 }
             }
@@ -61,14 +61,14 @@ namespace App.Codegen
             {
                 // Replaces any earlier list. Required names with no matching property are kept
                 // too.
-                context.Target.GetReport().HiddenColumns = context.Schema.Required.ToList();
+                context.Target.GetObjectType().HiddenColumns = context.Schema.Required.ToList();
             }
 
             // Handle additionalProperties
             if (context.Schema.AdditionalProperties != null)
             {
                 // Any non-null additionalProperties schema sets the flag, whatever it contains.
-                context.Target.GetReport().SetIsPublished(true);
+                context.Target.GetObjectType().SetIsPublished(true);
             }
 
             context.AppliedRules.Add("ObjectProperties");

@@ -137,8 +137,8 @@ namespace App.Codegen
                 SourceName = IdentifierNaming.ToTypeName(key),
                 DisplayName = key,
             };
-            c.SetPaging(SchemaKind.Primitive);
-            c.SetFilter(w);
+            c.SetKind(SchemaKind.Primitive);
+            c.SetFormat(w);
 
             _resourceMapper.AddWithSource(key, c, schema);
         }
@@ -168,8 +168,8 @@ namespace App.Codegen
                 SourceName = IdentifierNaming.ToTypeName(key),
                 DisplayName = key,
             };
-            c.SetPaging(SchemaKind.ConstrainedPrimitive);
-            c.SetSchema(i);
+            c.SetKind(SchemaKind.ConstrainedPrimitive);
+            c.SetPrimitive(i);
 
             _resourceMapper.AddWithSource(key, c, schema);
         }

@@ -41,12 +41,12 @@ namespace App.Codegen
 
             // Create primitive type definition
             var definition = new global::App.OpenApi.Models.SchemaDefinition { SourceName = name, DisplayName = name };
-            definition.SetPaging(global::App.OpenApi.Models.SchemaKind.Primitive);
+            definition.SetKind(global::App.OpenApi.Models.SchemaKind.Primitive);
             var facet = new global::App.OpenApi.Models.FormatFacet();
             facet.SetName(GetFormat(name));
             // Only "null" is marked negated.
             facet.SetIsNegated(name == "null");
-            definition.SetFilter(facet);
+            definition.SetFormat(facet);
 
             // Create corresponding OpenAPI schema
             var openApiSchema = new Microsoft.OpenApi.Models.OpenApiSchema { Type = name };
@@ -61,12 +61,12 @@ namespace App.Codegen
             }
 
             var definition = new global::App.OpenApi.Models.SchemaDefinition { SourceName = "object", DisplayName = "object" };
-            definition.SetPaging(global::App.OpenApi.Models.SchemaKind.Any);
+            definition.SetKind(global::App.OpenApi.Models.SchemaKind.Any);
             var annotation = new global::App.OpenApi.Models.Annotation();
             annotation.SetSection(global::App.OpenApi.Models.AnnotationKind.Any);
             annotation.SetIsSealed(false);
             annotation.SetPrefix("Generic object type");
-            definition.SetExportFormat(annotation);
+            definition.SetAnnotation(annotation);
             registry.AddWithSource("object", definition, new Microsoft.OpenApi.Models.OpenApiSchema { Type = "object" });
         }
 
@@ -78,12 +78,12 @@ namespace App.Codegen
             }
 
             var definition = new global::App.OpenApi.Models.SchemaDefinition { SourceName = "dictionary", DisplayName = "dictionary" };
-            definition.SetPaging(global::App.OpenApi.Models.SchemaKind.Any);
+            definition.SetKind(global::App.OpenApi.Models.SchemaKind.Any);
             var annotation = new global::App.OpenApi.Models.Annotation();
             annotation.SetSection(global::App.OpenApi.Models.AnnotationKind.Any);
             annotation.SetIsSealed(false);
             annotation.SetPrefix("Dictionary/map type");
-            definition.SetExportFormat(annotation);
+            definition.SetAnnotation(annotation);
             // Backed by the same plain object schema as "object"; the two differ only by key and
             // annotation.
             registry.AddWithSource("dictionary", definition, new Microsoft.OpenApi.Models.OpenApiSchema { Type = "object" });

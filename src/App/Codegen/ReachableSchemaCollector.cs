@@ -119,9 +119,9 @@ namespace App.Codegen
                 var currentType = queue.Dequeue();
 
                 // If this is an object type, add all property types
-                if (currentType.GetPaging() == SchemaKind.Object && currentType.GetReport()?.ColumnFormats != null)
+                if (currentType.GetKind() == SchemaKind.Object && currentType.GetObjectType()?.ColumnFormats != null)
                 {
-                    foreach (var property in currentType.GetReport().ColumnFormats.Values)
+                    foreach (var property in currentType.GetObjectType().ColumnFormats.Values)
                     {
                         Enqueue(property.GetPrimary(), typesToKeep, queue);
                         Enqueue(property.GetSecondary(), typesToKeep, queue);
@@ -130,30 +130,30 @@ namespace App.Codegen
                 }
 
                 // If this is an array type, add the item type
-                if (currentType.GetPaging() == SchemaKind.Array)
+                if (currentType.GetKind() == SchemaKind.Array)
                 {
-                    Enqueue(currentType.GetResultItem()?.GetOptions(), typesToKeep, queue);
+                    Enqueue(currentType.GetArrayType()?.GetOptions(), typesToKeep, queue);
                 }
 
                 // If this is a union type, add all union variants
-                if (currentType.GetPaging() == SchemaKind.Union && currentType.GetPageInfo()?.GetMetadataList() != null)
+                if (currentType.GetKind() == SchemaKind.Union && currentType.GetComposition()?.GetMetadataList() != null)
                 {
-                    foreach (var variant in currentType.GetPageInfo().GetMetadataList())
+                    foreach (var variant in currentType.GetComposition().GetMetadataList())
                     {
                         Enqueue(variant, typesToKeep, queue);
                     }
                 }
 
                 // If this is a dictionary type, add the value type
-                if (currentType.GetPaging() == SchemaKind.Dictionary)
+                if (currentType.GetKind() == SchemaKind.Dictionary)
                 {
-                    Enqueue(currentType.GetSorting()?.GetSchema(), typesToKeep, queue);
+                    Enqueue(currentType.GetDictionary()?.GetSchema(), typesToKeep, queue);
                 }
 
                 // If this is a reference type, add the referenced type
-                if (currentType.GetPaging() == SchemaKind.Reference)
+                if (currentType.GetKind() == SchemaKind.Reference)
                 {
-                    Enqueue(currentType.GetGrouping()?.GetMetadata(), typesToKeep, queue);
+                    Enqueue(currentType.GetReference()?.GetMetadata(), typesToKeep, queue);
                 }
             }
         }

@@ -53,8 +53,8 @@ namespace App.Codegen {
                 SourceName = IdentifierNaming.ToTypeName(nodeName),
                 DisplayName = nodeName
             };
-            node.SetPaging(SchemaKind.AnyOfReference);
-            node.SetGrouping(reference);
+            node.SetKind(SchemaKind.AnyOfReference);
+            node.SetReference(reference);
 
             _generationOptions.AddWithSource(nodeName, node, item);
         }

@@ -88,8 +88,8 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         basicMetadata.SetThreshold(ExtractDiscriminator(schema));
         var objectMetadata = basicMetadata;
         var typeInfo = new SchemaDefinition { SourceName = typeName, DisplayName = originalKey };
-        typeInfo.SetPaging(SchemaKind.Object);
-        typeInfo.SetReport(objectMetadata);
+        typeInfo.SetKind(SchemaKind.Object);
+        typeInfo.SetObjectType(objectMetadata);
         var typeDefinition = typeInfo;
         _typeRegistry.AddWithSource(originalKey, typeDefinition, schema);
     }
@@ -139,8 +139,8 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         basicMetadata.SetThreshold(ExtractDiscriminator(schema));
         var objectMetadata = basicMetadata;
         var typeInfo = new SchemaDefinition { SourceName = typeName, DisplayName = originalKey };
-        typeInfo.SetPaging(SchemaKind.Object);
-        typeInfo.SetReport(objectMetadata);
+        typeInfo.SetKind(SchemaKind.Object);
+        typeInfo.SetObjectType(objectMetadata);
         var typeDefinition = typeInfo;
         _typeRegistry.AddWithSource(originalKey, typeDefinition, schema);
     }
@@ -188,7 +188,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
             elementType = ExtractPropertyTypeName(schema.Items, originalKey + "Item", originalKey);
         }
         var typeInfo = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(originalKey), DisplayName = originalKey };
-        typeInfo.SetPaging(SchemaKind.Array);
+        typeInfo.SetKind(SchemaKind.Array);
         var arrayInfo = new ArrayConstraints();
         arrayInfo.SetCode(elementType);
         arrayInfo.SetFormat(schema.Items?.AdditionalProperties != null && elementType == "dictionary" ? ExtractPropertyTypeName(schema.Items.AdditionalProperties, originalKey + "DictValue", originalKey) : null);
@@ -196,7 +196,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         arrayInfo.SetSortOrder(schema.MinItems);
         arrayInfo.SetWidth(schema.MaxItems);
         arrayInfo.SetIsVisible(schema.UniqueItems);
-        typeInfo.SetResultItem(arrayInfo);
+        typeInfo.SetArrayType(arrayInfo);
         return typeInfo;
     }
     /// <summary>
@@ -546,9 +546,9 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         typeMetadata.Caption = unionSchema.Description;
         typeMetadata.Extra = ConvertDefault(unionSchema.Default)?.ToString();
         var result = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(typeName), DisplayName = typeName };
-        result.SetPaging(SchemaKind.Union);
-        result.SetPageInfo(typeMetadata);
-        result.SetLabel(parentTypeName);
+        result.SetKind(SchemaKind.Union);
+        result.SetComposition(typeMetadata);
+        result.SetOwnerScriptName(parentTypeName);
         var finalResult = result;
         _typeRegistry.AddWithSource(typeName, finalResult, unionSchema);
         return typeName;
@@ -810,8 +810,8 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         arrayTypeDef.SetIsVisible(schema.UniqueItems);
         arrayTypeDef.SetDefaultValue(ConvertDefault(schema.Default));
         var arrayDeclaration = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(arrayTypeName), DisplayName = arrayTypeName };
-        arrayDeclaration.SetPaging(SchemaKind.Array);
-        arrayDeclaration.SetResultItem(arrayTypeDef);
+        arrayDeclaration.SetKind(SchemaKind.Array);
+        arrayDeclaration.SetArrayType(arrayTypeDef);
         var finalResult = arrayDeclaration;
         _typeRegistry.AddWithSource(arrayTypeName, finalResult, schema);
     }
@@ -919,8 +919,8 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         basicMetadata.SetThreshold(ExtractDiscriminator(schema));
         var objectMetadata = basicMetadata;
         var typeInfo = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(typeName), DisplayName = typeName };
-        typeInfo.SetPaging(SchemaKind.Object);
-        typeInfo.SetReport(objectMetadata);
+        typeInfo.SetKind(SchemaKind.Object);
+        typeInfo.SetObjectType(objectMetadata);
         var typeDefinition = typeInfo;
         _typeRegistry.AddWithSource(typeName, typeDefinition, schema);
     }

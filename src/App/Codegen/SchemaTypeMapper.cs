@@ -111,38 +111,38 @@ namespace App.Codegen
             schemaResults[schema] = result;
             registrationData.nodeCache[schema] = result;
 
-            if (schema.GetPaging() == SchemaKind.Primitive)
+            if (schema.GetKind() == SchemaKind.Primitive)
             {
                 result.SetPayloadType(this.GetPrimitiveType(schema));
                 // GetPrimitiveType returns null for binary strings and blobs. A binary format then
                 // falls back to the TypeScript name "Blob".
                 if (result.GetPayloadType() == null)
                 {
-                    if (schema.GetFilter()?.GetName() == "binary")
+                    if (schema.GetFormat()?.GetName() == "binary")
                     {
                         result.SetKey("Blob");
                     }
                 }
             }
-            else if (schema.GetPaging() == SchemaKind.Any)
+            else if (schema.GetKind() == SchemaKind.Any)
             {
                 result.SetPayloadType(typeof(object));
             }
-            else if (schema.GetPaging() == SchemaKind.Array && schema.GetResultItem() != null)
+            else if (schema.GetKind() == SchemaKind.Array && schema.GetArrayType() != null)
             {
                 // An array with no items schema keeps an empty result.
-                if (schema.GetResultItem().GetOptions() != null)
+                if (schema.GetArrayType().GetOptions() != null)
                 {
-                    IScriptWriter elementResult = this.GetOrCreateType(schema.GetResultItem().GetOptions());
+                    IScriptWriter elementResult = this.GetOrCreateType(schema.GetArrayType().GetOptions());
                     result.SetResolver(elementResult.GetResolver());
                     result.SetPayloadType(elementResult.GetPayloadType());
                     result.SetKey(elementResult.GetKey());
                     result.SetFormatter(elementResult.GetFormatter());
                 }
             }
-            else if (schema.GetPaging() == SchemaKind.Dictionary && schema.GetSorting()?.GetSchema() != null)
+            else if (schema.GetKind() == SchemaKind.Dictionary && schema.GetDictionary()?.GetSchema() != null)
             {
-                IScriptWriter valueResult = this.GetOrCreateType(schema.GetSorting().GetSchema());
+                IScriptWriter valueResult = this.GetOrCreateType(schema.GetDictionary().GetSchema());
                 result.SetResolver(valueResult.GetResolver());
                 result.SetPayloadType(valueResult.GetPayloadType());
                 result.SetKey(valueResult.GetKey());
@@ -150,14 +150,14 @@ namespace App.Codegen
                 // Unlike the array branch, the value's union type is copied too.
                 result.SetProvider(valueResult.GetProvider());
             }
-            else if (schema.GetPaging() == SchemaKind.Object)
+            else if (schema.GetKind() == SchemaKind.Object)
             {
                 // Object schemas explicitly record null for both the CLR type and the script type
                 // name.
                 result.SetPayloadType((Type)null);
                 result.SetKey((string)null);
             }
-            else if (schema.GetPaging() == SchemaKind.Unknown)
+            else if (schema.GetKind() == SchemaKind.Unknown)
             {
                 result.SetPayloadType(typeof(object));
             }
@@ -211,7 +211,7 @@ namespace App.Codegen
         /// </summary>
         public Type GetPrimitiveType(SchemaDefinition schema)
         {
-            if (schema.GetPaging() != SchemaKind.Primitive)
+            if (schema.GetKind() != SchemaKind.Primitive)
             {
                 return null;
             }
@@ -220,7 +220,7 @@ namespace App.Codegen
             switch (lowerCasedPrimitiveType)
             {
                 case "string":
-                    string format = schema.GetFilter()?.GetName();
+                    string format = schema.GetFormat()?.GetName();
                     // Null for binary means "no CLR type", which tells GetOrCreateType to use
                     // Blob.
                     return format switch
@@ -232,7 +232,7 @@ namespace App.Codegen
                 case "blob":
                     return null;
                 case "number":
-                    string numberFormat = schema.GetFilter()?.GetName();
+                    string numberFormat = schema.GetFormat()?.GetName();
                     // A "number" with an integer format maps to int or long. Any other or missing
                     // format defaults to double.
                     return numberFormat switch
@@ -244,7 +244,7 @@ namespace App.Codegen
                         _ => typeof(double),
                     };
                 case "integer":
-                    string integerFormat = schema.GetFilter()?.GetName();
+                    string integerFormat = schema.GetFormat()?.GetName();
                     return integerFormat switch
                     {
                         "int32" => typeof(int),
@@ -266,14 +266,14 @@ namespace App.Codegen
         /// </summary>
         private void ResolveDependencies(SchemaDefinition schema, HashSet<SchemaDefinition> visitedSchemas)
         {
-            if (schema.GetResultItem()?.GetOptions() != null)
+            if (schema.GetArrayType()?.GetOptions() != null)
             {
-                this.ResolveWithDependencies(schema.GetResultItem().GetOptions(), visitedSchemas);
+                this.ResolveWithDependencies(schema.GetArrayType().GetOptions(), visitedSchemas);
             }
 
-            if (schema.GetReport()?.Properties != null)
+            if (schema.GetObjectType()?.Properties != null)
             {
-                foreach (PropertyDefinition property in schema.GetReport().Properties.Values)
+                foreach (PropertyDefinition property in schema.GetObjectType().Properties.Values)
                 {
                     if (property.GetPrimary() != null)
                     {
@@ -292,9 +292,9 @@ namespace App.Codegen
                 }
             }
 
-            if (schema.GetPageInfo()?.GetMetadataList() != null)
+            if (schema.GetComposition()?.GetMetadataList() != null)
             {
-                foreach (SchemaDefinition value in schema.GetPageInfo().GetMetadataList())
+                foreach (SchemaDefinition value in schema.GetComposition().GetMetadataList())
                 {
                     if (value is not null)
                     {
@@ -303,14 +303,14 @@ namespace App.Codegen
                 }
             }
 
-            if (schema.GetSorting()?.GetItemSchema() != null)
+            if (schema.GetDictionary()?.GetItemSchema() != null)
             {
-                this.ResolveWithDependencies(schema.GetSorting().GetItemSchema(), visitedSchemas);
+                this.ResolveWithDependencies(schema.GetDictionary().GetItemSchema(), visitedSchemas);
             }
 
-            if (schema.GetSorting()?.GetSchema() != null)
+            if (schema.GetDictionary()?.GetSchema() != null)
             {
-                this.ResolveWithDependencies(schema.GetSorting().GetSchema(), visitedSchemas);
+                this.ResolveWithDependencies(schema.GetDictionary().GetSchema(), visitedSchemas);
             }
         }
     }

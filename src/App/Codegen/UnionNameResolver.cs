@@ -52,11 +52,11 @@ namespace App.Codegen
                 return resolvedSymbolName;
             }
 
-            if (schema.GetPageInfo()?.GetEntries()?.Any() == true)
+            if (schema.GetComposition()?.GetEntries()?.Any() == true)
             {
                 // Members without a reference id are skipped. If every member lacks one, the
                 // result is just "Union".
-                IEnumerable<string> elements = schema.GetPageInfo().GetEntries().Where(item => !string.IsNullOrEmpty(item.GetValue())).Take(3).Select(this.GetProperName);
+                IEnumerable<string> elements = schema.GetComposition().GetEntries().Where(item => !string.IsNullOrEmpty(item.GetValue())).Take(3).Select(this.GetProperName);
                 string result = (string.Join("Or", elements) + unionTypeSuffix);
                 cachedResults[schema] = result;
                 return result;

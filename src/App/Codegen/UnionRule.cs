@@ -36,13 +36,13 @@ namespace App.Codegen
         {
             // The kind must be set before this rule runs. Any other kind changes nothing except
             // the applied marker.
-            if (context.Target.GetPaging() == SchemaKind.Object)
+            if (context.Target.GetKind() == SchemaKind.Object)
             {
-                context.Target.SetIsDirty(true);
+                context.Target.SetIsExpanded(true);
 
-                if (context.Target.GetPageInfo() == null)
+                if (context.Target.GetComposition() == null)
                 {
-                    context.Target.SetPageInfo(new CompositionSchema());
+                    context.Target.SetComposition(new CompositionSchema());
                 }
 
                 foreach (var oneOf in context.Schema.OneOf
@@ -51,11 +51,11 @@ namespace App.Codegen
                     _typeConverter.ResolveKind(oneOf);
                 }
             }
-            else if (context.Target.GetPaging() == SchemaKind.Union)
+            else if (context.Target.GetKind() == SchemaKind.Union)
             {
-                if (context.Target.GetPageInfo() == null)
+                if (context.Target.GetComposition() == null)
                 {
-                    context.Target.SetPageInfo(new CompositionSchema());
+                    context.Target.SetComposition(new CompositionSchema());
                 }
 
                 foreach (var oneOf in context.Schema.OneOf

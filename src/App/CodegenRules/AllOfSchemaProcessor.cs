@@ -88,8 +88,8 @@ namespace App.CodegenRules
             objectSchema.AllOf = baseTypes;
             var entry = objectSchema;
             var definition = new SchemaDefinition { SourceName = schemaRef, DisplayName = identifier };
-            definition.SetPaging(SchemaKind.Object);
-            definition.SetReport(entry);
+            definition.SetKind(SchemaKind.Object);
+            definition.SetObjectType(entry);
             // Registered under the schema's own identifier with the object kind, whatever kind the
             // referenced parts have.
             TypeRegistry.AddWithSource(identifier, definition, schema);

@@ -59,9 +59,9 @@ namespace App.Files {
 				throw new global::System.ArgumentNullException("extractedTypes");
 			}
 			// Check for union types
-			var unionCandidates = extractedTypes.Where((schema) => schema.GetPaging() == SchemaKind.Union && this.ShouldGenerate(schema)).ToList();
+			var unionCandidates = extractedTypes.Where((schema) => schema.GetKind() == SchemaKind.Union && this.ShouldGenerate(schema)).ToList();
 			// Also check for references whose result type is primitive
-			var aliasCandidates = extractedTypes.Where((schema) => schema.GetPaging() == SchemaKind.Reference && this.IsPrimitiveAlias(schema) && this.ShouldGenerate(schema)).ToList();
+			var aliasCandidates = extractedTypes.Where((schema) => schema.GetKind() == SchemaKind.Reference && this.IsPrimitiveAlias(schema) && this.ShouldGenerate(schema)).ToList();
 			// Unions come before aliases, and this order is kept in the shared file.
 			var candidates = unionCandidates.Concat(aliasCandidates).ToList();
 			// Callers must accept null when nothing qualifies.
@@ -114,7 +114,7 @@ namespace App.Files {
 		private bool IsReferencedByObjects(SchemaDefinition target, List<SchemaDefinition> allTypes) {
 			// Matching is by DisplayName against the items of object schemas only; null items
 			// never match.
-			return allTypes.Where((schema) => schema.GetPaging() == SchemaKind.Object).Where((schema) => schema.GetPageInfo()?.GetMetadataList() != null).SelectMany((schema) => schema.GetPageInfo().GetMetadataList()).Any((nested) => nested?.DisplayName == target.DisplayName);
+			return allTypes.Where((schema) => schema.GetKind() == SchemaKind.Object).Where((schema) => schema.GetComposition()?.GetMetadataList() != null).SelectMany((schema) => schema.GetComposition().GetMetadataList()).Any((nested) => nested?.DisplayName == target.DisplayName);
 		}
 		
 		/// <summary>
@@ -172,10 +172,10 @@ namespace App.Files {
 		/// <param name="schema">Schema to check</param>
 		/// <returns>True if the result type is primitive</returns>
 		private bool IsPrimitiveAlias(SchemaDefinition schema) {
-			if (schema.GetResultItem() == null) {
+			if (schema.GetArrayType() == null) {
 				return false;
 			}
-			var typeName = schema.GetResultItem().GetCode();
+			var typeName = schema.GetArrayType().GetCode();
 			return IsPrimitiveType(typeName);
 		}
 		

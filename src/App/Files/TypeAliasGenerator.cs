@@ -36,7 +36,7 @@ namespace App.Files
                 throw new ArgumentNullException(nameof(aliasTypeReferences));
 
             var aliasDefinitions = extractedTypes
-                .Where(t => t.GetPaging() == SchemaKind.Alias)
+                .Where(t => t.GetKind() == SchemaKind.Alias)
                 .ToList();
 
             // Stays null when no alias schemas exist, because no file is created and callers
@@ -87,9 +87,9 @@ namespace App.Files
 
             fileDefinition.Configure((IEmitArgs output) =>
             {
-                if (definition.GetSchema() != null && !string.IsNullOrEmpty(definition.GetSchema().GetName()))
+                if (definition.GetPrimitive() != null && !string.IsNullOrEmpty(definition.GetPrimitive().GetName()))
                 {
-                    string objectOfType = definition.GetSchema().GetName();
+                    string objectOfType = definition.GetPrimitive().GetName();
 
                     if (objectOfType.StartsWith("#/"))
                     {
@@ -115,7 +115,7 @@ namespace App.Files
                     }
                     else
                     {
-                        var aliasType = GenerateFullType(definition.GetSchema());
+                        var aliasType = GenerateFullType(definition.GetPrimitive());
                         var aliasDefinition = $"export type {name} = {aliasType};";
                         output.Add(aliasDefinition);
                     }

@@ -167,7 +167,7 @@ namespace App.OpenApi.Filters
                                     SchemaRef = typeName,
                                     OriginalRef = refId
                                 };
-                                syntheticSchema.SetPaging(SchemaKind.Object);
+                                syntheticSchema.SetKind(SchemaKind.Object);
 
                                 // The wrapper derives from the pagination base response and
                                 // carries its items in an array property named "value". With the
@@ -186,7 +186,7 @@ namespace App.OpenApi.Filters
                                         }
                                     }
                                 };
-                                syntheticSchema.SetReport(objectSchema);
+                                syntheticSchema.SetObjectType(objectSchema);
 
                                 // Register the synthetic schema in the type registry so it can be generated
                                 var registry = _typeRegistry.Entries();
@@ -213,7 +213,7 @@ namespace App.OpenApi.Filters
                                 // A Reference kind is set without any reference info, so the
                                 // ProcessResolvedSchema call below finds no TargetSchema and only
                                 // marks this schema as processed.
-                                syntheticSchema.SetPaging(SchemaKind.Reference);
+                                syntheticSchema.SetKind(SchemaKind.Reference);
 
                                 // Register the schema
                                 var registry = _typeRegistry.Entries();
@@ -277,15 +277,15 @@ namespace App.OpenApi.Filters
             schema.AlreadyProcessed = true;
 
             // Process based on schema kind
-            switch (schema.GetPaging())
+            switch (schema.GetKind())
             {
                 // Only ItemRef and AdditionalPropertiesRef of each property are followed. Other
                 // property details are not visited.
                 case SchemaKind.Object:
                     // Process properties
-                    if (schema.GetReport()?.Properties != null)
+                    if (schema.GetObjectType()?.Properties != null)
                     {
-                        foreach (var prop in schema.GetReport().Properties.Values)
+                        foreach (var prop in schema.GetObjectType().Properties.Values)
                         {
                             if (prop.ItemRef != null)
                                 ProcessResolvedSchema(prop.ItemRef);
@@ -298,9 +298,9 @@ namespace App.OpenApi.Filters
 
                 case SchemaKind.Array:
                     // Process array items
-                    if (schema.GetResultItem()?.ItemSchema != null)
+                    if (schema.GetArrayType()?.ItemSchema != null)
                     {
-                        ProcessResolvedSchema(schema.GetResultItem().ItemSchema);
+                        ProcessResolvedSchema(schema.GetArrayType().ItemSchema);
                     }
                     break;
 
@@ -308,9 +308,9 @@ namespace App.OpenApi.Filters
                 // nested.
                 case SchemaKind.Reference:
                     // Process the referenced schema
-                    if (schema.GetGrouping()?.TargetSchema != null)
+                    if (schema.GetReference()?.TargetSchema != null)
                     {
-                        ProcessResolvedSchema(schema.GetGrouping().TargetSchema);
+                        ProcessResolvedSchema(schema.GetReference().TargetSchema);
                     }
                     break;
             }

@@ -23,7 +23,7 @@ namespace App.OpenApi.Filters
             {
                 var model = shema.Value;
                 var newKind = DetermineKind(model, shema.Key);
-                model.SetPermission(newKind);
+                model.SetFacetKind(newKind);
             }
         }
         
@@ -35,7 +35,7 @@ namespace App.OpenApi.Filters
         private FacetKind DetermineKind(SchemaDefinition model, string key)
         {
             // Rule 1: Request bodies and responses are always Response type
-            if (model.GetPaging() == SchemaKind.Body || IsPrimitiveTypeName(key))
+            if (model.GetKind() == SchemaKind.Body || IsPrimitiveTypeName(key))
             {
                 return FacetKind.Response;
             }
@@ -65,12 +65,12 @@ namespace App.OpenApi.Filters
             }
             
             // Rule 5: Enumeration-like schemas with a source path stay composition types
-            if (model.GetPaging() == SchemaKind.StringEnum 
-                || model.GetPaging() == SchemaKind.NumberEnum 
-                || model.GetPaging() == SchemaKind.OneOfEnum
-                || model.GetPaging() == SchemaKind.Enum
-                || model.GetPaging() == SchemaKind.IntegerEnum
-                || model.GetPaging() == SchemaKind.AnyOfEnum
+            if (model.GetKind() == SchemaKind.StringEnum 
+                || model.GetKind() == SchemaKind.NumberEnum 
+                || model.GetKind() == SchemaKind.OneOfEnum
+                || model.GetKind() == SchemaKind.Enum
+                || model.GetKind() == SchemaKind.IntegerEnum
+                || model.GetKind() == SchemaKind.AnyOfEnum
             )
             {
                 if (!string.IsNullOrEmpty(model.SourceName))

@@ -121,8 +121,8 @@ namespace App.OpenApi.Filters {
                     SchemaDefinition dictionaryType = new SchemaDefinition {
                         Name = "Dictionary"
                     };
-                    dictionaryType.SetPaging(SchemaKind.Dictionary);
-                    dictionaryType.SetPermission(FacetKind.Synthetic);
+                    dictionaryType.SetKind(SchemaKind.Dictionary);
+                    dictionaryType.SetFacetKind(FacetKind.Synthetic);
                     SchemaContext dictionaryInfo = new SchemaContext {
                         KeyType = "string", ValueTypeName = valueType?.Name ?? "object", ValueType = valueType
                     };
@@ -159,8 +159,8 @@ namespace App.OpenApi.Filters {
                     Name = "InlineObject",
                     OriginalSchemaName = inlineName
                 };
-                inlineType.SetPaging(SchemaKind.Object);
-                inlineType.SetPermission(FacetKind.Synthetic);
+                inlineType.SetKind(SchemaKind.Object);
+                inlineType.SetFacetKind(FacetKind.Synthetic);
                 inlineType.SetIncludeHidden(true);
                 inlineType.SetData(objectInfo);
                 return inlineType;
@@ -172,8 +172,8 @@ namespace App.OpenApi.Filters {
                 SchemaDefinition arrayType = new SchemaDefinition {
                     Name = "Array"
                 };
-                arrayType.SetPaging(SchemaKind.Array);
-                arrayType.SetPermission(FacetKind.Synthetic);
+                arrayType.SetKind(SchemaKind.Array);
+                arrayType.SetFacetKind(FacetKind.Synthetic);
                 ArrayConstraints arrayInfo = new ArrayConstraints {
                     ItemTypeName = itemType?.Name ?? "object", ItemType = itemType
                 };
@@ -183,8 +183,8 @@ namespace App.OpenApi.Filters {
             SchemaDefinition fallbackType = new SchemaDefinition {
                 Name = "object"
             };
-            fallbackType.SetPaging(SchemaKind.Any);
-            fallbackType.SetPermission(FacetKind.Synthetic);
+            fallbackType.SetKind(SchemaKind.Any);
+            fallbackType.SetFacetKind(FacetKind.Synthetic);
             return fallbackType;
         }
 
@@ -193,7 +193,7 @@ namespace App.OpenApi.Filters {
         /// for the whole document.
         /// </summary>
         private void Hydrate(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            switch (type.GetPaging()) {
+            switch (type.GetKind()) {
             case SchemaKind.Primitive:
                 this.HydratePrimitiveType(type);
                 break;
@@ -236,19 +236,19 @@ namespace App.OpenApi.Filters {
                 break;
 
             default:
-                throw new NotSupportedException($"Type kind '{type.GetPaging()}' is not supported for hydration");
+                throw new NotSupportedException($"Type kind '{type.GetKind()}' is not supported for hydration");
             }
         }
 
         private void HydratePrimitiveType(SchemaDefinition type) {}
 
         private void HydrateObjectType(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            if (type.GetReport() == null) {
+            if (type.GetObjectType() == null) {
                 throw new InvalidOperationException($"Object type '{type.Name}' has null ObjectInfo");
             }
             // These objects may have been registered with no properties; their properties are
             // rebuilt from the stored schema before merging and linking.
-            if (type.GetReport()?.Properties.Count == 0 && type.OriginalSchemaName.StartsWith("ArrayItemObject_")) {
+            if (type.GetObjectType()?.Properties.Count == 0 && type.OriginalSchemaName.StartsWith("ArrayItemObject_")) {
                 OpenApiSchema? schema = this.typeRegistry.ToSchema(type.OriginalSchemaName);
                 if (schema != null && schema.Properties != null && schema.Properties.Count > 0) {
                     this.PopulateObjectPropertiesFromSchema(type, schema);
@@ -256,10 +256,10 @@ namespace App.OpenApi.Filters {
             }
             // The allOf merge runs before the property loop so that inherited properties get
             // linked too.
-            if (type.GetReport()?.AllOfTypePaths != null && type.GetReport()?.AllOfTypePaths.Count > 0) {
+            if (type.GetObjectType()?.AllOfTypePaths != null && type.GetObjectType()?.AllOfTypePaths.Count > 0) {
                 this.allOfPropertyMerger.CopyInheritedProperties(type, allTypes);
             }
-            foreach (KeyValuePair<string, PropertyDefinition> entry in type.GetReport()!.Properties) {
+            foreach (KeyValuePair<string, PropertyDefinition> entry in type.GetObjectType()!.Properties) {
                 string propertyName = entry.Key;
                 PropertyDefinition property = entry.Value;
                 if (property.IsArray) {
@@ -275,7 +275,7 @@ namespace App.OpenApi.Filters {
                                                propertySchema.Items.AdditionalProperties,
                                                allTypes);
                                 SchemaDefinition dictionaryType = new SchemaDefinition();
-                                dictionaryType.SetPaging(SchemaKind.Dictionary);
+                                dictionaryType.SetKind(SchemaKind.Dictionary);
                                 SchemaContext dictionaryInfo = new SchemaContext {
                                     KeyType = "string", ValueTypeName = valueType?.Name ?? "object", ValueType = valueType
                                 };
@@ -291,7 +291,7 @@ namespace App.OpenApi.Filters {
                                 string.IsNullOrEmpty(
                                     property.DictionaryValueTypeName)) {
                         SchemaDefinition dictionaryType = new SchemaDefinition();
-                        dictionaryType.SetPaging(SchemaKind.Dictionary);
+                        dictionaryType.SetKind(SchemaKind.Dictionary);
                         SchemaContext dictionaryInfo = new SchemaContext {
                             KeyType = "string",
                             ValueTypeName = property.DictionaryValueTypeName,
@@ -340,44 +340,44 @@ namespace App.OpenApi.Filters {
         }
 
         private void HydrateArrayType(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            if (type.GetResultItem() == null) {
+            if (type.GetArrayType() == null) {
                 throw new InvalidOperationException($"Array type '{type.Name}' has null ArrayInfo");
             }
-            if (string.IsNullOrEmpty(type.GetResultItem()!.ItemTypeName)) {
+            if (string.IsNullOrEmpty(type.GetArrayType()!.ItemTypeName)) {
                 throw new InvalidOperationException($"Array type '{type.Name}' has null or empty ItemTypeName");
             }
             // A "dictionary" item name cannot be looked up, so the item type is taken from the
             // schema first, then from DictionaryValueTypeName, and otherwise the method fails.
-            if (type.GetResultItem()!.ItemTypeName == "dictionary") {
+            if (type.GetArrayType()!.ItemTypeName == "dictionary") {
                 OpenApiSchema? schema = this.GetSchemaForType(type);
                 if (schema?.Items != null && schema.Items.Type == "object" && schema.Items.AdditionalProperties != null) {
                     SchemaDefinition? valueType = this.GetTypeNameForSchema(schema.Items.AdditionalProperties,
                                 allTypes);
                     SchemaDefinition dictionaryType = new SchemaDefinition();
-                    dictionaryType.SetPaging(SchemaKind.Dictionary);
+                    dictionaryType.SetKind(SchemaKind.Dictionary);
                     SchemaContext dictionaryInfo = new SchemaContext {
                         KeyType = "string", ValueTypeName = valueType?.Name ?? "object", ValueType = valueType
                     };
                     dictionaryType.SetData(dictionaryInfo);
-                    type.GetResultItem()!.ItemType = dictionaryType;
-                } else if (!string.IsNullOrEmpty(type.GetResultItem()!.DictionaryValueTypeName)) {
+                    type.GetArrayType()!.ItemType = dictionaryType;
+                } else if (!string.IsNullOrEmpty(type.GetArrayType()!.DictionaryValueTypeName)) {
                     SchemaDefinition dictionaryType = new SchemaDefinition();
-                    dictionaryType.SetPaging(SchemaKind.Dictionary);
+                    dictionaryType.SetKind(SchemaKind.Dictionary);
                     SchemaContext dictionaryInfo = new SchemaContext {
                         KeyType = "string",
-                        ValueTypeName = type.GetResultItem()!.DictionaryValueTypeName,
+                        ValueTypeName = type.GetArrayType()!.DictionaryValueTypeName,
                         ValueType =
                                             this.GetOrCreatePrimitiveType(
-                                                    type.GetResultItem()!.DictionaryValueTypeName!)
+                                                    type.GetArrayType()!.DictionaryValueTypeName!)
                     };
                     dictionaryType.SetData(dictionaryInfo);
-                    type.GetResultItem()!.ItemType = dictionaryType;
+                    type.GetArrayType()!.ItemType = dictionaryType;
                 } else {
                     throw new InvalidOperationException($"Array type '{type.Name}' has ItemTypeName='dictionary' but couldn't resolve dictionary structure");
                 }
             } else {
                 try {
-                    type.GetResultItem()!.ItemType = this.GetOrCreatePrimitiveType(type.GetResultItem()!.ItemTypeName!);
+                    type.GetArrayType()!.ItemType = this.GetOrCreatePrimitiveType(type.GetArrayType()!.ItemTypeName!);
                 }
                 catch (Exception) {
                     throw;
@@ -385,79 +385,79 @@ namespace App.OpenApi.Filters {
             }
             // Runs after the item type is found, since the lookups above need the name before it
             // is rewritten.
-            type.GetResultItem()!.ItemTypeName =
-                        this.canonicalPathUpdater.ResolveReferencedTypeName(type.GetResultItem()!.ItemTypeName!);
+            type.GetArrayType()!.ItemTypeName =
+                        this.canonicalPathUpdater.ResolveReferencedTypeName(type.GetArrayType()!.ItemTypeName!);
         }
 
         private void HydrateUnionType(SchemaDefinition type) {}
 
         private void HydrateReferenceType(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            if (type.GetGrouping() == null) {
+            if (type.GetReference() == null) {
                 throw new InvalidOperationException($"Reference type '{type.Name}' has null ReferenceInfo");
             }
-            if (string.IsNullOrEmpty(type.GetGrouping()!.ReferenceString)) {
+            if (string.IsNullOrEmpty(type.GetReference()!.ReferenceString)) {
                 throw new InvalidOperationException($"Reference type '{type.Name}' has null or empty ReferenceString");
             }
             // The lookup uses the raw reference string, and only then is the string replaced by
             // its canonical form.
-            type.GetGrouping()!.ReferencedType =
-                        this.GetOrCreatePrimitiveType(type.GetGrouping()!.ReferenceString!);
-            type.GetGrouping()!.ReferenceString =
-                        this.canonicalPathUpdater.ResolveReferencedTypeName(type.GetGrouping()!.ReferenceString!);
+            type.GetReference()!.ReferencedType =
+                        this.GetOrCreatePrimitiveType(type.GetReference()!.ReferenceString!);
+            type.GetReference()!.ReferenceString =
+                        this.canonicalPathUpdater.ResolveReferencedTypeName(type.GetReference()!.ReferenceString!);
         }
 
         /// <summary>
         /// A missing or empty list of type paths is not an error; the type is left as it is.
         /// </summary>
         private void HydrateIntersectionType(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            if (type.GetPageInfo() == null) {
+            if (type.GetComposition() == null) {
                 return;
             }
-            if (type.GetPageInfo()?.TypePaths == null || type.GetPageInfo()?.TypePaths.Count == 0) {
+            if (type.GetComposition()?.TypePaths == null || type.GetComposition()?.TypePaths.Count == 0) {
                 return;
             }
             List<string> resolvedPaths =
                         new List<string> {
                 };
-            type.GetPageInfo()!.ResolvedTypes =
+            type.GetComposition()!.ResolvedTypes =
                         new List<CompositeMemberInfo> {
                 };
             // ResolvedTypeNames gets one entry per path (null for empty or unknown ones) and keeps
             // the same order as TypePaths. ResolvedTypes leaves out empty paths.
-            for (int index = 0; index < type.GetPageInfo()!.TypePaths.Count; index++) {
-                string typePath = type.GetPageInfo()!.TypePaths[index];
+            for (int index = 0; index < type.GetComposition()!.TypePaths.Count; index++) {
+                string typePath = type.GetComposition()!.TypePaths[index];
                 if (string.IsNullOrEmpty(typePath)) {
                     resolvedPaths.Add(typePath!);
-                    type.GetPageInfo()!.ResolvedTypeNames.Add(null);
+                    type.GetComposition()!.ResolvedTypeNames.Add(null);
                     continue;
                 }
                 try {
                     string canonicalPath = this.canonicalPathUpdater.ResolveReferencedTypeName(typePath);
                     SchemaDefinition? resolvedType = this.GetOrCreatePrimitiveType(canonicalPath);
                     resolvedPaths.Add(canonicalPath);
-                    type.GetPageInfo()!.ResolvedTypeNames.Add(resolvedType);
+                    type.GetComposition()!.ResolvedTypeNames.Add(resolvedType);
                     CompositeMemberInfo member =
                                     new CompositeMemberInfo {
                         ReferenceString = canonicalPath,
                         ReferencedTypeName = resolvedType?.Name ?? this.CleanTypeName(canonicalPath),
                         ReferencedType = resolvedType
                     };
-                    type.GetPageInfo()!.ResolvedTypes.Add(member);
+                    type.GetComposition()!.ResolvedTypes.Add(member);
                 }
                 catch (KeyNotFoundException) {
                     resolvedPaths.Add(typePath);
-                    type.GetPageInfo()!.ResolvedTypeNames.Add(null);
+                    type.GetComposition()!.ResolvedTypeNames.Add(null);
                     CompositeMemberInfo member =
                                     new CompositeMemberInfo {
                         ReferenceString = typePath,
                         ReferencedTypeName = this.CleanTypeName(typePath),
                         ReferencedType = null
                     };
-                    type.GetPageInfo()!.ResolvedTypes.Add(member);
+                    type.GetComposition()!.ResolvedTypes.Add(member);
                 }
             }
             // TypePaths is replaced, so running this again would start from the canonical paths.
-            type.GetPageInfo()!.TypePaths = resolvedPaths;
+            type.GetComposition()!.TypePaths = resolvedPaths;
         }
 
         /// <summary>
@@ -478,38 +478,38 @@ namespace App.OpenApi.Filters {
         private void HydrateEnumType(SchemaDefinition type) {}
 
         private void HydrateDictionaryType(SchemaDefinition type, Dictionary<string, SchemaDefinition> allTypes) {
-            if (type.GetSorting() == null) {
+            if (type.GetDictionary() == null) {
                 throw new InvalidOperationException($"Dictionary type '{type.Name}' has null DictionaryInfo");
             }
-            if (!string.IsNullOrEmpty(type.GetSorting()!
+            if (!string.IsNullOrEmpty(type.GetDictionary()!
                             .KeyType)) {
-                type.GetSorting()!.KeyTypeDefinition =
-                            this.GetOrCreatePrimitiveType(type.GetSorting()!
+                type.GetDictionary()!.KeyTypeDefinition =
+                            this.GetOrCreatePrimitiveType(type.GetDictionary()!
                                             .KeyType!);
             }
-            if (!string.IsNullOrEmpty(type.GetSorting()!
+            if (!string.IsNullOrEmpty(type.GetDictionary()!
                             .ValueTypeName)) {
                 // "object" and "array" values are too general, so the additionalProperties schema
                 // is read for the real value type when the document has it.
-                if (type.GetSorting()!
-                                .ValueTypeName == "object" || type.GetSorting()!
+                if (type.GetDictionary()!
+                                .ValueTypeName == "object" || type.GetDictionary()!
                                 .ValueTypeName == "array") {
                     OpenApiSchema? schema = this.GetSchemaForType(type);
                     if (schema?.AdditionalProperties != null) {
-                        type.GetSorting()!.ValueType = this.GetTypeNameForSchema(schema.AdditionalProperties,
+                        type.GetDictionary()!.ValueType = this.GetTypeNameForSchema(schema.AdditionalProperties,
                                     allTypes);
                     } else {
-                        type.GetSorting()!.ValueType =
-                                        this.GetOrCreatePrimitiveType(type.GetSorting()!
+                        type.GetDictionary()!.ValueType =
+                                        this.GetOrCreatePrimitiveType(type.GetDictionary()!
                                                         .ValueTypeName!);
                     }
                 } else {
-                    type.GetSorting()!.ValueType =
-                                    this.GetOrCreatePrimitiveType(type.GetSorting()!
+                    type.GetDictionary()!.ValueType =
+                                    this.GetOrCreatePrimitiveType(type.GetDictionary()!
                                                     .ValueTypeName!);
                 }
-                type.GetSorting()!.ValueTypeName =
-                                this.canonicalPathUpdater.ResolveReferencedTypeName(type.GetSorting()!.
+                type.GetDictionary()!.ValueTypeName =
+                                this.canonicalPathUpdater.ResolveReferencedTypeName(type.GetDictionary()!.
                                                 ValueTypeName!);
             }
         }
@@ -613,10 +613,10 @@ namespace App.OpenApi.Filters {
                 if (property.IsDictionary && entry.Value.AdditionalProperties != null) {
                     property.DictionaryValueTypeName = this.GetSchemaTypeName(entry.Value.AdditionalProperties);
                 }
-                type.GetReport()!.Properties[entry.Key] =
+                type.GetObjectType()!.Properties[entry.Key] =
                                 property;
             }
-            type.GetReport()!.RequiredProperties =
+            type.GetObjectType()!.RequiredProperties =
                         schema.Required?.ToList() ??
                         new List<string> {
             };
@@ -647,7 +647,7 @@ namespace App.OpenApi.Filters {
                             name),
                 OriginalSchemaName = name
             };
-            arrayType.SetPaging(SchemaKind.Array);
+            arrayType.SetKind(SchemaKind.Array);
             ArrayConstraints arrayInfo =
                         new ArrayConstraints();
             arrayInfo.ItemTypeName = itemTypeName;
@@ -722,7 +722,7 @@ namespace App.OpenApi.Filters {
                             name),
                 OriginalSchemaName = name
             };
-            objectType.SetPaging(SchemaKind.Object);
+            objectType.SetKind(SchemaKind.Object);
             ObjectSchema objectInfo =
                         new ObjectSchema();
             objectInfo.Properties = new Dictionary<string, PropertyDefinition> {

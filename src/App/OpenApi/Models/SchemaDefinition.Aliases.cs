@@ -21,37 +21,37 @@ namespace App.OpenApi.Models
         public string OriginalRef { get => DisplayName; set => DisplayName = value; }
         public string ReferenceId { get => DisplayName; set => DisplayName = value; }
 
-        public string OwnerScriptName { get => label; set => label = value; }
+        public string OwnerScriptName { get => ownerScriptName; set => ownerScriptName = value; }
 
-        public SchemaKind Kind { get => paging; set => paging = value; }
-        public SchemaKind TypeKind { get => paging; set => paging = value; }
-        public FacetKind FacetKind { get => permission; set => permission = value; }
+        public SchemaKind Kind { get => kind; set => kind = value; }
+        public SchemaKind TypeKind { get => kind; set => kind = value; }
+        public FacetKind FacetKind { get => facetKind; set => facetKind = value; }
 
         /// <summary>Set once a reader has visited the schema, so it is not visited twice.</summary>
-        public bool IsExpanded { get => isDirty; set => isDirty = value; }
-        public bool AlreadyProcessed { get => isDirty; set => isDirty = value; }
-        public bool IsRootType { get => includeTotals; set => includeTotals = value; }
+        public bool IsExpanded { get => isExpanded; set => isExpanded = value; }
+        public bool AlreadyProcessed { get => isExpanded; set => isExpanded = value; }
+        public bool IsRootType { get => isRootType; set => isRootType = value; }
 
-        public ObjectSchema ObjectType { get => report; set => report = value; }
-        public ObjectSchema Object { get => report; set => report = value; }
-        public ArrayConstraints ArrayType { get => resultItem; set => resultItem = value; }
-        public ArrayConstraints Array { get => resultItem; set => resultItem = value; }
-        public SchemaContext MapType { get => sorting; set => sorting = value; }
-        public SchemaContext Dictionary { get => sorting; set => sorting = value; }
-        public CompositionSchema UnionType { get => pageInfo; set => pageInfo = value; }
-        public CompositionSchema Union { get => pageInfo; set => pageInfo = value; }
-        public CompositionSchema Composition { get => pageInfo; set => pageInfo = value; }
-        public ReferenceInfo Reference { get => grouping; set => grouping = value; }
-        public PrimitiveSchema Primitive { get => schema; set => schema = value; }
-        public Annotation Annotation { get => exportFormat; set => exportFormat = value; }
-        public FormatFacet Format { get => filter; set => filter = value; }
+        public ObjectSchema ObjectType { get => objectType; set => objectType = value; }
+        public ObjectSchema Object { get => objectType; set => objectType = value; }
+        public ArrayConstraints ArrayType { get => arrayType; set => arrayType = value; }
+        public ArrayConstraints Array { get => arrayType; set => arrayType = value; }
+        public SchemaContext MapType { get => dictionary; set => dictionary = value; }
+        public SchemaContext Dictionary { get => dictionary; set => dictionary = value; }
+        public CompositionSchema UnionType { get => composition; set => composition = value; }
+        public CompositionSchema Union { get => composition; set => composition = value; }
+        public CompositionSchema Composition { get => composition; set => composition = value; }
+        public ReferenceInfo Reference { get => reference; set => reference = value; }
+        public PrimitiveSchema Primitive { get => primitive; set => primitive = value; }
+        public Annotation Annotation { get => annotation; set => annotation = value; }
+        public FormatFacet Format { get => format; set => format = value; }
 
-        public void SetData(ObjectSchema value) => report = value;
-        public void SetData(ArrayConstraints value) => resultItem = value;
-        public void SetData(SchemaContext value) => sorting = value;
-        public void SetData(CompositionSchema value) => pageInfo = value;
-        public void SetData(ReferenceInfo value) => grouping = value;
-        public void SetData(PrimitiveSchema value) => schema = value;
-        public void SetData(Annotation value) => exportFormat = value;
+        public void SetData(ObjectSchema value) => objectType = value;
+        public void SetData(ArrayConstraints value) => arrayType = value;
+        public void SetData(SchemaContext value) => dictionary = value;
+        public void SetData(CompositionSchema value) => composition = value;
+        public void SetData(ReferenceInfo value) => reference = value;
+        public void SetData(PrimitiveSchema value) => primitive = value;
+        public void SetData(Annotation value) => annotation = value;
     }
 }

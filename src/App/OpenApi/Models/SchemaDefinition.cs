@@ -9,7 +9,7 @@ namespace App.OpenApi.Models
     /// </summary>
     internal partial class SchemaDefinition
     {
-        private SchemaKind paging;
+        private SchemaKind kind;
 
         /// <summary>
         /// Null means no value type was set, which is kept apart from every enum member.
@@ -18,37 +18,37 @@ namespace App.OpenApi.Models
 
         private bool isEnabled;
 
-        private FormatFacet filter;
+        private FormatFacet format;
 
-        private ArrayConstraints resultItem;
+        private ArrayConstraints arrayType;
 
-        private ObjectSchema report;
+        private ObjectSchema objectType;
 
-        private ReferenceInfo grouping;
+        private ReferenceInfo reference;
 
-        private Annotation exportFormat;
+        private Annotation annotation;
 
-        private CompositionSchema pageInfo;
+        private CompositionSchema composition;
 
-        private PrimitiveSchema schema;
+        private PrimitiveSchema primitive;
 
-        private SchemaContext sorting;
+        private SchemaContext dictionary;
 
         private bool isLocked;
 
-        private FacetKind permission;
+        private FacetKind facetKind;
 
-        private bool includeTotals;
+        private bool isRootType;
 
         private bool includeHidden;
 
         /// <summary>
-        /// label has no initializer, so GetLabel returns null until it is set, unlike SourceName
-        /// and DisplayName.
+        /// ownerScriptName has no initializer, so GetOwnerScriptName returns null until it is set,
+        /// unlike SourceName and DisplayName.
         /// </summary>
-        private string label;
+        private string ownerScriptName;
 
-        private bool isDirty;
+        private bool isExpanded;
 
         /// <summary>
         /// Both names start as empty strings rather than null, so they can be compared or
@@ -58,14 +58,14 @@ namespace App.OpenApi.Models
 
         public string DisplayName { get; set; } = string.Empty;
 
-        public SchemaKind GetPaging()
+        public SchemaKind GetKind()
         {
-            return paging;
+            return kind;
         }
 
-        public void SetPaging(SchemaKind value)
+        public void SetKind(SchemaKind value)
         {
-            paging = value;
+            kind = value;
         }
 
         public SchemaValueType? GetRange()
@@ -93,14 +93,14 @@ namespace App.OpenApi.Models
             isEnabled = value;
         }
 
-        public FormatFacet GetFilter()
+        public FormatFacet GetFormat()
         {
-            return filter;
+            return format;
         }
 
-        public void SetFilter(FormatFacet value)
+        public void SetFormat(FormatFacet value)
         {
-            filter = value;
+            format = value;
         }
 
         /// <summary>
@@ -108,74 +108,74 @@ namespace App.OpenApi.Models
         /// Code walking nested schemas must expect recursion, and a cycle if the same instance is
         /// reused.
         /// </summary>
-        public ArrayConstraints GetResultItem()
+        public ArrayConstraints GetArrayType()
         {
-            return resultItem;
+            return arrayType;
         }
 
-        public void SetResultItem(ArrayConstraints value)
+        public void SetArrayType(ArrayConstraints value)
         {
-            resultItem = value;
+            arrayType = value;
         }
 
-        public ObjectSchema GetReport()
+        public ObjectSchema GetObjectType()
         {
-            return report;
+            return objectType;
         }
 
-        public void SetReport(ObjectSchema value)
+        public void SetObjectType(ObjectSchema value)
         {
-            report = value;
+            objectType = value;
         }
 
-        public ReferenceInfo GetGrouping()
+        public ReferenceInfo GetReference()
         {
-            return grouping;
+            return reference;
         }
 
-        public void SetGrouping(ReferenceInfo value)
+        public void SetReference(ReferenceInfo value)
         {
-            grouping = value;
+            reference = value;
         }
 
-        public Annotation GetExportFormat()
+        public Annotation GetAnnotation()
         {
-            return exportFormat;
+            return annotation;
         }
 
-        public void SetExportFormat(Annotation value)
+        public void SetAnnotation(Annotation value)
         {
-            exportFormat = value;
+            annotation = value;
         }
 
-        public CompositionSchema GetPageInfo()
+        public CompositionSchema GetComposition()
         {
-            return pageInfo;
+            return composition;
         }
 
-        public void SetPageInfo(CompositionSchema value)
+        public void SetComposition(CompositionSchema value)
         {
-            pageInfo = value;
+            composition = value;
         }
 
-        public PrimitiveSchema GetSchema()
+        public PrimitiveSchema GetPrimitive()
         {
-            return schema;
+            return primitive;
         }
 
-        public void SetSchema(PrimitiveSchema value)
+        public void SetPrimitive(PrimitiveSchema value)
         {
-            schema = value;
+            primitive = value;
         }
 
-        public SchemaContext GetSorting()
+        public SchemaContext GetDictionary()
         {
-            return sorting;
+            return dictionary;
         }
 
-        public void SetSorting(SchemaContext value)
+        public void SetDictionary(SchemaContext value)
         {
-            sorting = value;
+            dictionary = value;
         }
 
         public bool GetIsLocked()
@@ -188,24 +188,24 @@ namespace App.OpenApi.Models
             isLocked = value;
         }
 
-        public FacetKind GetPermission()
+        public FacetKind GetFacetKind()
         {
-            return permission;
+            return facetKind;
         }
 
-        public void SetPermission(FacetKind value)
+        public void SetFacetKind(FacetKind value)
         {
-            permission = value;
+            facetKind = value;
         }
 
-        public bool GetIncludeTotals()
+        public bool GetIsRootType()
         {
-            return includeTotals;
+            return isRootType;
         }
 
-        public void SetIncludeTotals(bool value)
+        public void SetIsRootType(bool value)
         {
-            includeTotals = value;
+            isRootType = value;
         }
 
         public bool GetIncludeHidden()
@@ -218,24 +218,24 @@ namespace App.OpenApi.Models
             includeHidden = value;
         }
 
-        public string GetLabel()
+        public string GetOwnerScriptName()
         {
-            return label;
+            return ownerScriptName;
         }
 
-        public void SetLabel(string value)
+        public void SetOwnerScriptName(string value)
         {
-            label = value;
+            ownerScriptName = value;
         }
 
-        public bool GetIsDirty()
+        public bool GetIsExpanded()
         {
-            return isDirty;
+            return isExpanded;
         }
 
-        public void SetIsDirty(bool value)
+        public void SetIsExpanded(bool value)
         {
-            isDirty = value;
+            isExpanded = value;
         }
     }
 }
