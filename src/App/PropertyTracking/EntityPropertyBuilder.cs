@@ -178,8 +178,8 @@ namespace App.PropertyTracking
         }
 
         public ISchemaWriter AddMember(
+            string type,
             string name,
-            string typeTemplate,
             bool? isOptional = null,
             bool isRequired = false,
             Action<CommentBuilder>? configureComment = null,
@@ -187,10 +187,9 @@ namespace App.PropertyTracking
         {
             // Name-and-template properties go to ColumnMappings, unlike typed properties in
             // PropertyMappings and placeholder templates in TableMappings. isOptional is given to
-            // the mapping as well as deciding the rule below. As in ISchemaWriter, the first argument
-            // (name) is the type and the second (typeTemplate) the property name.
-            PropertyInfo propertyInfo = new NullableMapping(context.Relationship, typeTemplate, name, isOptional);
-            context.ColumnMappings.Add(new NamedPropertyEntry(propertyInfo, name, isRequired));
+            // the mapping as well as deciding the rule below.
+            PropertyInfo propertyInfo = new NullableMapping(context.Relationship, name, type, isOptional);
+            context.ColumnMappings.Add(new NamedPropertyEntry(propertyInfo, type, isRequired));
 
             if (isOptional.HasValue)
             {
@@ -200,12 +199,12 @@ namespace App.PropertyTracking
 
             if (configureComment is not null)
             {
-                HasProperty(typeTemplate, configureComment);
+                HasProperty(name, configureComment);
             }
 
             if (configureDecorators is not null)
             {
-                HasProperty(typeTemplate, configureDecorators);
+                HasProperty(name, configureDecorators);
             }
 
             return this;
