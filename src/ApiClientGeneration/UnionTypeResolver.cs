@@ -460,10 +460,10 @@ namespace ApiClientGeneration
                             // Handle primitive types in union references
                             var primitiveType = v.GetName()?.ToLowerInvariant() switch
                             {
-                                "string" => (Type)typeof(string),
-                                "number" => (Type)typeof(int),
-                                "integer" => (Type)typeof(int),
-                                "boolean" => (Type)typeof(bool),
+                                "string" => typeof(string),
+                                "number" => typeof(int),
+                                "integer" => typeof(int),
+                                "boolean" => typeof(bool),
                                 _ => null
                             };
 

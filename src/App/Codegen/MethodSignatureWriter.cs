@@ -51,9 +51,8 @@ namespace App.Codegen
             if (operation == null) throw new ArgumentNullException(nameof(operation));
             if (options == null) throw new ArgumentNullException(nameof(options));
 
-            // options must be an AngularOptions at runtime, or the cast throws
-            // InvalidCastException. Only the third tuple item is used.
-            return this.parameterOrganizer.ResolveTypeName(operation, (AngularOptions)options).Item3;
+            // Only the third tuple item is used.
+            return this.parameterOrganizer.ResolveTypeName(operation, options).Item3;
         }
     }
 }
