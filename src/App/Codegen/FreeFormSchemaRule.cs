@@ -34,14 +34,6 @@ namespace App.Codegen
                 return false;
             }
             
-            // An explicit but empty oneOf or anyOf list counts as absent; only lists with entries
-            // reject the schema, as in the check above.
-            if (schema.OneOf != null && schema.OneOf.Count > 0 ||
-                schema.AnyOf != null && schema.AnyOf.Count > 0)
-            {
-                return false;
-            }
-            
             return IsBooleanTrueSchema(schema) || IsEmptySchema(schema);
         }
         
