@@ -230,17 +230,13 @@ internal class OperationConverter
                 try
                 {
                     // A GetIsDeprecated schema that is not of array kind but has an ItemType is
-                    // built as an array of the item's resolver. It falls through when the item has
-                    // no resolver.
+                    // built as an array of the item's resolver, or of its union. It falls through
+                    // when the item is neither.
                     if (schemaInfo.GetIsDeprecated() && schemaType.GetKind() != SchemaKind.Array && schemaInfo.ItemType != null)
                     {
-                        var itemWriter = contextStore.GetOrAddNode(schemaInfo.ItemType);
-                        if (itemWriter?.GetResolver() != null)
+                        var arrayResult = BuildItemArray(schemaInfo.ItemType, contextStore.GetOrAddNode(schemaInfo.ItemType), typeImports);
+                        if (arrayResult != null)
                         {
-                            var arrayType = contextStore.GetArrayType(definition, itemWriter.GetResolver());
-                            ((ITypeRegistry<Definition>)definition).Build(
-                                root => root.Configure("$arrayType", w => w.AddPlaceholder("$arrayType", (Builders.ITypeReference)arrayType)),
-                                out var arrayResult);
                             return arrayResult;
                         }
                     }
@@ -395,13 +391,9 @@ internal class OperationConverter
                 {
                     if (schemaInfo.GetIsDeprecated() && schemaType.GetKind() != SchemaKind.Array && schemaInfo.ItemType != null)
                     {
-                        var itemWriter = contextStore.GetOrAddNode(schemaInfo.ItemType);
-                        if (itemWriter?.GetResolver() != null)
+                        var arrayResult = BuildItemArray(schemaInfo.ItemType, contextStore.GetOrAddNode(schemaInfo.ItemType), typeImports);
+                        if (arrayResult != null)
                         {
-                            var arrayType = contextStore.GetArrayType(definition, itemWriter.GetResolver());
-                            ((ITypeRegistry<Definition>)definition).Build(
-                                root => root.Configure("$arrayType", w => w.AddPlaceholder("$arrayType", (Builders.ITypeReference)arrayType)),
-                                out var arrayResult);
                             return arrayResult;
                         }
                     }
@@ -484,13 +476,9 @@ internal class OperationConverter
                     {
                         var itemSchema = openApiReturnType.GetSchema().ItemType;
                         var itemWriter = contextStore.GetOrAddNode(itemSchema);
-                        if (itemWriter?.GetResolver() != null)
+                        var arrayResult = BuildItemArray(itemSchema, itemWriter, typeImports);
+                        if (arrayResult != null)
                         {
-                            var arrayType = contextStore.GetArrayType(definition, itemWriter.GetResolver());
-                            ((ITypeRegistry<Definition>)definition).Build(
-                                root => root.Configure("$arrayType", w => w.AddPlaceholder("$arrayType", (Builders.ITypeReference)arrayType)),
-                                out var arrayResult);
-
                             var arrayModel = new ResponseModel();
                             arrayModel.SetTemplateType(arrayResult);
                             arrayModel.SetInterfaceType(itemWriter.GetResolver());
@@ -794,6 +782,34 @@ internal class OperationConverter
         returnModel.SetIsByRef(isDateResponse);
         returnModel.SetIsParams(schema?.GetIsDeprecated() ?? false);
         return returnModel;
+    }
+
+    /// <summary>
+    /// Builds the array of an array-flagged schema's item through the item node's resolver. A
+    /// union's node has none: its array is written from the union's registered name, and the
+    /// union-types file goes to the imports. Null when the item is neither.
+    /// </summary>
+    private ExtensionResult BuildItemArray(SchemaDefinition itemSchema, IScriptWriter itemWriter, HashSet<TypeDescriptor> typeImports)
+    {
+        if (itemWriter?.GetResolver() != null)
+        {
+            var arrayType = contextStore.GetArrayType(definition, itemWriter.GetResolver());
+            ((ITypeRegistry<Definition>)definition).Build(
+                root => root.Configure("$arrayType", w => w.AddPlaceholder("$arrayType", (Builders.ITypeReference)arrayType)),
+                out var arrayResult);
+            return arrayResult;
+        }
+
+        if (string.IsNullOrEmpty(itemSchema.DisplayName) || !contextStore.unionMembersA.TryGetValue(itemSchema.DisplayName, out var unionType))
+        {
+            return null;
+        }
+
+        typeImports.Add(unionType.Item2);
+        ((ITypeRegistry<Definition>)definition).Build(
+            root => root.Configure("Array<$type>", w => w.AddPlaceholder("$type", unionType.Item1, new[] { unionType.Item2 })),
+            out var unionArrayResult);
+        return unionArrayResult;
     }
 
     /// <summary>

@@ -205,7 +205,7 @@ namespace ApiClientGeneration
             templateConfig = null;
 
             // Null check - dictionary with no value schema
-            if (additionalProperties?.GetItemSchema() == null)
+            if (additionalProperties?.GetSchema() == null)
             {
                 ((IDictionaryResolver<Definition>)builder).ResolveDictionary(typeof(string), typeof(object), out var anyType);
                 templateConfig = tc => {
@@ -214,7 +214,7 @@ namespace ApiClientGeneration
                 return "$dictType";
             }
             
-            var typeRef = additionalProperties.GetItemSchema();
+            var typeRef = additionalProperties.GetSchema();
                 
             // Handle array values
             if (typeRef.GetKind() == SchemaKind.Array 

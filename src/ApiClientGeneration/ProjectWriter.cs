@@ -170,6 +170,21 @@ namespace ApiClientGeneration
                         return;
                     }
 
+                    // Other dictionaries are written inline, with the value's registered type, else
+                    // its mapped primitive, else object.
+                    if (kind == SchemaKind.Dictionary && primary.GetDictionary() != null)
+                    {
+                        SchemaDefinition valueSchema = primary.GetDictionary().GetSchema();
+                        if (!string.IsNullOrEmpty(valueSchema?.DisplayName) && contextStore.typeByName.TryGetValue(valueSchema.DisplayName, out var valueReference))
+                        {
+                            nullablePropertyHelper.AddDictionaryInstance(target, sourceName, typeof(string), valueReference, definition.GetIsVisible(), isNullable, descriptionWriter);
+                            return;
+                        }
+                        Type valueType = valueSchema?.GetKind() == SchemaKind.Primitive ? typeMapper.ConvertSchemaType(valueSchema) : null;
+                        nullablePropertyHelper.AddDictionaryInstance(target, sourceName, typeof(string), valueType ?? typeof(object), definition.GetIsVisible(), isNullable, descriptionWriter);
+                        return;
+                    }
+
                     // The label-specific mapping is tried first. The mapping of the schema itself
                     // is used when the label is empty or maps to null.
                     if (kind == SchemaKind.Primitive)

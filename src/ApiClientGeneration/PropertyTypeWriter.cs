@@ -213,6 +213,13 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
                     parentClass.AddMember(referencedArray, propertyName, null, isRequired, schemaExtraAction, null);
                     return;
                 }
+                // Unions and aliases are kept under the same key, with their name and shared file:
+                // the array is written from that name, which the model imports from that file.
+                if (_typeResolver.unionMembersA.TryGetValue(propertyInfo.ArrayItemTypeName, out var sharedItem) ||
+                    _typeResolver.unionMembersB.TryGetValue(propertyInfo.ArrayItemTypeName, out sharedItem)) {
+                    parentClass.AddMember(propertyName, "Array<$itemType>", writer => writer.AddPlaceholder("$itemType", sharedItem.Item1, sharedItem.Item2), null, isRequired, schemaExtraAction, null);
+                    return;
+                }
                 object? itemType = _nameResolver.ResolveType(propertyInfo.ArrayItemTypeName);
                 if (itemType is Type itemSystemType) {
                     _propertyHelper.AddArrayInstance(parentClass, propertyName, itemSystemType, propertyInfo.IsNullable, isRequired, schemaExtraAction);

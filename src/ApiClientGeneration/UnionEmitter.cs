@@ -90,7 +90,8 @@ internal class UnionEmitter : ObjectParameterWriter
         if (valueSchema.GetKind() == SchemaKind.Array)
         {
             // Item type is chosen in this order: a registered display name, then a primitive
-            // mapping, then the name resolver on the name from GetArrayItemTypeName. Anything
+            // mapping, then a registered union, then the name resolver on the name from
+            // GetArrayItemTypeName. Anything
             // unresolved becomes object, and missing item information gives an array of object.
             ArrayConstraints arrayConstraints = valueSchema.GetArrayType();
             ArrayReference arrayType;
@@ -104,6 +105,13 @@ internal class UnionEmitter : ObjectParameterWriter
                 else if (items.GetKind() == SchemaKind.Primitive)
                 {
                     arrayResolver.CreateArray(_typeMapper.ConvertSchemaType(items) ?? typeof(object), out arrayType);
+                }
+                else if (items.GetKind() == SchemaKind.Union && !string.IsNullOrEmpty(items.DisplayName) && _contextStore.unionMembersA.TryGetValue(items.DisplayName, out var union))
+                {
+                    // A union's array is written from its name, which the model imports from the
+                    // union-types file.
+                    writer.AddMember(propertyName, "Record<string, Array<$itemType>>", w => w.AddPlaceholder("$itemType", union.Item1, union.Item2), null, optional, null, null);
+                    return;
                 }
                 else
                 {

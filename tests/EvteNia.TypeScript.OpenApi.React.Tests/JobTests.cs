@@ -68,6 +68,65 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
             Assert.Contains("`/orders/${id}`", text);
             Assert.Contains("q?: string;", text);
             Assert.Contains("q?: number;", text);
+
+            // Unions, aliases and dictionary components in API modules and models: the shared
+            // files' names are imported from them, an array of a union keeps its array, a
+            // dictionary keeps its value type.
+            var shapes = Text("""
+                openapi: 3.0.3
+                info: {title: Shapes, version: '1'}
+                paths:
+                  /animals:
+                    get:
+                      tags: [Zoo]
+                      operationId: listAnimals
+                      responses:
+                        '200': {description: ok, content: {application/json: {schema: {type: array, items: {$ref: '#/components/schemas/Animal'}}}}}
+                    put:
+                      tags: [Zoo]
+                      operationId: addAnimals
+                      requestBody: {required: true, content: {application/json: {schema: {type: array, items: {$ref: '#/components/schemas/Animal'}}}}}
+                      responses:
+                        '200': {description: ok, content: {application/json: {schema: {$ref: '#/components/schemas/Counts'}}}}
+                  /tag:
+                    get:
+                      tags: [Zoo]
+                      operationId: tag
+                      responses:
+                        '200': {description: ok, content: {application/json: {schema: {$ref: '#/components/schemas/Tag'}}}}
+                  /keeper:
+                    get:
+                      tags: [Zoo]
+                      operationId: keeper
+                      responses:
+                        '200': {description: ok, content: {application/json: {schema: {$ref: '#/components/schemas/Keeper'}}}}
+                components:
+                  schemas:
+                    Dog: {type: object, properties: {barks: {type: boolean}}}
+                    Cat: {type: object, properties: {lives: {type: integer}}}
+                    Animal: {oneOf: [{$ref: '#/components/schemas/Dog'}, {$ref: '#/components/schemas/Cat'}]}
+                    Counts: {type: object, additionalProperties: {type: integer}}
+                    Tag: {type: string, maxLength: 20}
+                    Keeper:
+                      type: object
+                      properties:
+                        counts: {$ref: '#/components/schemas/Counts'}
+                        animals: {type: array, items: {$ref: '#/components/schemas/Animal'}}
+                        tags: {type: array, items: {$ref: '#/components/schemas/Tag'}}
+                        byKind: {type: object, additionalProperties: {type: array, items: {$ref: '#/components/schemas/Animal'}}}
+                """);
+            var module = shapes.Split("// File: ").Single(f => f.Contains("zooApi = {"));
+            Assert.Contains("import { AnimalUnion } from '../types/union-types';", module);
+            Assert.Contains("import { Tag } from '../types/alias-types';", module);
+            Assert.Contains("listAnimals: async (): Promise<Array<AnimalUnion>>", module);
+            Assert.Contains("body: Array<AnimalUnion>", module);
+            Assert.Contains("Promise<Record<string, number>>", module);
+            var keeper = shapes.Split("// File: ").Single(f => f.Contains("export interface Keeper"));
+            Assert.Contains("counts?: Record<string, number>;", keeper);
+            Assert.Contains("animals?: Array<AnimalUnion>;", keeper);
+            Assert.Contains("tags?: Array<Tag>;", keeper);
+            Assert.Contains("byKind?: Record<string, Array<AnimalUnion>>;", keeper);
+            Assert.DoesNotContain("animal-union", shapes);
         }
 
         [Fact]
