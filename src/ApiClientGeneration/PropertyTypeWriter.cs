@@ -196,12 +196,14 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
                 Type? primitiveType = _typeMapper.ConvertSchemaType(schema);
 
                 if (primitiveType != null) {
-                    // A primitive the mapper cannot type falls out of every branch and the method
-                    // ends with no property declared.
                     _propertyHelper.AddInstance(parentClass, propertyName, primitiveType, propertyInfo.IsNullable, isRequired, schemaExtraAction);
                     return;
                 }
             }
+
+            // A primitive the mapper cannot type, or any other shape not matched above, is
+            // declared as object.
+            _propertyHelper.AddInstance(parentClass, propertyName, typeof(object), propertyInfo.IsNullable, isRequired, schemaExtraAction);
         }
         else {
             // Handle array properties with an item type name
@@ -253,8 +255,7 @@ internal class PropertyTypeWriter : ArrayParameterWriter {
         ArrayReference? itemArray = ResolveArrayReference(schema);
 
         if (itemArray != null) {
-            ((IArrayResolver<Definition>)_code).CreateArray(itemArray, out ArrayReference arrayType);
-            parentClass.AddMember(arrayType, propertyName, null, isRequired, null, null);
+            parentClass.AddMember(itemArray, propertyName, null, isRequired, null, null);
             return;
         }
 

@@ -73,17 +73,17 @@ internal class UnionEmitter : ObjectParameterWriter
             return;
         }
 
-        // Unions and composites are looked up in separate tables. Item1 holds the name passed on
-        // for resolution.
-        if (valueSchema.GetKind() == SchemaKind.Union && !string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
+        // Unions and aliases are looked up in separate tables. Item1 holds the name, which the
+        // model imports from the shared file that Item2 names.
+        if (valueSchema.GetKind() == SchemaKind.Union && !string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.unionMembersA.TryGetValue(valueSchema.DisplayName, out var valueUnion))
         {
-            WriteResolvedValueType(writer, propertyName, property, optional, _contextStore.unionMembersA[valueSchema.DisplayName].Item1);
+            writer.AddMember(propertyName, "Record<string, $valueType>", w => w.AddPlaceholder("$valueType", valueUnion.Item1, valueUnion.Item2), null, optional, null, null);
             return;
         }
 
-        if (valueSchema.GetKind() == SchemaKind.Composite && !string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.unionMembersB.ContainsKey(valueSchema.DisplayName))
+        if (valueSchema.GetKind() == SchemaKind.Alias && !string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.unionMembersB.TryGetValue(valueSchema.DisplayName, out var valueAlias))
         {
-            WriteResolvedValueType(writer, propertyName, property, optional, _contextStore.unionMembersB[valueSchema.DisplayName].Item1);
+            writer.AddMember(propertyName, "Record<string, $valueType>", w => w.AddPlaceholder("$valueType", valueAlias.Item1, valueAlias.Item2), null, optional, null, null);
             return;
         }
 
@@ -184,7 +184,7 @@ internal class UnionEmitter : ObjectParameterWriter
         if (valueSchema.GetKind() == SchemaKind.Union)
         {
             _referenceResolver.GetTypeName(valueSchema.SourceName);
-            if (!_contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
+            if (string.IsNullOrEmpty(valueSchema.DisplayName) || !_contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
             {
                 string schemaName = _referenceResolver.GetTypeName(valueSchema.SourceName);
                 // On a dictionary with no match, FirstOrDefault returns a default pair whose Key
@@ -192,12 +192,12 @@ internal class UnionEmitter : ObjectParameterWriter
                 var match = _contextStore.unionMembersA.FirstOrDefault(kvp => kvp.Value.Item1 == schemaName);
                 if (!string.IsNullOrEmpty(match.Key))
                 {
-                    WriteResolvedValueType(writer, propertyName, property, optional, match.Value.Item1);
+                    writer.AddMember(propertyName, "Record<string, $valueType>", w => w.AddPlaceholder("$valueType", match.Value.Item1, match.Value.Item2), null, optional, null, null);
                     return;
                 }
             }
 
-            if (_contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
+            if (!string.IsNullOrEmpty(valueSchema.DisplayName) && _contextStore.unionMembersA.ContainsKey(valueSchema.DisplayName))
             {
                 WriteResolvedValueType(writer, propertyName, property, optional, _contextStore.unionMembersA[valueSchema.DisplayName].Item1);
                 return;

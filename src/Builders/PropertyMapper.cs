@@ -23,8 +23,8 @@ namespace Builders
             target.ClrUnderlyingTypes().Clear();
             target.ClrTypes().Clear();
 
-            Dictionary<int, Tuple<PropertyInfo, bool>> indexByArgument
-                 = new Dictionary<int, Tuple<PropertyInfo, bool>>();
+            Dictionary<int, Tuple<PropertyInfo, bool, bool>> indexByArgument
+                 = new Dictionary<int, Tuple<PropertyInfo, bool, bool>>();
 
             foreach (PropertyInfo property in properties)
             {
@@ -39,16 +39,17 @@ namespace Builders
                     if (existing != null)
                     {
                         isNew = false;
-                        // An existing binding is removed here and recreated below, so it is
-                        // replaced rather than duplicated.
+                        // An existing binding is removed here and recreated below with its
+                        // optional flag, so it is replaced rather than duplicated.
                         target.PropertyMappings.Remove(existing);
                     }
 
                     indexByArgument.Add(
                         index,
-                        new Tuple<PropertyInfo, bool>(
+                        new Tuple<PropertyInfo, bool, bool>(
                             property,
-                            isNew));
+                            isNew,
+                            existing?.GetIsOptional() ?? false));
                 }
             }
 
@@ -71,7 +72,7 @@ namespace Builders
 
                 if (indexByArgument.ContainsKey(i))
                 {
-                    (PropertyInfo property, bool isNew)
+                    (PropertyInfo property, bool isNew, bool isOptional)
                         = indexByArgument[i];
                     string propertyName
                         = property.Name;
@@ -95,7 +96,7 @@ namespace Builders
                                     target.Relationship,
                                     sink,
                                     propertyName),
-                                false));
+                                isOptional));
                     }
                 }
             }

@@ -70,8 +70,8 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
             Assert.Contains("q?: number;", text);
 
             // Unions, aliases and dictionary components in API modules and models: the shared
-            // files' names are imported from them, an array of a union keeps its array, a
-            // dictionary keeps its value type.
+            // files' names are imported from them, an array or a map of a union keeps its array
+            // or map, a dictionary keeps its value type, and a property named ...Item is kept.
             var shapes = Text("""
                 openapi: 3.0.3
                 info: {title: Shapes, version: '1'}
@@ -114,6 +114,9 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
                         animals: {type: array, items: {$ref: '#/components/schemas/Animal'}}
                         tags: {type: array, items: {$ref: '#/components/schemas/Tag'}}
                         byKind: {type: object, additionalProperties: {type: array, items: {$ref: '#/components/schemas/Animal'}}}
+                        byName: {type: object, additionalProperties: {$ref: '#/components/schemas/Animal'}}
+                        byTag: {type: object, additionalProperties: {$ref: '#/components/schemas/Tag'}}
+                        lineItem: {type: object, properties: {q: {type: integer}}}
                 """);
             var module = shapes.Split("// File: ").Single(f => f.Contains("zooApi = {"));
             Assert.Contains("import { AnimalUnion } from '../types/union-types';", module);
@@ -126,7 +129,11 @@ namespace EvteNia.TypeScript.OpenApi.React.Tests
             Assert.Contains("animals?: Array<AnimalUnion>;", keeper);
             Assert.Contains("tags?: Array<Tag>;", keeper);
             Assert.Contains("byKind?: Record<string, Array<AnimalUnion>>;", keeper);
+            Assert.Contains("byName?: Record<string, AnimalUnion>;", keeper);
+            Assert.Contains("byTag?: Record<string, Tag>;", keeper);
+            Assert.Contains("lineItem?: LineItemWithQ;", keeper);
             Assert.DoesNotContain("animal-union", shapes);
+            Assert.DoesNotContain("'../types/tag'", shapes);
         }
 
         [Fact]

@@ -236,9 +236,12 @@ internal class FreeFormTypeExtractor : IFallbackTypeExtractor
     }
 
     /// <summary>
-    /// The default is kept as its ToString text. A missing default stays null.
+    /// A primitive default is kept as its value's text, any other as its ToString text. A missing
+    /// default stays null.
     /// </summary>
-    object? ExtractDefault(IOpenApiAny? iOpenApiAny) => iOpenApiAny?.ToString();
+    object? ExtractDefault(IOpenApiAny? iOpenApiAny) => iOpenApiAny is IOpenApiPrimitive
+        ? iOpenApiAny.GetType().GetProperty("Value")?.GetValue(iOpenApiAny)?.ToString()
+        : iOpenApiAny?.ToString();
 
     List<object> ExtractExampleString(IOpenApiAny? example)
     {

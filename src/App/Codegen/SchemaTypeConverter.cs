@@ -182,10 +182,9 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
         }
         else
         {
-            // The "Item" suffix makes inline object items resolve to "object" instead of a
-            // registered type. A null Items ends in the ArgumentException of
-            // ExtractPropertyTypeName.
-            elementType = ExtractPropertyTypeName(schema.Items, originalKey + "Item", originalKey);
+            // Inline object items resolve to "object" instead of a registered type. A null Items
+            // ends in the ArgumentException of ExtractPropertyTypeName.
+            elementType = ExtractPropertyTypeName(schema.Items, originalKey + "Item", originalKey, true);
         }
         var typeInfo = new SchemaDefinition { SourceName = IdentifierNaming.ToTypeName(originalKey), DisplayName = originalKey };
         typeInfo.SetKind(SchemaKind.Array);
@@ -234,7 +233,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
                 propDef.SetTitle(null);
                 if (schema.Items != null)
                 {
-                    var itemTypeName = ExtractPropertyTypeName(schema.Items, name + "Item", parentTypeName);
+                    var itemTypeName = ExtractPropertyTypeName(schema.Items, name + "Item", parentTypeName, true);
                     if (schema.Items != null && schema.Items.Type == "array")
                     {
                         // Array-of-arrays properties are named from parent and property, e.g.
@@ -352,7 +351,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
     /// reference is returned before its content is examined, and oneOf or anyOf are checked before
     /// allOf.
     /// </summary>
-    string ExtractPropertyTypeName(Microsoft.OpenApi.Models.OpenApiSchema propertySchema, string? propertyName = null, string? parentTypeName = null)
+    string ExtractPropertyTypeName(Microsoft.OpenApi.Models.OpenApiSchema propertySchema, string? propertyName = null, string? parentTypeName = null, bool isArrayItem = false)
     {
         if (propertySchema == null)
         {
@@ -385,7 +384,7 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
             string? firstNonDictOrObjectType = null;
             foreach (var subSchema in propertySchema.AllOf)
             {
-                var subSchemaType = ExtractPropertyTypeName(subSchema, propertyName, parentTypeName);
+                var subSchemaType = ExtractPropertyTypeName(subSchema, propertyName, parentTypeName, isArrayItem);
                 if (!string.IsNullOrEmpty(subSchemaType) && firstNonDictOrObjectType == null)
                 {
                     firstNonDictOrObjectType = subSchemaType;
@@ -427,9 +426,9 @@ internal class SchemaTypeConverter : IObjectTypeExtractor
             {
                 return "dictionary";
             }
-            // Element schemas come in with an "Item"-suffixed name, so inline item objects resolve
-            // to plain "object" and get no generated type. The test looks only at the name.
-            if (propertyName != null && propertyName.EndsWith("Item"))
+            // Inline objects used as array items resolve to plain "object" and get no generated
+            // type.
+            if (isArrayItem)
             {
                 return "object";
             }

@@ -134,12 +134,13 @@ namespace App.Codegen
                             }
                             else
                             {
-                                // The "Item" suffix makes ResolvePropertyType return "object" for
-                                // inline object elements instead of registering a named type.
+                                // ResolvePropertyType returns "object" for inline object
+                                // elements instead of registering a named type.
                                 string elementType = ResolvePropertyType(
                                             propertySchema.Items,
                                             propertyName + "Item",
-                                            parentTypeName);
+                                            parentTypeName,
+                                            true);
                                 if (string.IsNullOrEmpty(elementType))
                                 {
                                     // Element type falls back to "object" whenever it cannot be
@@ -311,7 +312,8 @@ namespace App.Codegen
         protected string ResolvePropertyType(
             Microsoft.OpenApi.Models.OpenApiSchema schema,
             string propertyName = null,
-            string parentTypeName = null)
+            string parentTypeName = null,
+            bool isArrayItem = false)
         {
             if (schema == null)
             {
@@ -346,7 +348,7 @@ namespace App.Codegen
                 string firstType = null;
                 foreach (var part in schema.AllOf)
                 {
-                    string partType = ResolvePropertyType(part, propertyName, parentTypeName);
+                    string partType = ResolvePropertyType(part, propertyName, parentTypeName, isArrayItem);
                     if (!string.IsNullOrEmpty(partType) && firstType == null)
                     {
                         firstType = partType;
@@ -401,8 +403,7 @@ namespace App.Codegen
                 }
                 // Inline objects used as array items are not named or registered and stay plain
                 // "object".
-                if (propertyName != null
-                    && propertyName.EndsWith("Item"))
+                if (isArrayItem)
                 {
                     return "object";
                 }
@@ -831,7 +832,8 @@ namespace App.Codegen
                 var itemType = ResolvePropertyType(
                     schema.Items,
                     arrayName + "Item",
-                    arrayName);
+                    arrayName,
+                    true);
                 type = itemType;
                 if (type == "dictionary")
                 {

@@ -446,6 +446,10 @@ namespace App.CodegenRules
         {
             var model = CreateModel(null, type);
 
+            model.IsNullable(true);
+            model.IsMap(true);
+            model.IsEnumerable(true);
+
             builder?.Invoke(new ServiceComponentE(model));
 
             meta = new RecordWrapper(model);
@@ -552,6 +556,9 @@ namespace App.CodegenRules
         public T0 Configure(Type type, Action<TypeDocOptions>? builder, out IRecordSource meta)
         {
             var model = CreateModel(null, type);
+
+            model.IsNullable(true);
+            model.IsMap(true);
 
             builder?.Invoke(new ServiceComponentC(model));
 

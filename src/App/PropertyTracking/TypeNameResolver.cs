@@ -397,7 +397,7 @@ namespace App.PropertyTracking
                 .Select(x => x.Relationship)
                 .SingleOrDefault(x => TypeExtensions.IsEquivalentTo(x, type));
 
-            var path = (configuredType ?? type).Namespace;
+            var path = (configuredType ?? type).Namespace ?? string.Empty;
 
             // Replacements apply in list order, each one to the result of the previous.
             path = this.configuration.NamespaceReplacements

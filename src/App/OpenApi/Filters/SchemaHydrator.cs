@@ -50,8 +50,7 @@ namespace App.OpenApi.Filters {
         /// </summary>
         public void Hydrate(OpenApiDocument document) {
             this.document = document;
-            // The loop adds external types to this same dictionary while it runs, which a
-            // Dictionary enumerator rejects with InvalidOperationException.
+            // Entries() is a copy, so the types registered while the loop runs do not disturb it.
             Dictionary<string, SchemaDefinition> allTypes = this.typeRegistry.Entries();
             foreach (KeyValuePair<string, SchemaDefinition> entry in allTypes) {
                 SchemaDefinition type = entry.Value;

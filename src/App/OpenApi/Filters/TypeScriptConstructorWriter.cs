@@ -26,16 +26,16 @@ internal class TypeScriptConstructorWriter : IConstructorWriter
         {
             ConstructorArgument argument = model.Arguments[i];
 
-            // Modifiers come first, then access, then the name, matching TypeScript
+            // Access comes first, then modifiers, then the name, matching TypeScript
             // parameter-property order.
-            if (argument.Modifiers is not null && 0 < argument.Modifiers.Length)
-            {
-                sb.Append(string.Join(" ", argument.Modifiers) + " ");
-            }
-
             if (!string.IsNullOrEmpty(argument.Access))
             {
                 sb.Append(argument.Access + " ");
+            }
+
+            if (argument.Modifiers is not null && 0 < argument.Modifiers.Length)
+            {
+                sb.Append(string.Join(" ", argument.Modifiers) + " ");
             }
 
             sb.Append(argument.Name);

@@ -16,11 +16,11 @@ internal partial class ResponseResult
     }
 
     /// <summary>
-    /// Returns the entry's nullable flag unchanged. Throws if SetSchema was given null.
+    /// Returns true when the entry is not nullable. Throws if SetSchema was given null.
     /// </summary>
     public bool IsSchemaRequired()
     {
-        return this.GetSchema().GetIsNullable();
+        return !this.GetSchema().GetIsNullable();
     }
 
     public bool GetIsFlagged()

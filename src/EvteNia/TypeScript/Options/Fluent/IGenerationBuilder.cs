@@ -63,7 +63,7 @@ namespace EvteNia.TypeScript.Options.Fluent
         /// generated class.
         /// </summary>
         /// <param name="func">A delegate that specifies a type that should be generated.</param>
-        IGenerationBuilder MapTypes(Func<Type, bool> func);
+        IGenerationBuilder MapTypes(Func<Type, Type> func);
 
         /// <summary>
         /// Select which constructor to use for a given type. By default the one with the most parameters will be
